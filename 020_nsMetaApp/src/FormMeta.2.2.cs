@@ -1,0 +1,39 @@
+using System.Drawing.Printing;
+using DevExpress.XtraEditors;
+using DevExpress.XtraPrinting;
+using DevExpress.XtraReports.UI;
+using nsAppMsg;
+using nsCommon;
+using nsCommon.MDI;
+using nsCommon.Messages;
+using nsCommonStaticClass2;
+using nsDB;
+using nsInterfaces;
+using nsMetaObjects;
+using System.Windows;
+using DevExpress.XtraReports.Parameters;
+using nsAppObjects;
+using nsComponents;
+using nsComponentsForms;
+using nsEmailServices;
+using nsEnums;
+using nsMetaEvents;
+using nsRegister;
+using DevExpress.XtraCharts;
+using MetaComponents;
+using DevExpress.Utils;
+
+namespace nsMetaApp
+{
+    public partial class FormMeta : FormBasicMeta, IMetaForm
+    {
+        /// <summary>
+        /// Public entry point for the complaint-report export. The layout file and export file name
+        /// prefix are passed through unchanged to Galmerix_ExportReklamaciaFillReport.
+        /// </summary>
+        public void Galmerix_ExportReklamacia(string fileReportLayout, string fileExportPrefix)
+        {
+            Galmerix_ExportReklamaciaFillReport(fileReportLayout, fileExportPrefix);
+        }
+    }
+}
