@@ -15,8 +15,9 @@ using nsInterfaces;
 using nsExceptions;
 using System.ComponentModel;
 using System.Diagnostics;
+using Npgsql.Logging;
 
-namespace Database {
+namespace nsDB {
 	/// <summary>
 	/// Summary description for DB.
 	/// </summary>
@@ -172,12 +173,8 @@ namespace Database {
 													(commandTimeout == 0 ? string.Empty : ";CommandTimeout=" + commandTimeout + ";Timeout=" + 10) + ";" +
 					                                "ApplicationName=MetaApp;";
 
-						if (!string.IsNullOrEmpty(_logFileName)) {
-							NpgsqlEventLog.Level = LogLevel.Debug;
-							NpgsqlEventLog.LogName = _logFileName;
-						}
-						else
-							NpgsqlEventLog.Level = LogLevel.None;
+						if (!string.IsNullOrEmpty(_logFileName) && !(NpgsqlLogManager.Provider is NpgsqlFileLoggingProvider))
+							NpgsqlLogManager.Provider = new NpgsqlFileLoggingProvider(_logFileName);
 
 						_connection = new NpgsqlConnection(connectionString);
 						_connection.Open();
@@ -195,7 +192,7 @@ namespace Database {
 									if (CreatorEnabled) { message = message + ". (" + login + ")"; }
 
 									if (MessageBoxAllowed)
-										MdiThreadHelper.ShowMessageBox(message, "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
+										MDIx.ShowMessageBox(message, "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
 									else {
 										throw new Exception(message);
 									}
@@ -1201,7 +1198,7 @@ namespace Database {
 			}
 		}
 
-		public static NpgsqlParameterCollection newNpgsqlParameterCollectionFromArray(NpgsqlParameter[] parameters) {
+		public static NpgsqlParameterCollection newNpgsqlParameterCollectionFromArray(params NpgsqlParameter[] parameters) {
 			lock (_dbLock) {
 				try {
 					_dbLockEnterCount++;
@@ -1240,7 +1237,7 @@ namespace Database {
 						fromCollection.Clear();
 
 					foreach (var parameter in parameterArray) {
-						toCollection.Add(parameter);
+						toCollection.Add(moveParameters ? parameter : parameter.Clone());
 					}
 				}
 				catch (Exception ex) {
@@ -2231,6 +2228,47 @@ namespace Database {
 		}
 
 		#region private methods of the DataTable type
+		/// <summary>
+		/// Writes rows of a text COPY ... FROM STDIN through Npgsql's text import (the Npgsql 2 serializer's part).
+		/// </summary>
+		private class NpgsqlCopySerializer {
+			private readonly NpgsqlConnection _copyConnection;
+			private readonly List<string> _fields = new List<string>();
+			private TextWriter _writer;
+
+			public NpgsqlCopySerializer(NpgsqlConnection connection) { _copyConnection = connection; }
+			public void Start(string copyCommand) { _writer = _copyConnection.BeginTextImport(copyCommand); }
+			public void AddNull() { _fields.Add(@"\N"); }
+			public void AddBool(bool value) { _fields.Add(value ? "t" : "f"); }
+			public void AddString(string value) { _fields.Add(value.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r")); }
+			public void AddDateTime(DateTime value) { _fields.Add(value.ToString("yyyy-MM-dd HH:mm:ss.ffffff", System.Globalization.CultureInfo.InvariantCulture)); }
+			public void AddInt32(int value) { _fields.Add(value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+			public void AddInt64(long value) { _fields.Add(value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+			public void AddNumber(double value) { _fields.Add(value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
+			public void EndRow() { _writer.Write(string.Join("\t", _fields) + "\n"); _fields.Clear(); }
+			public void Flush() { _writer?.Flush(); }
+			public void FlushRows() { Flush(); }
+			public void Close() { _writer?.Dispose(); }
+		}
+
+		/// <summary>
+		/// Writes Npgsql's log to the file named by DB.LogFileName (the Npgsql 2 event log's part).
+		/// </summary>
+		private class NpgsqlFileLoggingProvider : INpgsqlLoggingProvider {
+			private readonly string _fileName;
+			public NpgsqlFileLoggingProvider(string fileName) { _fileName = fileName; }
+			public NpgsqlLogger CreateLogger(string name) { return new FileLogger(_fileName); }
+
+			private class FileLogger : NpgsqlLogger {
+				private readonly string _fileName;
+				public FileLogger(string fileName) { _fileName = fileName; }
+				public override bool IsEnabled(NpgsqlLogLevel level) { return true; }
+				public override void Log(NpgsqlLogLevel level, int connectorId, string msg, Exception exception = null) {
+					lock (_fileName) File.AppendAllText(_fileName, DateTime.Now + " " + level + " [" + connectorId + "] " + msg + (exception == null ? "" : " " + exception) + Environment.NewLine);
+				}
+			}
+		}
+
 		private static Dictionary<Type, Action<object>> InitRowSerializerDictionary(NpgsqlCopySerializer serializer) {
 			return new Dictionary<Type, Action<object>> {
 				{ typeof(bool), o => { if (o == null) serializer.AddNull();
@@ -2336,7 +2374,6 @@ namespace Database {
 			NpgsqlCopySerializer serializer = null;
 			Dictionary<Type, Action<object>>	serializeByType = null;
 			List<Action<DataRow>> rowSerializers = null;
-			NpgsqlCopyIn copyIn = null;
 			var rowsAffected = 0;
 
 			try {
@@ -2356,9 +2393,7 @@ namespace Database {
 					rowSerializers.Add(row => serializeByType[type](row.IsNull(columnName) ? null : row[columnName]));
 				}
 
-				copyIn = new NpgsqlCopyIn(command, _connection, serializer.ToStream);
-
-				copyIn.Start();
+				serializer.Start(command.CommandText);
 				for (int row = offset; row < offset+ numRowsToProcess; row++) {
 					rowSerializers.ForEach(action => action(rows[row]));
 					serializer.EndRow();
@@ -2373,7 +2408,6 @@ namespace Database {
 			finally {
 				if (serializer != null) {
 					serializer.FlushRows();
-					if (copyIn != null) copyIn.End();
 					serializer.Close();
 				}
 			}
@@ -2466,7 +2500,7 @@ namespace Database {
 
 							try {
 								Form brokenConnectionForm = null;
-								MdiThreadHelper.MainGuiThreadSafeExecution(new MethodInvoker(() => {
+								MDIx.MainGuiThreadSafeExecution(new MethodInvoker(() => {
 									brokenConnectionForm = DynamicObject.Create<Form>(ThisApplication.ApplicationPath + "MainGUI.dll", "nsMainGUI.FormBrokenConnection");
 								}));
 
@@ -2479,7 +2513,7 @@ namespace Database {
 									}),
 									new Action<string>(CloseApplicationOnBrokenConnection) });
 
-								MdiThreadHelper.MdiShowDialog(brokenConnectionForm);
+								MDIx.MdiShowDialog(brokenConnectionForm);
 
 								if (!_isConnected && !ThisApplication.IsShuttingDown)
 									CloseApplicationOnBrokenConnection("Nepodarilo sa obnoviť pripojenie na databázu ani po " + (maxAttempts == null ? "viacerých" : maxAttempts.ToString()) + " pokusoch.", true);

@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace Database
+namespace nsDB
 {
     public static class DBSQL
     {

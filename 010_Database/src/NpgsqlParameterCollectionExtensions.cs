@@ -1,6 +1,6 @@
 using Npgsql;
 
-namespace Database
+namespace nsDB
 {
     public static class NpgsqlParameterCollectionExtensions
     {

@@ -1,4 +1,4 @@
-using Enums;
+using nsEnums;
 using System;
 
 namespace nsExceptions

@@ -1,0 +1,52 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace nsComponents.MDI
+{
+   /// <summary>
+   /// A running (marquee) progress bar.
+   /// </summary>
+   public class InfiniteProgressBar : DevExpress.XtraEditors.MarqueeProgressBarControl
+   {
+   }
+
+   /// <summary>
+   /// The modal window MDIx shows over the main window while work runs on a worker thread. It closes only
+   /// when the work has finished; a window that only blocks input is shown fully transparent.
+   /// </summary>
+   public class FormInfiniteProgressBarPicture : Form
+   {
+      public FormInfiniteProgressBarPicture(Form mdiParent, bool showRealProgressBar)
+      {
+         FormBorderStyle = FormBorderStyle.None;
+         ShowInTaskbar = false;
+         StartPosition = FormStartPosition.Manual;
+         Size = new Size(300, 40);
+         if (mdiParent != null) Location = new Point(mdiParent.Left + (mdiParent.Width - Width) / 2, mdiParent.Top + (mdiParent.Height - Height) / 2);
+         Controls.Add(new InfiniteProgressBar { Dock = DockStyle.Fill, Visible = showRealProgressBar });
+      }
+
+      /// <summary>
+      /// True once the window has been shown, so the worker may start.
+      /// </summary>
+      public bool WasShown { get; private set; }
+
+      /// <summary>
+      /// Set when the work has finished; until then the window refuses to close.
+      /// </summary>
+      public bool OperationFinished { get; set; }
+
+      protected override void OnShown(EventArgs e)
+      {
+         base.OnShown(e);
+         WasShown = true;
+      }
+
+      protected override void OnFormClosing(FormClosingEventArgs e)
+      {
+         e.Cancel = !OperationFinished;
+         base.OnFormClosing(e);
+      }
+   }
+}

@@ -1,0 +1,493 @@
+using System;
+
+namespace nsEnums
+{
+   public enum MetaComponentState
+   {
+      RuntimeMetaComponent,
+      DesignMetaComponent,
+      AssemblyMetaComponent,
+      ParseTreeDesigner,
+      Design,
+      Runtime,
+      Designing,
+      Normal,
+      DesignerObject,
+      Designer,
+      Redesign,
+      DESIGN,
+      RUNTIME,
+      DESIGNRESIZED,
+      Creating,
+      Idle,
+      Run,
+      RuntimeWithActiveNotificationMessage,
+      RunTime,
+      AnalysisRunTime,
+      esDesign,
+      esConstruction,
+      esRun,
+      Create,
+      MetaDesign,
+      AnalysableDESIGN,
+      Debug,
+      Creator,
+      Ready,
+      Exploiter,
+      Final,
+      Initialized,
+      DesignMode,
+      Edit
+   }
+
+   public enum ElementAccessType
+   {
+      None = 0,
+      NONE = None,
+      Null = None,
+      NotDefined = None,
+      Hidden = 1,
+      Forbidden = 2,
+      FORBIDDEN = Forbidden,
+      ViewOnly = 3,
+      READ_ONLY = ViewOnly,
+      Read = ViewOnly,
+      VISIBLE = ViewOnly,
+      DeleteOnly = 4,
+      ChangeOwnRecord = 5,
+      WriteWhereUserIsAuthor = ChangeOwnRecord,
+      WriteAllWhereUserIsAuthor = 6,
+      ChangeOnly = 7,
+      ENABLED = ChangeOnly,
+      All = 8,
+      AllAccess = All,
+      IsExternal = 9
+   }
+
+   public enum TriState
+   {
+      Default,
+      True,
+      False
+   }
+
+   public enum DisplayDataMode
+   {
+      DALEKNP,
+      Raid,
+      DALEK,
+      AllData,
+      IndependentAllData,
+      NOTHING,
+      None,
+      SelectedData
+   }
+
+   public enum FilterContext
+   {
+      SPLITVIEW_LIST,
+      SPLITVIEW_POPUP,
+      NO_CONTEXT,
+      AddExistingRecord,
+      Normal
+   }
+
+   public enum ControlWithLabelLayout
+   {
+      Horizontal,
+      Vertical,
+      Winform,
+      Default,
+      LabelLeftControlRight,
+      Nested
+   }
+
+   public enum AppLogOperationType
+   {
+      Saving,
+      LOAD_DATA,
+      APP_DATA_LOAD,
+      Change,
+      CommonMDI_RefreshFormDependencies,
+      DataRefresh,
+      Delete,
+      FormInitialize,
+      FormShowData,
+      Insert,
+      InsertOrChange,
+      LoadEssentialData,
+      Loading,
+      MetaData,
+      Other,
+      Refresh,
+      SESSION,
+      Save,
+      ShowData,
+      ViewClose,
+      ViewOpen
+   }
+
+   public enum EGKType
+   {
+      Standard,
+      Group,
+      Simple,
+      PL,
+      Param,
+      STANDARD,
+      Today,
+      CheckBox,
+      Link
+   }
+
+   public enum AdvancedGridButtonAccessMode
+   {
+      Normal,
+      Existing,
+      ControlledByAccessRights,
+      ReadAndWriteRestricted
+   }
+
+   public enum AdvancedControlEventReason
+   {
+      AdvancedControlEvent,
+      AdvancedControlRestrictedEvent,
+      ToolStripButtonExecution,
+      UserFocusUpdating,
+      None,
+      KeyDown,
+      KeyboardEventHandling
+   }
+
+   public enum DefaultAction
+   {
+      ViewRecord,
+      EditRecord,
+      None,
+      EditParametricRecord,
+      EditRecordAndEditParametricRecord,
+      EditParametricRecordAndEditRecord,
+      Default,
+      EditRecordAndPLRecord,
+      EditPLRecord,
+      EditPLRecordAndEditRecord,
+      ActivatedToolStripButtonEditClick
+   }
+
+   public enum RecordCreation
+   {
+      UseValidFromAsDefault,
+      UseTransparentDateAsValidFrom,
+      UseSystemDateTime,
+      SaveParentRecordValuesAsDefault,
+      SYSTEM_DEFAULTS,
+      DEFAULTS_IN_RECORD,
+      DEFAULTS_IN_TASKSTAMP,
+      TASKFLOW_DEFAULTS,
+      EmptyRecord,
+      AutoNewRowHandler
+   }
+
+   public enum FilterType
+   {
+      FIXED,
+      OFFER,
+      USER,
+      Custom,
+      FixedSql,
+      RowProperty
+   }
+
+   public enum AppLogOperationInfo
+   {
+      None,
+      NONE,
+      Cache,
+      Closing,
+      FormSaveDataUpdate,
+      FormSaveReferenceData,
+      GetData,
+      GuiCreation,
+      InitializeFileAndDb,
+      MetaDataLoad,
+      No,
+      REFERENCED_DATA,
+      UNIQUE_ID_DATA
+   }
+
+   public enum ParentForeignKeyType
+   {
+      CONSTANT,
+      SOURCE,
+      DEST,
+      PersistentKey,
+      COMBINATION,
+      OUTER
+   }
+
+   public enum OpenPLRecordMode
+   {
+      NOT_OPEN,
+      OPEN_ONLY_WHILE_ONE_OBJECT,
+      OPEN_ONLY_WITHIN_ONE_OBJECT,
+      OPEN_ANY_TIME,
+      PLRecordsOpenModal,
+      Synchronously,
+      None
+   }
+
+   public enum AdvancedControlComponentVisibility
+   {
+      ComponentDependentOnGridVScrollVisibilityOnReload,
+      ComponentVisible,
+      ComponentInvisible,
+      ALWAYS,
+      Auto,
+      Default,
+      Hide,
+      None,
+      ONE_COLUMN,
+      Visible
+   }
+
+   [Flags]
+   public enum ParentForeignKeysGroupKeyType
+   {
+      NORMAL = 0,
+      PL = 1,
+      Exclusive = 2
+   }
+
+   public enum DataColumnState
+   {
+      Added,
+      Renamed,
+      Deleted,
+      New,
+      Normal
+   }
+
+   public enum DataChangedOrMustSaveDataTestType
+   {
+      Change,
+      MustSave
+   }
+
+   public enum AdvancedGridColumnEmptyValuesSortMode
+   {
+      Ascending,
+      Descending,
+      Standard,
+      FirstPosition
+   }
+
+   public enum DeleteMethod
+   {
+      SetRecordOfDeleted,
+      SetRecordOfInvisible,
+      BasicDelete
+   }
+
+   public enum ExportObjectType
+   {
+      ReportFunction,
+      FillableDocument,
+      Report
+   }
+
+   public enum DateTimePickerDisplayMode
+   {
+      Date,
+      DateAndTime,
+      DateWithTimePicker,
+      TextAndDataEditColumn
+   }
+
+   public enum SourceTablesSelection
+   {
+      NOTHING,
+      ANYTHING,
+      NotRequired
+   }
+
+   public enum FormClosedExecution
+   {
+      None,
+      DeletedRecord,
+      OnlyReloadReferencingControl
+   }
+
+   public enum GroupKeysListSortMode
+   {
+      None,
+      Alphabetical,
+      Indexed,
+      Ascending,
+      NoSorting
+   }
+
+   public enum GroupKeysListSelectionMode
+   {
+      None,
+      Multiple,
+      Unique,
+      MultipleSelectionAllowed,
+      SimpleSingleSelection
+   }
+
+   public enum AdvancedGridStyle
+   {
+      TableTopic,
+      LotusNotesStyle,
+      Default
+   }
+
+   public enum AdvancedGridRefreshMode
+   {
+      NoReloadOnReload,
+      ReloadOnEveryReloadOperationExceptChangedFilterValues,
+      ReloadOnEveryReloadOperation,
+      ReloadOnEveryReloadOperationAndEveryFilterValuesChange,
+      RefreshOnAtMomentRequests
+   }
+
+   public enum AppDatabasesCreationResult
+   {
+      Unknown,
+      OK,
+      Ok = OK,
+      UserExists,
+      DBExists,
+      Error
+   }
+
+   public enum DeleteRecordMethod
+   {
+      DirectlyFromTable,
+      TabNotPLClosedInvisibleOthersDeleted,
+      AutomaticByRecordManager,
+      SetRecordOfDeleted,
+      SetRecordOfInvisible_Others
+   }
+
+   public enum SourceTableType
+   {
+      DATA_TABLE,
+      DALE_ENTITY,
+      ModifyDateTable,
+      RangeDataTable
+   }
+
+   public enum SelectionFormAddNewRecordMethod
+   {
+      None,
+      CopyKeysFromOtherTable,
+      InsertDaleRecordAfterSelectionFormClosed,
+      InsertDaleRecordBeforeNewRecord
+   }
+
+   public enum EmailApi
+   {
+      Gateway,
+      CrEmail,
+      DevExpress
+   }
+
+   public enum HighlightOnFocusMode
+   {
+      LabelBackground,
+      LabelAndControlBackground,
+      LabelBackgroundAndControlBackgroundOrUnderline,
+      Default,
+      HighlightAllTime
+   }
+
+   public enum LayoutTemplate
+   {
+      Default,
+      InputWithLabelCentered
+   }
+
+   public enum AutoSizeSetup
+   {
+      OverControl,
+      OverLabel,
+      None
+   }
+
+   public enum EncryptionMode
+   {
+      Fast,
+      OneWayEncryption
+   }
+
+   public enum PictureResizeMode
+   {
+      Ask,
+      Resize,
+      Reject
+   }
+
+   public enum OnDemandData
+   {
+      AllProperties,
+      AllElements
+   }
+
+   public enum FindComponentMode
+   {
+      NonEmpty,
+      All,
+      Empty
+   }
+
+   public enum MetaComponent
+   {
+      DocumentValidityDate_DatePicker,
+      DocumentSideEnumerator_Enumerator
+   }
+
+   public enum DataType
+   {
+   }
+
+   public enum WindowsKeys
+   {
+      VK_RETURN = 0x0D,
+      Enter = VK_RETURN,
+      VK_ESCAPE = 0x1B,
+      Esc = VK_ESCAPE,
+      VK_SPACE = 0x20,
+      VK_A = 0x41
+   }
+
+   public enum ESpecialElementId
+   {
+      AppTimedEmails
+   }
+
+   public enum ControlEnum
+   {
+      FormInputVystupneFaktury_CisloObjednavky,
+      FormInputVystupneFaktury_UhradenaZaloha,
+      FormMetaEltaTro_Logo,
+      FormMetaVstupnaFaktura_DatumPodatia,
+      FormMetaVstupnaFaktura_Dodavatel,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_DIC,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_ICDPH,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_ICO,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_Meno,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_Mesto,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_PSC,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_Priezvisko,
+      FormMetaVstupnaFaktura_KontaktnaOsoba_Ulica
+   }
+
+   public enum PlParentMetaData
+   {
+      RefTabDale,
+      DataValidFromColumn,
+      DataValidToColumn
+   }
+
+}

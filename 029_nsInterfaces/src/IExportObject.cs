@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using System.Drawing;
+using nsEnums;
+
+namespace nsInterfaces
+{
+   public interface IExportObject
+   {
+       string ButtonText { get; set; }
+       ExportObjectType Type { get; }
+   }
+}

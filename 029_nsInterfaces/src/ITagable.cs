@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using System.Drawing;
+using nsEnums;
+
+namespace nsInterfaces
+{
+   public interface ITagable
+   {
+       object Tag { get; set; }
+   }
+}

@@ -1,0 +1,42 @@
+using System.Threading;
+using System.Windows.Forms;
+using nsCommon.MDI.Threads;
+using nsInterfaces;
+
+namespace MetaApp.Tests
+{
+   /// <summary>
+   /// The main window the program's GUI helpers need (MDIx.MdiParent): one per test run, with its own
+   /// message loop on an STA thread.
+   /// </summary>
+   public static class TestMainWindow
+   {
+      private class MainForm : Form, IMainForm
+      {
+         public void ShowProgressBar() { }
+         public void CloseProgressBar() { }
+      }
+
+      private static Form _form;
+
+      public static Form Start()
+      {
+         lock (typeof(TestMainWindow))
+         {
+            if (_form != null) return _form;
+            ManualResetEventSlim ready = new ManualResetEventSlim();
+            Thread thread = new Thread(() =>
+            {
+               _form = new MainForm { ShowInTaskbar = false, IsMdiContainer = true };
+               _form.Load += delegate { MDIx.MdiParent = _form; ready.Set(); };
+               Application.Run(_form);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.Wait();
+            return _form;
+         }
+      }
+   }
+}
