@@ -6,7 +6,7 @@ namespace nsCommon.MDI
 {
    public class ModalFormInfo
    {
-      public ModalFormInfo(Form modalForm, Form parentForm, OnModalFormClosedHandler onModalFormClosedHandler)
+      public ModalFormInfo(Form modalForm, Form parentForm, MDI.OnModalFormClosedHandler onModalFormClosedHandler)
       {
          try
          {
@@ -30,7 +30,7 @@ namespace nsCommon.MDI
       /// <summary>
       /// Settable after construction so the close action can be swapped or cleared later.
       /// </summary>
-      public OnModalFormClosedHandler OnModalFormClosedHandler { get; set; }
+      public MDI.OnModalFormClosedHandler OnModalFormClosedHandler { get; set; }
       public bool IsOnModalFormClosedHandlerBeingProcessed { get; set; }
    }
 }

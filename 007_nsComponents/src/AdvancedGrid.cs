@@ -21,7 +21,6 @@ using nsCommon.MDI.Threads;
 using nsCommon.WinDll;
 using nsEnums;
 using nsInterfaces;
-using nsInterfaces.Connection;
 using System.Drawing.Drawing2D;
 
 namespace nsComponents
@@ -2687,7 +2686,7 @@ namespace nsComponents
     {
       // WM_SETFOCUS is sent to the user control itself, so the container knows it has focus, and
       // the focus is then passed on to the inner grid.
-      User32dll.SendMessage(Handle, (int) CommonMsg.WM_SETFOCUS, (IntPtr) 0, (IntPtr) 0);
+      User32dll.SendMessage(Handle, (int) nsConstants.WindowsMessages.WM_SETFOCUS, (IntPtr) 0, (IntPtr) 0);
       _grid.Select();
     }
 

@@ -157,6 +157,25 @@ namespace nsComponents
     }
 
     /// <summary>
+    /// ViewInfo vlastného ScrollBaru, ktorý sa kreslí na mieste bunky (ScrollBarOffset)
+    /// </summary>
+    class CustomScrollBarViewInfo : DevExpress.XtraEditors.ViewInfo.ScrollBarViewInfo
+    {
+        public CustomScrollBarViewInfo(ScrollBarBase scrollBar)
+            : base(scrollBar)
+        {
+        }
+
+        public Point ScrollBarOffset { get; set; }
+
+        public override void Reset()
+        {
+            base.Reset();
+            ScrollBarOffset = Point.Empty;
+        }
+    }
+
+    /// <summary>
     /// Spinavý pomocník
     /// </summary>
     class DefaultPaintHelper

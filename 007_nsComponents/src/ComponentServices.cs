@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using nsCommon;
-using nsCommon.Application;
 using nsCommon.MDI.Threads;
 using nsCommon.WinMsg;
 using nsInterfaces;

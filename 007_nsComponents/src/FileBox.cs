@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using nsVisualAid;
 using nsAppObjects;
 using nsConstants;
 using nsEnums;

@@ -66,5 +66,10 @@ namespace nsConstants
         /// One-way mode stores a hash, so the two-way key is used only when the mode is changed.
         /// </summary>
         public const EncryptionMode DefaultPasswordBoxEncryptionMode = EncryptionMode.OneWayEncryption;
+
+        /// <summary>
+        /// Hlavná verzia OS (5 = Windows XP), na ktorej sa neaktívny PictureFileBox nevykresľuje.
+        /// </summary>
+        public const int InvisibleReadonlyPictureHack_OSVersion = 5;
     }
 }

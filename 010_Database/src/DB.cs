@@ -376,7 +376,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					return GetDataSetFromSql(sql, collection);
 				}
 				finally {
@@ -433,7 +433,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					FillDataSetFromSql(sql, dataSet, dataTable, collection);
 				}
 				finally {
@@ -488,7 +488,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 				
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					return GetDataTableFromSql(sql, collection);
 				}
 				finally {
@@ -561,7 +561,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					FillDataTableFromSql(sql, dataTable, collection);
 				}
 				finally {
@@ -670,7 +670,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					return Update(sqlSelect, tableNewData, collection);
 				}
 				finally {
@@ -731,7 +731,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					return Update(sqlSelect, rowNewData, collection);
 				}
 				finally {
@@ -859,7 +859,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					return GetFirstValueFromSql(sql, collection);
 				}
 				finally {
@@ -914,7 +914,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var collection = newNpgsqlParameterCollection;
-					collection.Add(parameter);
+					collection.Add(parameter.Clone());
 					ExecuteSql(sql, collection, removeTabs);
 				}
 				finally {
@@ -1004,7 +1004,7 @@ namespace nsDB {
 					_dbLockEnterCount++;
 
 					var parameterCollection = newNpgsqlParameterCollection;
-					parameterCollection.Add(parameter);
+					parameterCollection.Add(parameter.Clone());
 					ExecuteProcedure(procedureName, parameterCollection);
 				}
 				finally {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace nsCommon
 {
     // contains also some other element-related methods
-    public static class ControlExtensions
+    public static class CommonControlExtensions
     {
         // http://stackoverflow.com/questions/2545064/control-createhandle-vs-createcontrol
         public static void CreateAllHandles(this Control control)

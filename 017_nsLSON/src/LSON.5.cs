@@ -4,13 +4,11 @@ namespace nsLSON
 
    using System;
    using System.Windows.Forms;
-   using Common;
    using nsEnums;
    using nsExceptions;
    using nsCommon;
    using Newtonsoft.Json;
    using Newtonsoft.Json.Linq;
-   using nsCommonMDI;
    using nsComponents;
    using nsInterfaces;
    using Newtonsoft.Json.Serialization;

@@ -6,7 +6,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Layout;
-using nsCommonMDI;
 using nsCommon;
 using nsExceptions;
 

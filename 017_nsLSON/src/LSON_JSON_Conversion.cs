@@ -8,10 +8,8 @@ namespace nsLSON
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
-    using nsDebugHelper;
     using nsCommon;
     using nsExceptions;
-    using nsMemDb;
 
 
     public static partial class LSON

@@ -2620,6 +2620,12 @@ namespace nsMetaObjects
         public bool WM_NCLBUTTONDOWN_Activated { get; set; }
         public object TempData { get; set; }
 
+        // Okno, z ktorého bolo toto okno otvorené
+        public MetaElement OpenFromWindow { get; set; }
+
+        // Názov typu okna = trieda formulára z typu elementu
+        public string FormTypeName { get { return Type.ClassName; } }
+
         /// <summary>
         /// The hash comes from the descriptor, matching Equals. Two separate instances with the
         /// same ElementId and clone flag therefore count as one key in dictionaries and sets.

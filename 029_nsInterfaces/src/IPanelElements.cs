@@ -9,6 +9,7 @@ namespace nsInterfaces
 {
    public interface IPanelElements
    {
+       int Count { get; }
        bool DataShown { get; set; }
    }
 }

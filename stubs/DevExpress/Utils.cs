@@ -43,7 +43,8 @@ namespace DevExpress.Utils
         [DefaultValue(false)] public bool HighPriority { get; set; }
     }
 
-    /// <summary>Colours and font of a part of a control. Unset colours are Color.Empty, an unset font is null.</summary>
+    /// <summary>Colours and font of a part of a control. Unset colours are Color.Empty, an unset font is null
+    /// (their default value reads as null, so the code writes only the values that are set).</summary>
     public class AppearanceObject : IDisposable
     {
         static AppearanceObject _control;
@@ -51,10 +52,10 @@ namespace DevExpress.Utils
 
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
-        [DefaultValue(typeof(Color), "")] public Color BackColor { get; set; }
-        [DefaultValue(typeof(Color), "")] public Color BackColor2 { get; set; }
-        [DefaultValue(typeof(Color), "")] public Color BorderColor { get; set; }
-        [DefaultValue(typeof(Color), "")] public Color ForeColor { get; set; }
+        [DefaultValue(null)] public Color BackColor { get; set; }
+        [DefaultValue(null)] public Color BackColor2 { get; set; }
+        [DefaultValue(null)] public Color BorderColor { get; set; }
+        [DefaultValue(null)] public Color ForeColor { get; set; }
         [DefaultValue(null)] public Font Font { get; set; }
         [DefaultValue(LinearGradientMode.Horizontal)] public LinearGradientMode GradientMode { get; set; } = LinearGradientMode.Horizontal;
 

@@ -1,0 +1,155 @@
+-- Install script of the application 'Demo' (stored in databases.app_install_script, run by
+-- databases.create_application in the schema of the calling role).
+-- Windows: 1 Items (list, in the menu) with grid 2 over window 3 Item (text, number, date, check and
+-- combo fields); the combo 8 picks a record of window 9 Category through dale (key FK1 -> FK2).
+
+CREATE TABLE demo_item (
+    id             integer PRIMARY KEY,
+    validfrom      timestamp NOT NULL,
+    lastchange     timestamp NOT NULL,
+    validto        timestamp,
+    createdbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    changedbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    isrecordclosed varchar(5),
+    issystemrecord varchar(5),
+    name           varchar(255),
+    quantity       double precision,
+    itemdate       timestamp,
+    active         varchar(5)
+);
+CREATE SEQUENCE demo_item_id_seq;
+
+CREATE TABLE demo_category (
+    id             integer PRIMARY KEY,
+    validfrom      timestamp NOT NULL,
+    lastchange     timestamp NOT NULL,
+    validto        timestamp,
+    createdbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    changedbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    isrecordclosed varchar(5),
+    issystemrecord varchar(5),
+    name           varchar(255)
+);
+CREATE SEQUENCE demo_category_id_seq;
+
+ALTER TABLE dale ADD COLUMN fk1 integer REFERENCES demo_item (id),
+                 ADD COLUMN fk2 integer REFERENCES demo_category (id);
+
+INSERT INTO demo_category (id, validfrom, lastchange, name) VALUES
+    (1, now(), now(), 'Food'), (2, now(), now(), 'Tools'), (3, now(), now(), 'Books');
+INSERT INTO demo_item (id, validfrom, lastchange, name, quantity, itemdate, active) VALUES
+    (1, now(), now(), 'Apple', 10, '2024-01-15', 'True'),
+    (2, now(), now(), 'Hammer', 2.5, '2024-02-01', 'False');
+INSERT INTO dale (fk1, fk2) VALUES (1, 1), (2, 2);
+SELECT setval('demo_category_id_seq', 3), setval('demo_item_id_seq', 2);
+
+INSERT INTO meta_element (elementid, elementname) VALUES
+    (1, 'Items'), (2, 'ItemsGrid'), (3, 'Item'), (4, 'ItemName'), (5, 'ItemQuantity'), (6, 'ItemDate'),
+    (7, 'ItemActive'), (8, 'ItemCategory'), (9, 'Category'), (10, 'CategoryName'),
+    (11, 'ColName'), (12, 'ColQuantity'), (13, 'ColDate'), (14, 'ColActive'), (15, 'ColCategory');
+SELECT setval('meta_element_elementid_seq', 15);
+
+WITH v AS (
+    SELECT x.*, nextval('meta_property_propertyid_seq')::integer AS id
+      FROM (VALUES
+        (-2, 'MinAppVersion', '01.00.000.00', 'False'),
+        (-2, 'MaxAppVersion', '99.99.999.99', 'False'),
+        (-2, 'DefaultDBTimeOut', '60', 'False'),
+        (1, 'ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'),
+        (1, 'Text', 'Items', 'False'),
+        (1, 'Size', '640, 420', 'False'),
+        (2, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaAdvancedGridWithLabel', 'True'),
+        (2, 'DisplayData', 'All', 'True'),
+        (2, 'Caption', 'Items', 'False'),
+        (2, 'Dock', 'Fill', 'False'),
+        (3, 'ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'),
+        (3, 'ElementData', 'demo_item', 'True'),
+        (3, 'MasterKeyFk', '1', 'True'),
+        (3, 'Text', 'Item', 'False'),
+        (3, 'Size', '440, 300', 'False'),
+        (4, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaTextBoxWithLabel', 'True'),
+        (4, 'ElementData', 'name', 'True'),
+        (4, 'DataProperty', 'Text', 'True'),
+        (4, 'Caption', 'Name', 'False'),
+        (4, 'Location', '10, 10', 'False'),
+        (4, 'Width', '400', 'False'),
+        (5, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaNumberBoxWithLabel', 'True'),
+        (5, 'ElementData', 'quantity', 'True'),
+        (5, 'DataProperty', 'Value', 'True'),
+        (5, 'Caption', 'Quantity', 'False'),
+        (5, 'Location', '10, 60', 'False'),
+        (5, 'Width', '200', 'False'),
+        (6, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaDateTimePickerWithLabel', 'True'),
+        (6, 'ElementData', 'itemdate', 'True'),
+        (6, 'DataProperty', 'Value', 'True'),
+        (6, 'Caption', 'Date', 'False'),
+        (6, 'Location', '10, 110', 'False'),
+        (6, 'Width', '200', 'False'),
+        (7, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaCheckBox', 'True'),
+        (7, 'ElementData', 'active', 'True'),
+        (7, 'DataProperty', 'Checked', 'True'),
+        (7, 'Text', 'Active', 'False'),
+        (7, 'Location', '230, 130', 'False'),
+        (8, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaComboBoxWithLabel', 'True'),
+        (8, 'ElementData', 'coalesce($srctab.name||'''','''')', 'True'),
+        (8, 'DataProperty', 'SelectedValue', 'True'),
+        (8, 'DisplayData', 'All', 'True'),
+        (8, 'RefTabDale', 'dale', 'True'),
+        (8, 'Caption', 'Category', 'False'),
+        (8, 'Location', '10, 160', 'False'),
+        (8, 'Width', '400', 'False'),
+        (9, 'ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'),
+        (9, 'ElementData', 'demo_category', 'True'),
+        (9, 'MasterKeyFk', '2', 'True'),
+        (9, 'Text', 'Category', 'False'),
+        (9, 'Size', '440, 160', 'False'),
+        (10, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaTextBoxWithLabel', 'True'),
+        (10, 'ElementData', 'name', 'True'),
+        (10, 'DataProperty', 'Text', 'True'),
+        (10, 'Caption', 'Name', 'False'),
+        (10, 'Location', '10, 10', 'False'),
+        (10, 'Width', '400', 'False'),
+        (11, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridTextColumn', 'True'),
+        (11, 'DataDefault', 'c11', 'True'),
+        (11, 'Caption', 'Name', 'False'),
+        (11, 'VisibleIndex', '100', 'False'),
+        (12, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridNumberColumn', 'True'),
+        (12, 'DataDefault', 'c12', 'True'),
+        (12, 'Caption', 'Quantity', 'False'),
+        (12, 'VisibleIndex', '200', 'False'),
+        (13, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridDateColumn', 'True'),
+        (13, 'DataDefault', 'c13', 'True'),
+        (13, 'Caption', 'Date', 'False'),
+        (13, 'VisibleIndex', '300', 'False'),
+        (14, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridCheckColumn', 'True'),
+        (14, 'DataDefault', 'c14', 'True'),
+        (14, 'Caption', 'Active', 'False'),
+        (14, 'VisibleIndex', '400', 'False'),
+        (15, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridTextColumn', 'True'),
+        (15, 'DataDefault', 'c15', 'True'),
+        (15, 'Caption', 'Category', 'False'),
+        (15, 'VisibleIndex', '500', 'False')
+      ) x (elementfk, propertyname, propertyvalue, ismetaproperty)),
+ins AS (
+    INSERT INTO meta_property (propertyid, propertyname, propertyvalue, ismetaproperty)
+    SELECT id, propertyname, propertyvalue, ismetaproperty FROM v)
+INSERT INTO mele_element_property (elementfk, propertyfk) SELECT elementfk, id FROM v;
+
+-- (child, parent): window contents, grid columns, the windows a grid or combo shows, the field of a column
+INSERT INTO mele_elements (elementfk, parentelementfk) VALUES
+    (2, 1), (3, 2), (4, 3), (5, 3), (6, 3), (7, 3), (8, 3), (9, 8), (10, 9),
+    (11, 2), (12, 2), (13, 2), (14, 2), (15, 2),
+    (4, 11), (5, 12), (6, 13), (7, 14), (8, 15);
+
+INSERT INTO meta_key (keyid, keyvalue) VALUES (1, 'FK1'), (2, 'FK2');
+SELECT setval('meta_key_keyid_seq', 2);
+INSERT INTO meta_egk_info (egkinfoid, egkname) VALUES (1, 'Link_1_2');
+SELECT setval('meta_egk_info_egkinfoid_seq', 1);
+INSERT INTO mele_elem_group_keys (elementfk, sourcekeyfk, destkeyfk, egkinfofk, egktypefk)
+SELECT 8, 1, 2, 1, egktypeid FROM meta_egk_type WHERE egktypename = 'STANDARD';
+
+INSERT INTO meta_menu (menuid, menutext) VALUES (1, 'Demo');
+SELECT setval('meta_menu_menuid_seq', 1);
+INSERT INTO mele_element_menu (menufk, elementfk) VALUES (1, 1);
+
+SELECT compile_metadata();

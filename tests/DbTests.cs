@@ -1,0 +1,117 @@
+using System;
+using System.Data;
+using nsAppObjects;
+using nsDB;
+using nsEnums;
+using Npgsql;
+using Xunit;
+
+namespace MetaApp.Tests
+{
+   /// <summary>
+   /// The database of db/load.sh: 127.0.0.1:5432, database metaapp, demo application schema demo.
+   /// </summary>
+   public static class TestDatabase
+   {
+      public const string Server = "127.0.0.1";
+      public const int Port = 5432;
+      public const string Name = "metaapp";
+
+      public static void ConnectAsDemo()
+      {
+         if (DB.IsConnected && DB.Login == "demo") return;
+         DB.MessageBoxAllowed = false;
+         DB.CreateConnection(Server, Port, Name, "demo", "demo");
+      }
+   }
+
+   [Collection("database")]
+   public class DbTests
+   {
+      [Fact]
+      public void WrongPasswordIsRefusedWithTheProgramsMessage()
+      {
+         DB.MessageBoxAllowed = false;
+         if (DB.IsConnected) DB.CloseConnection();
+         Exception ex = Assert.Throws<Exception>(() => DB.CreateConnection(TestDatabase.Server, TestDatabase.Port, TestDatabase.Name, "demo", "wrong"));
+         Assert.Contains("heslo", ex.Message);
+      }
+
+      [Fact]
+      public void ParameterisedSelectAndUpdateThroughTheProgramsDataAdapter()
+      {
+         TestDatabase.ConnectAsDemo();
+         DB.ExecuteSql("create temporary table db_test (id integer primary key, name varchar(50))");
+         try
+         {
+            DB.ExecuteSql("insert into db_test values (@id, @name)", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", 1), new NpgsqlParameter("name", "one")));
+            NpgsqlParameter id = new NpgsqlParameter("id", 1);
+            DataTable table = DB.GetDataTableFromSql("select id, name from db_test where id = @id", id);
+            Assert.Equal("one", table.Rows[0]["name"]);
+
+            table.Rows[0]["name"] = "changed";
+            Assert.Equal(1, DB.Update("select id, name from db_test where id = @id", table, id));
+            Assert.Equal("changed", DB.GetFirstValueFromSql("select name from db_test where id = @id", new NpgsqlParameter("id", 1)));
+         }
+         finally
+         {
+            DB.ExecuteSql("drop table db_test");
+         }
+      }
+
+      [Fact]
+      public void SequencesAndSchemasAreFound()
+      {
+         TestDatabase.ConnectAsDemo();
+         Assert.True(DB.ExistsSequencer("app_log_sessionid_seq"));
+         Assert.False(DB.ExistsSequencer("no_such_seq"));
+         int next = DB.GetSeqNextValue("app_log_sessionid_seq");
+         Assert.Equal(next + 1, DB.GetSeqNextValue("app_log_sessionid_seq"));
+         Assert.True(DB.SchemaExists("demo"));
+         Assert.False(DB.SchemaExists("no_such_schema"));
+      }
+
+      [Fact]
+      public void BulkInsertCopiesTheAddedRows()
+      {
+         TestDatabase.ConnectAsDemo();
+         DB.ExecuteSql("create temporary table db_copy (id integer, name text, created timestamp, ok boolean)");
+         try
+         {
+            DataTable table = new DataTable("db_copy");
+            table.Columns.Add("id", typeof(int));
+            table.Columns.Add("name", typeof(string));
+            table.Columns.Add("created", typeof(DateTime));
+            table.Columns.Add("ok", typeof(bool));
+            for (int i = 0; i < 3; i++)
+               table.Rows.Add(i, i == 1 ? "tab\there" : "row " + i, new DateTime(2026, 1, 2, 3, 4, 5), i % 2 == 0);
+            table.Rows.Add(3, null, null, null);
+
+            Assert.Equal(4, DB.InsertTable(table, 2));
+            Assert.Equal("tab\there", DB.GetFirstValueFromSql("select name from db_copy where id = 1"));
+            Assert.Equal(4L, DB.GetFirstValueFromSql("select count(*) from db_copy"));
+            Assert.Equal(DBNull.Value, DB.GetFirstValueFromSql("select name from db_copy where id = 3"));
+         }
+         finally
+         {
+            DB.ExecuteSql("drop table db_copy");
+         }
+      }
+   }
+
+   [Collection("database")]
+   public class AppLogTests
+   {
+      [Fact]
+      public void OperationIsTimedFromStartToEndAndAnUnknownOneIsRefused()
+      {
+         TestDatabase.ConnectAsDemo();
+         AppData.LoadAppSettings();
+         AppLog log = new AppLog();
+         int id = log.StartOperation(1, "Okno", 2, "Element", AppLogOperationType.ViewOpen, AppLogOperationInfo.GetData);
+         log.EndOperation(id);
+         Assert.NotNull(log.Find(id).OperationDuration);
+         Assert.Throws<Exception>(() => log.EndOperation(-1));
+      }
+   }
+}
