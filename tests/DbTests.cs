@@ -20,6 +20,7 @@ namespace MetaApp.Tests
       public static void ConnectAsDemo()
       {
          if (DB.IsConnected && DB.Login == "demo") return;
+         if (DB.IsConnected) DB.CloseConnection();
          DB.MessageBoxAllowed = false;
          DB.CreateConnection(Server, Port, Name, "demo", "demo");
       }

@@ -134,7 +134,7 @@ namespace nsEnums
       Simple,
       PL,
       Param,
-      STANDARD,
+      STANDARD = Standard,
       Today,
       CheckBox,
       Link
