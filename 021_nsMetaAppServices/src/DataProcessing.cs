@@ -444,10 +444,10 @@ namespace nsMetaAppServices
                 columnsExpression = columnsExpression.ReplaceMetaVariables();
 
                 // The parameter @recordid must be supplied by the caller; GetData passes it.
-                string result = SqlHelper.RemoveTabs(@"
+                string result = DBSQL.RemoveTabs(@"
 				SELECT " + columnsExpression +
                                            (virtualData ? string.Empty : @"
-				  FROM " + Database.AddDbLoginSchemaPrefix(elementWindow.Table) + @"
+				  FROM " + DB.AddDbLoginSchemaPrefix(elementWindow.Table) + @"
 				 WHERE " + elementWindow.TabPkColumn + @" = @recordid
 				   AND " + elementWindow.DataValidToColumn + @" IS NULL 
 				"));
@@ -480,9 +480,9 @@ namespace nsMetaAppServices
         {
             try
             {
-                return (Convert.ToInt32(Database.GetFirstValueFromSql(@"
+                return (Convert.ToInt32(DB.GetFirstValueFromSql(@"
 					SELECT COUNT(*)
-					  FROM " + Database.AddDbLoginSchemaPrefix(table) + @"
+					  FROM " + DB.AddDbLoginSchemaPrefix(table) + @"
 					 WHERE " + pkColumnName + @" = @recordid",
                     new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId)))
                     == 1);
@@ -506,9 +506,9 @@ namespace nsMetaAppServices
             try
             {
                 // The refRecordId is empty here, so any link from this record counts.
-                return Convert.ToInt32(Database.GetFirstValueFromSql(@"
+                return Convert.ToInt32(DB.GetFirstValueFromSql(@"
 					SELECT COUNT(*)
-					  FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
+					  FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
 					 WHERE " + DataFilter(element, recordId, string.Empty, onlyValid, parentForeignKeys)));
             }
             catch (Exception ex)
@@ -526,9 +526,9 @@ namespace nsMetaAppServices
         {
             try
             {
-                return Convert.ToInt32(Database.GetFirstValueFromSql(@"
+                return Convert.ToInt32(DB.GetFirstValueFromSql(@"
 					SELECT COUNT(*)
-					  FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
+					  FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
 					 WHERE " + DataFilter(element, recordId, "@refrecordid", onlyValid, parentForeignKeys),
                     new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId)));
             }
@@ -542,7 +542,7 @@ namespace nsMetaAppServices
         {
             try
             {
-                return Database.GetDataTableFromSql(DaleDataSelect(element, recordId, onlyValid, parentForeignKeys));
+                return DB.GetDataTableFromSql(DaleDataSelect(element, recordId, onlyValid, parentForeignKeys));
             }
             catch (Exception ex)
             {
@@ -557,9 +557,9 @@ namespace nsMetaAppServices
         {
             try
             {
-                return element.GeneratedSqlForValue = SqlHelper.RemoveTabs(@"
+                return element.GeneratedSqlForValue = DBSQL.RemoveTabs(@"
 					SELECT *
-					  FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
+					  FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
 					 WHERE " + DataFilter(element, recordId, string.Empty, onlyValid, parentForeignKeys));
             }
             catch (Exception ex)
@@ -573,10 +573,10 @@ namespace nsMetaAppServices
             try
             {
                 // ConvertValue.ToString joins the pairs as "col = value, ...". The values must
-                // already be SQL literals (see Database.ConvertToSqlValues in
+                // already be SQL literals (see DB.ConvertToSqlValues in
                 // SqlToSetUniqueRefTabRecordId).
-                return element.GeneratedSqlForUpdate = SqlHelper.RemoveTabs(@"
-					UPDATE " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
+                return element.GeneratedSqlForUpdate = DBSQL.RemoveTabs(@"
+					UPDATE " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
 					   SET " + ConvertValue.ToString(newValues, " = ", ", ") + @"
 					 WHERE " + DataFilter(element, recordId, string.Empty, onlyValid, parentForeignKeys));
             }
@@ -592,11 +592,11 @@ namespace nsMetaAppServices
             {
                 // The INSERT ... SELECT ... WHERE NOT EXISTS adds the link only when no matching
                 // row exists yet, so running it again inserts nothing.
-                return element.GeneratedSqlForInsert = SqlHelper.RemoveTabs(@"
-					INSERT INTO " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @" (" + ConvertValue.ToString<string, object>(newValues.Keys, ", ") + @")
+                return element.GeneratedSqlForInsert = DBSQL.RemoveTabs(@"
+					INSERT INTO " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @" (" + ConvertValue.ToString<string, object>(newValues.Keys, ", ") + @")
 					SELECT " + ConvertValue.ToString<string, object>(newValues.Values, ", ") + @"
 					 WHERE NOT EXISTS (SELECT 1
-					                     FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
+					                     FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @"
 					                    WHERE " + DataFilter(element, recordId, string.Empty, onlyValid, parentForeignKeys)) + ")";
             }
             catch (Exception ex)
@@ -961,11 +961,11 @@ namespace nsMetaAppServices
             {
                 // The referenced table's primary key is given as the destination value, so the
                 // subquery correlates with the current outer row.
-                return "(SELECT " + SqlHelper.Max("subdale." + refElementPL.GroupKeys.UniqueParam.DestKey) + "   FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + " subdale   WHERE " + DataFilter(element, "subdale", recordId, Database.AddDbLoginSchemaPrefix(element.RefElement.Table) + "." + element.RefElement.TabPkColumn, onlyValid, parentForeignKeys) + ")";
+                return "(SELECT " + DBSQL.Max("subdale." + refElementPL.GroupKeys.UniqueParam.DestKey) + "   FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + " subdale   WHERE " + DataFilter(element, "subdale", recordId, DB.AddDbLoginSchemaPrefix(element.RefElement.Table) + "." + element.RefElement.TabPkColumn, onlyValid, parentForeignKeys) + ")";
             }
             else
             {
-                return SqlHelper.Max(element.RefTabDale + "." + refElementPL.GroupKeys.UniqueParam.DestKey);
+                return DBSQL.Max(element.RefTabDale + "." + refElementPL.GroupKeys.UniqueParam.DestKey);
             }
         }
 
@@ -1631,15 +1631,15 @@ namespace nsMetaAppServices
                 result = "SELECT "
                             + (
                                 (element.DisplayAllData || useLeftJoin) ? string.Empty :
-                                    SqlHelper.Min(element.RefTabDale + "." + element.RefTabDalePkColumn) + " " + SqlColumns.AddColumnNamePrefix(element.RefTabDale, element.RefTabDalePkColumn)
+                                    DBSQL.Min(element.RefTabDale + "." + element.RefTabDalePkColumn) + " " + SqlColumns.AddColumnNamePrefix(element.RefTabDale, element.RefTabDalePkColumn)
                               )
                             + ((element.DisplayAllData || useLeftJoin) ? string.Empty : ", ")
                             + element.RefElement.Table + "." + element.RefElement.TabPkColumn + " " + SqlColumns.AddColumnNamePrefix(element.RefElement.Table, element.RefElement.TabPkColumn)
                             + (Common.IsNullOrEmpty(sqlColumns.Columns) ? string.Empty : ", ") + sqlColumns.Columns
-                            + "  FROM " + Database.AddDbLoginSchemaPrefix(element.RefElement.Table)
+                            + "  FROM " + DB.AddDbLoginSchemaPrefix(element.RefElement.Table)
                             + (
                                 (element.DisplayAllData && element.DisplayData != DisplayDataMode.DALEKNP) ? string.Empty :
-                                    (useLeftJoin ? "  LEFT JOIN " : "     , ") + Database.AddDbLoginSchemaPrefix(element.RefTabDale)
+                                    (useLeftJoin ? "  LEFT JOIN " : "     , ") + DB.AddDbLoginSchemaPrefix(element.RefTabDale)
                               )
                             + (useLeftJoin ? "    ON " : " WHERE ")
                             + ((element.DisplayAllData && element.DisplayData != DisplayDataMode.DALEKNP) ? string.Empty :
@@ -1793,10 +1793,10 @@ namespace nsMetaAppServices
 
                             // MAX makes the correlated subquery return a single value. The table
                             // prefix is then renamed to the alias "subdata" used in that subquery.
-                            tabColumn = SqlHelper.Max(tabColumn);
+                            tabColumn = DBSQL.Max(tabColumn);
                             tabColumn = tabColumn.Replace(item.RefElement.RefElement.Table + ".", "subdata.");
 
-                            columns.Add("(SELECT " + tabColumn + "   FROM " + Database.AddDbLoginSchemaPrefix(item.RefElement.RefElement.Table) + " subdata       , " + Database.AddDbLoginSchemaPrefix(item.RefElement.RefTabDale) + " subdale   WHERE " + DataFilter(item.RefElement, item, "subdale", "@recordid", element.RefElement.Table + "." + element.RefElement.TabPkColumn, "subdata." + item.RefElement.RefElement.TabPkColumn, true, parentForeignKeys, out dummyPLRecordIdAdded) + "    AND subdata." + item.RefElement.RefElement.DataValidToColumn + " IS NULL)", item.Alias, lsonDataFilter);
+                            columns.Add("(SELECT " + tabColumn + "   FROM " + DB.AddDbLoginSchemaPrefix(item.RefElement.RefElement.Table) + " subdata       , " + DB.AddDbLoginSchemaPrefix(item.RefElement.RefTabDale) + " subdale   WHERE " + DataFilter(item.RefElement, item, "subdale", "@recordid", element.RefElement.Table + "." + element.RefElement.TabPkColumn, "subdata." + item.RefElement.RefElement.TabPkColumn, true, parentForeignKeys, out dummyPLRecordIdAdded) + "    AND subdata." + item.RefElement.RefElement.DataValidToColumn + " IS NULL)", item.Alias, lsonDataFilter);
 
                             //zmeny v referencovanej tabuľke sa kontrolujú podľa časovej pečiatky zmeny
                             columns.SourceTables.Add(new DataSourceTable(item.RefElement.RefElement.Table, item.RefElement.RefElement.DataChangedColumn));
@@ -1870,7 +1870,7 @@ namespace nsMetaAppServices
 
                             if (!element.DisplayAllData || element.DisplayData == DisplayDataMode.DALEKNP)
                             {
-                                tabColumn = "(SELECT " + tabColumn.Replace(item.RefElement.ParentElement.Table + ".", "subdata.") + "   FROM " + Database.AddDbLoginSchemaPrefix(item.RefElement.ParentElement.Table) + " subdata   WHERE " + DataLinkagePL(element, item.RefElement.ParentElement, "@recordid", "subdata", true, parentForeignKeys) + ")";
+                                tabColumn = "(SELECT " + tabColumn.Replace(item.RefElement.ParentElement.Table + ".", "subdata.") + "   FROM " + DB.AddDbLoginSchemaPrefix(item.RefElement.ParentElement.Table) + " subdata   WHERE " + DataLinkagePL(element, item.RefElement.ParentElement, "@recordid", "subdata", true, parentForeignKeys) + ")";
                             }
                             else
                             {
@@ -1934,7 +1934,7 @@ namespace nsMetaAppServices
                         {
                             if (element.DisplayData == DisplayDataMode.DALEKNP)
                             {
-                                tabColumn = "(SELECT " + SqlHelper.Max("subdale." + element.RefElementsPL[item1].GroupKeys.UniqueParam.DestKey) + "   FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + " subdale   WHERE " + DataFilter(element, "subdale", "@recordid", element.RefElement.Table + "." + element.RefElement.TabPkColumn, true, parentForeignKeys) + ")";
+                                tabColumn = "(SELECT " + DBSQL.Max("subdale." + element.RefElementsPL[item1].GroupKeys.UniqueParam.DestKey) + "   FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + " subdale   WHERE " + DataFilter(element, "subdale", "@recordid", element.RefElement.Table + "." + element.RefElement.TabPkColumn, true, parentForeignKeys) + ")";
                             }
                             else
                             {
@@ -1943,7 +1943,7 @@ namespace nsMetaAppServices
                                     throw new Exception("Element zobrazujúci všetky dáta, ktorý nie je RAID, nemôže narábať s parametrickým kľúčom");
                                 }
 
-                                tabColumn = SqlHelper.Max(element.RefTabDale + "." + element.RefElementsPL[item1].GroupKeys.UniqueParam.DestKey);
+                                tabColumn = DBSQL.Max(element.RefTabDale + "." + element.RefElementsPL[item1].GroupKeys.UniqueParam.DestKey);
                             }
 
                             columns.Add(tabColumn, SqlColumns.AddColumnNamePrefix(element.RefTabDale, element.RefElementsPL[item1].GroupKeys.UniqueParam.DestKey), string.Empty);
@@ -1962,7 +1962,7 @@ namespace nsMetaAppServices
                         {
                             columns.Add(element.DisplayAllData && element.DisplayData != DisplayDataMode.DALEKNP ? "'" + false.ToString() + "' "
                                         : "CASE WHEN EXISTS (SELECT true"
-                                          + "   FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + " subdale"
+                                          + "   FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + " subdale"
                                           + "   WHERE " + DataLinkage(element, "subdale", item1, "@recordid", element.RefElement.Table + "." + element.RefElement.TabPkColumn, true, parentForeignKeys) + ") THEN '" + true.ToString() + "' ELSE '" + false.ToString() + "' END", alias, "");
                         }
 
@@ -2009,17 +2009,17 @@ namespace nsMetaAppServices
         {
             int? newId = null;
 
-            MdiHost.ShowProgressBar(delegate
+            MDI.ShowProgressBar(delegate
             {
                 try
                 {
                     DateTime dataRecordValidFrom;
 
-                    DataTable table = Database.GetEmptyData(element.Table);
+                    DataTable table = DB.GetEmptyData(element.Table);
 
                     DataRow row = table.NewRow();
 
-                    newId = Database.GetSeqNextValue(element.TabPkColumn, element.Table);
+                    newId = DB.GetSeqNextValue(element.TabPkColumn, element.Table);
 
                     // The copy handler fills the row first, and the new primary key is then
                     // written over whatever it copied.
@@ -2042,7 +2042,7 @@ namespace nsMetaAppServices
                                 dataRecordValidFrom = CommonConstants.NewRecordValidFrom;
                                 break;
                             case RecordCreation.DEFAULTS_IN_TASKSTAMP:
-                                dataRecordValidFrom = Database.SystemDateTime;
+                                dataRecordValidFrom = DB.SystemDateTime;
                                 break;
                             case RecordCreation.TASKFLOW_DEFAULTS:
                                 throw new Exception("Ukladanie predvolených hodnôt parametrického záznamu pri jeho vytvorení zatiaľ nie je implementované");
@@ -2052,13 +2052,13 @@ namespace nsMetaAppServices
                     }
                     else
                     {
-                        dataRecordValidFrom = (copyPLRecord != null) ? Database.SystemDateTime : CommonConstants.NewRecordValidFrom;
+                        dataRecordValidFrom = (copyPLRecord != null) ? DB.SystemDateTime : CommonConstants.NewRecordValidFrom;
                     }
 
                     DataProcessing.SetNewDataRecordDateAndUser(row, element, dataRecordValidFrom);
 
                     table.Rows.Add(row);
-                    Database.InsertTable(table, 100, false);
+                    DB.InsertTable(table, 100, false);
 
                     // The reference data copy runs after the insert, so it can link to the new
                     // record id.
@@ -2093,9 +2093,9 @@ namespace nsMetaAppServices
         {
             try
             {
-                String filter = "SELECT * FROM " + Database.AddDbLoginSchemaPrefix(element.RefElement.Table) + " WHERE " + element.RefElement.TabPkColumn + " = @refrecordid   AND " + element.RefElement.DataValidToColumn + " IS NULL";
+                String filter = "SELECT * FROM " + DB.AddDbLoginSchemaPrefix(element.RefElement.Table) + " WHERE " + element.RefElement.TabPkColumn + " = @refrecordid   AND " + element.RefElement.DataValidToColumn + " IS NULL";
 
-                System.Data.DataTable records = Database.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
+                System.Data.DataTable records = DB.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
 
                 if (records.Rows.Count != 1)
                 {
@@ -2103,7 +2103,7 @@ namespace nsMetaAppServices
                     {
                         if (RecordExists(refRecordId, element.RefElement.Table, element.RefElement.TabPkColumn))
                         {
-                            MdiHost.ShowMessageBox("Zvolený záznam bol už vymazaný, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MDI.ShowMessageBox("Zvolený záznam bol už vymazaný, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return -1;
                         }
                         else
@@ -2114,16 +2114,16 @@ namespace nsMetaAppServices
                     throw new Exception("Nájdených priveľa záznamov");
                 }
 
-                Int32 newId = Database.GetSeqNextValue(element.RefElement.TabPkColumn, element.RefElement.Table);
+                Int32 newId = DB.GetSeqNextValue(element.RefElement.TabPkColumn, element.RefElement.Table);
 
                 // The copy is added to the same DataTable that was loaded with the filter, so
-                // Database.Update with that filter inserts it as a new row.
-                DataRow newRow = Database.CopyRowToTable(records.Rows[0], records);
+                // DB.Update with that filter inserts it as a new row.
+                DataRow newRow = DB.CopyRowToTable(records.Rows[0], records);
 
                 newRow[element.RefElement.TabPkColumn] = newId;
-                DataProcessing.SetNewDataRecordDateAndUser(newRow, element.RefElement, Database.SystemDateTime);
+                DataProcessing.SetNewDataRecordDateAndUser(newRow, element.RefElement, DB.SystemDateTime);
 
-                Database.Update(filter, records, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
+                DB.Update(filter, records, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
 
                 return newId;
             }
@@ -2140,9 +2140,9 @@ namespace nsMetaAppServices
         {
             try
             {
-                String filter = "SELECT * FROM " + Database.AddDbLoginSchemaPrefix(plElement.Table) + " WHERE " + plElement.TabPkColumn + " = @refrecordid   AND " + plElement.DataValidToColumn + " IS NULL";
+                String filter = "SELECT * FROM " + DB.AddDbLoginSchemaPrefix(plElement.Table) + " WHERE " + plElement.TabPkColumn + " = @refrecordid   AND " + plElement.DataValidToColumn + " IS NULL";
 
-                System.Data.DataTable records = Database.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refPlRecordIdFrom));
+                System.Data.DataTable records = DB.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refPlRecordIdFrom));
 
                 if (records.Rows.Count != 1)
                 {
@@ -2150,7 +2150,7 @@ namespace nsMetaAppServices
                     {
                         if (RecordExists(refPlRecordIdFrom, plElement.Table, plElement.TabPkColumn))
                         {
-                            MdiHost.ShowMessageBox("Zvolený záznam bol už vymazaný, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MDI.ShowMessageBox("Zvolený záznam bol už vymazaný, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return;
                         }
                         else
@@ -2161,7 +2161,7 @@ namespace nsMetaAppServices
                     throw new Exception("Nájdených priveľa záznamov");
                 }
 
-                Database.CopyRowToRow(records.Rows[0], refPlRecordTo);
+                DB.CopyRowToRow(records.Rows[0], refPlRecordTo);
             }
             catch (Exception ex)
             {
@@ -2177,9 +2177,9 @@ namespace nsMetaAppServices
         {
             try
             {
-                String filter = "SELECT * FROM " + Database.AddDbLoginSchemaPrefix(element.Table) + " WHERE " + element.TabPkColumn + " = @recordid   AND " + element.DataValidToColumn + " IS NULL";
+                String filter = "SELECT * FROM " + DB.AddDbLoginSchemaPrefix(element.Table) + " WHERE " + element.TabPkColumn + " = @recordid   AND " + element.DataValidToColumn + " IS NULL";
 
-                DataTable records = Database.GetDataTableFromSql(filter, new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
+                DataTable records = DB.GetDataTableFromSql(filter, new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
 
 
                 // Zero current rows while the primary key exists means someone else already closed
@@ -2190,7 +2190,7 @@ namespace nsMetaAppServices
                     {
                         if (RecordExists(recordId, element.Table, element.TabPkColumn))
                         {
-                            MdiHost.ShowMessageBox("Zvolený záznam bol už vymazaný, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MDI.ShowMessageBox("Zvolený záznam bol už vymazaný, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return;
                         }
                         else
@@ -2201,11 +2201,11 @@ namespace nsMetaAppServices
                     throw new Exception("Nájdených priveľa záznamov");
                 }
 
-                records.Rows[0][element.DataValidToColumn] = Database.SystemDateTime;
+                records.Rows[0][element.DataValidToColumn] = DB.SystemDateTime;
                 records.Rows[0][element.DataChangedColumn] = records.Rows[0][element.DataValidToColumn];
                 records.Rows[0][element.DataChangedByFkColumn] = Access.CurrentUserId;
 
-                Database.Update(filter, records, new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
+                DB.Update(filter, records, new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
             }
             catch (Exception ex)
             {
@@ -2251,7 +2251,7 @@ namespace nsMetaAppServices
 
                 Action<MetaGroupKeys> LocalAddNewDaleRecord = delegate (MetaGroupKeys groupKeys)
                 {
-                    MdiHost.ShowProgressBar(delegate
+                    MDI.ShowProgressBar(delegate
                     {
                         try
                         {
@@ -2269,9 +2269,9 @@ namespace nsMetaAppServices
                     });
                 };
 
-                MdiHost.OnModalFormClosedHandler OnSelectGroupKeysClosed = delegate (DialogResult dialogResult, object returnValue)
+                MDI.OnModalFormClosedHandler OnSelectGroupKeysClosed = delegate (DialogResult dialogResult, object returnValue)
                 {
-                    MdiHost.ShowProgressBar(delegate
+                    MDI.ShowProgressBar(delegate
                     {
                         try
                         {
@@ -2313,12 +2313,12 @@ namespace nsMetaAppServices
                         }
                         else
                         {
-                            MdiHost.ShowForm("MetaApp.dll", "nsMetaApp.FormSelectGroupKeys", element.Signature, new object[] { element }, parentForm, OnSelectGroupKeysClosed);
+                            MDI.ShowForm("MetaApp.dll", "nsMetaApp.FormSelectGroupKeys", element.Signature, new object[] { element }, parentForm, OnSelectGroupKeysClosed);
                         }
                     }
                     else
                     {
-                        MdiHost.ShowForm("MetaApp.dll", "nsMetaApp.FormSelectGroupKeys", element.Signature, new object[] { element }, parentForm, OnSelectGroupKeysClosed);
+                        MDI.ShowForm("MetaApp.dll", "nsMetaApp.FormSelectGroupKeys", element.Signature, new object[] { element }, parentForm, OnSelectGroupKeysClosed);
                     }
                 }
                 else
@@ -2353,7 +2353,7 @@ namespace nsMetaAppServices
         /// </summary>
         public static void AddNewDaleRecord(MetaElement element, int recordId, int[] refRecordsId, ParentForeignKeys parentForeignKeys, OpenPLRecordMode openPLElements, MetaGroupKeys selectedGroupKeys, CopyPLRecordHandler copyPLRecord, CopyPLRecordHandler copyPLRecordRefData, bool showPLColumnsInGrid, bool isNewRefRecordId = false)
         {
-            MdiHost.ShowProgressBar(delegate
+            MDI.ShowProgressBar(delegate
             {
                 try
                 {
@@ -2373,7 +2373,7 @@ namespace nsMetaAppServices
                     }
 
 
-                    DataTable records = Database.GetEmptyData(element.RefTabDale);
+                    DataTable records = DB.GetEmptyData(element.RefTabDale);
 
                     foreach (int refRecordId in refRecordsId)
                     {
@@ -2382,7 +2382,7 @@ namespace nsMetaAppServices
                             DataRow newRow = records.NewRow();
                             SetDaleRecordParentDataAndRefData(newRow, element, subset, recordId, refRecordId, parentForeignKeys, copyPLRecord, copyPLRecordRefData);
 
-                            newRow[element.DataValidFromColumn] = Database.SystemDateTime;
+                            newRow[element.DataValidFromColumn] = DB.SystemDateTime;
                             newRow[element.DataCreatedByFkColumn] = Access.CurrentUserId;
 
                             records.Rows.Add(newRow);
@@ -2409,7 +2409,7 @@ namespace nsMetaAppServices
                     // The "id" column is removed so that the INSERT leaves the link table's
                     // primary key to the database.
                     records.Columns.Remove("id");
-                    Database.InsertTable(records, 100, false);
+                    DB.InsertTable(records, 100, false);
 
                     //existencia PL okien
                     Boolean showPLElement = false;
@@ -2459,7 +2459,7 @@ namespace nsMetaAppServices
 
                                     ParentForeignKeys newParentForeignKeys = GenerateParentForeignKeys(element, recordId, refRecordId, parameterRecordId, parentForeignKeys, subset, ParentForeignKeysGroupKeyType.PL);
 
-                                    MdiHost.ShowForm(element.RefElementsPL[subset].Type.DllName, element.RefElementsPL[subset].Type.ClassName, element.RefElementsPL[subset].Signature, new object[] { element.RefElementsPL[subset] }, parameterRecordId, new ParentData(newParentForeignKeys, element, showPLColumnsInGrid, isNewRefRecordId));
+                                    MDI.ShowForm(element.RefElementsPL[subset].Type.DllName, element.RefElementsPL[subset].Type.ClassName, element.RefElementsPL[subset].Signature, new object[] { element.RefElementsPL[subset] }, parameterRecordId, new ParentData(newParentForeignKeys, element, showPLColumnsInGrid, isNewRefRecordId));
                                 }
                             }
                         }
@@ -2495,9 +2495,9 @@ namespace nsMetaAppServices
                     return;
                 }
 
-                String filter = @"SELECT * FROM " + Database.AddDbLoginSchemaPrefix(element.RefTabDale) + @" WHERE " + DataFilter(element, recordId, "@refrecordid", true, parentForeignKeys);
+                String filter = @"SELECT * FROM " + DB.AddDbLoginSchemaPrefix(element.RefTabDale) + @" WHERE " + DataFilter(element, recordId, "@refrecordid", true, parentForeignKeys);
 
-                System.Data.DataTable records = Database.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
+                System.Data.DataTable records = DB.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
 
                 if (records.Rows.Count == 0)
                 {
@@ -2505,7 +2505,7 @@ namespace nsMetaAppServices
                     // already closed them.
                     if (DaleRecordCount(recordId, refRecordId, element, parentForeignKeys) > 0)
                     {
-                        MdiHost.ShowMessageBox("Zvolený záznam (alebo niektoré jeho časti - skupiny) bol už vymazaný alebo zmenený, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MDI.ShowMessageBox("Zvolený záznam (alebo niektoré jeho časti - skupiny) bol už vymazaný alebo zmenený, pravdepodobne iným používateľom", "Neplatný záznam", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
                     else
@@ -2537,12 +2537,12 @@ namespace nsMetaAppServices
 
                     if (processDaleRecord)
                     {
-                        row[element.DataValidToColumn] = Database.SystemDateTime;
+                        row[element.DataValidToColumn] = DB.SystemDateTime;
                         row[element.DataChangedByFkColumn] = Access.CurrentUserId;
                     }
                 }
 
-                Database.Update(filter, records, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
+                DB.Update(filter, records, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId));
             }
             catch (Exception ex)
             {
@@ -2567,17 +2567,17 @@ namespace nsMetaAppServices
                     throw new Exception("Zadaný kľúč nie je parametrický kľúč");
                 }
 
-                string filter = "SELECT * FROM " + Database.AddDbLoginSchemaPrefix(plRefTabDale) + " WHERE " + uniqueParamKey.DestKey
+                string filter = "SELECT * FROM " + DB.AddDbLoginSchemaPrefix(plRefTabDale) + " WHERE " + uniqueParamKey.DestKey
                                 + " = @refrecordid   AND " + plRefTabDale + "." + plDataValidToColumn + " IS NULL";
 
-                DataTable dataTable = Database.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refPlRecordId));
+                DataTable dataTable = DB.GetDataTableFromSql(filter, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refPlRecordId));
 
                 foreach (DataRow row in dataTable.Rows)
                 {
                     row[uniqueParamKey.DestKey] = DBNull.Value;
                 }
 
-                Database.Update(filter, dataTable, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refPlRecordId));
+                DB.Update(filter, dataTable, new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refPlRecordId));
             }
             catch (Exception ex)
             {
@@ -2613,14 +2613,14 @@ namespace nsMetaAppServices
                     throw new Exception("Daný element neobsahuje dáta.");
                 }
 
-                System.Data.DataTable result = Database.GetDataTableFromSql(DaleRecordsFromPFKSelect(elementWindow, parentForeignKeys));
+                System.Data.DataTable result = DB.GetDataTableFromSql(DaleRecordsFromPFKSelect(elementWindow, parentForeignKeys));
 
                 if (createRecordIfNotFound && result.Rows.Count == 0)
                 {
                     DataRow row = result.NewRow();
                     result.Rows.Add(row);
 
-                    row[parentForeignKeys.PLParentElement.DataValidFromColumn] = Database.SystemDateTime;
+                    row[parentForeignKeys.PLParentElement.DataValidFromColumn] = DB.SystemDateTime;
                     row[parentForeignKeys.PLParentElement.DataCreatedByFkColumn] = Access.CurrentUserId;
 
                     SetDaleRecordsPFKIds(result, false, elementWindow, parentForeignKeys);
@@ -2649,7 +2649,7 @@ namespace nsMetaAppServices
                 }
 
                 // Only currently valid link rows are selected (onlyValid true).
-                return @"SELECT * FROM " + Database.AddDbLoginSchemaPrefix(parentForeignKeys.PLParentElement.RefTabDale) + @" WHERE " + DataProcessing.DaleFilterFromPFK(elementWindow, true, parentForeignKeys);
+                return @"SELECT * FROM " + DB.AddDbLoginSchemaPrefix(parentForeignKeys.PLParentElement.RefTabDale) + @" WHERE " + DataProcessing.DaleFilterFromPFK(elementWindow, true, parentForeignKeys);
             }
             catch (Exception ex)
             {
@@ -2730,11 +2730,11 @@ namespace nsMetaAppServices
                         switch (item.Type)
                         {
                             case SourceTableType.DATA_TABLE:
-                                element.RefData.TimeStamps.GeneratedSql += "SELECT '" + item.DataChangedColumnWithDataTablePrefix + "' AS tabncolname\n     , MAX(" + item.DataChangedColumn + ") AS maxtime\n  FROM " + Database.AddDbLoginSchemaPrefix(item.Name);
+                                element.RefData.TimeStamps.GeneratedSql += "SELECT '" + item.DataChangedColumnWithDataTablePrefix + "' AS tabncolname\n     , MAX(" + item.DataChangedColumn + ") AS maxtime\n  FROM " + DB.AddDbLoginSchemaPrefix(item.Name);
                                 break;
                             case SourceTableType.DALE_ENTITY:
-                                element.RefData.TimeStamps.GeneratedSql += "SELECT '" + item.DataValidFromColumnWithDaleTablePrefix + "' AS tabncolname\n     , MAX(" + item.DataValidFromColumn + ") AS maxtime\n  FROM " + Database.AddDbLoginSchemaPrefix(item.Name)
-                                    + "\n UNION ALL \nSELECT '" + item.DataValidToColumnWithDaleTablePrefix + "' AS tabncolname\n     , MAX(" + item.DataValidToColumn + ") AS maxtime\n  FROM " + Database.AddDbLoginSchemaPrefix(item.Name);
+                                element.RefData.TimeStamps.GeneratedSql += "SELECT '" + item.DataValidFromColumnWithDaleTablePrefix + "' AS tabncolname\n     , MAX(" + item.DataValidFromColumn + ") AS maxtime\n  FROM " + DB.AddDbLoginSchemaPrefix(item.Name)
+                                    + "\n UNION ALL \nSELECT '" + item.DataValidToColumnWithDaleTablePrefix + "' AS tabncolname\n     , MAX(" + item.DataValidToColumn + ") AS maxtime\n  FROM " + DB.AddDbLoginSchemaPrefix(item.Name);
                                 break;
                             default:
                                 throw new Exception("Neznámy typ zdrojovej tabuľky");
@@ -2742,7 +2742,7 @@ namespace nsMetaAppServices
                     }
                 }
 
-                timeStamps.FillFromTable(Database.GetDataTableFromSql(element.RefData.TimeStamps.GeneratedSql), "tabncolname", "maxtime");
+                timeStamps.FillFromTable(DB.GetDataTableFromSql(element.RefData.TimeStamps.GeneratedSql), "tabncolname", "maxtime");
                 return timeStamps;
             }
             catch (Exception ex)
@@ -2756,7 +2756,7 @@ namespace nsMetaAppServices
         /// </summary>
         public static void ResolveDataConflict(MetaElement element, MetaGroupKey groupKey, int recordId, int refRecordId, int refPlRecordId, ParentForeignKeys parentForeignKeys)
         {
-            MdiHost.ShowProgressBar(delegate
+            MDI.ShowProgressBar(delegate
             {
                 MetaElement conflictElement = null;
                 try
@@ -2775,19 +2775,19 @@ namespace nsMetaAppServices
 
                             if (!String.IsNullOrEmpty(filter))
                             {
-                                sql = @"SELECT * FROM " + Database.AddDbLoginSchemaPrefix(item.RefTabDale) + @" WHERE " + filter;
+                                sql = @"SELECT * FROM " + DB.AddDbLoginSchemaPrefix(item.RefTabDale) + @" WHERE " + filter;
 
-                                conflictRecords = Database.GetDataTableFromSql(sql);
+                                conflictRecords = DB.GetDataTableFromSql(sql);
 
                                 if (conflictRecords.Rows.Count > 0)
                                 {
                                     foreach (DataRow row in conflictRecords.Rows)
                                     {
-                                        row[item.DataValidToColumn] = Database.SystemDateTime;
+                                        row[item.DataValidToColumn] = DB.SystemDateTime;
                                         row[item.DataChangedByFkColumn] = Access.CurrentUserId;
                                     }
 
-                                    Database.Update(sql, conflictRecords);
+                                    DB.Update(sql, conflictRecords);
                                 }
                             }
                         }
@@ -2909,11 +2909,11 @@ namespace nsMetaAppServices
             try
             {
                 var newValues = SetDaleRecordParentDataAndRefData(element, element.GroupKeys.Unique, recordId, Convert.ToInt32(refRecordId), parentForeignKeys);
-                newValues[element.DataValidFromColumn] = Database.SystemDateTime;
+                newValues[element.DataValidFromColumn] = DB.SystemDateTime;
                 newValues[element.DataCreatedByFkColumn] = Access.CurrentUserId;
                 // Converts the values to SQL literals, because they are concatenated directly into
                 // both statements.
-                Database.ConvertToSqlValues(newValues);
+                DB.ConvertToSqlValues(newValues);
 
                 return DaleDataInsertSql(element, recordId, true, parentForeignKeys, newValues) + ";\n"
                   + DaleDataUpdateSql(element, recordId, true, parentForeignKeys, newValues) + ";\n";
@@ -2946,7 +2946,7 @@ namespace nsMetaAppServices
                 {
                     if ((refRecordId == DBNull.Value) || ((compareRecordId = GetDaleRecordRefDataRecordId(records.Rows[0], element, element.GroupKeys.Unique)) != Convert.ToInt32(refRecordId)))
                     {
-                        records.Rows[0][element.DataValidToColumn] = Database.SystemDateTime;
+                        records.Rows[0][element.DataValidToColumn] = DB.SystemDateTime;
                         records.Rows[0][element.DataChangedByFkColumn] = Access.CurrentUserId;
 
                         result = true;
@@ -2958,7 +2958,7 @@ namespace nsMetaAppServices
                     DataRow newRow = records.NewRow();
                     SetDaleRecordParentDataAndRefData(newRow, element, element.GroupKeys.Unique, recordId, Convert.ToInt32(refRecordId), parentForeignKeys);
 
-                    newRow[element.DataValidFromColumn] = Database.SystemDateTime;
+                    newRow[element.DataValidFromColumn] = DB.SystemDateTime;
                     newRow[element.DataCreatedByFkColumn] = Access.CurrentUserId;
 
                     records.Rows.Add(newRow);
@@ -2967,7 +2967,7 @@ namespace nsMetaAppServices
 
                 if (result)
                 {
-                    Database.Update(DaleDataSelect(element, recordId, true, parentForeignKeys), records);
+                    DB.Update(DaleDataSelect(element, recordId, true, parentForeignKeys), records);
                 }
 
                 return result;
@@ -2980,7 +2980,7 @@ namespace nsMetaAppServices
 
         public static System.Data.DataTable GetData(int recordId, MetaElement elementWindow, List<Control> allWindowControls, Boolean virtualData)
         {
-            return Database.GetDataTableFromSql(DataSelect(elementWindow, allWindowControls, virtualData), new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
+            return DB.GetDataTableFromSql(DataSelect(elementWindow, allWindowControls, virtualData), new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
         }
 
         public static System.Data.DataTable GetReferencedData(MetaElement element, SqlColumns sqlColumns)
@@ -2993,7 +2993,7 @@ namespace nsMetaAppServices
         /// </summary>
         public static System.Data.DataTable GetReferencedData(MetaElement element, SqlColumns sqlColumns, Int32 recordId, ParentForeignKeys parentForeignKeys, FilterContext filterContext, Boolean useLeftJoin)
         {
-            return Database.GetDataTableFromSql(ReferencedDataSelect(element, sqlColumns, parentForeignKeys, filterContext, useLeftJoin), new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
+            return DB.GetDataTableFromSql(ReferencedDataSelect(element, sqlColumns, parentForeignKeys, filterContext, useLeftJoin), new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId));
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using nsComponents;
 using nsEnums;
 using nsMetaComponents;
 using nsInterfaces;
+using nsCommon.MDI;
 
 namespace nsMetaAppServices
 {
@@ -159,7 +160,7 @@ namespace nsMetaAppServices
                         // type to be added to the switch.
                         objektPrototypu = DynamicObject.Create<TObject>(classType);
                         if (CreatorEnabled)
-                            MdiHost.ShowMessageBox(classType.ToString + " nie je zaradený do spracovania cez MetaAppOptimizer.\n\nTento typ GUI elementu je potrebné pridať do optimalizovaného spracovania.", "Neoptimalizovaný GUI element", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MDI.ShowMessageBox(classType.ToString + " nie je zaradený do spracovania cez MetaAppOptimizer.\n\nTento typ GUI elementu je potrebné pridať do optimalizovaného spracovania.", "Neoptimalizovaný GUI element", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         break;
                 }
                 // Catches both a failed dynamic creation and a type that does not fit TObject.

@@ -9,6 +9,7 @@ using nsAppObjects;
 using nsMetaComponents;
 using nsComponents;
 using nsInterfaces;
+using nsDB;
 
 namespace nsMetaAppServices
 {
@@ -32,9 +33,9 @@ namespace nsMetaAppServices
                 // The configured query is read by column position, not name: 0 recipient, 1
                 // subject, 2 text, optional 3 type. Each result row queues one message; an empty
                 // result queues nothing.
-                DataTable emailData = Database.GetDataTableFromSql
+                DataTable emailData = DB.GetDataTableFromSql
                     (email.SqlSelect.ReplaceMetaVariables(),
-                    Database.newNpgsqlParameterCollectionFromArray(
+                    DB.newNpgsqlParameterCollectionFromArray(
                         new NpgsqlParameter("@recordid".WithoutSqlParameterPrefix(), recordId),
                         new NpgsqlParameter("@refrecordid".WithoutSqlParameterPrefix(), refRecordId)
                         ));
@@ -43,14 +44,14 @@ namespace nsMetaAppServices
                 // The target table depends on the database model version: from 2.00 on,
                 // "app_notification"; older models use "app_email" with different column names.
                 if (nsAppObjects.AppData.AppSettings.IsDBModelVersionOrHigher("2.00"))
-                    emailTable = Database.GetEmptyData("app_notification");
+                    emailTable = DB.GetEmptyData("app_notification");
                 else
-                    emailTable = Database.GetEmptyData("app_email");
+                    emailTable = DB.GetEmptyData("app_email");
 
                 DataRow emailRow;
                 // Read once so every row queued by this call carries the same validfrom and
                 // lastchange.
-                DateTime now = Database.SystemDateTime;
+                DateTime now = DB.SystemDateTime;
                 foreach (DataRow emailDataRow in emailData.Rows)
                 {
                     emailRow = emailTable.NewRow();
@@ -62,7 +63,7 @@ namespace nsMetaAppServices
                         emailRow["refrecordid"] = refRecordId;
                         // A sequence value is fetched per row, so each queued row costs one extra
                         // database round trip.
-                        emailRow["notificationid"] = Database.GetSeqNextValue("notificationid", "app_notification");
+                        emailRow["notificationid"] = DB.GetSeqNextValue("notificationid", "app_notification");
                         emailRow["notificationrecipient"] = emailDataRow[0];
                         emailRow["notificationsubject"] = emailDataRow[1];
                         // DBNull text is stored as is; any other value must be a string, which is
@@ -77,7 +78,7 @@ namespace nsMetaAppServices
                     }
                     else
                     {
-                        emailRow["emailid"] = Database.GetSeqNextValue("emailid", "app_email");
+                        emailRow["emailid"] = DB.GetSeqNextValue("emailid", "app_email");
                         emailRow["emailto"] = emailDataRow[0];
                         emailRow["emailsubject"] = emailDataRow[1];
                         emailRow["emailtext"] = Convert.IsDBNull(emailDataRow[2]) ? emailDataRow[2] : ((string)emailDataRow[2]).ReplaceRftTextWithPlainText();
@@ -92,7 +93,7 @@ namespace nsMetaAppServices
                 }
                 // All rows are written in one update after the loop, so a failure while building
                 // any row queues none of them.
-                Database.UpdateTable(emailTable);
+                DB.UpdateTable(emailTable);
             }
             catch (Exception e)
             {

@@ -191,7 +191,7 @@ namespace nsMetaComponents
         {
             get
             {
-                MetaObjectTypes name = ObjectType.GetFrom(this);
+                ObjectType name = ObjectType.GetFrom(this);
                 return name.ToString;
             }
         }

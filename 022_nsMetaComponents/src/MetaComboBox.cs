@@ -9,7 +9,6 @@ using nsCommon.MDI.Threads;
 using nsComponents;
 using nsEnums;
 using nsInterfaces;
-using nsInterfaces.Dialogs;
 using nsMetaObjects;
 
 namespace nsMetaComponents

@@ -103,7 +103,7 @@ namespace nsMetaComponents
             // Ctrl+Enter must not reach the list as a character, so a key char that is part of
             // Environment.NewLine is swallowed while Control is held. The event is still forwarded
             // to this control's own KeyPress handlers either way.
-            if ((Control.ModifierKeys & Keys.Control) == Keys.Control && Environment.NewLine.Contains(e.KeyChar))
+            if ((System.Windows.Forms.Control.ModifierKeys & Keys.Control) == Keys.Control && Environment.NewLine.Contains(e.KeyChar))
             {
                 e.Handled = true;
             }

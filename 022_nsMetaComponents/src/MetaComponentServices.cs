@@ -423,7 +423,7 @@ namespace nsMetaComponents
         /// </summary>
         /// <param name="component"></param>
         /// <param name="bDataTableNeeded">Priznak, ci je DataTable este potrebna.</param>
-        public static void DestroyMetaComponentWithData(IMetaComponent component, bool bDataTableNeeded)
+        public static void DestroyMetaComponentWithData(IMetaComponent component, bool bDataTableNeeded = false)
         {
             try
             {

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using nsCommon;
-using nsCommon.DataSet.Readers;
 using nsEnums;
 using nsInterfaces;
 using System.Globalization;

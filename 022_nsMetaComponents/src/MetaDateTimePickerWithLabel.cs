@@ -4,8 +4,6 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using EXTENDED_SCTRUCT_EX = nsMetaObjects.MetaElementProperties.EXTENDED_SCTRUCT_EX;
-using GRID_REQUIREMENTS = nsMetaObjects.MetaElementProperties.GRID_REQUIREMENTS;
 
 namespace nsMetaComponents
 {

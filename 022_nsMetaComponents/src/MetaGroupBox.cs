@@ -129,7 +129,7 @@ namespace nsMetaComponents
         {
             get
             {
-                MetaObjectTypes type = ObjectType.GetFrom(this);
+                ObjectType type = ObjectType.GetFrom(this);
                 return type.ToString;
             }
         }

@@ -130,7 +130,7 @@ namespace nsMetaComponents
         {
             get
             {
-                MetaObjectTypes elementType = ObjectType.GetFrom(this);
+                ObjectType elementType = ObjectType.GetFrom(this);
                 return elementType.ToString;
             }
         }

@@ -9,11 +9,8 @@ namespace nsMetaComponents
     using nsInterfaces;
     using nsMetaEditors;
     using nsCommon;
-    using nsCommon.MDI.Messaging;
     using nsComponents;
     using System.ComponentModel.Design;
-    using UserFilterComp;
-    using nsMetaComponents.Editors;
 
     /// <summary>
     /// Multiline text field with a caption label; its text binds to a "TEXT" data column and its

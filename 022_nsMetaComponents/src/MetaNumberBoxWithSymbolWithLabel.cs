@@ -9,10 +9,7 @@ namespace nsMetaComponents
     using nsInterfaces;
     using nsMetaEditors;
     using nsCommon;
-    using nsCommon.MDI.Messaging;
-    using nsMetaComponents.Editors;
     using System.Linq;
-    using UserFilterComp;
     using nsCommon.MDI.Threads;
     using nsComponents;
     using System.Globalization;

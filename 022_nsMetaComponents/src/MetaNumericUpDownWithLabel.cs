@@ -10,7 +10,6 @@ namespace nsMetaComponents
     using nsInterfaces;
     using nsMetaEditors;
     using nsCommon;
-    using nsCommon.MDI.Messaging;
     using nsCommon.MDI.Threads;
     using nsCommon.WinMsg;
     using nsComponents;

@@ -1,5 +1,4 @@
 using System;
-using nsCommon.Attributes;
 
 namespace nsMetaComponents
 {
@@ -11,7 +10,7 @@ namespace nsMetaComponents
         /// <summary>
         /// Marks a property as part of the component's stored metadata when the flag is true.
         /// </summary>
-        public MetaPropertyAttribute(bool isMetaProperty)
+        public MetaPropertyAttribute(bool isMetaProperty = true)
         {
             _isMetaProperty = isMetaProperty;
         }

@@ -10,7 +10,6 @@ using nsCommon;
 using DataType = nsEnums.DataType;
 using nsCommon.MDI.Threads;
 using System.Diagnostics;
-using nsCommon.Messages;
 using System.Text.RegularExpressions;
 
 namespace nsMetaComponents

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Design;
 using nsComponents;
-using nsCommon.Events;
-using nsCommon.InfoMessagging;
 using nsInterfaces;
 using nsEnums;
 
