@@ -58,6 +58,10 @@ namespace nsCommon.MDI
     {
       MDIx.ShowProgressBar(backgroundProcess);
     }
+    public static void ShowProgressBar(string message)
+    {
+      MDIx.ShowProgressBar(message);
+    }
     #endregion
 
     public static bool IsMaximized

@@ -156,6 +156,18 @@ namespace nsCommon.MDI.Threads
             }            
         }
 
+        /// <summary>
+        /// Shows the message on the progress bar that is shown now; without one nothing happens.
+        /// </summary>
+        public static void ShowProgressBar(string message)
+        {
+            MainGuiThreadSafeExecution(delegate
+            {
+                if (_progressBar != null && !_progressBar.IsDisposed)
+                    _progressBar.Text = message;
+            });
+        }
+
         public static void ShowProgressBar(MethodInvoker backgroundProcess)
         {
             try

@@ -9,6 +9,9 @@ namespace nsCommon
 {
     public static class ThisApplication
     {
+        /// <summary>The application's form types by class name.</summary>
+        public static System.Collections.Generic.Dictionary<string, nsMetaApp.AppFormTypes> AppFormTypesCollection = new System.Collections.Generic.Dictionary<string, nsMetaApp.AppFormTypes>();
+
         public static string ApplicationPathAndExecutableFileName => Application.ExecutablePath;
 
         public static string ApplicationExecutableFileName => Path.GetFileName(ApplicationPathAndExecutableFileName);

@@ -17,8 +17,6 @@ using nsAppObjects;
 using Npgsql;
 using NpgsqlTypes;
 using nsMetaComponents;
-using nsCommonMsg;
-using nsComponentsForms;
 using nsCommon;
 using nsConstants;
 using nsLSON;
@@ -377,7 +375,7 @@ namespace nsMetaApp
 					$@"
 					INSERT INTO {DB.LoginWithQuotes}.data_polozka_dokladu(id, validfrom, lastchange, createdbyfk, changedbyfk, kod, mnozstvo, merna_jednotka,
 						jednotkova_cena_bez_dph, jednotkova_cena_s_dph, celkova_cena_bez_dph, celkova_cena_s_dph, nazov_polozky)
-					VALUES (@newid, now(), now(), {AppObjects.Access.CurrentUserId}, {AppObjects.Access.CurrentUserId}, @kod, @mnozstvo, @mernaJednotka,
+					VALUES (@newid, now(), now(), {nsAppObjects.Access.CurrentUserId}, {nsAppObjects.Access.CurrentUserId}, @kod, @mnozstvo, @mernaJednotka,
 							@jednotkovaCena,
 							@jednotkovaCena * (100 + {20}) / 100,
 							@jednotkovaCenaAndMnozstvo,
@@ -416,7 +414,7 @@ namespace nsMetaApp
 				// The dale row ties the document (FK14) to the original item (FK18) and the new
 				// item (FK20).
 				var query =
-				$@"INSERT INTO {DB.LoginWithQuotes}.dale (FK14, FK18, FK20, createdbyfk) VALUES ({dokladId}, {polozkaIdPovodna}, {polozkaIdNova}, {AppObjects.Access.CurrentUserId})";
+				$@"INSERT INTO {DB.LoginWithQuotes}.dale (FK14, FK18, FK20, createdbyfk) VALUES ({dokladId}, {polozkaIdPovodna}, {polozkaIdNova}, {nsAppObjects.Access.CurrentUserId})";
 
 				DB.ExecuteSql(query);
 			}
@@ -436,7 +434,7 @@ namespace nsMetaApp
 				var query =
 				$@"
 			    INSERT INTO {DB.LoginWithQuotes}.data_polozka_dokladu(id, validfrom, lastchange, createdbyfk, changedbyfk)
-                VALUES (@newid, now(), now(), {AppObjects.Access.CurrentUserId}, {AppObjects.Access.CurrentUserId})";
+                VALUES (@newid, now(), now(), {nsAppObjects.Access.CurrentUserId}, {nsAppObjects.Access.CurrentUserId})";
 
 				var newId = DB.GetSeqNextValue("id", "data_polozka_dokladu");
 
@@ -484,7 +482,7 @@ namespace nsMetaApp
 		private void LinkKartaWithPolozka(int idKarta, int polozkaId)
 		{
 			DB.ExecuteSql(
-				$"INSERT INTO {DB.LoginWithQuotes}.dale (FK20, FK8, createdbyfk) VALUES ({polozkaId}, {idKarta}, {AppObjects.Access.CurrentUserId})");
+				$"INSERT INTO {DB.LoginWithQuotes}.dale (FK20, FK8, createdbyfk) VALUES ({polozkaId}, {idKarta}, {nsAppObjects.Access.CurrentUserId})");
 		}
 
 		private int SkipCount_Cenkros(DataTable dt)

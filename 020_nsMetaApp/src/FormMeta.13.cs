@@ -10,7 +10,6 @@ using nsDB;
 using nsMetaAppServices;
 using nsAppObjects;
 using DevExpress.XtraEditors;
-using nsCommonMDI;
 using nsComponents;
 using nsEmailServices;
 using nsExceptions;
@@ -18,7 +17,6 @@ using nsCommon;
 using System.Text;
 using System.Data.OleDb;
 using System.IO;
-using nsCommonWinMsg;
 using Npgsql;
 using MDI = nsCommon.MDI.MDI;
 
@@ -711,7 +709,7 @@ namespace nsMetaApp
                     // The file is stored as an attachment before its content is read or checked,
                     // so a file that fails the structure check still stays attached.
                     savedAttachId = SaveImportedFileAsAttachment(filePath);
-                    cenkrosData = ReadExcelFileIntoDataTable(filePath, out rowsSkipped);
+                    cenkrosData = ExcelFiles.ReadExcelDocument(filePath, null, out rowsSkipped);
 
                     // When the reader reports -1 skipped rows, 3 is used, so error positions still
                     // map to Excel row numbers: data row 0 is shown as position 3.

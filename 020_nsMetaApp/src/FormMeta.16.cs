@@ -14,10 +14,8 @@ using nsComponents;
 using nsCommon.MDI;
 using nsMetaComponents;
 using System.Linq;
-using nsCommonMDI;
 using System.Net.Mime;
 using System.Data.SqlTypes;
-using nsRawFormPanel;
 using System.Globalization;
 using DevExpress.XtraCharts;
 using DevExpress.XtraCharts.Designer;
@@ -27,7 +25,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
-using nsStockComponent;
 using nsStockReportServices;
 using System.Xml.Serialization;
 
@@ -125,7 +122,7 @@ namespace nsMetaApp
                     // one entry. With zero or one entry, only the table is shown.
                     if (resultList.Count > 1)
                     {
-                        ExportCaldeRexSumarZiskovZaObdobieFillGraph(reportGraph, resultList);
+                        ExportCalrenixAutoSumarZiskovZaObdobieFillGraph(reportGraph, resultList);
                         reportGraph.CreateDocument();
                         // Pages from the separately rendered report are appended. This is why each
                         // part must run CreateDocument before its pages are taken.
@@ -206,16 +203,16 @@ namespace nsMetaApp
                             // the caller's layout.
                             fileReportLayout = ThisApplication.ApplicationPath + "\\Resources\\Calderex_ZakazkovyList_LpgMontaz.repx";
                             report.LoadLayout(fileReportLayout);
-                            ExportCaldeRexZakazkovyListLpgMontazFillReport(report);
+                            ExportCalrenixAutoZakazkovyListLpgMontazFillReport(report);
                             break;
                         case 5:
                             fileReportLayout = ThisApplication.ApplicationPath + "\\Resources\\Calderex_ZakazkovyList_PredajTovaru.repx";
                             report.LoadLayout(fileReportLayout);
-                            ExportCaldeRexZakazkovyListPredajTovaruFillReport(report);
+                            ExportCalrenixAutoZakazkovyListPredajTovaruFillReport(report);
                             break;
                         default:
                             report.LoadLayout(fileReportLayout);
-                            ExportCaldeRexZakazkovyListServisFillReport(report);
+                            ExportCalrenixAutoZakazkovyListServisFillReport(report);
                             break;
                     }
                     
@@ -247,7 +244,7 @@ namespace nsMetaApp
                 {
                     report.LoadLayout(fileReportLayout);
 
-                    ExportCaldeRexSumarTrziebFillReport(report);
+                    ExportCalrenixAutoSumarTrziebFillReport(report);
 
                     report.CreateDocument();
                 });
@@ -268,7 +265,7 @@ namespace nsMetaApp
                 {
                     report.LoadLayout(fileReportLayout);
 
-                    ExportCaldeRexSumarTrziebZakaznikovFillReport(report);
+                    ExportCalrenixAutoSumarTrziebZakaznikovFillReport(report);
 
                     report.CreateDocument();
                 });

@@ -7,24 +7,14 @@ using nsDB;
 using Npgsql;
 using nsMetaObjects;
 using nsMetaComponents;
-using nsDocuments;
 using nsCommon.MDI;
 using nsInterfaces;
 using nsMetaAppServices;
-using nsMainApp;
-using nsComponentsModules;
-using nsDevexpress;
 using nsComponents;
-using nsConceptDocument;
 using nsAppObjects;
 using nsCommon;
 using nsEmailServices;
-using nsMetaObjectsDbServices;
 using nsConstants;
-using nsComponentsModulesManager;
-using nsLogoutReloginApp;
-using nsNotifiers;
-using nsReports;
 
 namespace nsMetaApp
 {

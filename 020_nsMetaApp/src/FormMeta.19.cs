@@ -9,13 +9,8 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using nsAppMsg;
 using nsCommon;
-using nsCommon.Constants;
-using nsCommon.Helpers;
 using nsCommon.MDI;
-using nsCommon.Messages;
-using nsCommonStaticClass2;
 using nsDB;
 using nsInterfaces;
 using nsMetaComponents;
@@ -25,18 +20,12 @@ using System.Net.Mail;
 using DevExpress.XtraReports.Parameters;
 using nsAppObjects;
 using nsComponents;
-using nsComponentsForms;
 using nsEmailServices;
 using nsEnums;
-using nsMetaEvents;
-using nsPrint;
-using nsRegister;
 using DevExpress.XtraCharts;
 using DevExpress.XtraCharts.Native;
 using Image = System.Drawing.Image;
-using AppConstantsClass;
-using nsAppMsgEventArgs;
-using nsComponentsInfoForms;
+using Point = System.Drawing.Point;
 
 namespace nsMetaApp
 {

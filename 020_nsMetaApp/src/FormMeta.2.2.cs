@@ -2,11 +2,8 @@ using System.Drawing.Printing;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using nsAppMsg;
 using nsCommon;
 using nsCommon.MDI;
-using nsCommon.Messages;
-using nsCommonStaticClass2;
 using nsDB;
 using nsInterfaces;
 using nsMetaObjects;
@@ -14,13 +11,9 @@ using System.Windows;
 using DevExpress.XtraReports.Parameters;
 using nsAppObjects;
 using nsComponents;
-using nsComponentsForms;
 using nsEmailServices;
 using nsEnums;
-using nsMetaEvents;
-using nsRegister;
 using DevExpress.XtraCharts;
-using MetaComponents;
 using DevExpress.Utils;
 
 namespace nsMetaApp
@@ -33,7 +26,7 @@ namespace nsMetaApp
         /// </summary>
         public void Galmerix_ExportReklamacia(string fileReportLayout, string fileExportPrefix)
         {
-            Galmerix_ExportReklamaciaFillReport(fileReportLayout, fileExportPrefix);
+            Uniq_ExportReklamaciaFillReport(fileReportLayout, fileExportPrefix);
         }
     }
 }

@@ -14,16 +14,12 @@ using nsAppObjects;
 using nsComponents;
 using nsMetaObjects;
 using nsMetaAppServices;
-using nsDocumentFormat.OpenXml.Extensions;
-using nsOpenXmlLibrary;
 using nsDB;
-using nsCommonMDI;
 using nsLSON;
 using System.Data;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraPrinting;
 using System.Drawing;
-using nsDevExpressUtils;
 
 namespace nsMetaApp
 {

@@ -196,15 +196,15 @@ namespace nsMetaApp
 
              _allGlobalReports.Add(new Report(800, "Dodací List", ThisApplication.ApplicationPath + "\\Resources\\FenteLin_DodaciList.repx",
                                  "DodaciList",
-                                  FenteLin_ExportDodaciList));
+                                  HomeBakery_ExportDodaciList));
 
              _allGlobalReports.Add(new Report(801, "Sumár zákazníka", ThisApplication.ApplicationPath + "\\Resources\\FenteLin_SumarZakaznika.repx",
                                 "SumarZakaznika",
-                                 FenteLin_ExportSumarZakaznika));
+                                 HomeBakery_ExportSumarZakaznika));
 
              _allGlobalReports.Add(new Report(802, "Sumár kategorií tovarov", ThisApplication.ApplicationPath + "\\Resources\\FenteLin_SumarKategorieTovaru.repx",
                                 "SumarKategorieTovaru",
-                                 FenteLin_ExportSumarKategorieTovarov));
+                                 HomeBakery_ExportSumarKategorieTovarov));
 
              _allGlobalReports.Add(new Report(803, "Sumár objednávok za obdobie", "",
                                  "",
@@ -212,18 +212,18 @@ namespace nsMetaApp
 
              _allGlobalReports.Add(new Report(900, "Reklamačný list", ThisApplication.ApplicationPath + "\\Resources\\GarriNix_ReklamacnyList.repx",
                                "Reklamacia",
-                                GarriNix_ExportReklamacia));
+                                BGroup_ExportReklamacia));
              _allGlobalReports.Add(new Report(901, "Potvrdenie o vybavení reklamácie", ThisApplication.ApplicationPath + "\\Resources\\GarriNix_PotvrdenieOVybaveniReklamacie.repx",
                                  "PotvrdenieOVybaveniReklamacie",
-                                  GarriNix_ExportReklamacia));
+                                  BGroup_ExportReklamacia));
 
              _allGlobalReports.Add(new Report(902, "Záznam z obhliadky", ThisApplication.ApplicationPath + "\\Resources\\GarriNix_ZaznamZObhliadky.repx",
                                "ZaznamZObhliadky",
-                                GarriNix_ExportZaznamZObhliadky));
+                                BGroup_ExportZaznamZObhliadky));
                         
              _allGlobalReports.Add(new Report(903, "Vady a nedorobky", ThisApplication.ApplicationPath + "\\Resources\\GarriNix_VadyNedorobky.repx",
                                "VadyNedorobky",
-                                GarriNix_ExportVadyANedorobky));
+                                BGroup_ExportVadyANedorobky));
                          
              _allGlobalReports.Add(new Report(1000, "Tlačová zostava", string.Empty,
                                 "Objednavka_",
@@ -515,13 +515,13 @@ namespace nsMetaApp
         /// cell's defaults.
         /// </summary>
         private XRTableCell AddCellToFirstRow(XRTable table, string text, float? height = null, PaddingInfo? padding = null, 
-        TextAlignment? align = null, bool? canGrow = false, Color? color = null, float? width = null, BorderSide? borders = null)
+        TextAlignment? alignment = null, bool? bMultiline = false, Color? backColor = null, float? width = null, BorderSide? borderSides = null, bool? bold = null)
         {
-            return AddCellToRow(table.Rows.FirstRow, text, height, padding, align, canGrow, color, width, borders);
+            return AddCellToRow(table.Rows.FirstRow, text, height, padding, alignment, bMultiline, backColor, width, borderSides, bold);
         }
 
         private XRTableCell AddCellToRow(XRTableRow row, string text, float? height = null, PaddingInfo? padding = null, 
-        TextAlignment? align = null, bool? canGrow = false, Color? color = null, float? width = null, BorderSide? borders = null)
+        TextAlignment? alignment = null, bool? bMultiline = false, Color? backColor = null, float? width = null, BorderSide? borderSides = null, bool? bold = null)
         {
             var cell = new XRTableCell();
             // CanShrink is always off. CanGrow is off unless the caller passes true, because the
@@ -532,20 +532,22 @@ namespace nsMetaApp
             if (!string.IsNullOrEmpty(text))
                     cell.Text = text;
             
-            if (canGrow != null)
-                cell.CanGrow = (bool)canGrow;                
-            if (align != null)
-                cell.TextAlignment = (TextAlignment)align;
+            if (bMultiline != null)
+                cell.CanGrow = (bool)bMultiline;                
+            if (alignment != null)
+                cell.TextAlignment = (TextAlignment)alignment;
             if (padding != null)
                 cell.Padding = (PaddingInfo)padding;
             if (height != null)
                 cell.HeightF = (float)height;
-            if (color != null)
-                cell.BackColor = (Color)color;
+            if (backColor != null)
+                cell.BackColor = (Color)backColor;
             if (width != null)
                 cell.WidthF = (float)width;
-            if (borders != null)
-                cell.Borders = (BorderSide)borders;
+            if (borderSides != null)
+                cell.Borders = (BorderSide)borderSides;
+            if (bold != null)
+                cell.Font = new Font(cell.Font, (bool)bold ? FontStyle.Bold : FontStyle.Regular);
 
             row.Cells.Add(cell);
 

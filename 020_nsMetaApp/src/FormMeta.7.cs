@@ -15,7 +15,6 @@ namespace nsMetaApp
     using nsCommon;
     using nsCommon.MDI;
     using nsComponents;
-    using nsComponents.Enums;
     using nsEnums;
     using nsMetaAppServices;
     using nsEmailServices;

@@ -23,7 +23,6 @@ using nsMetaObjects;
 using nsMetaComponents;
 using nsMetaAppServices;
 using nsLSON;
-using nsLSON.Values;
 using nsAppObjects;
 using nsExceptions;
 
@@ -34,12 +33,6 @@ namespace nsMetaApp
 {
     public partial class FormMeta : FormBasicMeta, IMetaForm, IForm
     {
-        private bool _formClosing = false;
-        private bool _formClosingCanceled = false;
-
-        private string _reportsString;
-        private string _fillableDocuments;
-
         private void _toolStripButtonPrint_Click(Object sender, EventArgs e)
         {
             MDI.ShowMessageBox("Neimplementované", "Oznam", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

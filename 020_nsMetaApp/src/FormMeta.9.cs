@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
-using CommonWinMsg;
 using nsDB;
 using DevExpress.XtraCharts;
 using DevExpress.XtraCharts.Native;
@@ -14,32 +13,17 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using HelpClasses;
 using nsCommon;
 using nsCommon.MDI;
 using nsComponents;
 using nsConstants;
 using nsEmailServices;
 using nsEnums;
-using nsEnums.ArrayAndLists;
-using nsEnums.HtmlAgilityPack;
 using nsExceptions;
-using nsGetOfficeApps;
 using nsInterfaces;
-using nsMessages;
-using nsMetaApp.Print;
 using nsMetaAppServices;
 using nsMetaComponents;
 using nsMetaObjects;
-using nsMetaServices;
-using nsMetaServices.Popup;
-using nsMetaServices.Print;
-using nsNotification;
-using nsPDF;
-using nsSMS;
-using nsSprievodky;
-using nsWord;
-using nsXls;
 using Npgsql;
 
 namespace nsMetaApp
@@ -93,7 +77,7 @@ namespace nsMetaApp
 			{
 				// The lambda runs on the GUI thread and only copies control values into locals;
 				// the rest of the method works from those copies.
-				MetaTextBoxWithLabel control = GetGuiElementByElementId<MetaTextBoxWithLabel>((int)EnumType.MetaComponent.DocumentNumber_TextBox);
+				MetaTextBoxWithLabel control = GetGuiElementByElementId<MetaTextBoxWithLabel>((int)nsEnums.MetaComponent.DocumentNumber_TextBox);
 				documentNumber = control.Text;
 				
 				MetaEnumeratorWithLabel controlDocumentSide = GetGuiElementByElementId<MetaEnumeratorWithLabel>((int)nsEnums.MetaComponent.DocumentSideEnumerator_Enumerator);
@@ -251,7 +235,7 @@ namespace nsMetaApp
 					// control whose type does not match its element id is ignored.
 					switch( ((control.Tag as MetaElement).ElementId) )
 					{
-						case (int)EnumType.MetaComponent.DocumentNumber_TextBox:
+						case (int)nsEnums.MetaComponent.DocumentNumber_TextBox:
 							if(control is MetaTextBoxWithLabel) {
 								documentNumber = (control as MetaTextBoxWithLabel).Text;
 							}
@@ -412,7 +396,7 @@ namespace nsMetaApp
 						// report prints only the titles and zero totals.
 						XRTableCell head = AddCellToRow(tableH.Rows.FirstRow, col.ColumnName,rowHeight,
 						                                null,TextAlignment.MiddleCenter,null, null, 30);
-						head.BeforePrint += new System.Drawing.Printing.PrintEventHandler((sender, e) => cell_BeforePrint(sender, e));
+						head.BeforePrint += new System.Drawing.Printing.PrintEventHandler((sender, e) => cell_BeforePrint(sender, e, null));
 						
 						textBinding = new XRBinding("Text", ds, col.ColumnName);
 						head.DataBindings.Add(textBinding);

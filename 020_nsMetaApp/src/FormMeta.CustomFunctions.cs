@@ -12,13 +12,10 @@ using nsMetaComponents;
 using nsMetaAppServices;
 using nsCommon.MDI;
 using nsMetaApp;
-using nsComponentsForms;
 using nsAppObjects;
 using System.IO;
 using Npgsql;
-using nsCommonMDI;
 using DevExpress.XtraCharts;
-using nsDBCore;
 using DevExpress.XtraReports;
 using DevExpress.XtraReports.UI;
 

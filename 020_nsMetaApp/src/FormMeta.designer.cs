@@ -34,8 +34,8 @@ namespace nsMetaApp {
             List<int> vybraneMAPy = System.Linq.Enumerable.ToList<int>(((IEnumerable<int>)System.Data.EnumerableRowCollectionExtensions.Select<System.Data.DataRow, int>(tblVybraneMAP.AsEnumerable(), delegate(System.Data.DataRow r) {
                             return System.Data.DataRowExtensions.Field<int>(r, System.Linq.Enumerable.First<System.Data.DataColumn>(tblVybraneMAP.PrimaryKey));
                         })));
-            System.Data.DataTable tblCaldeRex = CaldeRex_GetTableTrzbyMAP(vybraneMAPy, dtFrom, dtTo);
-            List<string> zoznamyZakazkovych = CaldeRex_GetTypyZakazkovychListov(tblCaldeRex);
+            System.Data.DataTable tblCaldeRex = CalrenixAuto_GetTableTrzbyMAP(vybraneMAPy, dtFrom, dtTo);
+            List<string> zoznamyZakazkovych = CalrenixAuto_GetTypyZakazkovychListov(tblCaldeRex);
             System.Data.DataTable tblTrzby = new System.Data.DataTable();
             tblTrzby.Columns.Add(new System.Data.DataColumn("nazov", typeof(System.String)));
             tblTrzby.PrimaryKey = new System.Data.DataColumn[] {

@@ -11,17 +11,12 @@ using System.Data.SqlClient;
 
 using nsCommon;
 using nsComponents;
-using nsComponentsForms;
 using nsConstants;
 using nsCommon.MDI;
 using nsEnums;
-using MetaAppDB;
 using nsExceptions;
 using nsInterfaces;
 using nsMetaComponents;
-using MetaObjects;
-using nsTabSplitter;
-using CommonMsg;
 
 namespace nsMetaApp
 {

@@ -26,16 +26,10 @@ using System.Globalization;
 
 using System.Runtime.InteropServices.ComTypes;
 
-using Constants;
-using AppObjects;
 using nsMetaObjects;
 using nsMetaComponents;
-using CommonWinMsg;
-using CorpLib;
 using nsInterfaces;
-using nsCashInventoryRatings;
 using nsCommon;
-using nsReports;
 using nsStockReportServices;
 using nsComponents;
 
@@ -60,7 +54,7 @@ namespace nsMetaApp
             string granularityDisplay = string.Empty;
             Color customColor = Color.LightCoral;
 
-            MDI.MDI.MainGuiThreadSafeExecution(() =>
+            nsCommon.MDI.MDI.MainGuiThreadSafeExecution(() =>
                 {
                     foreach (Control control in AllControls)
                     {
@@ -215,7 +209,7 @@ namespace nsMetaApp
             decimal sumaPraca = 0;
             string cislo = "";
 
-            MDI.MDI.MainGuiThreadSafeExecution(() =>
+            nsCommon.MDI.MDI.MainGuiThreadSafeExecution(() =>
             {
                 new Action(delegate()
                 {
@@ -652,7 +646,7 @@ namespace nsMetaApp
             decimal sumaCelkom = 0;
             string cislo = "";
 
-            MDI.MDI.MainGuiThreadSafeExecution(() =>
+            nsCommon.MDI.MDI.MainGuiThreadSafeExecution(() =>
                 {
                     new Action(delegate()
                                    {
@@ -972,7 +966,7 @@ namespace nsMetaApp
             decimal sumaCelkomBezDph = 0;
             string cislo = "";
 
-            MDI.MDI.MainGuiThreadSafeExecution(() =>
+            nsCommon.MDI.MDI.MainGuiThreadSafeExecution(() =>
             {
                 new Action(delegate()
                 {
@@ -1238,7 +1232,7 @@ namespace nsMetaApp
 
             #region Fill: Parameters
 
-            MDI.MDI.MainGuiThreadSafeExecution(() =>
+            nsCommon.MDI.MDI.MainGuiThreadSafeExecution(() =>
             {
                 foreach (Control control in AllControls)
                 {
@@ -1303,7 +1297,7 @@ namespace nsMetaApp
 
             // Rows are read by position. Column 0 is the invoice type, 1 is the period key, and 2,
             // 3 and 4 are material, labor and total, so the query's column order must match.
-            var totalTable = CalrenixAuto_GetTableSumarTrzieb(granularity, startDate, endDate, bDph);
+            var totalTable = CaldeRex_GetTableSumarTrzieb(granularity, startDate, endDate, bDph);
             // This member is updated here, presumably for the color helpers called below.
             AllInvoiceTypeStrings = getInvoiceTypes().Values.ToList();
 

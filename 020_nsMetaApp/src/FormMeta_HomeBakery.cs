@@ -49,7 +49,7 @@ namespace nsMetaApp
             Color[] rowColors = { Color.White, Color.FromArgb(217, 217, 217), Color.FromArgb(189, 215, 238), Color.FromArgb(255, 230, 153), Color.FromArgb(198, 224, 180), Color.FromArgb(250, 160, 160), Color.FromArgb(235, 187, 237), Color.FromArgb(242, 242, 242), Color.FromArgb(192, 240, 235) };
             var dataSumarZakaznikov = new Dictionary<Tuple<int, int>, DataRow>();
 
-            dataSumarzakaznika = HomeBakery_GetSumarZakaznikaTable(zakaznikId, startDate, endDate);
+            dataSumarzakaznika = FenteLin_GetSumarZakaznikaTable(zakaznikId, startDate, endDate);
 
             // With no orders all three tables are hidden and only the notice is shown, so the code
             // below never has to handle an empty table.

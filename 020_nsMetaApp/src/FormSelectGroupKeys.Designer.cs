@@ -1,3 +1,5 @@
+using nsComponents;
+
 namespace nsMetaApp
 {
 	partial class FormSelectGroupKeys

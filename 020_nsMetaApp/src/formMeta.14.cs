@@ -5,18 +5,12 @@ using System.Windows.Forms;
 using nsAppObjects;
 using nsConstants;
 using nsMetaObjects;
-using nsCommonWinMsg;
 using nsInterfaces;
-using nsDevReportsComponents;
 using nsDB;
 using nsCommon;
 using nsCommon.MDI;
-using nsComboBoxServices;
 using nsMetaComponents;
-using nsMetaComponentsServices;
 using nsComponents;
-using nsComponentsServices;
-using nsComponentsValidationServices;
 using nsEnums;
 using DevExpress.XtraReports.UI;
 using System.Drawing;
@@ -28,36 +22,6 @@ using DevExpress.XtraPrinting;
 using System.IO;
 using nsExceptions;
 using des=DevExpress.XtraEditors;
-using nsDevReports;
-using nsLogger;
-using EmailServices.Attachments;
-using EmailServices.Emails;
-using EmailServices.Objects;
-using EmailServices.PostOffice;
-using EmailServices.Settings.Email;
-using EmailServices.Settings.PopServer;
-using EmailServices.Settings.Product;
-using EmailServices.Settings.ProxyServer;
-using EmailServices.Settings.SmtpServer;
-using EmailServices.Settings.WebServer;
-using EmailServices.Settings.WinServiceClient;
-using EmailServices.WinServiceClients;
-using LsonObjects;
-using MetaComponents.Grid;
-using MetaComponents.Grid.Cells.Buttons;
-using MetaComponents.Grid.Cells.Commons;
-using MetaComponents.Grid.Common;
-using MetaComponents.Grid.Common.ContextMenus;
-using MetaComponents.Grid.Components;
-using MetaComponents.Grid.DataObjects;
-using MetaComponents.Grid.EditableComponents;
-using MetaComponents.Grid.PagingPanel;
-using MetaComponentsServices.PageStep;
-using MetaComponentsServices.Ranges;
-using MetaAppServices.Gui.GuiPanels;
-using MetaAppServices.Guis.GuiBorders;
-using MetaAppServices.Guis.GuiSeparators;
-using nsDataGridServices;
 
 namespace nsMetaApp
 {
@@ -474,7 +438,7 @@ namespace nsMetaApp
         report.LoadLayout(fileReportLayout);    
 
         MDI.ShowProgressBar(delegate {
-          HomeBakery_ExportDodaciListFillReport(report);
+          Big_ExportDodaciListFillReport(report);
       });
 
         report.CreateDocument();
@@ -554,7 +518,7 @@ namespace nsMetaApp
 
         MDI.ShowProgressBar(delegate {
           report.LoadLayout(fileReportLayout);
-          HomeBakery_ExportSumarKategoriiTovarovFillReport(report,
+          FenteLin_ExportSumarKategoriiTovarovFillReport(report,
                                                            GetGuiElementByElementId<MetaDateTimePickerWithLabel>(373).Value.Value.ToString("dd.MM.yyyy"),
                                                            GetGuiElementByElementId<MetaDateTimePickerWithLabel>(374).Value.Value.ToString("dd.MM.yyyy"));
 

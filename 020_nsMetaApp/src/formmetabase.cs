@@ -14,10 +14,7 @@ using nsDB;
 using nsEmailServices;
 using nsEnums;
 using nsInterfaces;
-using nsMainPanel;
-using nsMessageManager;
 using nsMetaComponents;
-using nsMetaEnums;
 using nsMetaObjects;
 using System.Xml.Serialization;
 

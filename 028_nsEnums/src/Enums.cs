@@ -444,7 +444,8 @@ namespace nsEnums
    public enum MetaComponent
    {
       DocumentValidityDate_DatePicker,
-      DocumentSideEnumerator_Enumerator
+      DocumentSideEnumerator_Enumerator,
+      DocumentNumber_TextBox
    }
 
    public enum DataType
