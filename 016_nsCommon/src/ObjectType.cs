@@ -129,8 +129,8 @@ namespace nsCommon{
     // metódy IEquatable rozhraní
 
     public override Int32 GetHashCode() { 
-      // Uses the same three fields as Equals, so equal values get equal hashes.
-      return (DllPath + DllName + ClassName).GetHashCode(); 
+      // Uses the same fields as Equals, so equal values get equal hashes.
+      return (DllPath + ClassName).GetHashCode(); 
     } 
 
     public override bool Equals(object obj) {
@@ -140,7 +140,8 @@ namespace nsCommon{
 
     public Boolean Equals(ObjectType objectType) {
       if (objectType == null) return false;
-      return ((DllPath == objectType.DllPath) && (DllName == objectType.DllName) && (ClassName == objectType.ClassName));
+      // The program is built as one assembly, so the class name decides and the library name is not compared.
+      return ((DllPath == objectType.DllPath) && (ClassName == objectType.ClassName));
     }
 
     public static Boolean operator == (ObjectType a, ObjectType b) {

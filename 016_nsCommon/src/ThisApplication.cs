@@ -22,10 +22,10 @@ namespace nsCommon
             {
                 var applicationPath = Path.GetDirectoryName(ApplicationPathAndExecutableFileName);
 
-                // Every path property here ends with a backslash so callers can append a file name
-                // directly; an empty directory name would throw on this index.
-                if (applicationPath[applicationPath.Length - 1] != '\\')
-                    applicationPath += "\\";
+                // Every path property here ends with a directory separator so callers can append a file
+                // name directly; an empty directory name would throw on this index.
+                if (applicationPath[applicationPath.Length - 1] != Path.DirectorySeparatorChar)
+                    applicationPath += Path.DirectorySeparatorChar;
 
                 return applicationPath;
             }
@@ -116,8 +116,8 @@ namespace nsCommon
             {
                 var frameWorkPath = RuntimeEnvironment.GetRuntimeDirectory();
 
-                if (frameWorkPath[frameWorkPath.Length - 1] != '\\')
-                    frameWorkPath += "\\";
+                if (frameWorkPath[frameWorkPath.Length - 1] != Path.DirectorySeparatorChar)
+                    frameWorkPath += Path.DirectorySeparatorChar;
 
                 return frameWorkPath;
             }

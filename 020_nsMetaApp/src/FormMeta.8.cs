@@ -214,7 +214,7 @@ namespace nsMetaApp
                     MDI.MainGuiThreadSafeExecution(new MethodInvoker(() =>
                     {
                         // podmienka musi byt umiestnena do MainGuiThreadSafeExecution, pretoze priamo pracuje s GUI
-                        if (!this.IsNewRecord && this.Window.OpenFromWindow != null && ThisApplication.AppFormTypesCollection.TryGetValue(this.Window.OpenFromWindow.FormTypeName, out parentForm) &&
+                        if (this.Window.OpenFromWindow != null && !this.IsNewRecord && ThisApplication.AppFormTypesCollection.TryGetValue(this.Window.OpenFromWindow.FormTypeName, out parentForm) &&
                             parentForm.OpenFormTypesList.Select(o => o.OpenFormTypeName).Contains(this.Window.FormTypeName))
                         {
                             // Each read of this property subscribes FormMeta_ParentDataChanged

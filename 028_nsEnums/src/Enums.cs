@@ -4,9 +4,10 @@ namespace nsEnums
 {
    public enum MetaComponentState
    {
+      // The first member is the state of a component under construction (the default of its field).
+      AssemblyMetaComponent,
       RuntimeMetaComponent,
       DesignMetaComponent,
-      AssemblyMetaComponent,
       ParseTreeDesigner,
       Design,
       Runtime,
@@ -374,8 +375,8 @@ namespace nsEnums
    {
       DATA_TABLE,
       DALE_ENTITY,
-      ModifyDateTable,
-      RangeDataTable
+      ModifyDateTable = DATA_TABLE,
+      RangeDataTable = DALE_ENTITY
    }
 
    public enum SelectionFormAddNewRecordMethod
