@@ -100,8 +100,9 @@ BEGIN
     CREATE SEQUENCE app_log_sessionid_seq;
 
     -- metadata: elements, properties and their links
+    CREATE SEQUENCE meta_element_elementid_seq;
     CREATE TABLE meta_element (
-        elementid   serial PRIMARY KEY,
+        elementid   integer PRIMARY KEY,
         elementname text,
         validfrom   timestamp NOT NULL DEFAULT now(),
         lastchange  timestamp DEFAULT now(),
@@ -112,8 +113,9 @@ BEGIN
     );
     CREATE VIEW meta_element_valid_view AS SELECT * FROM meta_element WHERE validto IS NULL;
 
+    CREATE SEQUENCE meta_property_propertyid_seq;
     CREATE TABLE meta_property (
-        propertyid     serial PRIMARY KEY,
+        propertyid     integer PRIMARY KEY,
         propertyname   text NOT NULL,
         propertyvalue  text,
         ismetaproperty text NOT NULL DEFAULT 'False',
@@ -166,8 +168,9 @@ BEGIN
     );
 
     -- group keys: keys are the FKn columns of dale, a combination links a source key to a dest key
+    CREATE SEQUENCE meta_key_keyid_seq;
     CREATE TABLE meta_key (
-        keyid       serial PRIMARY KEY,
+        keyid       integer PRIMARY KEY,
         keyvalue    text NOT NULL,
         validfrom   timestamp NOT NULL DEFAULT now(),
         lastchange  timestamp DEFAULT now(),
@@ -189,8 +192,9 @@ BEGIN
     );
     CREATE VIEW meta_egk_type_valid_view AS SELECT egktypeid, egktypename FROM meta_egk_type WHERE validto IS NULL;
 
+    CREATE SEQUENCE meta_egk_info_egkinfoid_seq;
     CREATE TABLE meta_egk_info (
-        egkinfoid   serial PRIMARY KEY,
+        egkinfoid   integer PRIMARY KEY,
         egkname     text,
         validfrom   timestamp NOT NULL DEFAULT now(),
         lastchange  timestamp DEFAULT now(),

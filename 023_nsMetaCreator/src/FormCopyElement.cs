@@ -5,7 +5,6 @@ using nsConstants;
 using nsCommon.MDI;
 using nsComponents;
 using nsComponents.Forms;
-using nsComponents.Interfaces;
 
 using nsMetaObjects;
 using nsMetaComponents;

@@ -23,15 +23,11 @@ using nsCommon.MDI;
 using nsDB;
 using nsDBMetaData;
 using nsEnums;
-using nsConstants.ChildWindow;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using nsMetaApp;
-using nsMetaComponents.Reference;
 using DevExpress.XtraTab;
 using DevExpress.Data;
-using nsMainGUI;
-using EnumsDBMetaData;
 
 namespace nsMetaCreator
 {
@@ -516,7 +512,7 @@ namespace nsMetaCreator
 
                         // A false result from reloading all data is turned into an exception, so
                         // the caller never goes on with stale metadata.
-                        if (!((FormMain)MDI.MdiParent).LoadAndInitAllData())
+                        if (!(bool)DynamicObject.ExecuteMethod(MDI.MdiParent, "LoadAndInitAllData"))
                             throw new Exception("Nepodarilo sa znovu-načítať dáta z databázy");
 
                         return;
@@ -1213,6 +1209,15 @@ namespace nsMetaCreator
         private void Select(Control control)
         {
             _runtimeDesignerSurface.SelectionService.SetSelectedComponents(new Control[] { control }, SelectionTypes.Click);
+        }
+
+        /// <summary>
+        /// The component chosen in the combo of all components is selected in the surface.
+        /// </summary>
+        private void AllComponentsComboBox_SelectedRowChanged(object sender, EventArgs e)
+        {
+            if (_comboBoxAllComponents.SelectedValue is Control)
+                Select((Control)_comboBoxAllComponents.SelectedValue);
         }
 
         #endregion

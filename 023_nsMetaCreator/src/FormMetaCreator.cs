@@ -11,12 +11,10 @@ namespace nsMetaCreator
   using nsCommon                        ;
   using nsCommon.MDI                    ;
   using nsCommon.WinMsg                 ;
-  using nsCommon.Panels                 ;
   using nsComponents                    ;
   using nsInterfaces                    ;
   using nsEnums                         ;
   using nsMetaComponents                ;
-  using nsInitAppApplication.META       ;
 
   using System.ComponentModel;
   using System.Reflection;

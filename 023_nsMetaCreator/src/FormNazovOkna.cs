@@ -4,7 +4,7 @@ using System.Data.Common;
 using System.Diagnostics.Contracts;
 using System.Drawing;
 using System.Windows.Forms;
-using Interfaces;
+using nsInterfaces;
 using nsAppObjects;
 using nsComponents.Forms;
 using nsConstants;
@@ -13,10 +13,8 @@ using nsEnums;
 using nsMetaApp;
 using nsMetaComponents;
 using nsMetaObjects;
-using nsCommon.Messages;
 using nsMetaEditors;
 using System.Runtime.CompilerServices;
-using nsCommon.MetaFormEvents;
 using nsCommon.MDI;
 
 namespace nsMetaCreator

@@ -2,8 +2,7 @@ using System.Configuration;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Interfaces;
-using Common;
+using nsInterfaces;
 using System.Diagnostics.Contracts;
 
 namespace nsMetaCreator
