@@ -9,8 +9,9 @@ BEGIN
     PERFORM set_config('search_path', quote_ident(p_schema), true);
 
     -- users
+    CREATE SEQUENCE app_user_userid_seq;
     CREATE TABLE app_user (
-        userid        serial PRIMARY KEY,
+        userid        integer PRIMARY KEY,
         login         text,
         password      text,
         isrightsmodel text DEFAULT 'False',
@@ -29,8 +30,9 @@ BEGIN
         SELECT userid AS userfk, userid AS rootuserfk, false AS cycle FROM app_user_valid_view;
 
     -- filters, areas and access rights
+    CREATE SEQUENCE app_filter_filterid_seq;
     CREATE TABLE app_filter (
-        filterid          serial PRIMARY KEY,
+        filterid          integer PRIMARY KEY,
         filtername        text,
         filtervalue       text,
         filterpriority    integer,
@@ -294,8 +296,9 @@ BEGIN
     );
     CREATE VIEW mele_element_email_valid_view AS SELECT emailfk, elementfk FROM mele_element_email WHERE validto IS NULL;
 
+    CREATE SEQUENCE app_notification_notificationid_seq;
     CREATE TABLE app_notification (
-        notificationid        serial PRIMARY KEY,
+        notificationid        integer PRIMARY KEY,
         recordid              integer,
         refrecordid           integer,
         notificationrecipient text,
@@ -310,8 +313,9 @@ BEGIN
         changedbyfk           integer DEFAULT -1
     );
 
+    CREATE SEQUENCE app_email_emailid_seq;
     CREATE TABLE app_email (
-        emailid      serial PRIMARY KEY,
+        emailid      integer PRIMARY KEY,
         emailto      text,
         emailsubject text,
         emailtext    text,
@@ -324,8 +328,9 @@ BEGIN
     );
 
     -- files (file boxes store fileid)
+    CREATE SEQUENCE meta_file_fileid_seq;
     CREATE TABLE meta_file (
-        fileid      serial PRIMARY KEY,
+        fileid      integer PRIMARY KEY,
         filename    text,
         content     bytea,
         validfrom   timestamp NOT NULL DEFAULT now(),

@@ -56,8 +56,8 @@ SQL
 # the app user (password hash of 'demo') is registered centrally by the app_user trigger
 as_role demo <<'SQL'
 BEGIN;
-INSERT INTO app_user (login, password, firstname, lastname, email, createdbyfk, changedbyfk)
-VALUES ('demo_user', 'MP4QPFyd3R5VGhcOhVNAM6WcXG9Qm4wQHtSJ1wzerdJDbKgyP7TNnjaZzfopIxE0', 'Demo', 'User', 'demo@example.com', -1, -1);
+INSERT INTO app_user (userid, login, password, firstname, lastname, email, createdbyfk, changedbyfk)
+VALUES (nextval('app_user_userid_seq'), 'demo_user', 'MP4QPFyd3R5VGhcOhVNAM6WcXG9Qm4wQHtSJ1wzerdJDbKgyP7TNnjaZzfopIxE0', 'Demo', 'User', 'demo@example.com', -1, -1);
 SELECT databases.create_application('Demo');
 COMMIT;
 SQL
