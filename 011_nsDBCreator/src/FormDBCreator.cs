@@ -13,7 +13,7 @@ using nsWebServices;
 
 namespace nsDBCreator
 {
-	public class FormDBCreator : FormBase
+	public partial class FormDBCreator : FormBase
 	{
 
 

@@ -1,0 +1,12 @@
+namespace nsDBCreator
+{
+    public class DBCreatorDLL
+    {
+        /// <summary>
+        /// Has an empty body; calling it only makes sure this assembly is loaded.
+        /// </summary>
+        public static void LoadDLL()
+        {
+        }
+    }
+}
