@@ -227,8 +227,8 @@ namespace _StartApp
             string dbPassword = args[7];
 
             DB.CreateConnection(host, port, instancePdb, dbSidBase, dbUser);
-            // The password goes only to the export call, not to CreateConnection.
-            FormExporter.ExportDatabase(dbPassword, backupFile, false, version, false);
+            // pg_dump is taken from ExternalDll beside the program, as in the export window.
+            FormExporter.ExportDatabase(backupFile, Application.StartupPath + "\\ExternalDll", false, version, false);
             // Reached only when the export succeeds. On an exception the connection is not closed
             // here.
             DB.CloseConnection();

@@ -126,19 +126,19 @@ namespace nsAppObjects {
 
 		private static void GetSystemLogins()
 		{
-			string sSystemLoginsXmlFile = ThisApplication.CurrentUserApplicationDataPath + @"Resources\LoginSettings.xml";
+			string sSystemLoginsXmlFile = ThisApplication.CurrentUserApplicationDataPath + Path.Combine("Resources", "LoginSettings.xml");
 
 			// ak ešte neexistuje užívateľom definovaný XML súbor, skopíruj ho z masteru
 			if (!File.Exists(sSystemLoginsXmlFile))
 			{
-				if (!File.Exists(@"Resources\LoginSettings.xml"))
+				if (!File.Exists(Path.Combine("Resources", "LoginSettings.xml")))
 				{
 					throw new Exception("Nenájdený predvolený konfiguračný súbor databázových pripojení");
 				}
 				else
 				{
 					if (!Directory.Exists(Path.GetDirectoryName(sSystemLoginsXmlFile))) { Directory.CreateDirectory(Path.GetDirectoryName(sSystemLoginsXmlFile)); }
-					File.Copy(@"Resources\LoginSettings.xml", sSystemLoginsXmlFile);
+					File.Copy(Path.Combine("Resources", "LoginSettings.xml"), sSystemLoginsXmlFile);
 				}
 			}
 
@@ -164,7 +164,7 @@ namespace nsAppObjects {
 				}
 
 				// overenie existencie LoginSettings.xml súboru užívateľa
-				string sSystemLoginsXmlFile = ThisApplication.CurrentUserApplicationDataPath + @"Resources\LoginSettings.xml";
+				string sSystemLoginsXmlFile = ThisApplication.CurrentUserApplicationDataPath + Path.Combine("Resources", "LoginSettings.xml");
 
 				if (!File.Exists(sSystemLoginsXmlFile))
 				{

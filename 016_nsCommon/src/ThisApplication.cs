@@ -37,12 +37,12 @@ namespace nsCommon
             {
                 var applicationDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
-                if (applicationDataPath[applicationDataPath.Length - 1] != '\\')
-                    applicationDataPath += "\\";
+                if (applicationDataPath[applicationDataPath.Length - 1] != Path.DirectorySeparatorChar)
+                    applicationDataPath += Path.DirectorySeparatorChar;
 
                 // Per-user folder is ApplicationData\CompanyName\ProductName\; it is not created
                 // here, unlike TempDataPath.
-                return applicationDataPath + Application.CompanyName + "\\" + Application.ProductName + "\\";
+                return applicationDataPath + Application.CompanyName + Path.DirectorySeparatorChar + Application.ProductName + Path.DirectorySeparatorChar;
             }
         }
 
@@ -52,8 +52,8 @@ namespace nsCommon
             {
                 var userProfilePath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 
-                if (userProfilePath[userProfilePath.Length - 1] != '\\')
-                    userProfilePath += "\\";
+                if (userProfilePath[userProfilePath.Length - 1] != Path.DirectorySeparatorChar)
+                    userProfilePath += Path.DirectorySeparatorChar;
 
                 return userProfilePath;
             }
@@ -77,8 +77,8 @@ namespace nsCommon
                         myDocumentsPath = (string)regKey.GetValue("Personal");
                         // A missing "Personal" value gives null here, which lands in the catch
                         // below and is rethrown with the message text.
-                        if (myDocumentsPath[myDocumentsPath.Length - 1] != '\\')
-                            myDocumentsPath += "\\";
+                        if (myDocumentsPath[myDocumentsPath.Length - 1] != Path.DirectorySeparatorChar)
+                            myDocumentsPath += Path.DirectorySeparatorChar;
                     }
 
                     return myDocumentsPath;
@@ -96,12 +96,12 @@ namespace nsCommon
             {
                 var tempPath = Path.GetTempPath();
 
-                if (tempPath[tempPath.Length - 1] != '\\')
-                    tempPath += "\\";
+                if (tempPath[tempPath.Length - 1] != Path.DirectorySeparatorChar)
+                    tempPath += Path.DirectorySeparatorChar;
 
                 // The product subfolder under the system temp path is created on first access, so
                 // every read of this property may touch the disk.
-                var appTempPath = tempPath + Application.ProductName + "\\";
+                var appTempPath = tempPath + Application.ProductName + Path.DirectorySeparatorChar;
 
                 if (!Directory.Exists(appTempPath))
                     Directory.CreateDirectory(appTempPath);

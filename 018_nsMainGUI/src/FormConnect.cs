@@ -9,6 +9,7 @@ using DevExpress.XtraEditors;
 
 using nsCommon;
 using nsCommon.MDI;
+using nsComponents;
 
 namespace nsMainGUI
 {

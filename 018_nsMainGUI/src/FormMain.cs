@@ -53,7 +53,7 @@ namespace nsMainGUI
 
             _primaryCaption = Text;
 
-            _splitContainerMain.Panel2.BackgroundImage = new Bitmap(@"Resources\Background.png");
+            _splitContainerMain.Panel2.BackgroundImage = new Bitmap(System.IO.Path.Combine("Resources", "Background.png"));
 
             _splitContainerMain.SplitterWidth = 1;
             _splitContainerWindows.SplitterWidth = 1;
@@ -82,7 +82,7 @@ namespace nsMainGUI
                 // change window properties in main thread; otherwise they are not registered
                 MDI.MainGuiThreadSafeExecution(() =>
                 {
-                    MDI.DefaultChildWindowIcon = new Icon(@"Resources\WindowIcon.ico");
+                    MDI.DefaultChildWindowIcon = new Icon(System.IO.Path.Combine("Resources", "WindowIcon.ico"));
                     _splitContainerMain.Panel2.SizeChanged += SplitContainerMainPanel2_SizeChanged;
                     SplitContainerMainPanel2_SizeChanged(null, null);
                 });
@@ -2103,7 +2103,7 @@ namespace nsMainGUI
             this._splitContainerMain.RefreshPanelsOnSplitterMove = true;
             this._splitContainerMain.Size = new System.Drawing.Size(637, 296);
             this._splitContainerMain.SplitterDistance = 149;
-            this._splitContainerMain.SplitterWidth = 0;
+            this._splitContainerMain.SplitterWidth = 1;
             this._splitContainerMain.TabIndex = 0;
             this._splitContainerMain.BorderStyle = System.Windows.Forms.BorderStyle.None;
             // 
@@ -2116,7 +2116,7 @@ namespace nsMainGUI
             this._splitContainerWindows.Orientation = System.Windows.Forms.Orientation.Horizontal;
             this._splitContainerWindows.Margin = new System.Windows.Forms.Padding(0);
             this._splitContainerWindows.SplitterDistance = 0;
-            this._splitContainerWindows.SplitterWidth = 0;
+            this._splitContainerWindows.SplitterWidth = 1;
             // 
             // _splitContainerWindows.Panel1
             // 

@@ -28,6 +28,7 @@ using DevExpress.XtraGrid.Columns;
 using nsMetaApp;
 using DevExpress.XtraTab;
 using DevExpress.Data;
+using nsMainGUI;
 
 namespace nsMetaCreator
 {
@@ -512,7 +513,7 @@ namespace nsMetaCreator
 
                         // A false result from reloading all data is turned into an exception, so
                         // the caller never goes on with stale metadata.
-                        if (!(bool)DynamicObject.ExecuteMethod(MDI.MdiParent, "LoadAndInitAllData"))
+                        if (!((FormMain)MDI.MdiParent).LoadAndInitAllData())
                             throw new Exception("Nepodarilo sa znovu-načítať dáta z databázy");
 
                         return;

@@ -135,9 +135,12 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A panel with a DevExpress-style border setting.</summary>
-    public class PanelControl : Panel
+    public class PanelControl : Panel, ISupportInitialize
     {
         BorderStyles _border = BorderStyles.Default;
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public new BorderStyles BorderStyle
         {
