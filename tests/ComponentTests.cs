@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DevExpress.Data;
+using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using nsCommon.MDI;
 using nsComponents;
 using nsComponents.Forms;
+using nsDB;
 using nsEnums;
 using nsInterfaces;
 using nsMetaObjects;
@@ -78,6 +82,119 @@ namespace MetaApp.Tests
          Exception ex = Assert.Throws<Exception>(() => MetaElement.Create(elements.Rows[1], false).ElementName);
          Assert.Contains("názov elementu", ex.Message);
          Assert.Throws<Exception>(() => MetaElement.Create((DataRow)null, false));
+      }
+   }
+
+   [Collection("main window")]
+   public class AdvancedGridTests
+   {
+      /// <summary>Runs the action on the main window's thread, where the program creates its controls.</summary>
+      internal static void OnGui(Action action)
+      {
+         Exception error = null;
+         TestMainWindow.Start().Invoke((MethodInvoker)delegate { try { action(); } catch (Exception ex) { error = ex; } });
+         if (error != null) throw error;
+      }
+
+      private static AdvancedGrid Grid(params AdvancedGridColumn[] columns)
+      {
+         DataTable t = new DataTable();
+         t.Columns.Add("id", typeof(int));
+         t.Columns.Add("name", typeof(string));
+         t.Columns.Add("amount", typeof(decimal));
+         t.Rows.Add(1, "b", 10m);
+         t.Rows.Add(2, null, 5m);
+         t.Rows.Add(3, "a", 7m);
+         AdvancedGrid grid = new AdvancedGrid { Key = "id" };
+         foreach (AdvancedGridColumn column in columns) grid.AdvancedColumns.Add(column);
+         grid.DataSource = new BindingSource { DataSource = t };
+         return grid;
+      }
+
+      [Fact]
+      public void PredefinedFilterRestrictsTheRowsAndStaysAvailableWhenItHidesAll()
+      {
+         OnGui(() =>
+         {
+            AdvancedGrid grid = Grid();
+            grid.AddFilter(new AdvancedGridFilter("Large", "[amount] > 6"));
+            ToolStripSplitButton filters = grid.Controls.Cast<Control>().SelectMany(Descendants).OfType<ToolStrip>()
+                                               .SelectMany(s => s.Items.OfType<ToolStripSplitButton>()).Single(b => b.DropDownItems.Count == 1);
+            filters.DropDownItems[0].PerformClick();
+            Assert.Equal("[amount] > 6", grid.ActiveFilterExpression);
+            Assert.Equal(new[] { "1", "3" }, grid.VisibleRecordsKeyValuesInSortedOrder.OrderBy(k => k));
+
+            grid.ActiveFilterExpression = "[amount] > 100";
+            Assert.Empty(grid.VisibleRecordsKeyValuesInSortedOrder);
+            Assert.True(filters.Enabled);
+         });
+      }
+
+      private static IEnumerable<Control> Descendants(Control c)
+      {
+         return new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Descendants));
+      }
+
+      [Fact]
+      public void ReloadFollowsTheRefreshModeAndSelectsTheGivenKey()
+      {
+         OnGui(() =>
+         {
+            AdvancedGrid grid = Grid();
+            int reloads = 0;
+            grid.GridToolStripButtonReloadClick += delegate { reloads++; return true; };
+            grid.RefreshMode = AdvancedGridRefreshMode.NoReloadOnReload;
+            grid.Reload();
+            Assert.Equal(0, reloads);
+
+            grid.RefreshMode = AdvancedGridRefreshMode.ReloadOnEveryReloadOperation;
+            grid.Reload(3);
+            Assert.Equal(1, reloads);
+            Assert.Equal(3, grid.SelectedKeyValue);
+
+            grid.RefreshMode = AdvancedGridRefreshMode.ReloadOnEveryReloadOperationExceptChangedFilterValues;
+            Assert.Throws<NotImplementedException>(() => grid.Reload());
+         });
+      }
+
+      [Fact]
+      public void ColumnSortPlacesEmptyValuesAndOrdersBySortIndex()
+      {
+         OnGui(() =>
+         {
+            AdvancedGridColumn name = new AdvancedGridTextColumn { FieldName = "name", Visible = true };
+            AdvancedGridColumn amount = new AdvancedGridNumberColumn { FieldName = "amount", Visible = true };
+            AdvancedGrid grid = Grid(name, amount);
+            name.SortEmptyValues = AdvancedGridColumnEmptyValuesSortMode.Descending;
+            Assert.Equal(ColumnSortMode.Custom, name.SortMode);
+            name.SortIndex = 5;
+            name.SortOrder = ColumnSortOrder.Ascending;
+            Assert.Equal(new[] { "3", "1", "2" }, grid.VisibleRecordsKeyValuesInSortedOrder);
+
+            name.SortEmptyValues = AdvancedGridColumnEmptyValuesSortMode.Ascending;
+            Assert.Equal(new[] { "2", "3", "1" }, grid.VisibleRecordsKeyValuesInSortedOrder);
+
+            name.SortOrder = ColumnSortOrder.None;
+            amount.SortIndex = 9;
+            amount.SortOrder = ColumnSortOrder.Descending;
+            Assert.Equal(new[] { "1", "3", "2" }, grid.VisibleRecordsKeyValuesInSortedOrder);
+         });
+      }
+
+      [Fact]
+      public void ColumnSummaryAddsTheVisibleRowsAndGroupSummariesComeOnDemand()
+      {
+         OnGui(() =>
+         {
+            AdvancedGridColumn amount = new AdvancedGridNumberColumn { FieldName = "amount", Visible = true, SummaryType = SummaryItemType.Sum };
+            AdvancedGrid grid = Grid(amount);
+            Assert.Equal(22m, Convert.ToDecimal(amount.SummaryValue));
+
+            Assert.Equal(SummaryItemType.None, amount.GroupFooterSummaryType);
+            amount.GroupFooterSummaryType = SummaryItemType.Max;
+            Assert.Equal(SummaryItemType.Max, amount.GroupFooterSummaryType);
+            Assert.Equal(SummaryItemType.None, amount.GroupHeaderSummaryType);
+         });
       }
    }
 }
