@@ -4,6 +4,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# cmd.exe, pg_dump.exe and psql.exe, the Windows programs the tools start, are stand-ins on PATH
+export PATH="$PWD/stubs/hosts:$PATH"
 dotnet build MetaApp.slnx
 if [ "${1:-}" = "test" ]; then
    dotnet test tests/MetaApp.Tests.csproj --no-build
