@@ -23,7 +23,7 @@ namespace nsComponents
 
         protected Control _control;
 
-        private ControlWithLabelLayout _layout;
+        private ControlWithLabelLayout _layout = ControlWithLabelLayout.Vertical;
         private int _labelHeight;
         private float _fLabelCellSize;
         private bool _initialized;

@@ -93,14 +93,20 @@ namespace nsEnums
       Normal
    }
 
+   /// <summary>
+   /// Horizontal: label above the control (one column, two rows); Vertical: label left of the control
+   /// (two columns, one row). The other names are the arrangements the components ask for by their own
+   /// names: a multiline box's label row above its text (Winform, Default), a grid or rich-text editor
+   /// beside its label (LabelLeftControlRight, Nested).
+   /// </summary>
    public enum ControlWithLabelLayout
    {
       Horizontal,
       Vertical,
-      Winform,
-      Default,
-      LabelLeftControlRight,
-      Nested
+      Winform = Horizontal,
+      Default = Horizontal,
+      LabelLeftControlRight = Vertical,
+      Nested = Vertical
    }
 
    public enum AppLogOperationType

@@ -27,7 +27,39 @@ namespace DevExpress.XtraEditors.Controls
 namespace DevExpress.XtraEditors
 {
     /// <summary>The form every window of the application derives from.</summary>
-    public class XtraForm : Form { }
+    public class XtraForm : Form
+    {
+        bool _closingRaised;
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            _closingRaised = true;
+            base.OnFormClosing(e);
+        }
+
+        /// <summary>
+        /// Mono drops WM_CLOSE for a window that is disabled or lies outside the active modal window,
+        /// as every window does while the program's progress bar is shown; Windows closes it. The
+        /// program closes windows from behind its progress bar, so such a close is carried out here.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            const int WM_CLOSE = 0x10;
+            if (m.Msg == WM_CLOSE)
+                _closingRaised = false;
+            base.WndProc(ref m);
+            if (m.Msg == WM_CLOSE && !_closingRaised && !IsDisposed)
+            {
+                FormClosingEventArgs e = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                OnFormClosing(e);
+                if (!e.Cancel)
+                {
+                    OnFormClosed(new FormClosedEventArgs(CloseReason.UserClosing));
+                    Dispose();
+                }
+            }
+        }
+    }
 
     public class BaseControl : Control
     {
