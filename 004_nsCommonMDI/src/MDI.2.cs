@@ -31,6 +31,7 @@ namespace nsCommon.MDI
         form = FindForm(formName, formNamePostfix);
         if (form == null)
           return; // the window is just being created by another call
+        AddFormClosedHandler(formName, formNamePostfix, false); // windows that depend on it reload when it closes
 
         if (parentForm != null)
         {

@@ -57,12 +57,15 @@ namespace nsEnums
       DeleteOnly = 4,
       ChangeOwnRecord = 5,
       WriteWhereUserIsAuthor = ChangeOwnRecord,
-      WriteAllWhereUserIsAuthor = 6,
       ChangeOnly = 7,
       ENABLED = ChangeOnly,
-      All = 8,
-      AllAccess = All,
-      IsExternal = 9
+      // A meta window applies the rights by the names of its switch (IsExternal, ChangeOnly, ...) and
+      // enables saving by All and WriteAllWhereUserIsAuthor: full access is the highest right, and
+      // writing a new record only is ChangeOnly (both test IsNewRecord).
+      WriteAllWhereUserIsAuthor = ChangeOnly,
+      IsExternal = 9,
+      All = IsExternal,
+      AllAccess = All
    }
 
    public enum TriState
@@ -174,11 +177,13 @@ namespace nsEnums
       EditParametricRecord,
       EditRecordAndEditParametricRecord,
       EditParametricRecordAndEditRecord,
-      Default,
-      EditRecordAndPLRecord,
-      EditPLRecord,
-      EditPLRecordAndEditRecord,
-      ActivatedToolStripButtonEditClick
+      // The meta window and the grid with label name the same actions in their own words: the default
+      // is the grid's ViewRecord (the edit button decides), and PL is the parametric record.
+      Default = ViewRecord,
+      EditRecordAndPLRecord = EditRecordAndEditParametricRecord,
+      EditPLRecord = EditParametricRecord,
+      EditPLRecordAndEditRecord = EditParametricRecordAndEditRecord,
+      ActivatedToolStripButtonEditClick = ViewRecord
    }
 
    public enum RecordCreation
