@@ -75,5 +75,19 @@ namespace MetaApp.Tests
          Assert.NotEqual(guiThread, workThread);
          Assert.True(dialogWasShown);
       }
+
+      [Fact]
+      public void ProgressBarClosesWhenItsWorkEndsUnderALaterProgressBar()
+      {
+         TestMainWindow.Start();
+         using (ManualResetEventSlim firstRuns = new ManualResetEventSlim(), secondRuns = new ManualResetEventSlim())
+         {
+            Thread first = new Thread(() => MDIx.ShowProgressBar(delegate { firstRuns.Set(); secondRuns.Wait(5000); })) { IsBackground = true };
+            first.Start();
+            firstRuns.Wait(5000);
+            MDIx.ShowProgressBar(delegate { secondRuns.Set(); Thread.Sleep(300); });
+            Assert.True(first.Join(5000));
+         }
+      }
    }
 }

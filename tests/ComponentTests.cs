@@ -130,7 +130,7 @@ namespace MetaApp.Tests
          });
       }
 
-      private static IEnumerable<Control> Descendants(Control c)
+      internal static IEnumerable<Control> Descendants(Control c)
       {
          return new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Descendants));
       }
@@ -195,6 +195,71 @@ namespace MetaApp.Tests
             Assert.Equal(SummaryItemType.Max, amount.GroupFooterSummaryType);
             Assert.Equal(SummaryItemType.None, amount.GroupHeaderSummaryType);
          });
+      }
+   }
+
+   [Collection("main window")]
+   public class MdiTests
+   {
+      private const string ChangePassword = "nsMainGUI.FormChangePassword";
+
+      private static T OnGui<T>(Func<T> f) { return (T)TestMainWindow.Start().Invoke(f); }
+
+      private static Form Child(string name) { return OnGui(() => TestMainWindow.Start().MdiChildren.SingleOrDefault(f => f.Name == name)); }
+
+      /// <summary>Presses the window's Cancel button, the last button of its tool strip.</summary>
+      private static void Cancel(Form form)
+      {
+         AdvancedGridTests.OnGui(() => AdvancedGridTests.Descendants(form).OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Last().PerformClick());
+      }
+
+      [Fact]
+      public void FormOpenedByClassNameIsAnMdiChildAndClosesWithItsEvents()
+      {
+         TestMainWindow.Start();
+         List<string> events = new List<string>();
+         EventHandler created = (s, e) => events.Add("created " + ((Form)s).Name);
+         FormClosedEventHandler closed = (s, e) => events.Add("closed " + ((Form)s).Name);
+         EventHandler disposed = (s, e) => events.Add("disposed " + ((Form)s).Name);
+         MDI.FormCreated += created; MDI.FormClosed += closed; MDI.FormDisposed += disposed;
+         try
+         {
+            MDI.ShowForm("mainGUI.dll", ChangePassword);
+            MDI.ShowForm("mainGUI.dll", ChangePassword);
+            Form form = Child(ChangePassword);
+            Assert.Equal(ChangePassword, form.GetType().FullName);
+            Assert.True(OnGui(() => form.Visible));
+            Assert.Equal(new[] { "created " + ChangePassword }, events);
+
+            Cancel(form);
+            Assert.Null(Child(ChangePassword));
+            Assert.Equal(new[] { "closed", "created", "disposed" }.Select(e => e + " " + ChangePassword), events.Distinct().OrderBy(e => e));
+         }
+         finally
+         {
+            MDI.FormCreated -= created; MDI.FormClosed -= closed; MDI.FormDisposed -= disposed;
+         }
+      }
+
+      [Fact]
+      public void ModalFormLocksItsParentAndGivesBackItsControlsStatesWhenItCloses()
+      {
+         TestMainWindow.Start();
+         MDI.ShowForm("mainGUI.dll", ChangePassword, "parent");
+         Form parent = Child(ChangePassword + "_parent");
+         TextBox[] fields = OnGui(() => AdvancedGridTests.Descendants(parent).OfType<TextBox>().ToArray());
+         OnGui(() => fields[1].Enabled = false);
+
+         MDI.ShowForm("mainGUI.dll", ChangePassword, "modal", parent);
+         Assert.True(MDI.IsParentFormLocked(ChangePassword + "_parent"));
+         Assert.False(OnGui(() => fields[0].Enabled));
+
+         Cancel(Child(ChangePassword + "_modal"));
+         Assert.False(MDI.IsParentFormLocked(ChangePassword + "_parent"));
+         Assert.True(OnGui(() => fields[0].Enabled));
+         Assert.False(OnGui(() => fields[1].Enabled));
+         Cancel(parent);
+         Assert.Null(Child(ChangePassword + "_parent"));
       }
    }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.IO;
 using nsAppObjects;
+using nsComponents;
 using nsDB;
 using nsEnums;
 using Npgsql;
@@ -113,6 +115,40 @@ namespace MetaApp.Tests
          log.EndOperation(id);
          Assert.NotNull(log.Find(id).OperationDuration);
          Assert.Throws<Exception>(() => log.EndOperation(-1));
+      }
+   }
+   [Collection("database")]
+   public class DbFileServicesTests
+   {
+      [Fact]
+      public void FileIsStoredInTheDatabaseAndReadBack()
+      {
+         TestDatabase.ConnectAsDemo();
+         AppData.LoadAppSettings();
+         AppData.Load();
+         string dir = Path.Combine(Path.GetTempPath(), "dbfile_" + Guid.NewGuid().ToString("N"));
+         Directory.CreateDirectory(dir);
+         string file = Path.Combine(dir, "contract.docx");
+         byte[] content = { 0, 1, 2, 250, 255, 13, 10 };
+         File.WriteAllBytes(file, content);
+         int id = -1;
+         try
+         {
+            id = DbFileServices.UploadFileToDatabase(file);
+            Assert.True(id > 0);
+            Assert.Equal("contract.docx", DbFileServices.GetFileName(id));
+            Assert.Equal(content, DbFileServices.DownloadFileFromDatabase(id, false));
+            Assert.Equal(Path.Combine(dir, "copy"), DbFileServices.DownloadFileFromDatabase(id, Path.Combine(dir, "copy"), false));
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(dir, "copy")));
+            Assert.False(DbFileServices.CheckFileHash(id, new byte[] { 1 }));
+            Exception missing = Assert.Throws<Exception>(() => DbFileServices.DownloadFileFromDatabase(-5, false));
+            Assert.Contains("neexistuje", missing.Message);
+         }
+         finally
+         {
+            DB.ExecuteSql("delete from meta_file where fileid = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
+            Directory.Delete(dir, true);
+         }
       }
    }
 }

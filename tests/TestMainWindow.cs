@@ -2,6 +2,7 @@ using System.Threading;
 using System.Windows.Forms;
 using nsCommon.MDI.Threads;
 using nsInterfaces;
+using Xunit;
 
 namespace MetaApp.Tests
 {
@@ -39,4 +40,11 @@ namespace MetaApp.Tests
          }
       }
    }
+
+   /// <summary>
+   /// Tests that open and close the program's windows run alone: under Mono a window is not closed while
+   /// another test's modal window (a progress window) is shown.
+   /// </summary>
+   [CollectionDefinition("main window", DisableParallelization = true)]
+   public class MainWindowCollection { }
 }

@@ -32,10 +32,22 @@ namespace nsComponents.MDI
       /// </summary>
       public bool WasShown { get; private set; }
 
+      private bool _operationFinished;
+
       /// <summary>
-      /// Set when the work has finished; until then the window refuses to close.
+      /// Set when the work has finished; until then the window refuses to close. Under Mono a modal window
+      /// shown later (another job's progress window) disables this one, and a disabled window ignores Close:
+      /// the dialog is therefore ended through its result.
       /// </summary>
-      public bool OperationFinished { get; set; }
+      public bool OperationFinished
+      {
+         get { return _operationFinished; }
+         set
+         {
+            _operationFinished = value;
+            if (value && Modal) DialogResult = DialogResult.OK;
+         }
+      }
 
       protected override void OnShown(EventArgs e)
       {
