@@ -111,7 +111,10 @@ BEGIN
         validto     timestamp,
         createdbyfk integer DEFAULT -1,
         changedbyfk integer DEFAULT -1,
-        deletedbyfk integer
+        deletedbyfk integer,
+        -- the metadata editor's window shows this table as its data table
+        isrecordclosed varchar(5),
+        issystemrecord varchar(5)
     );
     CREATE VIEW meta_element_valid_view AS SELECT * FROM meta_element WHERE validto IS NULL;
 
@@ -439,7 +442,7 @@ BEGIN
                pr.elementtype,
                CASE WHEN pr.displaydata = 'All' THEN 'AllData' ELSE nullif(pr.displaydata, '') END,
                CASE WHEN pr.iswin THEN coalesce(nullif(pr.elementdata, ''), '[NO_DATA]') END,
-               'id',
+               CASE WHEN lower(pr.elementdata) = 'meta_element' THEN 'elementid' ELSE 'id' END,
                pr.parentelementfk,
                pr.refelementfk,
                CASE WHEN NOT pr.iswin THEN nullif(pr.elementdata, '') END,

@@ -2,11 +2,14 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using nsAppObjects;
 using nsDB;
 using nsDBMetaData;
 using nsMetaAppServices;
+using nsMetaObjects;
 using nsWebServices;
 using Xunit;
 
@@ -86,6 +89,14 @@ namespace MetaApp.Tests
             Assert.True(DBMetaData.IsMetaDataEditorInDB);
             Assert.Equal("$app\\MetaApp.dll@nsMetaApp.FormMeta", DB.GetFirstValueFromSql(
                "SELECT p.propertyvalue FROM meta_property_valid_view p JOIN mele_element_property_valid_view ep ON ep.propertyfk = p.propertyid WHERE ep.elementfk = -10036 AND p.propertyname = 'ElementType'"));
+            // the window's grid lists meta_element rows in its columns Id and Name
+            AppData.LoadAppSettings();
+            AppData.Load();
+            MetaData.Load();
+            MetaElement grid = MetaElement.Create(-10037, true);
+            Assert.True(grid.RefElement.TableIsMetaElementTable);
+            Assert.Equal("elementid", grid.RefElement.TabPkColumn);
+            Assert.Equal(new[] { "c10040", "c10041" }, grid.ChildElements.Cast<MetaElement>().Select(c => c.Alias).OrderBy(a => a));
          }
          finally
          {
@@ -93,7 +104,7 @@ namespace MetaApp.Tests
          }
          Assert.False(DBMetaData.IsElementInDB(-10036));
          Assert.False(DBMetaData.IsMetaDataEditorInDB);
-         Assert.Equal(0L, DB.GetFirstValueFromSql("SELECT count(*) FROM mele_element_property WHERE elementfk IN (-10036, -10037)"));
+         Assert.Equal(0L, DB.GetFirstValueFromSql("SELECT (SELECT count(*) FROM mele_element_property WHERE elementfk BETWEEN -10041 AND -10036) + (SELECT count(*) FROM mele_element_menu WHERE menufk = -10036)"));
       }
    }
 }
