@@ -12,11 +12,11 @@ if [ "${1:-}" = "test" ]; then
    # "Finished" the host gets 30 s to exit and is then stopped. The verdict is the tests' own results.
    run_tests() {
       log=$(mktemp)
-      dotnet test tests/MetaApp.Tests.csproj --no-build --logger "console;verbosity=detailed" > "$log" 2>&1 &
+      setsid dotnet test tests/MetaApp.Tests.csproj --no-build --logger "console;verbosity=detailed" > "$log" 2>&1 &
       run=$!
       while kill -0 $run 2>/dev/null && ! grep -q "Finished: *MetaApp.Tests" "$log"; do sleep 1; done
       for _ in $(seq 30); do kill -0 $run 2>/dev/null || break; sleep 1; done
-      pkill -f "testhost.net48.exe" 2>/dev/null || true
+      pkill -g $run -f "testhost.net48.exe" 2>/dev/null || true
       wait $run || true
       cat "$log"
       passed=$(grep -c "^  Passed " "$log" || true)
