@@ -199,6 +199,22 @@ namespace MetaApp.Tests
    }
 
    [Collection("main window")]
+   public class ControlWithLabelTests
+   {
+      [Fact]
+      public void LabelStandsBesideItsControl()
+      {
+         AdvancedGridTests.OnGui(() =>
+         {
+            var box = new nsMetaComponents.MetaTextBoxWithLabel { Size = new System.Drawing.Size(333, 22) };
+            Assert.Equal(ControlWithLabelLayout.Vertical, box.Layout);
+            Assert.Equal(new[] { 2, 1 }, new[] { box.ColumnCount, box.RowCount });
+            Assert.Equal(box.TextBox, box.GetControlFromPosition(1, 0));
+         });
+      }
+   }
+
+   [Collection("main window")]
    public class MdiTests
    {
       private const string ChangePassword = "nsMainGUI.FormChangePassword";

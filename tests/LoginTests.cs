@@ -4,6 +4,7 @@ using System.Linq;
 using nsAppObjects;
 using nsCommon;
 using nsDB;
+using nsMainGUI;
 using Xunit;
 
 namespace MetaApp.Tests
@@ -48,6 +49,42 @@ namespace MetaApp.Tests
          TestDatabase.ConnectAsDemo();
          Assert.Contains("heslo", Access.GetAppUserAndCheckPassword("Demo", "demo@example.com", "wrong"));
          Assert.Equal(-1, Access.CurrentUserId);
+      }
+
+      private static readonly string[] RunDemo = { "-run", "MetaApp local", "metaapp", "demo", "demo@example.com", "demo" };
+
+      [Fact]
+      public void RunSwitchGivesTheLoginAndTheWindowToOpen()
+      {
+         Assert.Equal("MetaApp local;metaapp;demo;demo@example.com;demo;-1;1", CommandLineLogin.ParseFromArguments(RunDemo).ToString());
+         CommandLineLoginInfo window = CommandLineLogin.ParseFromArguments(RunDemo.Concat(new[] { "3", "2" }).ToArray());
+         Assert.Equal(3, window.WindowId);
+         Assert.Equal(2, window.RecordId);
+      }
+
+      [Fact]
+      public void RunSwitchWithMissingOrNonNumericArgumentsIsRefused()
+      {
+         Exception missing = Assert.Throws<Exception>(() => CommandLineLogin.ParseFromArguments(RunDemo.Take(5).ToArray()));
+         Assert.StartsWith("Chyba pri parsovaní argumentov pre FastLogin", missing.Message);
+         Exception nonNumeric = Assert.Throws<Exception>(() => CommandLineLogin.ParseFromArguments(RunDemo.Concat(new[] { "x" }).ToArray()));
+         Assert.IsType<FormatException>(nonNumeric.InnerException);
+      }
+
+      [Fact]
+      public void RunSwitchLogsTheDemoUserInAndRefusesAWrongPassword()
+      {
+         if (DB.IsConnected) DB.CloseConnection();
+         DB.MessageBoxAllowed = false;
+         CommandLineLogin.Connect(CommandLineLogin.ParseFromArguments(RunDemo));
+         Assert.Equal("demo", DB.Login);
+         Assert.Equal("Demo", Access.CurrentAppConnectionName);
+
+         DB.CloseConnection();
+         string[] wrong = RunDemo.Take(5).Concat(new[] { "wrong" }).ToArray();
+         Exception refused = Assert.Throws<Exception>(() => CommandLineLogin.Connect(CommandLineLogin.ParseFromArguments(wrong)));
+         Assert.Contains("heslo", refused.InnerException.Message);
+         Assert.False(DB.IsConnected);
       }
 
       [Fact]
