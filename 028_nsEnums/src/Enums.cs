@@ -95,11 +95,14 @@ namespace nsEnums
 
    public enum ControlWithLabelLayout
    {
-      Horizontal,
+      // Vertical first: ControlWithLabel starts side by side (its [DefaultValue], cell positions and layout switch
+      // assume it) and cannot switch to Vertical from another layout; AdvancedGridWithLabel's label left of the
+      // control is that layout.
       Vertical,
+      Horizontal,
       Winform,
       Default,
-      LabelLeftControlRight,
+      LabelLeftControlRight = Vertical,
       Nested
    }
 

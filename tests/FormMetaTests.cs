@@ -1,0 +1,159 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using nsAppObjects;
+using nsCommon;
+using nsCommon.MDI;
+using nsComponents;
+using nsDB;
+using nsMetaApp;
+using nsMetaComponents;
+using nsMetaObjects;
+using Npgsql;
+using Xunit;
+
+namespace MetaApp.Tests
+{
+   /// <summary>
+   /// A meta window accepts only a class from the folder of the started program (ThisApplication.ApplicationPath,
+   /// FormBasicMeta.Init). In the test host that is the SDK's folder and the program is a shadow copy, so each
+   /// FormMetaTests case runs in a program started from the test folder: this assembly, run by mono.
+   /// </summary>
+   public static class AppProcess
+   {
+      public static void Main(string[] args)
+      {
+         try
+         {
+            typeof(FormMetaTests).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Console.WriteLine("PASSED");
+         }
+         catch (TargetInvocationException ex)
+         {
+            Console.WriteLine(ex.InnerException);
+         }
+         Environment.Exit(0);
+      }
+
+      public static void Run(string testCase)
+      {
+         ProcessStartInfo start = new ProcessStartInfo("mono", "--debug MetaApp.Tests.exe " + testCase)
+         { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardOutput = true };
+         using (Process process = Process.Start(start))
+         {
+            var output = process.StandardOutput.ReadToEndAsync();
+            if (!process.WaitForExit(180000)) process.Kill();
+            Assert.True(output.Result.Trim().EndsWith("PASSED"), output.Result);
+         }
+      }
+   }
+
+   /// <summary>Demo windows opened as the main window's menu opens them, on a demo_item row the test adds and removes.</summary>
+   [Collection("database")]
+   public class FormMetaTests
+   {
+      /// <summary>A fault inside a progress-bar job ends in the program's error box, whose text is then the failure.</summary>
+      private static void InTime(Action action)
+      {
+         Exception error = null;
+         Thread thread = new Thread(() => { try { action(); } catch (Exception ex) { error = ex; } }) { IsBackground = true };
+         thread.Start();
+         if (!thread.Join(TimeSpan.FromSeconds(60)))
+            Assert.Fail(string.Join("\n", Application.OpenForms.Cast<Form>().Select(f => f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f)).OfType<string>()));
+         if (error != null) throw error;
+      }
+
+      /// <summary>Logs in, loads the application and opens the window as FormMain.OpenWindow does.</summary>
+      private static FormMeta OpenWindow(int windowId, int recordId)
+      {
+         Form main = TestMainWindow.Start();
+         Assert.Equal(string.Empty, Access.GetAppUserAndCheckPassword("Demo", "demo@example.com", "demo"));
+         AppData.LoadAppSettings();
+         AppData.Load();
+         MetaData.Load();
+         MetaElement window = MetaElement.Create(windowId, true);
+         InTime(() => MDI.ShowForm(window.Type.DllName, window.Type.ClassName, window.Signature, new object[] { window }, recordId));
+         return (FormMeta)main.Invoke(new Func<FormMeta>(() => main.MdiChildren.OfType<FormMeta>().Single(f => f.Name == window.Type.ClassName + "_" + window.Signature)));
+      }
+
+      private static T OnGui<T>(Func<T> func)
+      {
+         return (T)TestMainWindow.Start().Invoke(func);
+      }
+
+      private static void WithItem(Action<int> test)
+      {
+         TestDatabase.ConnectAsDemo();
+         NpgsqlParameter id = new NpgsqlParameter("id", Convert.ToInt32(DB.GetFirstValueFromSql("select nextval('demo_item_id_seq')")));
+         DB.ExecuteSql("insert into demo_item (id, validfrom, lastchange, name, quantity, itemdate, active) values (@id, now(), now(), 'Pear ' || @id, 4, '2024-03-05', 'True')",
+                       DB.newNpgsqlParameterCollectionFromArray(id));
+         try
+         {
+            test((int)id.Value);
+         }
+         finally
+         {
+            DB.ExecuteSql("delete from dale where fk1 = @id; delete from demo_item where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id.Value)));
+         }
+      }
+
+      [Fact]
+      public void ItemWindowShowsItsRowAndSavesAChangedName() => AppProcess.Run(nameof(ShowAndSave));
+
+      private static void ShowAndSave() => WithItem(id =>
+      {
+         FormMeta form = OpenWindow(3, id);
+         MetaTextBoxWithLabel name = OnGui(() => form.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4));
+         Assert.Equal("Pear " + id, OnGui(() => name.Text));
+
+         OnGui(() => name.Text = "Green pear " + id);
+         InTime(() => Assert.True(form.SaveData()));
+         Assert.Equal("Green pear " + id, DB.GetFirstValueFromSql("select name from demo_item where id = @id", new NpgsqlParameter("id", id)));
+      });
+
+      [Fact]
+      public void ItemsWindowListsTheItemsInItsGrid() => AppProcess.Run(nameof(ListInGrid));
+
+      private static void ListInGrid() => WithItem(id =>
+      {
+         FormMeta form = OpenWindow(1, 1);
+         Assert.Single(OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single().DataSourceTable.Select("c11 = 'Pear " + id + "'")));
+      });
+
+      [Fact]
+      public void FillableDocumentGetsTheWindowsValuesInParagraphsAndTables() => AppProcess.Run(nameof(FillDocument));
+
+      private static void FillDocument() => WithItem(id =>
+      {
+         FormMeta form = OpenWindow(3, id);
+         string name = "fillable_" + id + ".docx", template = Path.Combine(Path.GetTempPath(), "template_" + name);
+         using (WordprocessingDocument doc = WordprocessingDocument.Create(template, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            doc.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Item [@ELEMENT4], kept [@ELEMENT]"))),
+               new Table(new TableRow(new TableCell(new Paragraph(new Run(new Text("Date [@ELEMENT6]"))))))));
+         int fileId = DbFileServices.UploadFileToDatabase(File.ReadAllBytes(template), name);
+         File.Delete(template);
+         try
+         {
+            // The filled copy is then opened with the program the system has for .docx files; this host has none.
+            MethodInfo export = typeof(FormMeta).GetMethod("ExportFillableDocument", BindingFlags.NonPublic | BindingFlags.Instance);
+            try { InTime(() => export.Invoke(form, new object[] { new FillableDocument(fileId, "Item sheet") })); }
+            catch (TargetInvocationException ex) when (ex.InnerException is Win32Exception) { }
+
+            using (WordprocessingDocument doc = WordprocessingDocument.Open(ThisApplication.TempDataPath + name, false))
+               Assert.Equal(new[] { "Item Pear " + id + ", kept [@ELEMENT]", "Date 05.03.2024" }, doc.MainDocumentPart.Document.Body.Descendants<Paragraph>().Select(p => p.InnerText));
+         }
+         finally
+         {
+            DB.ExecuteSql("delete from meta_file where fileid = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", fileId)));
+            if (File.Exists(ThisApplication.TempDataPath + name)) File.Delete(ThisApplication.TempDataPath + name);
+         }
+      });
+   }
+}
