@@ -112,6 +112,7 @@ namespace nsEnums
       Nested = Vertical
    }
 
+
    public enum AppLogOperationType
    {
       Saving,
