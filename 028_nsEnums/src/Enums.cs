@@ -112,7 +112,6 @@ namespace nsEnums
       Nested = Vertical
    }
 
-
    public enum AppLogOperationType
    {
       Saving,
