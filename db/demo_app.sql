@@ -1,7 +1,8 @@
 -- Install script of the application 'Demo' (stored in databases.app_install_script, run by
 -- databases.create_application in the schema of the calling role).
 -- Windows: 1 Items (list, in the menu) with grid 2 over window 3 Item (text, number, date, check and
--- combo fields); the combo 8 picks a record of window 9 Category through dale (key FK1 -> FK2).
+-- combo fields); the combo 8 picks a record of window 9 Category through dale (key FK1 -> FK2);
+-- 16 Categories (list, no menu: the main window's left panel) with grid 17 over window 9.
 
 CREATE TABLE demo_item (
     id             integer PRIMARY KEY,
@@ -46,8 +47,9 @@ SELECT setval('demo_category_id_seq', 3), setval('demo_item_id_seq', 2);
 INSERT INTO meta_element (elementid, elementname) VALUES
     (1, 'Items'), (2, 'ItemsGrid'), (3, 'Item'), (4, 'ItemName'), (5, 'ItemQuantity'), (6, 'ItemDate'),
     (7, 'ItemActive'), (8, 'ItemCategory'), (9, 'Category'), (10, 'CategoryName'),
-    (11, 'ColName'), (12, 'ColQuantity'), (13, 'ColDate'), (14, 'ColActive'), (15, 'ColCategory');
-SELECT setval('meta_element_elementid_seq', 15);
+    (11, 'ColName'), (12, 'ColQuantity'), (13, 'ColDate'), (14, 'ColActive'), (15, 'ColCategory'),
+    (16, 'Categories'), (17, 'CategoriesGrid'), (18, 'ColCategoryName');
+SELECT setval('meta_element_elementid_seq', 18);
 
 WITH v AS (
     SELECT x.*, nextval('meta_property_propertyid_seq')::integer AS id
@@ -128,7 +130,19 @@ WITH v AS (
         (15, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridTextColumn', 'True'),
         (15, 'DataDefault', 'c15', 'True'),
         (15, 'Caption', 'Category', 'False'),
-        (15, 'VisibleIndex', '500', 'False')
+        (15, 'VisibleIndex', '500', 'False'),
+        -- a main window without a menu: the main window's left panel lists it
+        (16, 'ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'),
+        (16, 'Text', 'Categories', 'False'),
+        (16, 'Size', '440, 300', 'False'),
+        (17, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaAdvancedGridWithLabel', 'True'),
+        (17, 'DisplayData', 'All', 'True'),
+        (17, 'Caption', 'Categories', 'False'),
+        (17, 'Dock', 'Fill', 'False'),
+        (18, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridTextColumn', 'True'),
+        (18, 'DataDefault', 'c18', 'True'),
+        (18, 'Caption', 'Name', 'False'),
+        (18, 'VisibleIndex', '100', 'False')
       ) x (elementfk, propertyname, propertyvalue, ismetaproperty)),
 ins AS (
     INSERT INTO meta_property (propertyid, propertyname, propertyvalue, ismetaproperty)
@@ -139,7 +153,8 @@ INSERT INTO mele_element_property (elementfk, propertyfk) SELECT elementfk, id F
 INSERT INTO mele_elements (elementfk, parentelementfk) VALUES
     (2, 1), (3, 2), (4, 3), (5, 3), (6, 3), (7, 3), (8, 3), (9, 8), (10, 9),
     (11, 2), (12, 2), (13, 2), (14, 2), (15, 2),
-    (4, 11), (5, 12), (6, 13), (7, 14), (8, 15);
+    (4, 11), (5, 12), (6, 13), (7, 14), (8, 15),
+    (17, 16), (9, 17), (18, 17), (10, 18);
 
 INSERT INTO meta_key (keyid, keyvalue) VALUES (1, 'FK1'), (2, 'FK2');
 SELECT setval('meta_key_keyid_seq', 2);
