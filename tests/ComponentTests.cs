@@ -16,6 +16,7 @@ using nsEnums;
 using nsInterfaces;
 using nsMetaObjects;
 using Xunit;
+using static MetaApp.Tests.TestMainWindow;
 
 namespace MetaApp.Tests
 {
@@ -88,14 +89,6 @@ namespace MetaApp.Tests
    [Collection("main window")]
    public class AdvancedGridTests
    {
-      /// <summary>Runs the action on the main window's thread, where the program creates its controls.</summary>
-      internal static void OnGui(Action action)
-      {
-         Exception error = null;
-         TestMainWindow.Start().Invoke((MethodInvoker)delegate { try { action(); } catch (Exception ex) { error = ex; } });
-         if (error != null) throw error;
-      }
-
       private static AdvancedGrid Grid(params AdvancedGridColumn[] columns)
       {
          DataTable t = new DataTable();
@@ -204,7 +197,7 @@ namespace MetaApp.Tests
       [Fact]
       public void LabelStandsBesideItsControl()
       {
-         AdvancedGridTests.OnGui(() =>
+         OnGui(() =>
          {
             var box = new nsMetaComponents.MetaTextBoxWithLabel { Size = new System.Drawing.Size(333, 22) };
             Assert.Equal(ControlWithLabelLayout.Vertical, box.Layout);
@@ -219,14 +212,12 @@ namespace MetaApp.Tests
    {
       private const string ChangePassword = "nsMainGUI.FormChangePassword";
 
-      private static T OnGui<T>(Func<T> f) { return (T)TestMainWindow.Start().Invoke(f); }
-
       private static Form Child(string name) { return OnGui(() => TestMainWindow.Start().MdiChildren.SingleOrDefault(f => f.Name == name)); }
 
       /// <summary>Presses the window's Cancel button, the last button of its tool strip.</summary>
       private static void Cancel(Form form)
       {
-         AdvancedGridTests.OnGui(() => AdvancedGridTests.Descendants(form).OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Last().PerformClick());
+         OnGui(() => AdvancedGridTests.Descendants(form).OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Last().PerformClick());
       }
 
       [Fact]

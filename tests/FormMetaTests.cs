@@ -18,6 +18,7 @@ using nsMetaComponents;
 using nsMetaObjects;
 using Npgsql;
 using Xunit;
+using static MetaApp.Tests.TestMainWindow;
 
 namespace MetaApp.Tests
 {
@@ -81,11 +82,6 @@ namespace MetaApp.Tests
          MetaElement window = MetaElement.Create(windowId, true);
          InTime(() => MDI.ShowForm(window.Type.DllName, window.Type.ClassName, window.Signature, new object[] { window }, recordId));
          return (FormMeta)main.Invoke(new Func<FormMeta>(() => main.MdiChildren.OfType<FormMeta>().Single(f => f.Name == window.Type.ClassName + "_" + window.Signature)));
-      }
-
-      private static T OnGui<T>(Func<T> func)
-      {
-         return (T)TestMainWindow.Start().Invoke(func);
       }
 
       private static void WithItem(Action<int> test)

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Windows.Forms;
 using nsCommon.MDI.Threads;
@@ -38,6 +39,20 @@ namespace MetaApp.Tests
             ready.Wait();
             return _form;
          }
+      }
+
+      /// <summary>Runs the action on the main window's thread, where the program creates its controls; what it throws is thrown here.</summary>
+      public static void OnGui(Action action)
+      {
+         Exception error = null;
+         Start().Invoke((MethodInvoker)delegate { try { action(); } catch (Exception ex) { error = ex; } });
+         if (error != null) throw error;
+      }
+
+      /// <summary>Gives the function's value, computed on the main window's thread.</summary>
+      public static T OnGui<T>(Func<T> func)
+      {
+         return (T)Start().Invoke(func);
       }
    }
 
