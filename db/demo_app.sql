@@ -3,6 +3,10 @@
 -- Windows: 1 Items (list, in the menu) with grid 2 over window 3 Item (text, number, date, check and
 -- combo fields); the combo 8 picks a record of window 9 Category through dale (key FK1 -> FK2);
 -- 16 Categories (list, no menu: the main window's left panel) with grid 17 over window 9.
+-- Grid and field jobs: Items opens at login and offers two filters; Item saves & adds new, its combo opens
+-- or adds a category, 2003 attaches a file, an LSON script, a notification and a fillable sheet (meta_file
+-- 2000, loaded by load.sh); Category's grid 2000 lists its items through dale in two groups (FK2 main
+-- category, FK10 also listed in): add existing, copy, groups, delete refused for more than 5 pieces.
 
 CREATE TABLE demo_item (
     id             integer PRIMARY KEY,
@@ -104,7 +108,7 @@ WITH v AS (
         (9, 'ElementData', 'demo_category', 'True'),
         (9, 'MasterKeyFk', '2', 'True'),
         (9, 'Text', 'Category', 'False'),
-        (9, 'Size', '440, 160', 'False'),
+        (9, 'Size', '440, 420', 'False'),
         (10, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaTextBoxWithLabel', 'True'),
         (10, 'ElementData', 'name', 'True'),
         (10, 'DataProperty', 'Text', 'True'),
@@ -166,5 +170,67 @@ SELECT 8, 1, 2, 1, egktypeid FROM meta_egk_type WHERE egktypename = 'STANDARD';
 INSERT INTO meta_menu (menuid, menutext) VALUES (1, 'Demo');
 SELECT setval('meta_menu_menuid_seq', 1);
 INSERT INTO mele_element_menu (menufk, elementfk) VALUES (1, 1);
+
+-- grid and field jobs (ids 2000-2099, keys and menus 10-19)
+ALTER TABLE demo_item ADD COLUMN attachmentfk integer;
+ALTER TABLE dale ADD COLUMN fk10 integer REFERENCES demo_category (id);
+INSERT INTO dale (fk1, fk10) VALUES (1, 2);
+INSERT INTO meta_element (elementid, elementname) VALUES
+    (2000, 'CategoryItems'), (2001, 'ColItemName'), (2002, 'ColItemQuantity'), (2003, 'ItemAttachment');
+SELECT setval('meta_element_elementid_seq', (SELECT max(elementid) FROM meta_element));
+WITH v AS (
+    SELECT x.*, nextval('meta_property_propertyid_seq')::integer AS id
+      FROM (VALUES
+        (1, 'OpenOnConnection', 'True', 'False'),
+        (3, 'ButtonSaveAndAddNewRecordVisible', 'True', 'False'),
+        (3, 'FillableDocuments', '2000,Item sheet', 'False'),
+        (3, 'LsonScript', '{"Element": 7, "Event": "CheckedChanged", "Action": {"Element": 5, "Property": "Enabled", "Value": {"Element": 7, "Property": "Checked"}}}', 'False'),
+        (8, 'ButtonNewVisible', 'True', 'False'),
+        (8, 'ButtonEditVisible', 'True', 'False'),
+        (2000, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaAdvancedGridWithLabel', 'True'),
+        (2000, 'RefTabDale', 'dale', 'True'),
+        (2000, 'Caption', 'Items', 'False'),
+        (2000, 'Location', '10, 60', 'False'),
+        (2000, 'Size', '410, 280', 'False'),
+        (2000, 'DeleteCondition', 'SELECT CASE WHEN quantity > 5 THEN ''An item with more than 5 pieces stays.'' END FROM demo_item WHERE id = @refrecordid', 'False'),
+        (2001, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridTextColumn', 'True'),
+        (2001, 'DataDefault', 'c2001', 'True'),
+        (2001, 'Caption', 'Name', 'False'),
+        (2001, 'VisibleIndex', '100', 'False'),
+        (2002, 'ElementType', '$app\Components.dll@nsComponents.AdvancedGridNumberColumn', 'True'),
+        (2002, 'DataDefault', 'c2002', 'True'),
+        (2002, 'Caption', 'Quantity', 'False'),
+        (2002, 'VisibleIndex', '200', 'False'),
+        (2003, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaFileBox', 'True'),
+        (2003, 'ElementData', 'attachmentfk', 'True'),
+        (2003, 'DataProperty', 'FileId', 'True'),
+        (2003, 'Caption', 'Attachment', 'False'),
+        (2003, 'Location', '230, 60', 'False'),
+        (2003, 'Width', '190', 'False')
+      ) x (elementfk, propertyname, propertyvalue, ismetaproperty)),
+ins AS (
+    INSERT INTO meta_property (propertyid, propertyname, propertyvalue, ismetaproperty)
+    SELECT id, propertyname, propertyvalue, ismetaproperty FROM v)
+INSERT INTO mele_element_property (elementfk, propertyfk) SELECT elementfk, id FROM v;
+INSERT INTO mele_elements (elementfk, parentelementfk) VALUES
+    (2000, 9), (3, 2000), (2001, 2000), (2002, 2000), (4, 2001), (5, 2002), (2003, 3);
+INSERT INTO meta_key (keyid, keyvalue) VALUES (10, 'FK10');
+SELECT setval('meta_key_keyid_seq', (SELECT max(keyid) FROM meta_key));
+INSERT INTO meta_egk_info (egkinfoid, egkname) VALUES (10, 'Main category'), (11, 'Also listed in');
+SELECT setval('meta_egk_info_egkinfoid_seq', (SELECT max(egkinfoid) FROM meta_egk_info));
+INSERT INTO mele_elem_group_keys (elementfk, sourcekeyfk, destkeyfk, egkinfofk, egktypefk)
+SELECT 2000, k.source, 1, k.info, egktypeid FROM meta_egk_type, (VALUES (2, 10), (10, 11)) k (source, info)
+ WHERE egktypename = 'STANDARD';
+-- filters offered on the Items grid (Ctrl+1, Ctrl+2), for every user
+INSERT INTO app_filter (filterid, filtername, filtervalue, filterpriority) VALUES
+    (2000, 'More than 3 pieces', '[c12] > 3', 1), (2001, 'Apples', '[c11] = ''Apple''', 2);
+SELECT setval('app_filter_filterid_seq', (SELECT max(filterid) FROM app_filter));
+INSERT INTO dale_app_area (elementfk, filterfk) VALUES (2, 2000), (2, 2001);
+-- a notification queued when an item is added, and when one is added to a category
+INSERT INTO meta_notification (notificationid, notificationname, sqlselect) VALUES
+    (2000, 'New item', 'SELECT ''stock@example.com'', ''New item '' || name, ''Item '' || name || '' was added.'' FROM demo_item WHERE id = @recordid'),
+    (2001, 'Item in a category', 'SELECT ''stock@example.com'', ''Item in '' || c.name, i.name || '' is now in '' || c.name || ''.'' FROM demo_item i, demo_category c WHERE c.id = @recordid AND i.id = @refrecordid');
+SELECT setval('meta_notification_notificationid_seq', (SELECT max(notificationid) FROM meta_notification));
+INSERT INTO mele_element_notification (notificationfk, elementfk) VALUES (2000, 3), (2001, 2000);
 
 SELECT compile_metadata();

@@ -61,4 +61,9 @@ VALUES (nextval('app_user_userid_seq'), 'demo_user', 'MP4QPFyd3R5VGhcOhVNAM6WcXG
 SELECT databases.create_application('Demo');
 COMMIT;
 SQL
+# the Item window's fillable sheet (FillableDocuments '2000,Item sheet'), kept in db/
+as_role demo -v docx="$(base64 -w0 "$DIR/demo_item_sheet.docx")" <<'SQL'
+INSERT INTO meta_file (fileid, filename, content) VALUES (2000, 'demo_item_sheet.docx', decode(:'docx', 'base64'));
+SELECT setval('meta_file_fileid_seq', (SELECT max(fileid) FROM meta_file));
+SQL
 echo "load.sh: metaapp ready on 127.0.0.1:$PORT"

@@ -21,7 +21,7 @@ namespace nsMetaComponents
     [ToolboxBitmapAttribute(typeof(DevExpress.XtraGrid.GridControl), "SearchLookUpEdit")]
     public class MetaAdvancedComboBoxWithLabel :
         ControlWithLabel<AdvancedComboBoxWithButtons>, IMetaComponent, IMetaAnalysable, IAccessRights, IData,
-        IMetaComponentRef, ILson, IColumnCollection, INewRecordInsertable, IPopupControl
+        IMetaComponentRef, ILson, IColumnCollection, INewRecordInsertable, IPopupControl, IMultipleComponent
     {
         #region Events
 

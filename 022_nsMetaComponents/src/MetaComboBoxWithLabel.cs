@@ -26,7 +26,7 @@ using nsMetaObjects;
 namespace nsMetaComponents
 {   
     [ToolboxBitmap(typeof(ComboBox))]
-    public class MetaComboBoxWithLabel : ControlWithLabel<ComboBoxWithButtons>, IMetaComponent, IMetaAnalysable, IAccessRights, IData, IMetaComponentRef, ILson, INewRecordInsertable,IPopupControl
+    public class MetaComboBoxWithLabel : ControlWithLabel<ComboBoxWithButtons>, IMetaComponent, IMetaAnalysable, IAccessRights, IData, IMetaComponentRef, ILson, INewRecordInsertable,IPopupControl, IMultipleComponent
     {
         #region Private
 

@@ -472,6 +472,7 @@ namespace nsMetaComponents {
     }
 
     [Browsable(true)]
+    [DefaultValue(-1)]
     public int FileId {
       set { _fileBox.FileId = value; }
       get { return _fileBox.FileId; }

@@ -591,7 +591,7 @@ namespace DevExpress.XtraGrid
         public void ExportToText(string filePath) => GridExport.ToText(Table(), filePath);
         public void ExportToHtml(string filePath) => GridExport.ToHtml(Table(), filePath);
         public void ExportToRtf(string filePath) => GridExport.ToRtf(Table(), filePath);
-        public void ShowPrintPreview() => GridExport.ShowPrintPreview(Table(), FindForm());
+        public void ShowPrintPreview() => GridExport.ShowPrintPreview(Table(), FindForm()?.Text);
 
         /// <summary>The visible columns and rows as texts (with the raw values for typed export).</summary>
         GridExport.TableData Table()

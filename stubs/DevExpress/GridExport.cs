@@ -1,11 +1,9 @@
 // Stand-in for the DevExpress XtraGrid export and print (GridControl.ExportToXlsx/Pdf/Text/Html/Rtf,
 // ShowPrintPreview): writes the grid's visible columns and rows as a simple file of the asked
-// kind (a one-sheet workbook, a text-only PDF, ';'-separated text, an HTML table, an RTF table) or
-// previews them as a printed table. Written for this stand-in; not DevExpress code.
+// kind (a one-sheet workbook, a text-only PDF, ';'-separated text, an HTML table, an RTF table) or,
+// for the print preview, as aligned text in the reports' preview folder. Written for this stand-in; not DevExpress code.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -129,16 +127,8 @@ namespace DevExpress.XtraGrid
         /// <summary>A text-only PDF (Helvetica, landscape A4), one line per row.</summary>
         public static void ToPdf(TableData t, string path)
         {
-            var lines = new List<string>();
-            int n = t.Headers.Count;
-            var widths = Enumerable.Range(0, n).Select(c => Math.Min(40, Math.Max(t.Headers[c].Length, t.Rows.Select(r => r[c].Length).DefaultIfEmpty(0).Max()))).ToList();
-            string Line(IList<string> cells) => string.Join(" | ", cells.Select((s, i) => Fit(s.Replace('\n', ' ').Replace('\r', ' '), widths[i])));
-            lines.Add(Line(t.Headers));
-            lines.Add(new string('-', Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1))));
-            lines.AddRange(t.Rows.Select(Line));
-            if (t.Footer != null) lines.Add(Line(t.Footer));
-
-            int total = Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1));
+            var lines = Lines(t);
+            int total = Math.Max(1, lines[1].Length);
             double fontSize = Math.Max(4, Math.Min(9, 800.0 / (total * 0.5)));
             int perPage = (int)(540 / (fontSize * 1.2));
             var pages = new List<List<string>>();
@@ -197,40 +187,32 @@ namespace DevExpress.XtraGrid
             return sb.ToString();
         }
 
-        /// <summary>Shows the rows as a printed table in a print preview.</summary>
-        public static void ShowPrintPreview(TableData t, IWin32Window owner)
+        /// <summary>The rows as aligned text lines: headers, a rule, the rows, the footer.</summary>
+        static List<string> Lines(TableData t)
         {
-            int row = 0;
-            var doc = new PrintDocument();
-            doc.DefaultPageSettings.Landscape = t.Headers.Count > 5;
-            doc.BeginPrint += (s, e) => row = 0;
-            doc.PrintPage += (s, e) =>
-            {
-                var g = e.Graphics;
-                var area = e.MarginBounds;
-                using (var font = new Font("Arial", 8))
-                using (var bold = new Font("Arial", 8, FontStyle.Bold))
-                {
-                    int n = Math.Max(1, t.Headers.Count);
-                    float w = area.Width / (float)n, h = font.GetHeight(g) + 4, y = area.Top;
-                    void Draw(IList<string> cells, Font f)
-                    {
-                        for (int c = 0; c < cells.Count; c++)
-                        {
-                            var r = new RectangleF(area.Left + c * w, y, w, h);
-                            g.DrawRectangle(Pens.Gray, r.X, r.Y, r.Width, r.Height);
-                            g.DrawString(cells[c].Replace('\n', ' '), f, Brushes.Black, new RectangleF(r.X + 2, r.Y + 2, r.Width - 4, r.Height - 2), new StringFormat(StringFormatFlags.NoWrap) { Trimming = StringTrimming.EllipsisCharacter });
-                        }
-                        y += h;
-                    }
-                    Draw(t.Headers, bold);
-                    while (row < t.Rows.Count && y + h <= area.Bottom) Draw(t.Rows[row++], font);
-                    if (row >= t.Rows.Count && t.Footer != null && y + h <= area.Bottom) Draw(t.Footer, bold);
-                    e.HasMorePages = row < t.Rows.Count;
-                }
-            };
-            using (var dialog = new PrintPreviewDialog { Document = doc, Width = 900, Height = 700 })
-                dialog.ShowDialog(owner);
+            var lines = new List<string>();
+            int n = t.Headers.Count;
+            var widths = Enumerable.Range(0, n).Select(c => Math.Min(40, Math.Max(t.Headers[c].Length, t.Rows.Select(r => r[c].Length).DefaultIfEmpty(0).Max()))).ToList();
+            string Line(IList<string> cells) => string.Join(" | ", cells.Select((s, i) => Fit(s.Replace('\n', ' ').Replace('\r', ' '), widths[i])));
+            lines.Add(Line(t.Headers));
+            lines.Add(new string('-', Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1))));
+            lines.AddRange(t.Rows.Select(Line));
+            if (t.Footer != null) lines.Add(Line(t.Footer));
+            return lines;
+        }
+
+        /// <summary>
+        /// The print preview: no printer is here, so the rows are written as a text file in the reports'
+        /// preview folder (XtraReport.PreviewDirectory), as a report's preview is.
+        /// </summary>
+        public static void ShowPrintPreview(TableData t, string name)
+        {
+            var file = Path.Combine(DevExpress.XtraReports.UI.XtraReport.PreviewDirectory,
+                (string.IsNullOrEmpty(name) ? "Grid" : name) + "-" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + ".txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllLines(file, Lines(t), new UTF8Encoding(false));
+            DevExpress.XtraReports.UI.XtraReport.LastOutputFile = file;
+            Console.WriteLine("Grid print preview (DevExpress stand-in): " + file);
         }
     }
 }
