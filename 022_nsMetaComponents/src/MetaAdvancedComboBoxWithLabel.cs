@@ -91,12 +91,12 @@ namespace nsMetaComponents
                 if (string.IsNullOrEmpty(value))
                     return;
 
-                // In Runtime state the value is ignored entirely. Create keeps it only in memory,
+                // In Runtime state the value is ignored entirely. Exploiter keeps it only in memory,
                 // and Debug also writes it to metadata. The other string properties below follow
                 // the same rule.
                 switch (State)
                 {
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                         _elementData = value;
                         break;
                     case MetaComponentState.Debug:
@@ -117,7 +117,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                         _dataProperty = value;
                         break;
                     case MetaComponentState.Debug:
@@ -138,7 +138,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                         _displayData = value;
                         break;
                     case MetaComponentState.Debug:
@@ -159,7 +159,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                         _dataDefault = value;
                         break;
                     case MetaComponentState.Debug:
@@ -180,7 +180,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                         _refTabDale = value;
                         break;
                     case MetaComponentState.Debug:
@@ -207,7 +207,7 @@ namespace nsMetaComponents
             get
             {
                 // The id depends on the state. Debug uses the assigned field and throws while it
-                // is still -1. Create reads from Tag and returns -1 when Tag is null. Runtime
+                // is still -1. Exploiter reads from Tag and returns -1 when Tag is null. Runtime
                 // requires Tag and throws without it. Any other state throws.
                 if (State == MetaComponentState.Debug)
                 {
@@ -215,7 +215,7 @@ namespace nsMetaComponents
                         throw new Exception("Neplatne id elementu!\n\n");
                     return _idElement;
                 }
-                else if (State == MetaComponentState.Create)
+                else if (State == MetaComponentState.Exploiter)
                 {
                     return Tag == null ? -1 : ((MetaElement)Tag).ElementId;
                 }
@@ -232,7 +232,7 @@ namespace nsMetaComponents
             {
                 // Assignments are ignored in Runtime state, so at run time the id always comes
                 // from Tag.
-                if (State == MetaComponentState.Create || State == MetaComponentState.Debug)
+                if (State == MetaComponentState.Exploiter || State == MetaComponentState.Debug)
                     _idElement = value;
             }
         }
@@ -323,9 +323,9 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    // In Create state the id is only cached. No columns or metadata links are
+                    // In Exploiter state the id is only cached. No columns or metadata links are
                     // produced, which suits loading stored values into a new instance.
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                         _idRefWindow = value;
                         break;
                     case MetaComponentState.Debug:
@@ -352,13 +352,13 @@ namespace nsMetaComponents
         public Control ParentWnd
         {
             get { return _wndParent; }
-            // The parent can only be set at design time (Create or Debug). In Runtime state the
+            // The parent can only be set at design time (Exploiter or Debug). In Runtime state the
             // assignment is ignored.
             set
             {
                 switch (State)
                 {
-                    case MetaComponentState.Create:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.Debug:
                         _wndParent = value;
                         break;

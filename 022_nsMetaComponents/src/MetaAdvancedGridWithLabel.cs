@@ -125,7 +125,7 @@ namespace nsMetaComponents
                 // about its data table needs.
                 switch (State)
                 {
-                    case MetaComponentState.Design:   _displayData = value; break;
+                    case MetaComponentState.Exploiter:   _displayData = value; break;
 
                     case MetaComponentState.ParseTreeDesigner:
                         {
@@ -168,9 +168,9 @@ namespace nsMetaComponents
             get { return _refTabDale; }
             set
             {
-                // Design and Runtime only store the value. Everything after this point is the
+                // Exploiter and Runtime only store the value. Everything after this point is the
                 // ParseTreeDesigner path, which also writes metadata.
-                if (State == MetaComponentState.Design || State == MetaComponentState.Runtime)
+                if (State == MetaComponentState.Exploiter || State == MetaComponentState.Runtime)
                 {
                     _refTabDale = value;
                     return;
@@ -242,7 +242,7 @@ namespace nsMetaComponents
             get
             {
                 // Reading the id follows the state. In ParseTreeDesigner it comes from IdElement.
-                // In Design and Runtime it comes from the MetaElement stored in Tag. Design
+                // In Exploiter and Runtime it comes from the MetaElement stored in Tag. Exploiter
                 // returns -1 when Tag is missing, while Runtime throws.
                 switch (State)
                 {
@@ -253,7 +253,7 @@ namespace nsMetaComponents
                         else
                             return IdElement;
 
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                         if (Tag != null) return ((MetaElement)Tag).ElementId;
                         else return -1;
 
@@ -272,7 +272,7 @@ namespace nsMetaComponents
                 // In Runtime the assignment is ignored, so the id there can only come from Tag.
                 switch (State)
                 {
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.ParseTreeDesigner:
                         IdElement = value;
                         break;
@@ -298,7 +298,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.ParseTreeDesigner:
                         _wndParent = value;
                         break;
@@ -442,7 +442,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                         _idRefWindow = value;
                         break;
 

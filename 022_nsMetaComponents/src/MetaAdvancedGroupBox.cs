@@ -142,7 +142,7 @@ namespace nsMetaComponents
                         else
                             return _idElement;
 
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                         if (Tag != null) return ((MetaElement)Tag).ElementId;
                         else return -1;
 
@@ -160,7 +160,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.ParseTreeDesigner:
                         _idElement = value;
                         break;
@@ -186,7 +186,7 @@ namespace nsMetaComponents
             {
                 switch (State)
                 {
-                    case MetaComponentState.Design:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.ParseTreeDesigner:
                         _wndParent = value;
                         break;

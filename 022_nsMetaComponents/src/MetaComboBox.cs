@@ -126,7 +126,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _dataProperty = value;
                         break;
 
@@ -158,7 +158,7 @@ namespace nsMetaComponents
 
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _elementData = value;
                         break;
 
@@ -184,7 +184,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _displayData = value;
                         break;
 
@@ -210,7 +210,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _dataDefault = value;
                         break;
 
@@ -236,7 +236,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _refTabDale = value;
                         break;
 
@@ -272,7 +272,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.DesignerObject:
                         _idElement = value;
                         break;
@@ -283,7 +283,7 @@ namespace nsMetaComponents
             {
                 // In DesignerObject the private id must already be set, so
                 // InitPropertyValuesToDefault assigns it before any setter that reads ElementId.
-                // In Designer a missing Tag yields -1, while in Runtime it throws.
+                // In Exploiter a missing Tag yields -1, while in Runtime it throws.
                 switch (this.State)
                 {
                     case MetaComponentState.DesignerObject:
@@ -291,7 +291,7 @@ namespace nsMetaComponents
                             throw new Exception("Neplatne id elementu!\n\n");
                         return _idElement;
 
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         if (this.Tag != null)
                             return ((MetaElement)this.Tag).ElementId;
                         else
@@ -326,7 +326,7 @@ namespace nsMetaComponents
                 switch (this.State)
                 {
                     case MetaComponentState.DesignerObject:
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                          _wndParent = value;
                         break;
                 }
@@ -456,7 +456,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _idRefWindow = value;
                         break;
 

@@ -224,12 +224,12 @@ namespace nsMetaComponents
             {
                 // In design mode only the name is returned; the DataTable and metadata are left
                 // unchanged.
-                case MetaComponentState.DESIGN:
+                case MetaComponentState.Exploiter:
                     #region DESIGN
                     //v navrhu vzdy vratit poskytnutu hodnotu
                     return newValue.ToUpper();
                 #endregion
-                case MetaComponentState.RUNTIME:
+                case MetaComponentState.Design:
                     #region RUNTIME
                     // A system column name is never created, renamed or suffixed.
                     if (!DBConstants.SystemColumnsInDataTable.Contains(newValue))

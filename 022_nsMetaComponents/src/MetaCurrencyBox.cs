@@ -45,10 +45,10 @@ namespace nsMetaComponents
             {
                 base.InitPropertyValuesToDefault(idElement, wndParent);
                 
-                // Cycles through RUNTIME and then restores the previous state, leaving the state
+                // Cycles through DESIGN and then restores the previous state, leaving the state
                 // as it was.
                 MetaComponentState state = State;
-                State = MetaComponentState.RUNTIME;
+                State = MetaComponentState.DESIGN;
                 State = state;
             }
             catch (System.Exception ex)

@@ -79,7 +79,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _dataProperty = value;
                         break;
 
@@ -119,7 +119,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         _dataDefault = value;
                         break;
 
@@ -168,7 +168,7 @@ namespace nsMetaComponents
             {
                 switch (this.State)
                 {
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                     case MetaComponentState.DesignerObject:
                         _idElement = value;
                         break;
@@ -184,7 +184,7 @@ namespace nsMetaComponents
                             throw new Exception("Neplatne id elementu!\n\n");
                         return _idElement;
 
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                         if (this.Tag != null)
                             return ((MetaElement)this.Tag).ElementId;
                         else
@@ -219,7 +219,7 @@ namespace nsMetaComponents
                 switch (this.State)
                 {
                     case MetaComponentState.DesignerObject:
-                    case MetaComponentState.Designer:
+                    case MetaComponentState.Exploiter:
                          _wndParent = value;
                         break;
                 }

@@ -22,10 +22,10 @@ namespace nsMetaComponents
         protected string _dataProperty = null;
         protected string _elementData = null;
         /// <summary>
-        /// Field default is Runtime, but the constructor switches it to Run, so a new instance
+        /// Field default is Exploiter, but the constructor switches it to Run, so a new instance
         /// starts in Run.
         /// </summary>
-        protected MetaComponentState _state = MetaComponentState.Runtime;
+        protected MetaComponentState _state = MetaComponentState.Exploiter;
         protected Control _wndParent = null;
         protected string _dataDefault = null;
         protected int _idElement = -1;
@@ -98,11 +98,11 @@ namespace nsMetaComponents
             }
             set
             {
-                // Only Runtime and Design store the value; in Run, or any other state, the
+                // Only Exploiter and Design store the value; in Run, or any other state, the
                 // assignment is dropped silently.
                 switch (State)
                 {
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         _dataProperty = value;
                         break;
                     case MetaComponentState.Design:
@@ -139,11 +139,11 @@ namespace nsMetaComponents
             }
             set
             {
-                // Same rule as DataProperty: Design persists first, Runtime only stores, other
+                // Same rule as DataProperty: Design persists first, Exploiter only stores, other
                 // states ignore the value.
                 switch (State)
                 {
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         _dataDefault = value;
                         break;
                     case MetaComponentState.Design:
@@ -188,8 +188,8 @@ namespace nsMetaComponents
         {
             get
             {
-                // Design requires an id set through the setter (-1 throws); Runtime and Run read
-                // it from the MetaElement in Tag. Runtime falls back to -1, Run throws.
+                // Design requires an id set through the setter (-1 throws); Exploiter and Run read
+                // it from the MetaElement in Tag. Exploiter falls back to -1, Run throws.
                 switch (State)
                 {
                     case MetaComponentState.Design:
@@ -198,7 +198,7 @@ namespace nsMetaComponents
                             throw new Exception("Neplatne id elementu!\n\n");
                         }
                         return _idElement;
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         if ((this as Control).Tag != null)
                         {
                             // Tag must hold a MetaElement; any other object makes this cast throw
@@ -222,11 +222,11 @@ namespace nsMetaComponents
             set
             {
                 // Run and any other state ignore the assignment, so the id must be set while in
-                // Design or Runtime.
+                // Design or Exploiter.
                 switch (this.State)
                 {
                     case MetaComponentState.Design:
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         this._idElement = value;
                         break;
                 }
@@ -257,7 +257,7 @@ namespace nsMetaComponents
                 switch (this.State)
                 {
                     case MetaComponentState.Design:
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         this._wndParent = value;
                         break;
                 }

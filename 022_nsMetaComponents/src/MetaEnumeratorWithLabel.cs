@@ -21,7 +21,7 @@ namespace nsMetaComponents
         #region protected premenne
         protected string _dataProperty = null;
         protected string _elementData = null;
-        protected MetaComponentState _state = MetaComponentState.Runtime;
+        protected MetaComponentState _state = MetaComponentState.Exploiter;
         protected Control _wndParent = null;
         protected string _dataDefault = null;
         protected int _idElement = -1;
@@ -94,11 +94,11 @@ namespace nsMetaComponents
             }
             set
             {
-                // Design writes the value to the store and then to the field; Runtime only stores
+                // Design writes the value to the store and then to the field; Exploiter only stores
                 // it; Run drops it.
                 switch (State)
                 {
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         _dataProperty = value;
                         break;
                     case MetaComponentState.Design:
@@ -136,7 +136,7 @@ namespace nsMetaComponents
                 // Design persists the default before keeping it; in Run the value is discarded.
                 switch (State)
                 {
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         _dataDefault = value;
                         break;
                     case MetaComponentState.Design:
@@ -179,7 +179,7 @@ namespace nsMetaComponents
         {
             get
             {
-                // Design throws on -1; Runtime returns -1 with no Tag; Run throws with no Tag. The
+                // Design throws on -1; Exploiter returns -1 with no Tag; Run throws with no Tag. The
                 // Tag must be a MetaElement or the cast throws.
                 switch (State)
                 {
@@ -189,7 +189,7 @@ namespace nsMetaComponents
                             throw new Exception("Neplatne id elementu!\n\n");
                         }
                         return _idElement;
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         if ((this as Control).Tag != null)
                         {
                             return ((MetaElement)(this as Control).Tag).ElementId;
@@ -214,7 +214,7 @@ namespace nsMetaComponents
                 switch (this.State)
                 {
                     case MetaComponentState.Design:
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         this._idElement = value;
                         break;
                 }
@@ -242,11 +242,11 @@ namespace nsMetaComponents
             }
             set
             {
-                // Accepted only in Design and Runtime, matching the ElementId setter.
+                // Accepted only in Design and Exploiter, matching the ElementId setter.
                 switch (this.State)
                 {
                     case MetaComponentState.Design:
-                    case MetaComponentState.Runtime:
+                    case MetaComponentState.Exploiter:
                         this._wndParent = value;
                         break;
                 }

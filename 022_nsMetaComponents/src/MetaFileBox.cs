@@ -145,7 +145,7 @@ namespace nsMetaComponents {
         // Only Design persists the value to metadata. RuntimeWithActiveNotificationMessage and any
         // other state silently drop the assignment.
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
             _dataProperty = value;
             break;
           case MetaComponentState.Design:
@@ -178,7 +178,7 @@ namespace nsMetaComponents {
       get { return _dataDefault; }
       set {
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
             _dataDefault = value;
             break;
           case MetaComponentState.Design:
@@ -209,8 +209,8 @@ namespace nsMetaComponents {
 
     [MetaProperty(true), Browsable(true), ReadOnly(true)]
     public int ElementId {
-      // Design reads the locally assigned id, where -1 means it was never assigned. Runtime states
-      // read it from the MetaElement in Tag. Plain Runtime tolerates a missing Tag by returning
+      // Design reads the locally assigned id, where -1 means it was never assigned. Exploiter states
+      // read it from the MetaElement in Tag. Plain Exploiter tolerates a missing Tag by returning
       // -1.
       get {
         switch (State) {
@@ -219,7 +219,7 @@ namespace nsMetaComponents {
               throw new Exception("Neplatne id elementu!\n\n");
             }
             return _idElement;
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
             //je to normalne,ze tu moze sposobit exception z cast operatoru
             if (Tag != null) {
               return ((MetaElement) Tag).ElementId;
@@ -241,7 +241,7 @@ namespace nsMetaComponents {
       // source there.
       set {
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
           case MetaComponentState.Design:
             _idElement = value;
             break;
@@ -263,7 +263,7 @@ namespace nsMetaComponents {
       get { return _wndParent; }
       set {
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
           case MetaComponentState.Design:
             //Mame nastaveny parent wnd
             _wndParent = value;

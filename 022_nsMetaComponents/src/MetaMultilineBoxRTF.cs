@@ -23,7 +23,7 @@ using DevExpress.XtraRichEdit;
 namespace nsMetaComponents {
   /// <summary>
   /// Design-time field for formatted rich text in a DevExpress RichEditControl-based editor, stored
-  /// as form metadata. It follows the same Design and Runtime state rules as the other meta fields.
+  /// as form metadata. It follows the same Design and Exploiter state rules as the other meta fields.
   /// </summary>
   [ToolboxBitmap(typeof (RichEditControl), "Bitmaps256.RichTextControl.bmp")]
   public class MetaMultilineBoxRTF : ControlWithLabel<AdvancedRichEdit>, IMetaComponent, IMetaAnalysable,
@@ -128,7 +128,7 @@ namespace nsMetaComponents {
       set {
         // Only Design persists the value to metadata; other runtime states ignore it.
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
             _dataProperty = value;
             break;
           case MetaComponentState.Design:
@@ -161,7 +161,7 @@ namespace nsMetaComponents {
       get { return _dataDefault; }
       set {
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
             _dataDefault = value;
             break;
           case MetaComponentState.Design:
@@ -193,15 +193,15 @@ namespace nsMetaComponents {
     [MetaProperty(true), Browsable(true), ReadOnly(true)]
     public int ElementId {
       get {
-        // Design uses the local id, where -1 means unassigned. Runtime states use Tag. Plain
-        // Runtime returns -1 when Tag is missing.
+        // Design uses the local id, where -1 means unassigned. Exploiter states use Tag. Plain
+        // Exploiter returns -1 when Tag is missing.
         switch (State) {
           case MetaComponentState.Design:
             if (_idElement == -1) {
               throw new Exception("Neplatne id elementu!\n\n");
             }
             return _idElement;
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
             //je to normalne,ze tu moze sposobit exception z cast operatoru
             if (Tag != null) {
               return ((MetaElement) Tag).ElementId;
@@ -222,7 +222,7 @@ namespace nsMetaComponents {
       // Ignored in RuntimeWithActiveNotificationMessage.
       set {
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
           case MetaComponentState.Design:
             _idElement = value;
             break;
@@ -244,7 +244,7 @@ namespace nsMetaComponents {
       get { return _wndParent; }
       set {
         switch (State) {
-          case MetaComponentState.Runtime:
+          case MetaComponentState.Exploiter:
           case MetaComponentState.Design:
             //Mame nastaveny parent wnd
             _wndParent = value;

@@ -35,9 +35,9 @@ namespace nsMetaComponents
             }
             set
             {
-                // At runtime, a field without an alias syncs its DataTable column name through
+                // In the DESIGN state a field without an alias syncs its DataTable column name through
                 // GetElementDataForDataComponent; otherwise the value is taken as it is.
-                if (State == MetaComponentState.RUNTIME
+                if (State == MetaComponentState.DESIGN
                     && string.IsNullOrEmpty(Alias))
                     _elementData = MetaComponentServices.GetElementDataForDataComponent
                         (this, value, "double precision");
@@ -51,9 +51,9 @@ namespace nsMetaComponents
             try
             {
                 base.InitPropertyValuesToDefault(idElement, wndParent);
-                // The properties are set in RUNTIME state and then the previous state is restored.
+                // The properties are set in the DESIGN state (written to the metadata) and then the previous state is restored.
                 MetaComponentState state = State;
-                State = MetaComponentState.RUNTIME;
+                State = MetaComponentState.DESIGN;
                 this.DataProperty = "Value";
                 this.FormatString = "G";
                 State = state;

@@ -2,43 +2,50 @@ using System;
 
 namespace nsEnums
 {
+   /// <summary>
+   /// A meta component is in one of three states, and each part names them in its own words:
+   /// Exploiter while its properties are loaded from the metadata (they are stored as they are; the
+   /// element id comes from the Tag, or -1), Design while the creator edits it on its surface (a set
+   /// property is written to the metadata; the creator gives the element id), Runtime in a running
+   /// window (the element id comes from the Tag, which must be there).
+   /// </summary>
    public enum MetaComponentState
    {
-      // The first member is the state of a component under construction (the default of its field).
-      AssemblyMetaComponent,
-      RuntimeMetaComponent,
-      DesignMetaComponent,
-      ParseTreeDesigner,
-      Design,
-      Runtime,
-      Designing,
-      Normal,
-      DesignerObject,
-      Designer,
-      Redesign,
-      DESIGN,
-      RUNTIME,
-      DESIGNRESIZED,
-      Creating,
-      Idle,
-      Run,
-      RuntimeWithActiveNotificationMessage,
-      RunTime,
-      AnalysisRunTime,
-      esDesign,
-      esConstruction,
-      esRun,
-      Create,
-      MetaDesign,
-      AnalysableDESIGN,
-      Debug,
-      Creator,
-      Ready,
       Exploiter,
-      Final,
-      Initialized,
-      DesignMode,
-      Edit
+      AnalysableDESIGN = Exploiter,
+      DesignMetaComponent = Exploiter,
+      DESIGNRESIZED = Exploiter,
+      Edit = Exploiter,
+      esConstruction = Exploiter,
+      Idle = Exploiter,
+      MetaDesign = Exploiter,
+      Normal = Exploiter,
+      Redesign = Exploiter,
+      RunTime = Exploiter,
+      Design,
+      Create = Design,
+      Creating = Design,
+      Creator = Design,
+      Debug = Design,
+      DESIGN = Design,
+      Designer = Design,
+      DesignerObject = Design,
+      Designing = Design,
+      esDesign = Design,
+      // a panel records the elements dropped into it while it is designed
+      Final = Design,
+      ParseTreeDesigner = Design,
+      Ready = Design,
+      RuntimeMetaComponent = Design,
+      Runtime,
+      AnalysisRunTime = Runtime,
+      AssemblyMetaComponent = Runtime,
+      DesignMode = Runtime,
+      esRun = Runtime,
+      Initialized = Runtime,
+      Run = Runtime,
+      RUNTIME = Runtime,
+      RuntimeWithActiveNotificationMessage = Runtime
    }
 
    public enum ElementAccessType
@@ -186,28 +193,36 @@ namespace nsEnums
       ActivatedToolStripButtonEditClick = ViewRecord
    }
 
+   /// <summary>
+   /// How a new record's valid-from is set: the meta window and the data services name the same four
+   /// ways in their own words; a grid's default (EmptyRecord, AutoNewRowHandler) is the first.
+   /// </summary>
    public enum RecordCreation
    {
       UseValidFromAsDefault,
+      SYSTEM_DEFAULTS = UseValidFromAsDefault,
+      EmptyRecord = UseValidFromAsDefault,
+      AutoNewRowHandler = UseValidFromAsDefault,
       UseTransparentDateAsValidFrom,
+      DEFAULTS_IN_RECORD = UseTransparentDateAsValidFrom,
       UseSystemDateTime,
+      DEFAULTS_IN_TASKSTAMP = UseSystemDateTime,
       SaveParentRecordValuesAsDefault,
-      SYSTEM_DEFAULTS,
-      DEFAULTS_IN_RECORD,
-      DEFAULTS_IN_TASKSTAMP,
-      TASKFLOW_DEFAULTS,
-      EmptyRecord,
-      AutoNewRowHandler
+      TASKFLOW_DEFAULTS = SaveParentRecordValuesAsDefault
    }
 
+   /// <summary>
+   /// AppFilter names its type by the filter's name (USER_FILTER, FIXED_SQL_FILTER, any other: a filter
+   /// offered to the user); the filter collections ask for USER, FIXED and OFFER.
+   /// </summary>
    public enum FilterType
    {
       FIXED,
+      FixedSql = FIXED,
       OFFER,
+      RowProperty = OFFER,
       USER,
-      Custom,
-      FixedSql,
-      RowProperty
+      Custom = USER
    }
 
    public enum AppLogOperationInfo
@@ -319,7 +334,8 @@ namespace nsEnums
    {
       NOTHING,
       ANYTHING,
-      NotRequired
+      // the tables a column reads need no selection of their own: their time stamps are kept
+      NotRequired = ANYTHING
    }
 
    public enum FormClosedExecution
