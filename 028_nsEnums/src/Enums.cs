@@ -97,10 +97,12 @@ namespace nsEnums
    public enum FilterContext
    {
       SPLITVIEW_LIST,
+      // a meta window's own lists
+      Normal = SPLITVIEW_LIST,
       SPLITVIEW_POPUP,
-      NO_CONTEXT,
-      AddExistingRecord,
-      Normal
+      // the selection window of Vybrať
+      AddExistingRecord = SPLITVIEW_POPUP,
+      NO_CONTEXT
    }
 
    /// <summary>
@@ -147,8 +149,9 @@ namespace nsEnums
    public enum EGKType
    {
       Standard,
-      Group,
-      Simple,
+      // a key combination offered in the group choice (FormSelectGroupKeys) and compared when groups are edited
+      Group = Standard,
+      Simple = Standard,
       PL,
       Param,
       STANDARD = Standard,
@@ -160,9 +163,10 @@ namespace nsEnums
    public enum AdvancedGridButtonAccessMode
    {
       Normal,
+      ControlledByAccessRights = Normal,
+      // the selection window of Vybrať: its own (InExisting) button settings count
       Existing,
-      ControlledByAccessRights,
-      ReadAndWriteRestricted
+      ReadAndWriteRestricted = Existing
    }
 
    public enum AdvancedControlEventReason
@@ -409,8 +413,9 @@ namespace nsEnums
    public enum SelectionFormAddNewRecordMethod
    {
       None,
-      CopyKeysFromOtherTable,
+      // the records chosen in the selection window get their link rows when it closes
       InsertDaleRecordAfterSelectionFormClosed,
+      CopyKeysFromOtherTable = InsertDaleRecordAfterSelectionFormClosed,
       InsertDaleRecordBeforeNewRecord
    }
 
