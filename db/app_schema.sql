@@ -162,7 +162,7 @@ BEGIN
         deletedbyfk     integer
     );
     CREATE VIEW mele_elements_valid_view AS
-        SELECT elementfk, parentelementfk FROM mele_elements WHERE validto IS NULL;
+        SELECT id, elementfk, parentelementfk FROM mele_elements WHERE validto IS NULL;
 
     CREATE TABLE mele_element_to_compile (
         id          serial PRIMARY KEY,

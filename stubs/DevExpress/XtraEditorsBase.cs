@@ -27,9 +27,12 @@ namespace DevExpress.XtraEditors.Controls
 namespace DevExpress.XtraEditors
 {
     /// <summary>The form every window of the application derives from.</summary>
-    public class XtraForm : Form
+    public class XtraForm : Form, ISupportInitialize
     {
         bool _closingRaised;
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
