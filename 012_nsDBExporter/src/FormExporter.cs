@@ -37,7 +37,7 @@ namespace nsDBExporter
                 }
                 else
                 {
-                    _textLocation.Text = "C:\\";
+                    _textLocation.Text = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + Path.DirectorySeparatorChar;
                 }
 
                 // MyDocumentsPath is joined to the name directly, so it has to end with a
@@ -87,7 +87,7 @@ namespace nsDBExporter
                 {
                     // Only the folder of the chosen pg_dump path is used. The command always runs
                     // "pg_dump.exe" from that folder, whatever the file is named.
-                    string sDirDlls = _textBoxPgDump.Text.Substring(0, _textBoxPgDump.Text.LastIndexOf("\\"));
+                    string sDirDlls = _textBoxPgDump.Text.Substring(0, _textBoxPgDump.Text.LastIndexOfAny(new[] { '\\', '/' }));
 
                     bool ignoreMetaFilesData = _ignoreMetaFilesDataCheckBox.Checked;
 
@@ -306,9 +306,9 @@ namespace nsDBExporter
             // would dump the whole schema and not the intended subset.
             if (((lTableNames != null) && (lTableNames.Length > 0)) || settings == PGDumpSettings.Database)
             {
-                // The folder is the part of the path before the last backslash. A path without a
-                // backslash makes Substring throw.
-                string dirOut = fileOutput.Substring(0, fileOutput.LastIndexOf("\\"));
+                // The folder is the part of the path before the last backslash or slash. A path without either
+                // makes Substring throw.
+                string dirOut = fileOutput.Substring(0, fileOutput.LastIndexOfAny(new[] { '\\', '/' }));
                 string[] output = PgDump(settings, bLog, lTableNames, dirOut, dirDll, ignoreMetaFilesData);
                 if (bRemGlobalVar)
                     output = RemoveGlobalVariableSettingAndMetaConstants(output);
@@ -490,9 +490,9 @@ namespace nsDBExporter
 
         private void _radioButtonExportDatabase_CheckedChanged(object sender, EventArgs e)
         {
-            // fileName keeps its leading backslash, so joining the two parts again gives the full
+            // fileName keeps its leading backslash or slash, so joining the two parts again gives the full
             // path. For example, C:\x\metaapp_a.sql becomes C:\x\database_a.sql.
-            string fileLocation = _textLocation.Text.Substring(0, _textLocation.Text.LastIndexOf('\\'));
+            string fileLocation = _textLocation.Text.Substring(0, _textLocation.Text.LastIndexOfAny(new[] { '\\', '/' }));
             string fileName = _textLocation.Text.Replace(fileLocation, "");
 
             _textLocation.Text = fileLocation + fileName.Replace(@"metaapp_", @"database_");
@@ -500,7 +500,7 @@ namespace nsDBExporter
 
         private void _radioButtonMetaDataAppStructData_CheckedChanged(object sender, EventArgs e)
         {
-            string fileLocation = _textLocation.Text.Substring(0, _textLocation.Text.LastIndexOf('\\'));
+            string fileLocation = _textLocation.Text.Substring(0, _textLocation.Text.LastIndexOfAny(new[] { '\\', '/' }));
             string fileName = _textLocation.Text.Replace(fileLocation, "");
 
             _textLocation.Text = fileLocation + fileName.Replace(@"database_", @"metaapp_");

@@ -94,6 +94,9 @@ namespace nsMetaCreator
     {
       ToolboxItem item = new ToolboxItem(itemType);
       item.DisplayName = displayName;
+      // Mono finds no image for the type's ToolboxBitmap: a blank one stands in, as the list draws it
+      if (item.Bitmap == null)
+        item.Bitmap = new Bitmap(16, 16);
       listControls.Items.Add(item);
     }
 		
@@ -233,7 +236,7 @@ namespace nsMetaCreator
 		
 		public ToolboxItem GetSelectedToolboxItem(System.ComponentModel.Design.IDesignerHost host)
 		{
-			return null;
+			return listControls.SelectedItem as ToolboxItem;
 		} //GetSelectedToolboxItem
 		
 		public ToolboxItem GetSelectedToolboxItem()
