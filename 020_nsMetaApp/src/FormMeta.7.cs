@@ -907,7 +907,7 @@ namespace nsMetaApp
 
         private void _toolStripButtonReload_Click(object sender, EventArgs e)
         {
-            ShowData(RecordId, this.ParentForeignKeys);
+            ShowData();
         }
 
         private void _toolStripButtonExport_Click(object sender, EventArgs e)

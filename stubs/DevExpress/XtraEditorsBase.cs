@@ -29,12 +29,36 @@ namespace DevExpress.XtraEditors
     /// <summary>The form every window of the application derives from.</summary>
     public class XtraForm : Form
     {
-        bool _closingRaised;
+        bool _closingRaised, _closing, _closedRaised;
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             _closingRaised = true;
+            _closedRaised = false;
             base.OnFormClosing(e);
+            _closing = !e.Cancel;
+            if (_closing && IsMdiChild && e.CloseReason != CloseReason.MdiFormClosing)
+                OnFormClosed(new FormClosedEventArgs(e.CloseReason));
+        }
+
+        /// <summary>
+        /// Mono takes a closing MDI child out of its parent and disposes it (its controls with it) before
+        /// it raises FormClosed; Windows raises FormClosed first, and the program's FormClosed handlers
+        /// look for the window among the MDI children and read it. FormClosed is raised here right after
+        /// FormClosing (a window that is not an MDI child: before it is disposed), and once.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (_closedRaised) return;
+            _closedRaised = true;
+            base.OnFormClosed(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _closing && !_closedRaised)
+                OnFormClosed(new FormClosedEventArgs(CloseReason.UserClosing));
+            base.Dispose(disposing);
         }
 
         /// <summary>
