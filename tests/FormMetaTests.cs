@@ -13,7 +13,9 @@ using nsCommon;
 using nsCommon.MDI;
 using nsComponents;
 using nsDB;
+using nsConstants;
 using nsMetaApp;
+using nsMetaAppServices;
 using nsMetaComponents;
 using nsMetaObjects;
 using Npgsql;
@@ -74,11 +76,18 @@ namespace MetaApp.Tests
       /// <summary>Logs in, loads the application and opens the window as FormMain.OpenWindow does.</summary>
       private static FormMeta OpenWindow(int windowId, int recordId)
       {
-         Form main = TestMainWindow.Start();
+         TestMainWindow.Start();
          Assert.Equal(string.Empty, Access.GetAppUserAndCheckPassword("Demo", "demo@example.com", "demo"));
          AppData.LoadAppSettings();
          AppData.Load();
          MetaData.Load();
+         return ShowWindow(windowId, recordId);
+      }
+
+      /// <summary>Opens one more window in the session, as FormMain.OpenWindow does.</summary>
+      private static FormMeta ShowWindow(int windowId, int recordId)
+      {
+         Form main = TestMainWindow.Start();
          MetaElement window = MetaElement.Create(windowId, true);
          InTime(() => MDI.ShowForm(window.Type.DllName, window.Type.ClassName, window.Signature, new object[] { window }, recordId));
          return (FormMeta)main.Invoke(new Func<FormMeta>(() => main.MdiChildren.OfType<FormMeta>().Single(f => f.Name == window.Type.ClassName + "_" + window.Signature)));
@@ -121,6 +130,47 @@ namespace MetaApp.Tests
       {
          FormMeta form = OpenWindow(1, 1);
          Assert.Single(OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single().DataSourceTable.Select("c11 = 'Pear " + id + "'")));
+      });
+
+      private static MetaAdvancedGridWithLabel Grid(FormMeta form) => OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single());
+
+      /// <summary>The second load of a list reuses the time stamps the first one stored, and sees a changed row.</summary>
+      [Fact]
+      public void ItemsWindowOpensAgainAndShowsAChangedRow() => AppProcess.Run(nameof(OpenAgain));
+
+      private static void OpenAgain() => WithItem(id =>
+      {
+         FormMeta form = OpenWindow(1, 1);
+         InTime(() => OnGui(form.Close));
+         DB.ExecuteSql("update demo_item set name = 'Ripe pear', lastchange = now() where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
+         MetaAdvancedGridWithLabel grid = Grid(ShowWindow(1, 1));
+         Assert.Single(OnGui(() => grid.DataSourceTable.Select("c11 = 'Ripe pear'")));
+      });
+
+      /// <summary>Closing Item after a save reloads the Items grid that depends on it (MDI.ChildForm_FormClosed).</summary>
+      [Fact]
+      public void ItemsListShowsWhatItsItemWindowSaved() => AppProcess.Run(nameof(ListAfterSave));
+
+      private static void ListAfterSave() => WithItem(id =>
+      {
+         MetaAdvancedGridWithLabel grid = Grid(OpenWindow(1, 1));
+         FormMeta item = ShowWindow(3, id);
+         OnGui(() => item.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4).Text = "Saved pear");
+         InTime(() => Assert.True(item.SaveData()));
+         InTime(() => OnGui(item.Close));
+         Assert.Single(OnGui(() => grid.DataSourceTable.Select("c11 = 'Saved pear'")));
+      });
+
+      /// <summary>Pridať adds the grid's new record the way the grid's default record creation says.</summary>
+      [Fact]
+      public void ItemsGridAddsANewRecord() => AppProcess.Run(nameof(AddNew));
+
+      private static void AddNew() => WithItem(id =>
+      {
+         MetaAdvancedGridWithLabel grid = Grid(OpenWindow(1, 1));
+         int newId = DataProcessing.AddNewRefDataRecord((MetaElement)grid.Tag, grid.NewRecordCreation);
+         Assert.Equal(CommonConstants.NewRecordValidFrom, DB.GetFirstValueFromSql("select validfrom from demo_item where id = @id", new NpgsqlParameter("id", newId)));
+         DB.ExecuteSql("delete from demo_item where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", newId)));
       });
 
       [Fact]
