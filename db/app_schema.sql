@@ -392,7 +392,7 @@ BEGIN
         SELECT DISTINCT g.elementfk AS elementid
           FROM mele_elem_group_keys_valid_view g
           JOIN meta_egk_type_valid_view t ON t.egktypeid = g.egktypefk
-         WHERE t.egktypename = 'Param';
+         WHERE t.egktypename IN ('Param', 'PL');
 
     CREATE FUNCTION compile_metadata() RETURNS integer LANGUAGE plpgsql SET search_path FROM CURRENT AS $cm$
     BEGIN

@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
+using nsAppObjects;
 using nsCommon.MDI;
 using nsComponents;
 using nsComponents.Forms;
@@ -86,6 +88,29 @@ namespace MetaApp.Tests
       }
    }
 
+   public class AppFiltersTests
+   {
+      [Fact]
+      public void WindowAndDirectReadTakeTheListsFixedFiltersAndTheSelectionWindowThePopups()
+      {
+         DataTable rows = new DataTable();
+         foreach (string column in new[] { "filtername", "filtervalue", "isselectionfilter", "isinnerfilter", "filterpriority" }) rows.Columns.Add(column);
+         rows.Rows.Add("FIXED_SQL_FILTER", "list", "False", "False", "1");
+         rows.Rows.Add("FIXED_SQL_FILTER", "popup", "True", "False", "2");
+         Func<FilterContext, string> fixedFilters = context =>
+         {
+            AppFilters filters = new AppFilters();
+            filters.AddRange(rows.Rows.Cast<DataRow>().Select(r => new AppFilter(r)));
+            filters.Context = context;
+            return string.Join(" ", filters.FixedFilters.Select(f => f.Value));
+         };
+         // the contexts that the meta window, the data services and the selection window set
+         Assert.Equal("list", fixedFilters(FilterContext.Normal));
+         Assert.Equal("list", fixedFilters(FilterContext.NO_CONTEXT));
+         Assert.Equal("list popup", fixedFilters(FilterContext.AddExistingRecord));
+      }
+   }
+
    [Collection("main window")]
    public class AdvancedGridTests
    {
@@ -147,6 +172,25 @@ namespace MetaApp.Tests
 
             grid.RefreshMode = AdvancedGridRefreshMode.ReloadOnEveryReloadOperationExceptChangedFilterValues;
             Assert.Throws<NotImplementedException>(() => grid.Reload());
+         });
+      }
+
+      /// <summary>The selection window (FormAddExistingRecord) puts its grid in ReadAndWriteRestricted mode.</summary>
+      [Fact]
+      public void SelectionWindowGridTakesTheInExistingSettingsAndEnterConfirms()
+      {
+         OnGui(() =>
+         {
+            AdvancedGrid grid = Grid();
+            AdvancedControlEventReason reason = AdvancedControlEventReason.None;
+            grid.GridToolStripButtonEditClick += (sender, e) => { reason = e.EventReason; return true; };
+            grid.ToolStripButtonAddNewInExistingEnabled = TriState.False;
+            Assert.True(grid.ToolStripButtonAddNewEnabled);
+
+            grid.ButtonAccessMode = AdvancedGridButtonAccessMode.ReadAndWriteRestricted;
+            Assert.False(grid.ToolStripButtonAddNewEnabled);
+            typeof(AdvancedGrid).GetMethod("_grid_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { grid, new KeyEventArgs(Keys.Return) });
+            Assert.Equal(AdvancedControlEventReason.AdvancedControlRestrictedEvent, reason);
          });
       }
 

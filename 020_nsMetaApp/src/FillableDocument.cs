@@ -4,9 +4,6 @@ using nsEnums;
 
 namespace nsMetaApp
 {
-    /// <summary>
-    /// Reports the same Type value as Report, so Type alone cannot tell the two apart.
-    /// </summary>
     public class FillableDocument : IExportObject
     {
         public FillableDocument(int id, string buttonText)
@@ -17,6 +14,6 @@ namespace nsMetaApp
 
         public int ID { get; set; }
         public string ButtonText { get; set; }
-        public ExportObjectType Type { get { return ExportObjectType.ReportFunction; } }
+        public ExportObjectType Type { get { return ExportObjectType.FillableDocument; } }
     }
 }

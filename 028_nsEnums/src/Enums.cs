@@ -82,25 +82,35 @@ namespace nsEnums
       False
    }
 
+   /// <summary>
+   /// What a referencing element shows, named by the data services in their own words: SelectedData
+   /// (DALEK) the records linked to the parent in the link table; AllData (NOTHING, None) all records,
+   /// with no link table; IndependentAllData (DALEKNP, Raid) all records whatever the parent, each
+   /// with its link to the parent kept in the link table.
+   /// </summary>
    public enum DisplayDataMode
    {
-      DALEKNP,
-      Raid,
-      DALEK,
+      SelectedData,
+      DALEK = SelectedData,
       AllData,
+      NOTHING = AllData,
+      None = AllData,
       IndependentAllData,
-      NOTHING,
-      None,
-      SelectedData
+      DALEKNP = IndependentAllData,
+      Raid = IndependentAllData
    }
 
+   /// <summary>
+   /// A window's list (Normal) and data read outside a window (NO_CONTEXT) take the list's filters; the
+   /// selection window (AddExistingRecord) takes the popup's.
+   /// </summary>
    public enum FilterContext
    {
       SPLITVIEW_LIST,
       SPLITVIEW_POPUP,
-      NO_CONTEXT,
-      AddExistingRecord,
-      Normal
+      NO_CONTEXT = SPLITVIEW_LIST,
+      AddExistingRecord = SPLITVIEW_POPUP,
+      Normal = SPLITVIEW_LIST
    }
 
    /// <summary>
@@ -144,36 +154,49 @@ namespace nsEnums
       ViewOpen
    }
 
+   /// <summary>
+   /// A key combination is standard, a group the user checks in a grid row (Simple, CheckBox) or
+   /// parametric (PL). Today and Link name the standard one: parent elements are looked up only by
+   /// it, and a link the creator adds between data tables is one.
+   /// </summary>
    public enum EGKType
    {
       Standard,
-      Group,
-      Simple,
-      PL,
-      Param,
       STANDARD = Standard,
-      Today,
-      CheckBox,
-      Link
+      Today = Standard,
+      Link = Standard,
+      Group,
+      Simple = Group,
+      CheckBox = Group,
+      Param,
+      PL = Param
    }
 
+   /// <summary>
+   /// Normal: the buttons follow their own settings (which the access rights set); Existing: the
+   /// selection window's grid, where the InExisting settings apply.
+   /// </summary>
    public enum AdvancedGridButtonAccessMode
    {
       Normal,
       Existing,
-      ControlledByAccessRights,
-      ReadAndWriteRestricted
+      ControlledByAccessRights = Normal,
+      ReadAndWriteRestricted = Existing
    }
 
+   /// <summary>
+   /// The selection window tells a grid's edit by its reason: the toolbar button (AdvancedControlEvent)
+   /// opens the record, Enter in the grid (AdvancedControlRestrictedEvent) confirms the selection.
+   /// </summary>
    public enum AdvancedControlEventReason
    {
-      AdvancedControlEvent,
-      AdvancedControlRestrictedEvent,
       ToolStripButtonExecution,
+      AdvancedControlEvent = ToolStripButtonExecution,
+      KeyboardEventHandling,
+      AdvancedControlRestrictedEvent = KeyboardEventHandling,
       UserFocusUpdating,
       None,
-      KeyDown,
-      KeyboardEventHandling
+      KeyDown
    }
 
    public enum DefaultAction
@@ -227,8 +250,9 @@ namespace nsEnums
 
    public enum AppLogOperationInfo
    {
-      None,
       NONE,
+      None = NONE,
+      No = NONE,
       Cache,
       Closing,
       FormSaveDataUpdate,
@@ -237,7 +261,6 @@ namespace nsEnums
       GuiCreation,
       InitializeFileAndDb,
       MetaDataLoad,
-      No,
       REFERENCED_DATA,
       UNIQUE_ID_DATA
    }
@@ -249,32 +272,42 @@ namespace nsEnums
       DEST,
       PersistentKey,
       COMBINATION,
-      OUTER
+      // the parent's destination key: the referenced record's id as the parent sees it
+      OUTER = DEST
    }
 
+   /// <summary>
+   /// The grids' default (PLRecordsOpenModal, Synchronously) opens the parametric windows of a record
+   /// added alone; an element other than a grid (None) opens none.
+   /// </summary>
    public enum OpenPLRecordMode
    {
       NOT_OPEN,
+      None = NOT_OPEN,
       OPEN_ONLY_WHILE_ONE_OBJECT,
+      PLRecordsOpenModal = OPEN_ONLY_WHILE_ONE_OBJECT,
+      Synchronously = OPEN_ONLY_WHILE_ONE_OBJECT,
       OPEN_ONLY_WITHIN_ONE_OBJECT,
-      OPEN_ANY_TIME,
-      PLRecordsOpenModal,
-      Synchronously,
-      None
+      OPEN_ANY_TIME
    }
 
+   /// <summary>
+   /// Default, Auto and None are the defaults that the grid and combo box wrappers declare for the
+   /// value of the control they wrap: the grid's ComponentDependentOnGridVScrollVisibilityOnReload and
+   /// the combo box's ALWAYS.
+   /// </summary>
    public enum AdvancedControlComponentVisibility
    {
       ComponentDependentOnGridVScrollVisibilityOnReload,
+      Default = ComponentDependentOnGridVScrollVisibilityOnReload,
       ComponentVisible,
+      Visible = ComponentVisible,
       ComponentInvisible,
+      Hide = ComponentInvisible,
       ALWAYS,
-      Auto,
-      Default,
-      Hide,
-      None,
-      ONE_COLUMN,
-      Visible
+      Auto = ALWAYS,
+      None = ALWAYS,
+      ONE_COLUMN
    }
 
    [Flags]
@@ -282,7 +315,8 @@ namespace nsEnums
    {
       NORMAL = 0,
       PL = 1,
-      Exclusive = 2
+      // the meta window's name for the keys of a parametric window it opens or copies
+      Exclusive = PL
    }
 
    public enum DataColumnState
@@ -305,28 +339,29 @@ namespace nsEnums
       Ascending,
       Descending,
       Standard,
-      FirstPosition
+      // empty values first in an ascending sort, where the standard comparison puts them
+      FirstPosition = Standard
    }
 
    public enum DeleteMethod
    {
       SetRecordOfDeleted,
       SetRecordOfInvisible,
-      BasicDelete
+      BasicDelete = SetRecordOfDeleted
    }
 
    public enum ExportObjectType
    {
       ReportFunction,
       FillableDocument,
-      Report
+      Report = ReportFunction
    }
 
    public enum DateTimePickerDisplayMode
    {
       Date,
       DateAndTime,
-      DateWithTimePicker,
+      DateWithTimePicker = DateAndTime,
       TextAndDataEditColumn
    }
 
@@ -350,8 +385,9 @@ namespace nsEnums
       None,
       Alphabetical,
       Indexed,
-      Ascending,
-      NoSorting
+      Ascending = Alphabetical,
+      // in the order of the groups' index
+      NoSorting = Indexed
    }
 
    public enum GroupKeysListSelectionMode
@@ -359,8 +395,8 @@ namespace nsEnums
       None,
       Multiple,
       Unique,
-      MultipleSelectionAllowed,
-      SimpleSingleSelection
+      MultipleSelectionAllowed = Multiple,
+      SimpleSingleSelection = Unique
    }
 
    public enum AdvancedGridStyle
@@ -376,7 +412,7 @@ namespace nsEnums
       ReloadOnEveryReloadOperationExceptChangedFilterValues,
       ReloadOnEveryReloadOperation,
       ReloadOnEveryReloadOperationAndEveryFilterValuesChange,
-      RefreshOnAtMomentRequests
+      RefreshOnAtMomentRequests = ReloadOnEveryReloadOperation
    }
 
    public enum AppDatabasesCreationResult
@@ -389,12 +425,16 @@ namespace nsEnums
       Error
    }
 
+   /// <summary>
+   /// DirectlyFromTable deletes the record itself (SetRecordOfDeleted); AutomaticByRecordManager lets
+   /// the meta window choose by the element (TabNotPLClosedInvisibleOthersDeleted).
+   /// </summary>
    public enum DeleteRecordMethod
    {
       DirectlyFromTable,
+      SetRecordOfDeleted = DirectlyFromTable,
       TabNotPLClosedInvisibleOthersDeleted,
-      AutomaticByRecordManager,
-      SetRecordOfDeleted,
+      AutomaticByRecordManager = TabNotPLClosedInvisibleOthersDeleted,
       SetRecordOfInvisible_Others
    }
 
@@ -406,12 +446,16 @@ namespace nsEnums
       RangeDataTable = DALE_ENTITY
    }
 
+   /// <summary>
+   /// The meta window links the records chosen in the selection window once it closes
+   /// (CopyKeysFromOtherTable); linking a new record before it opens has no code there (None).
+   /// </summary>
    public enum SelectionFormAddNewRecordMethod
    {
       None,
+      InsertDaleRecordBeforeNewRecord = None,
       CopyKeysFromOtherTable,
-      InsertDaleRecordAfterSelectionFormClosed,
-      InsertDaleRecordBeforeNewRecord
+      InsertDaleRecordAfterSelectionFormClosed = CopyKeysFromOtherTable
    }
 
    public enum EmailApi
