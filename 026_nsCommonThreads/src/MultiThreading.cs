@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.Remoting.Messaging;
 using System.Windows.Forms;
 using nsExceptions;
@@ -191,8 +193,16 @@ namespace nsCommon.Threads
                     if (!CurrentThreadIsControlThread(control))
                     {
                         // Invoke is synchronous: the caller blocks until the control thread has
-                        // run the method, and exceptions from it come back here.
-                        control.Invoke(method);
+                        // run the method, and exceptions from it come back here. Mono wraps them in
+                        // TargetInvocationException; the method's own exception goes on, as in .NET.
+                        try
+                        {
+                            control.Invoke(method);
+                        }
+                        catch (TargetInvocationException e) when (e.InnerException != null)
+                        {
+                            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                        }
                     }
                     else
                     {

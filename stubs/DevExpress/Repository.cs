@@ -23,7 +23,7 @@ namespace DevExpress.XtraEditors.Mask
 namespace DevExpress.XtraEditors.Repository
 {
     /// <summary>Settings of an editor; the editor listens to Changed.</summary>
-    public class RepositoryItem : Component
+    public class RepositoryItem : Component, ISupportInitialize
     {
         bool _readOnly;
         internal event EventHandler Changed;
@@ -34,6 +34,8 @@ namespace DevExpress.XtraEditors.Repository
         public bool ReadOnly { get => _readOnly; set { _readOnly = value; OnChanged(); } }
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo EditFormat { get; } = new FormatInfo();
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 
     public class RepositoryItemCollection : CollectionBase
@@ -77,11 +79,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemCalcEdit : RepositoryItemPopupBase { }
 
-    public class RepositoryItemFontEdit : RepositoryItemPopupBase, ISupportInitialize
-    {
-        public void BeginInit() { }
-        public void EndInit() { }
-    }
+    public class RepositoryItemFontEdit : RepositoryItemPopupBase { }
 
     public class RepositoryItemLookUpEditBase : RepositoryItemPopupBase
     {
