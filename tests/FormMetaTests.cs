@@ -25,7 +25,7 @@ namespace MetaApp.Tests
    /// <summary>
    /// A meta window accepts only a class from the folder of the started program (ThisApplication.ApplicationPath,
    /// FormBasicMeta.Init). In the test host that is the SDK's folder and the program is a shadow copy, so each
-   /// FormMetaTests case runs in a program started from the test folder: this assembly, run by mono.
+   /// FormMetaTests (and SessionTests) case runs in a program started from the test folder: this assembly, run by mono.
    /// </summary>
    public static class AppProcess
    {
@@ -33,7 +33,7 @@ namespace MetaApp.Tests
       {
          try
          {
-            typeof(FormMetaTests).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(AppProcess).Assembly.GetTypes().Select(t => t.GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static)).First(m => m != null).Invoke(null, null);
             Console.WriteLine("PASSED");
          }
          catch (TargetInvocationException ex)

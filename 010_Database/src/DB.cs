@@ -2514,6 +2514,7 @@ namespace nsDB {
 									new Action<string>(CloseApplicationOnBrokenConnection) });
 
 								MDIx.MdiShowDialog(brokenConnectionForm);
+								brokenConnectionForm.Dispose();
 
 								if (!_isConnected && !ThisApplication.IsShuttingDown)
 									CloseApplicationOnBrokenConnection("Nepodarilo sa obnoviť pripojenie na databázu ani po " + (maxAttempts == null ? "viacerých" : maxAttempts.ToString()) + " pokusoch.", true);

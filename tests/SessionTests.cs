@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using nsAppObjects;
+using nsCommon.MDI;
+using nsDB;
+using nsMainGUI;
+using Npgsql;
+using Xunit;
+using static MetaApp.Tests.TestMainWindow;
+
+namespace MetaApp.Tests
+{
+   /// <summary>
+   /// The logged-in user's session: the password changed in its window, and a broken database connection
+   /// recovered by the program's window. Each case runs in a program of its own (AppProcess): the windows
+   /// are modal and the recovery breaks the program's connection.
+   /// </summary>
+   [Collection("database")]
+   public class SessionTests
+   {
+      /// <summary>Waits for the program's message box and gives its text; the box is then closed.</summary>
+      private static string MessageShown()
+      {
+         Form box = null;
+         FieldInfo text = null;
+         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(
+            f => (text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)) != null))) != null, 30000));
+         string message = OnGui(() => (string)text.GetValue(box));
+         OnGui(() => box.Close());
+         return message;
+      }
+
+      /// <summary>Fills the window's fields and presses its save button, as the user does.</summary>
+      private static string Save(Form form, string originalPassword, string newPassword)
+      {
+         OnGui(() =>
+         {
+            form.Controls.Find("_textBoxOriginalPassword", true)[0].Text = originalPassword;
+            form.Controls.Find("_textBoxNewPassword", true)[0].Text = newPassword;
+            form.Controls.Find("_textBoxCheckPassword", true)[0].Text = newPassword;
+         });
+         Start().BeginInvoke((MethodInvoker)(() => ((ToolStrip)form.Controls.Find("_toolStripMain", true)[0]).Items["_toolStripButtonSave"].PerformClick()));
+         return MessageShown();
+      }
+
+      private static string PasswordHash() =>
+         (string)DB.GetFirstValueFromSql("select password from app_user where userid = @id", new NpgsqlParameter("id", Access.CurrentUserId));
+
+      [Fact]
+      public void ChangePasswordRefusesAWrongOldPasswordWithItsMessageAndStoresTheNewOne() => AppProcess.Run(nameof(ChangePassword));
+
+      private static void ChangePassword()
+      {
+         TestDatabase.ConnectAsDemo();
+         Form main = Start();
+         Assert.Equal(string.Empty, Access.GetAppUserAndCheckPassword("Demo", "demo@example.com", "demo"));
+         MDI.ShowForm("mainGUI.dll", "nsMainGUI.FormChangePassword");
+         Form form = OnGui(() => main.MdiChildren.OfType<FormChangePassword>().Single());
+         try
+         {
+            Assert.EndsWith("\n\nPôvodné heslo nie je platné", Save(form, "wrong", "new password"));
+            Assert.Equal(Access.EncryptPassword("demo"), PasswordHash());
+
+            Assert.Equal("Heslo bolo úspešne zmenené", Save(form, "demo", "new password"));
+            Assert.Equal(Access.EncryptPassword("new password"), PasswordHash());
+            Assert.True(SpinWait.SpinUntil(() => !OnGui(() => main.MdiChildren.OfType<FormChangePassword>().Any()), 10000));
+         }
+         finally
+         {
+            Access.SetNewCurrentUserPassword("demo");
+         }
+      }
+
+      [Fact]
+      public void BrokenConnectionWindowRetriesUntilTheServerTakesTheLoginAgain() => AppProcess.Run(nameof(Reconnect));
+
+      private static void Reconnect()
+      {
+         Start();
+         TestDatabase.ConnectAsDemo();
+         NpgsqlParameter backend = new NpgsqlParameter("pid", DB.GetFirstValueFromSql("select pg_backend_pid()"));
+         using (NpgsqlConnection central = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=metaapp;Username=central;Password=central"))
+         {
+            central.Open();
+            Task<object> query;
+            try
+            {
+               // The server refuses the login and ends the program's session: the next query finds the connection broken.
+               new NpgsqlCommand("alter role demo nologin", central).ExecuteNonQuery();
+               new NpgsqlCommand("select pg_terminate_backend(@pid)", central) { Parameters = { backend } }.ExecuteNonQuery();
+               query = Task.Run(() => DB.GetFirstValueFromSql("select 42"));
+               FormBrokenConnection window = null;
+               Assert.True(SpinWait.SpinUntil(() => (window = OnGui(() => Application.OpenForms.OfType<FormBrokenConnection>().SingleOrDefault())) != null
+                                                    && window.LastConnectionErrorMessage.Contains("demo"), 30000));
+            }
+            finally
+            {
+               new NpgsqlCommand("alter role demo login", central).ExecuteNonQuery();
+            }
+            Assert.Equal(42, query.Result);
+            Assert.True(DB.IsConnected);
+            Assert.False(OnGui(() => Application.OpenForms.OfType<FormBrokenConnection>().Any()));
+         }
+      }
+   }
+}
