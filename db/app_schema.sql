@@ -500,6 +500,38 @@ BEGIN
          WHERE t.table_schema = %L AND t.table_type = 'BASE TABLE'
            AND upper(t.table_name) NOT IN (SELECT table_name FROM meta_system_tables) $v$, p_schema);
 
+    -- e-mail import (nsEmailServices.EmailTracker): the mailbox it reads (first row), the mails it stores,
+    -- their attachments (priloha = meta_file.fileid), linked in dale by fk49 (attachment) and fk72 (mail)
+    CREATE TABLE data_email_nastavenie (
+        server             text,
+        port               integer,
+        prihlasovacie_meno text,
+        heslo              text,
+        ssl                text
+    );
+    CREATE SEQUENCE data_email_id_seq;
+    CREATE TABLE data_email (
+        id                 integer PRIMARY KEY,
+        predmet            text,
+        odosielatel_meno   text,
+        odosielatel_email  text,
+        text_v_tele_emailu text,
+        prijemcovia        text,
+        datum              timestamp,
+        validfrom          timestamp NOT NULL,
+        lastchange         timestamp
+    );
+    CREATE SEQUENCE data_priloha_id_seq;
+    CREATE TABLE data_priloha (
+        id                 integer PRIMARY KEY,
+        validfrom          timestamp NOT NULL,
+        lastchange         timestamp,
+        priloha            integer REFERENCES meta_file (fileid),
+        vytvorene_importom text
+    );
+    ALTER TABLE dale ADD COLUMN fk49 integer REFERENCES data_priloha (id),
+                     ADD COLUMN fk72 integer REFERENCES data_email (id);
+
     -- base rows: system user -1, administrator -3, application element -2 with its settings,
     -- access types and key-combination types (enum names), default right of every user on -2
     INSERT INTO app_user (userid, login, firstname, createdbyfk, changedbyfk) VALUES (-1, 'system', 'System', -1, -1);
