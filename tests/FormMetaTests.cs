@@ -33,7 +33,7 @@ namespace MetaApp.Tests
       {
          try
          {
-            typeof(FormMetaTests).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(AppProcess).Assembly.GetTypes().Select(t => t.GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static)).First(m => m != null).Invoke(null, null);
             Console.WriteLine("PASSED");
          }
          catch (TargetInvocationException ex)
