@@ -3,7 +3,8 @@
  * Mono's window handles are X windows of the display $DISPLAY: GetWindowRect gives a window's place on the screen,
  * a window DC is that window, a memory DC holds the bitmap selected into it, and a bitmap is a libgdiplus GpBitmap,
  * the handle Mono's Image.FromHbitmap takes (it clones it). BitBlt copies the window's pixels as the screen shows
- * them; it does only SRCCOPY from a window DC into a memory DC, the one copy the program makes (ScreenCapture).
+ * them; it does only SRCCOPY from a window DC into a memory DC, the one copy the program makes (ScreenCapture), and
+ * DeleteObject frees only bitmaps, the one GDI object the program makes.
  * ShowScrollBar and SendMessage answer plainly: X has no native scroll bars to hide and no Windows messages. */
 #include <stdint.h>
 #include <stdlib.h>
@@ -11,6 +12,7 @@
 #include <X11/Xutil.h>
 
 typedef struct { int32_t left, top, right, bottom; } RECT;
+/* libgdiplus, already loaded by Mono's System.Drawing */
 int GdipCreateBitmapFromScan0(int w, int h, int stride, int format, void *scan0, void **bitmap);
 int GdipBitmapSetPixel(void *bitmap, int x, int y, uint32_t argb);
 int GdipDisposeImage(void *image);
