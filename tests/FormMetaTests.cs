@@ -158,6 +158,7 @@ namespace MetaApp.Tests
          OnGui(() => item.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4).Text = "Saved pear");
          InTime(() => Assert.True(item.SaveData()));
          InTime(() => OnGui(item.Close));
+         for (int i = 0; i < 20 && OnGui(() => grid.DataSourceTable.Select("c11 = 'Saved pear'")).Length == 0; i++) Thread.Sleep(500);
          Assert.Single(OnGui(() => grid.DataSourceTable.Select("c11 = 'Saved pear'")));
       });
 
