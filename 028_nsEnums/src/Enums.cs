@@ -453,9 +453,10 @@ namespace nsEnums
       Empty
    }
 
+   // Element ids of a customer's document window (not in this repository): distinct placeholder values.
    public enum MetaComponent
    {
-      DocumentValidityDate_DatePicker,
+      DocumentValidityDate_DatePicker = 66001,
       DocumentSideEnumerator_Enumerator,
       DocumentNumber_TextBox
    }
@@ -479,9 +480,10 @@ namespace nsEnums
       AppTimedEmails
    }
 
+   // Element ids of customers' invoice and order windows (not in this repository): distinct placeholder values.
    public enum ControlEnum
    {
-      FormInputVystupneFaktury_CisloObjednavky,
+      FormInputVystupneFaktury_CisloObjednavky = 67001,
       FormInputVystupneFaktury_UhradenaZaloha,
       FormMetaEltaTro_Logo,
       FormMetaVstupnaFaktura_DatumPodatia,

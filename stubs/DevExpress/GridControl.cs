@@ -62,7 +62,6 @@ namespace DevExpress.XtraGrid
     public class GridControl : EditorContainer, ISupportInitialize
     {
         public const int InvalidRowHandle = -2147483648;
-        public const int NewItemRowHandle = -2147483647;
         public const int AutoFilterRowHandle = -2147483646;
 
         readonly InnerGrid _dgv;

@@ -137,8 +137,13 @@ namespace DevExpress.XtraGrid
             lines.Add(new string('-', Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1))));
             lines.AddRange(t.Rows.Select(Line));
             if (t.Footer != null) lines.Add(Line(t.Footer));
+            ToPdf(lines, path);
+        }
 
-            int total = Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1));
+        /// <summary>A text-only PDF (Courier, landscape A4) of the lines, the font as small as the longest line needs.</summary>
+        public static void ToPdf(IList<string> lines, string path)
+        {
+            int total = Math.Max(1, lines.Select(l => l.Length).DefaultIfEmpty(0).Max());
             double fontSize = Math.Max(4, Math.Min(9, 800.0 / (total * 0.5)));
             int perPage = (int)(540 / (fontSize * 1.2));
             var pages = new List<List<string>>();

@@ -1,16 +1,15 @@
-// Stand-in for DevExpress XtraReports: how the stand-in report becomes a document, reads a
-// layout, and what FindControl creates. Not DevExpress code.
+// Stand-in for DevExpress XtraReports: how the stand-in report becomes a document and reads a
+// layout. Not DevExpress code.
 //
-// Document: plain text. Bands print in the order report header, page header, detail (once per
+// Document: plain text lines (a PDF or XLSX export writes the same lines). Bands print in the order report header, page header, detail (once per
 // row of the report's DataSource: a DataTable's DefaultView, a DataSet's table, a list), detail
 // reports, report footer, page footer. Controls in a band print top to bottom; a table prints
 // one line per row with its cells' texts joined by " | ". Data bindings fill the Text before
 // BeforePrint is raised, so handlers see the bound text, GetCurrentRow and GetCurrentColumnValue.
-// Controls that FindControl created (no layout) print with their names: unbound ones once after
-// the headers, bound ones once per data row. A chart prints its series' points; a subreport
+// A chart prints its series' points; a subreport
 // prints its ReportSource. There is one page; PrintOnPage is not raised.
 //
-// Layout: LoadLayout reads a simple XML file, for example
+// Layout: LoadLayout reads a simple XML file (the .repx files under Resources/), for example
 //   <Report Landscape="true" PaperKind="A4">
 //     <PageHeader><Label Name="labelObdobie" Text="Obdobie" LocationF="0, 0" /></PageHeader>
 //     <Detail><Table Name="tableData"><Row><Cell Name="tableCellNazov" /></Row></Table></Detail>
@@ -53,20 +52,39 @@ namespace DevExpress.XtraReports.UI
             return string.Join(Environment.NewLine, lines) + Environment.NewLine;
         }
 
-        /// <summary>Writes the report's pages (creating the document first if needed) as UTF-8 text.</summary>
+        /// <summary>The report's pages (creating the document first if needed) as UTF-8 text.</summary>
         public static void Write(XtraReport report, string path)
         {
-            if (report.Pages.Count == 0) report.CreateDocument();
-            var text = new StringBuilder();
-            for (int i = 0; i < report.Pages.Count; i++)
-            {
-                if (i > 0) text.AppendLine();
-                text.Append(report.Pages[i].Text);
-            }
             var full = Path.GetFullPath(path);
             Directory.CreateDirectory(Path.GetDirectoryName(full));
-            File.WriteAllText(full, text.ToString(), new UTF8Encoding(false));
-            XtraReport.LastOutputFile = full;
+            File.WriteAllText(full, string.Join(Environment.NewLine, Lines(report)) + Environment.NewLine, new UTF8Encoding(false));
+        }
+
+        /// <summary>The lines of the report's pages, an empty line between two pages.</summary>
+        public static List<string> Lines(XtraReport report)
+        {
+            if (report.Pages.Count == 0) report.CreateDocument();
+            var lines = new List<string>();
+            for (int i = 0; i < report.Pages.Count; i++)
+            {
+                if (i > 0) lines.Add("");
+                lines.AddRange(report.Pages[i].Text.TrimEnd('\r', '\n').Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+            }
+            return lines;
+        }
+
+        /// <summary>The lines as a sheet: the first line as its header, the cells of a table row in columns.</summary>
+        public static DevExpress.XtraGrid.GridExport.TableData Table(XtraReport report)
+        {
+            var lines = Lines(report);
+            var t = new DevExpress.XtraGrid.GridExport.TableData { Headers = { lines[0] } };
+            foreach (var line in lines.Skip(1))
+            {
+                var cells = line.Split(new[] { " | " }, StringSplitOptions.None).ToList();
+                t.Rows.Add(cells);
+                t.Values.Add(cells.Cast<object>().ToList());
+            }
+            return t;
         }
 
         static int BandOrder(Band b)
@@ -90,40 +108,15 @@ namespace DevExpress.XtraReports.UI
             try
             {
                 var bands = report.Bands.Cast<Band>().OrderBy(BandOrder).ToList();
-                var created = (report as XtraReport)?.HasCreatedControls == true
-                    ? ((XtraReport)report).CreatedControls.Controls.Cast<XRControl>().ToList()
-                    : new List<XRControl>();
-                var perRow = created.Where(IsBound).ToList();
-                var perRowTexts = perRow.Where(c => !(c is XRTable) && c.Controls.Count == 0).ToList();
 
                 foreach (var band in bands.Where(b => BandOrder(b) < 3)) RenderBand(band, lines, true);
 
-                foreach (var c in created.Where(c => !IsBound(c)))
-                {
-                    var part = new List<string>();
-                    RenderControl(c, part);
-                    if (part.Count == 1 && !(c is XRTable)) lines.Add(c.Name + ": " + part[0]);
-                    else if (part.Count > 0)
-                    {
-                        lines.Add(c.Name + ":");
-                        lines.AddRange(part.Select(l => "  " + l));
-                    }
-                }
-
                 var details = bands.Where(b => BandOrder(b) == 3).ToList();
-                if (details.Count > 0 || perRow.Count > 0)
+                int count = details.Count == 0 ? 0 : rows?.Count ?? 1;
+                for (int i = 0; i < count; i++)
                 {
-                    if (perRowTexts.Count > 0) lines.Add(string.Join(" | ", perRowTexts.Select(c => c.Name)));
-                    int count = rows?.Count ?? 1;
-                    for (int i = 0; i < count; i++)
-                    {
-                        report.PrintRowIndex = i;
-                        foreach (var d in details) RenderBand(d, lines, i == 0);
-                        var texts = new List<string>();
-                        foreach (var c in perRowTexts) texts.Add(Prepare(c) ? OneLine(TextOf(c)) : "");
-                        if (texts.Count > 0) lines.Add(string.Join(" | ", texts));
-                        foreach (var c in perRow.Except(perRowTexts)) RenderControl(c, lines);
-                    }
+                    report.PrintRowIndex = i;
+                    foreach (var d in details) RenderBand(d, lines, i == 0);
                 }
 
                 foreach (var band in bands.Where(b => BandOrder(b) > 3)) RenderBand(band, lines, true);
@@ -134,8 +127,6 @@ namespace DevExpress.XtraReports.UI
                 report.PrintRowIndex = savedIndex;
             }
         }
-
-        static bool IsBound(XRControl c) => c.DataBindings.Count > 0 || c.Controls.Cast<XRControl>().Any(IsBound);
 
         static IEnumerable<XRControl> InReadingOrder(XRControlCollection controls) =>
             controls.Cast<XRControl>().OrderBy(c => c.LocationF.Y).ThenBy(c => c.LocationF.X).ToList();
@@ -487,43 +478,6 @@ namespace DevExpress.XtraReports.UI
                 if (t != null) return (XtraReport)Activator.CreateInstance(t);
             }
             return new XtraReport();
-        }
-
-        /// <summary>
-        /// A control for a name the report does not have, its type guessed from the name the way
-        /// the layouts name them (tableX a table with one row, tableCellX / cellX a cell, labelX a
-        /// label, panelX a panel, richTextX rich text, chartX a chart with two series, ...).
-        /// </summary>
-        public static XRControl CreateForName(string name)
-        {
-            var n = name.TrimStart('_').ToLowerInvariant();
-            if (n.StartsWith("xr")) n = n.Substring(2);
-            XRControl c;
-            if (n == "firminfo" || n == "signarea") c = new XRPanel();
-            else if (n == "footerinfo" || n == "textreklamacia") c = new XRRichText();
-            else if (n.Contains("subreport")) c = new XRSubreport { ReportSource = new XtraReport() };
-            else if (n.Contains("chart"))
-            {
-                var chart = new XRChart();
-                chart.Series.Add(new Series { Name = "Series 1" });
-                chart.Series.Add(new Series { Name = "Series 2" });
-                c = chart;
-            }
-            else if (n.Contains("pageinfo")) c = new XRPageInfo { PageInfo = PageInfo.None };
-            else if (n.Contains("richtext")) c = new XRRichText();
-            else if (n.Contains("picture") || n.Contains("logo")) c = new XRPictureBox();
-            else if (n.Contains("checkbox")) c = new XRCheckBox();
-            else if (n.Contains("cell")) c = new XRTableCell();
-            else if (n.StartsWith("table"))
-            {
-                var table = new XRTable();
-                table.Rows.Add(new XRTableRow());
-                c = table;
-            }
-            else if (n.StartsWith("panel")) c = new XRPanel();
-            else c = new XRLabel();
-            c.Name = name;
-            return c;
         }
     }
 

@@ -206,7 +206,6 @@ namespace DevExpress.XtraReports.UI
 
         public new XRTableRow this[int index] => (XRTableRow)List[index];
         public XRTableRow FirstRow => Count > 0 ? this[0] : null;
-        public XRTableRow LastRow => Count > 0 ? this[Count - 1] : null;
 
         public int Add(XRTableRow row) => List.Add(row);
         public void AddRange(XRTableRow[] rows) { if (rows != null) foreach (var r in rows) Add(r); }
@@ -351,25 +350,20 @@ namespace DevExpress.XtraReports.UI
     public class DetailReportBand : XtraReportBase { }
 
     /// <summary>
-    /// A report. CreateDocument turns it into plain text pages; ShowPreview writes them to a file
-    /// in <see cref="PreviewDirectory"/>, ExportToPdf/ExportToXlsx to the file named (plain text
-    /// whatever the extension). LoadLayout reads the simple XML layout described in
-    /// XtraReports.Document.cs. FindControl creates a control that is not in the report yet, with
-    /// a type guessed from its name, so that code written for a layout that is not here can fill it.
+    /// A report. CreateDocument turns it into plain text pages; ShowPreview writes them to a text
+    /// file in <see cref="PreviewDirectory"/>, ExportToPdf/ExportToXlsx write a PDF / a one-sheet
+    /// workbook of those lines. LoadLayout reads the XML layout described in XtraReports.Document.cs;
+    /// FindControl finds only the controls the report holds.
     /// </summary>
     public class XtraReport : XtraReportBase
     {
-        Band _created;
-        int? _pageWidth, _pageHeight;
+        int? _pageWidth;
 
         /// <summary>Where ShowPreview writes: $DX_STUB_PREVIEW_DIR, else a folder in the temp folder.</summary>
         public static string PreviewDirectory { get; set; } =
             Environment.GetEnvironmentVariable("DX_STUB_PREVIEW_DIR") is string d && d.Length > 0
                 ? d
                 : System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dx-stub-previews");
-
-        /// <summary>The last file a report wrote (preview or export).</summary>
-        public static string LastOutputFile { get; internal set; }
 
         public bool Landscape { get; set; }
         public PaperKind PaperKind { get; set; } = PaperKind.Letter;
@@ -385,12 +379,6 @@ namespace DevExpress.XtraReports.UI
             set => _pageWidth = value;
         }
 
-        public int PageHeight
-        {
-            get => _pageHeight ?? (Landscape ? PaperSize().Width : PaperSize().Height);
-            set => _pageHeight = value;
-        }
-
         Size PaperSize()
         {
             switch (PaperKind)
@@ -403,40 +391,10 @@ namespace DevExpress.XtraReports.UI
             }
         }
 
-        /// <summary>Controls that FindControl created because the report had none of that name.</summary>
-        internal Band CreatedControls
-        {
-            get
-            {
-                if (_created == null) _created = new ReportHeaderBand { Name = "(controls created by FindControl)", Parent = this };
-                return _created;
-            }
-        }
-
-        internal bool HasCreatedControls => _created != null && _created.Controls.Count > 0;
-
-        public override XRControl FindControl(string name, bool ignoreCase)
-        {
-            var found = base.FindControl(name, ignoreCase);
-            if (found != null || string.IsNullOrEmpty(name)) return found;
-            if (_created != null)
-            {
-                var cmp = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
-                foreach (XRControl c in _created.Controls)
-                    if (string.Equals(c.Name, name, cmp)) return c;
-                found = _created.FindControl(name, ignoreCase);
-                if (found != null) return found;
-            }
-            var made = ReportLayout.CreateForName(name);
-            CreatedControls.Controls.Add(made);
-            return made;
-        }
-
         /// <summary>Replaces the report's bands with the layout in the file; a missing or unreadable file leaves the report empty.</summary>
         public void LoadLayout(string fileName)
         {
             Bands.Clear();
-            _created?.Controls.Clear();
             Pages.Clear();
             ReportLayout.Load(this, fileName);
         }
@@ -448,11 +406,9 @@ namespace DevExpress.XtraReports.UI
         }
 
         public void ShowPreview() => WritePreview();
-        public void ShowPreviewDialog() => WritePreview();
-        public void Print() => WritePreview();
 
-        public void ExportToPdf(string path) => ReportDocument.Write(this, path);
-        public void ExportToXlsx(string path) => ReportDocument.Write(this, path);
+        public void ExportToPdf(string path) => DevExpress.XtraGrid.GridExport.ToPdf(ReportDocument.Lines(this), path);
+        public void ExportToXlsx(string path) => DevExpress.XtraGrid.GridExport.ToXlsx(ReportDocument.Table(this), path);
 
         void WritePreview()
         {
