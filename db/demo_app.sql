@@ -167,4 +167,129 @@ INSERT INTO meta_menu (menuid, menutext) VALUES (1, 'Demo');
 SELECT setval('meta_menu_menuid_seq', 1);
 INSERT INTO mele_element_menu (menufk, elementfk) VALUES (1, 1);
 
+-- Timesheets (reports 200 and 300, FormMeta.8.cs ExportVykazySumar / ExportCRMVykazySumar): window 2100
+-- on its own table (a window without data hides its toolbar) with grid 60 (columns 62, 177, 65, 139,
+-- 140, 63) and grid 3316 (columns 3366, 3318, 3321, 3320, 3375, 3376, 3319) over window 2101 Task.
+CREATE TABLE demo_timesheet (
+    id             integer PRIMARY KEY,
+    validfrom      timestamp NOT NULL,
+    lastchange     timestamp NOT NULL,
+    validto        timestamp,
+    createdbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    changedbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    isrecordclosed varchar(5),
+    issystemrecord varchar(5),
+    name           varchar(255)
+);
+CREATE SEQUENCE demo_timesheet_id_seq;
+
+CREATE TABLE demo_task (
+    id             integer PRIMARY KEY,
+    validfrom      timestamp NOT NULL,
+    lastchange     timestamp NOT NULL,
+    validto        timestamp,
+    createdbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    changedbyfk    integer NOT NULL DEFAULT -1 REFERENCES app_user (userid),
+    isrecordclosed varchar(5),
+    issystemrecord varchar(5),
+    campaign       varchar(255),
+    task           varchar(255),
+    created        timestamp,
+    author         varchar(255),
+    requester      varchar(255),
+    solver         varchar(255),
+    hours          double precision
+);
+CREATE SEQUENCE demo_task_id_seq;
+
+ALTER TABLE dale ADD COLUMN fk20 integer REFERENCES demo_timesheet (id),
+                 ADD COLUMN fk21 integer REFERENCES demo_task (id);
+
+INSERT INTO demo_timesheet (id, validfrom, lastchange, name) VALUES (1, now(), now(), 'March 2024');
+INSERT INTO demo_task (id, validfrom, lastchange, campaign, task, created, author, requester, solver, hours) VALUES
+    (1, now(), now(), 'Billing', 'Invoice import', '2024-03-04 09:30', 'Anna', 'Peter', 'Jana', 2.5),
+    (2, now(), now(), 'Billing', 'Invoice import', '2024-03-04 14:00', 'Anna', 'Peter', 'Jana', 1.25),
+    (3, now(), now(), 'Billing', 'Invoice import', '2024-03-04 16:00', 'Anna', 'Peter', 'Marek', 4),
+    (4, now(), now(), 'Warehouse', 'Stock report', '2024-03-05 08:00', 'Peter', 'Anna', 'Jana', 0.5);
+INSERT INTO dale (fk20) VALUES (1);
+INSERT INTO dale (fk21) SELECT id FROM demo_task;
+SELECT setval('demo_timesheet_id_seq', (SELECT max(id) FROM demo_timesheet)),
+       setval('demo_task_id_seq', (SELECT max(id) FROM demo_task));
+
+INSERT INTO meta_element (elementid, elementname) VALUES
+    (2100, 'Timesheet'), (60, 'TasksGrid'), (3316, 'CampaignTasksGrid'), (2101, 'Task'),
+    (2102, 'TaskCampaign'), (2103, 'TaskName'), (2104, 'TaskCreated'), (2105, 'TaskAuthor'),
+    (2106, 'TaskRequester'), (2107, 'TaskSolver'), (2108, 'TaskHours'),
+    (62, 'ColTask'), (177, 'ColCreated'), (65, 'ColAuthor'), (139, 'ColRequester'), (140, 'ColSolver'), (63, 'ColHours'),
+    (3366, 'ColCampaign'), (3318, 'ColCampaignTask'), (3321, 'ColCampaignCreated'), (3320, 'ColCampaignAuthor'),
+    (3375, 'ColCampaignRequester'), (3376, 'ColCampaignSolver'), (3319, 'ColCampaignHours');
+SELECT setval('meta_element_elementid_seq', (SELECT max(elementid) FROM meta_element));
+
+WITH v AS (
+    SELECT x.*, nextval('meta_property_propertyid_seq')::integer AS id
+      FROM (VALUES
+        (2100, 'ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'),
+        (2100, 'ElementData', 'demo_timesheet', 'True'),
+        (2100, 'MasterKeyFk', '20', 'True'),
+        (2100, 'Reports', '200;300', 'False'),
+        (2100, 'Text', 'Timesheet', 'False'),
+        (2100, 'Size', '760, 520', 'False'),
+        (60, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaAdvancedGridWithLabel', 'True'),
+        (60, 'DisplayData', 'All', 'True'),
+        (60, 'Caption', 'Tasks', 'False'),
+        (60, 'Dock', 'Top', 'False'),
+        (60, 'Height', '220', 'False'),
+        (3316, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaAdvancedGridWithLabel', 'True'),
+        (3316, 'DisplayData', 'All', 'True'),
+        (3316, 'Caption', 'Tasks by campaign', 'False'),
+        (3316, 'Dock', 'Fill', 'False'),
+        (2101, 'ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'),
+        (2101, 'ElementData', 'demo_task', 'True'),
+        (2101, 'MasterKeyFk', '21', 'True'),
+        (2101, 'Text', 'Task', 'False'),
+        (2101, 'Size', '440, 420', 'False')
+      ) x (elementfk, propertyname, propertyvalue, ismetaproperty)
+    UNION ALL
+    SELECT f.id, p.*, nextval('meta_property_propertyid_seq')::integer
+      FROM (VALUES (2102, 'campaign', 'Text', 'Campaign', 'MetaTextBoxWithLabel'),
+                   (2103, 'task', 'Text', 'Task', 'MetaTextBoxWithLabel'),
+                   (2104, 'created', 'Value', 'Created', 'MetaDateTimePickerWithLabel'),
+                   (2105, 'author', 'Text', 'Author', 'MetaTextBoxWithLabel'),
+                   (2106, 'requester', 'Text', 'Requester', 'MetaTextBoxWithLabel'),
+                   (2107, 'solver', 'Text', 'Solver', 'MetaTextBoxWithLabel'),
+                   (2108, 'hours', 'Value', 'Hours', 'MetaNumberBoxWithLabel')) f (id, data, prop, caption, type),
+           LATERAL (VALUES ('ElementType', '$app\MetaComponents.dll@nsMetaComponents.' || f.type, 'True'),
+                           ('ElementData', f.data, 'True'), ('DataProperty', f.prop, 'True'),
+                           ('Caption', f.caption, 'False'), ('Location', '10, ' || (f.id - 2102) * 50 + 10, 'False'),
+                           ('Width', '400', 'False')) p (propertyname, propertyvalue, ismetaproperty)
+    UNION ALL
+    SELECT c.id, p.*, nextval('meta_property_propertyid_seq')::integer
+      FROM (VALUES (62, 'Text', 'Task', 100), (177, 'Date', 'Created', 200), (65, 'Text', 'Author', 300),
+                   (139, 'Text', 'Requester', 400), (140, 'Text', 'Solver', 500), (63, 'Number', 'Hours', 600),
+                   (3366, 'Text', 'Campaign', 50), (3318, 'Text', 'Task', 100), (3321, 'Date', 'Created', 200),
+                   (3320, 'Text', 'Author', 300), (3375, 'Text', 'Requester', 400), (3376, 'Text', 'Solver', 500),
+                   (3319, 'Number', 'Hours', 600)) c (id, type, caption, idx),
+           LATERAL (VALUES ('ElementType', '$app\Components.dll@nsComponents.AdvancedGrid' || c.type || 'Column', 'True'),
+                           ('DataDefault', 'c' || c.id, 'True'), ('Caption', c.caption, 'False'),
+                           ('VisibleIndex', c.idx::text, 'False')) p (propertyname, propertyvalue, ismetaproperty)),
+ins AS (
+    INSERT INTO meta_property (propertyid, propertyname, propertyvalue, ismetaproperty)
+    SELECT id, propertyname, propertyvalue, ismetaproperty FROM v)
+INSERT INTO mele_element_property (elementfk, propertyfk) SELECT elementfk, id FROM v;
+
+INSERT INTO mele_elements (elementfk, parentelementfk) VALUES
+    (60, 2100), (3316, 2100), (2101, 60), (2101, 3316),
+    (2102, 2101), (2103, 2101), (2104, 2101), (2105, 2101), (2106, 2101), (2107, 2101), (2108, 2101),
+    (62, 60), (177, 60), (65, 60), (139, 60), (140, 60), (63, 60),
+    (3366, 3316), (3318, 3316), (3321, 3316), (3320, 3316), (3375, 3316), (3376, 3316), (3319, 3316),
+    (2103, 62), (2104, 177), (2105, 65), (2106, 139), (2107, 140), (2108, 63),
+    (2102, 3366), (2103, 3318), (2104, 3321), (2105, 3320), (2106, 3375), (2107, 3376), (2108, 3319);
+
+INSERT INTO meta_key (keyid, keyvalue) VALUES (20, 'FK20'), (21, 'FK21');
+SELECT setval('meta_key_keyid_seq', (SELECT max(keyid) FROM meta_key));
+
+INSERT INTO meta_menu (menuid, menutext) VALUES (20, 'Timesheets');
+SELECT setval('meta_menu_menuid_seq', (SELECT max(menuid) FROM meta_menu));
+INSERT INTO mele_element_menu (menufk, elementfk) VALUES (20, 2100);
+
 SELECT compile_metadata();
