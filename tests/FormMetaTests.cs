@@ -33,7 +33,7 @@ namespace MetaApp.Tests
       {
          try
          {
-            typeof(FormMetaTests).GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(AppProcess).Assembly.GetTypes().Select(t => t.GetMethod(args[0], BindingFlags.NonPublic | BindingFlags.Static)).First(m => m != null).Invoke(null, null);
             Console.WriteLine("PASSED");
          }
          catch (TargetInvocationException ex)
@@ -61,7 +61,7 @@ namespace MetaApp.Tests
    public class FormMetaTests
    {
       /// <summary>A fault inside a progress-bar job ends in the program's error box, whose text is then the failure.</summary>
-      private static void InTime(Action action)
+      internal static void InTime(Action action)
       {
          Exception error = null;
          Thread thread = new Thread(() => { try { action(); } catch (Exception ex) { error = ex; } }) { IsBackground = true };
@@ -72,7 +72,7 @@ namespace MetaApp.Tests
       }
 
       /// <summary>Logs in, loads the application and opens the window as FormMain.OpenWindow does.</summary>
-      private static FormMeta OpenWindow(int windowId, int recordId)
+      internal static FormMeta OpenWindow(int windowId, int recordId)
       {
          Form main = TestMainWindow.Start();
          Assert.Equal(string.Empty, Access.GetAppUserAndCheckPassword("Demo", "demo@example.com", "demo"));

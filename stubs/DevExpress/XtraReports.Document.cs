@@ -18,8 +18,10 @@
 //   </Report>
 // An element names a control type with or without "XR"/"Band" (Label, XRLabel, Detail,
 // DetailBand, DetailReport, Table, Row, Cell, Panel, RichText, PictureBox, CheckBox, PageInfo,
-// PageBreak, Subreport, Chart); each attribute sets the public property of that name. A file that
-// is not such XML (a DevExpress .repx) or is missing leaves the report empty.
+// PageBreak, Subreport, Chart); each attribute sets the public property of that name. A control's
+// <Binding DataMember="column" FormatString="{0:0.00}" /> binds its Text (or PropertyName) to a
+// column of its report's DataSource. A file that is not such XML (a DevExpress .repx) or is
+// missing leaves the report empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -414,6 +416,12 @@ namespace DevExpress.XtraReports.UI
                     var series = new Series();
                     Apply(series, child, dir);
                     chart.Series.Add(series);
+                    continue;
+                }
+                if (child.LocalName == "Binding")
+                {
+                    var property = child.GetAttribute("PropertyName");
+                    parent.DataBindings.Add(new XRBinding(property.Length > 0 ? property : "Text", null, child.GetAttribute("DataMember"), child.GetAttribute("FormatString")));
                     continue;
                 }
                 var type = ControlType(child.LocalName);
