@@ -1,13 +1,14 @@
 // Stand-in for DevExpress XtraReports: how the stand-in report becomes a document and reads a
 // layout. Not DevExpress code.
 //
-// Document: plain text lines (a PDF or XLSX export writes the same lines). Bands print in the order report header, page header, detail (once per
-// row of the report's DataSource: a DataTable's DefaultView, a DataSet's table, a list), detail
-// reports, report footer, page footer. Controls in a band print top to bottom; a table prints
-// one line per row with its cells' texts joined by " | ". Data bindings fill the Text before
-// BeforePrint is raised, so handlers see the bound text, GetCurrentRow and GetCurrentColumnValue.
-// A chart prints its series' points; a subreport
-// prints its ReportSource. There is one page; PrintOnPage is not raised.
+// Document: plain text lines (a PDF or XLSX export writes the same lines). Bands print in the
+// order report header, page header, detail (once per row of the report's DataSource: a
+// DataTable's DefaultView, a DataSet's table, a list), detail reports, report footer, page
+// footer. Controls in a band print top to bottom; a table prints one line per row with its
+// cells' texts joined by " | ". Data bindings fill the Text before BeforePrint is raised, so
+// handlers see the bound text, GetCurrentRow and GetCurrentColumnValue. A chart prints its
+// series' points; a subreport prints its ReportSource. There is one page; PrintOnPage is not
+// raised.
 //
 // Layout: LoadLayout reads a simple XML file (the .repx files under Resources/), for example
 //   <Report Landscape="true" PaperKind="A4">
@@ -54,7 +55,7 @@ namespace DevExpress.XtraReports.UI
             return string.Join(Environment.NewLine, lines) + Environment.NewLine;
         }
 
-        /// <summary>The report's pages (creating the document first if needed) as UTF-8 text.</summary>
+        /// <summary>Writes the report's pages (creating the document first if needed) as UTF-8 text.</summary>
         public static void Write(XtraReport report, string path)
         {
             var full = Path.GetFullPath(path);
