@@ -247,7 +247,7 @@ WITH v AS (
         (2101, 'ElementData', 'demo_task', 'True'),
         (2101, 'MasterKeyFk', '21', 'True'),
         (2101, 'Text', 'Task', 'False'),
-        (2101, 'Size', '440, 420', 'False')
+        (2101, 'Size', '440, 480', 'False')
       ) x (elementfk, propertyname, propertyvalue, ismetaproperty)
     UNION ALL
     SELECT f.id, p.*, nextval('meta_property_propertyid_seq')::integer
