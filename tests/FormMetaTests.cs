@@ -63,7 +63,7 @@ namespace MetaApp.Tests
    public class FormMetaTests
    {
       /// <summary>A fault inside a progress-bar job ends in the program's error box, whose text is then the failure.</summary>
-      private static void InTime(Action action)
+      internal static void InTime(Action action)
       {
          Exception error = null;
          Thread thread = new Thread(() => { try { action(); } catch (Exception ex) { error = ex; } }) { IsBackground = true };
@@ -74,7 +74,7 @@ namespace MetaApp.Tests
       }
 
       /// <summary>Logs in, loads the application and opens the window as FormMain.OpenWindow does.</summary>
-      private static FormMeta OpenWindow(int windowId, int recordId)
+      internal static FormMeta OpenWindow(int windowId, int recordId)
       {
          TestMainWindow.Start();
          Assert.Equal(string.Empty, Access.GetAppUserAndCheckPassword("Demo", "demo@example.com", "demo"));
