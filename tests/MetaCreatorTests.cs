@@ -110,15 +110,15 @@ namespace MetaApp.Tests
          }
       }
 
-      /// <summary>The element analyzer (Ctrl+F5 list, double-click) shows an element's rows of the metadata views.</summary>
+      /// <summary>The element analyzer opened for a field of the Item window shows the field's rows of the metadata views.</summary>
       [Fact]
       public void AnalyzerShowsTheElementsRowsFromTheViews() => AppProcess.Run(nameof(AnalyzeElement));
 
       private static void AnalyzeElement()
       {
          TestDatabase.ConnectAsDemo();
-         FormMetaTests.LogIn();
-         MetaElement name = MetaElement.Create(4, true);
+         FormMeta item = FormMetaTests.OpenWindow(3, 1);
+         MetaElement name = (MetaElement)OnGui(() => item.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4).Tag);
          FormMetaTests.InTime(() => nsCommon.MDI.MDI.ShowForm("MetaAnalyzer.dll", "nsMetaAnalyzer.FormAnalyzer", "analyzer", new object[0], -1, name));
          System.Windows.Forms.Form analyzer = OnGui(() => Start().MdiChildren.Single(f => f.GetType().FullName == "nsMetaAnalyzer.FormAnalyzer"));
          DataTable Grid(string field) => OnGui(() => ((AdvancedGrid)analyzer.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(analyzer)).DataSourceTable);
