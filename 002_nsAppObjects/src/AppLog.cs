@@ -28,8 +28,6 @@ namespace nsAppObjects
 
         public AppLog()
         {
-            foreach (AppLogOperationType operationType in Enum.GetValues(typeof(AppLogOperationType)))
-                _logLevelSettings[operationType] = 1;
             _logLevelSettings[AppLogOperationType.InsertOrChange] = 1;
             _logLevelSettings[AppLogOperationType.Insert] = 1;
             _logLevelSettings[AppLogOperationType.Change] = 1;

@@ -25,6 +25,20 @@ namespace nsComponents.MDI
          Size = new Size(300, 40);
          if (mdiParent != null) Location = new Point(mdiParent.Left + (mdiParent.Width - Width) / 2, mdiParent.Top + (mdiParent.Height - Height) / 2);
          Controls.Add(new InfiniteProgressBar { Dock = DockStyle.Fill, Visible = showRealProgressBar });
+         Controls.Add(_message);
+      }
+
+      /// <summary>
+      /// The message a job gives (MDIx.ShowProgressBar(string)), shown above the bar as the window's text.
+      /// </summary>
+      private readonly Label _message = new Label { Dock = DockStyle.Top, Height = 40, TextAlign = ContentAlignment.MiddleCenter, Visible = false };
+
+      protected override void OnTextChanged(EventArgs e)
+      {
+         base.OnTextChanged(e);
+         _message.Text = Text;
+         _message.Visible = Text.Length > 0;
+         Height = _message.Visible ? 80 : 40;
       }
 
       /// <summary>

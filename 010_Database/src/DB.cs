@@ -173,8 +173,12 @@ namespace nsDB {
 													(commandTimeout == 0 ? string.Empty : ";CommandTimeout=" + commandTimeout + ";Timeout=" + 10) + ";" +
 					                                "ApplicationName=MetaApp;";
 
-						if (!string.IsNullOrEmpty(_logFileName) && !(NpgsqlLogManager.Provider is NpgsqlFileLoggingProvider))
-							NpgsqlLogManager.Provider = new NpgsqlFileLoggingProvider(_logFileName);
+						if (!string.IsNullOrEmpty(_logFileName)) {
+							NpgsqlEventLog.Level = LogLevel.Debug;
+							NpgsqlEventLog.LogName = _logFileName;
+						}
+						else
+							NpgsqlEventLog.Level = LogLevel.None;
 
 						_connection = new NpgsqlConnection(connectionString);
 						_connection.Open();
@@ -2251,20 +2255,32 @@ namespace nsDB {
 			public void Close() { _writer?.Dispose(); }
 		}
 
+		private enum LogLevel { None, Debug }
+
 		/// <summary>
-		/// Writes Npgsql's log to the file named by DB.LogFileName (the Npgsql 2 event log's part).
+		/// Npgsql's log (the Npgsql 2 event log's part): written to LogName while Level is not None. Npgsql takes
+		/// its logging provider only before its first connection, so it is handed over when logging is first on.
 		/// </summary>
-		private class NpgsqlFileLoggingProvider : INpgsqlLoggingProvider {
-			private readonly string _fileName;
-			public NpgsqlFileLoggingProvider(string fileName) { _fileName = fileName; }
-			public NpgsqlLogger CreateLogger(string name) { return new FileLogger(_fileName); }
+		private class NpgsqlEventLog : INpgsqlLoggingProvider {
+			private static LogLevel _level;
+			private static bool _handedOver;
+			public static string LogName { get; set; }
+			public static LogLevel Level {
+				set {
+					if (value != LogLevel.None && !_handedOver) {
+						NpgsqlLogManager.Provider = new NpgsqlEventLog();
+						_handedOver = true;
+					}
+					_level = value;
+				}
+			}
+			public NpgsqlLogger CreateLogger(string name) { return new FileLogger(); }
 
 			private class FileLogger : NpgsqlLogger {
-				private readonly string _fileName;
-				public FileLogger(string fileName) { _fileName = fileName; }
-				public override bool IsEnabled(NpgsqlLogLevel level) { return true; }
+				public override bool IsEnabled(NpgsqlLogLevel level) { return _level != LogLevel.None; }
 				public override void Log(NpgsqlLogLevel level, int connectorId, string msg, Exception exception = null) {
-					lock (_fileName) File.AppendAllText(_fileName, DateTime.Now + " " + level + " [" + connectorId + "] " + msg + (exception == null ? "" : " " + exception) + Environment.NewLine);
+					if (IsEnabled(level))
+						lock (typeof(NpgsqlEventLog)) File.AppendAllText(LogName, DateTime.Now + " " + level + " [" + connectorId + "] " + msg + (exception == null ? "" : " " + exception) + Environment.NewLine);
 				}
 			}
 		}

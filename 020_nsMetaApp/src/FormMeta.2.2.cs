@@ -22,7 +22,7 @@ namespace nsMetaApp
     {
         /// <summary>
         /// Public entry point for the complaint-report export. The layout file and export file name
-        /// prefix are passed through unchanged to Galmerix_ExportReklamaciaFillReport.
+        /// prefix are passed through unchanged to Uniq_ExportReklamaciaFillReport.
         /// </summary>
         public void Galmerix_ExportReklamacia(string fileReportLayout, string fileExportPrefix)
         {

@@ -139,7 +139,7 @@ namespace nsMetaComponents
                     // Designer state persists the value to metadata first, so if SetMetaProperty
                     // throws, the field keeps its old value.
                     case MetaComponentState.Designer:
-                        MetaDataCreator.SetMetaProperty(this._idElement, "DataProperty", value, optional: true);
+                        MetaDataCreator.SetMetaProperty(this._idElement, "DataProperty", value, isMetaProperty: true);
                         this._dataProperty = value;
                         break;
                 }
@@ -172,7 +172,7 @@ namespace nsMetaComponents
                         this._dataDefault = value;
                         break;
                     case MetaComponentState.Designer:
-                        MetaDataCreator.SetMetaProperty(this._idElement, "DataDefault", value, optional: true);
+                        MetaDataCreator.SetMetaProperty(this._idElement, "DataDefault", value, isMetaProperty: true);
                         this._dataDefault = value;
                         break;
                 }
@@ -300,7 +300,7 @@ namespace nsMetaComponents
                 // Only designer state persists the value; null is stored as an empty string.
                 if (this.State == MetaComponentState.Designer)
                 {
-                    MetaDataCreator.SetMetaProperty(this._idElement, "ZIndex", value.HasValue ? value.Value.ToString() : "", optional: true);
+                    MetaDataCreator.SetMetaProperty(this._idElement, "ZIndex", value.HasValue ? value.Value.ToString() : "", isMetaProperty: true);
                 }
                 _zIndex = value;
             }
@@ -354,7 +354,7 @@ namespace nsMetaComponents
                 // DataProperty below.
                 this.ElementId = idElement;
                 // ElementType
-                MetaDataCreator.SetMetaProperty(idElement, "ElementType", ElementType, optional: true);
+                MetaDataCreator.SetMetaProperty(idElement, "ElementType", ElementType, isMetaProperty: true);
 
                 // The cast to IMetaComponent throws if the parent form does not implement it; its
                 // ElementId is the parent element id.
@@ -373,7 +373,7 @@ namespace nsMetaComponents
                 // The Caption setter, in designer state with no Alias, also sets ElementData and
                 // Text, so the ElementData assignment above gets overwritten by the caption value.
                 this.Caption = this.Name;
-                MetaDataCreator.SetMetaProperty(idElement, "Caption", this.Caption, optional: false);
+                MetaDataCreator.SetMetaProperty(idElement, "Caption", this.Caption, isMetaProperty: false);
 
                 this.State = originalState;
             }

@@ -149,7 +149,7 @@ namespace nsMetaComponents
                         this._dataProperty = value;
                         break;
                     case MetaComponentState.Designer:
-                        MetaDataCreator.SetMetaProperty(this._idElement, "DataProperty", value, optional: true);
+                        MetaDataCreator.SetMetaProperty(this._idElement, "DataProperty", value, isMetaProperty: true);
                         this._dataProperty = value;
                         break;
                 }
@@ -181,7 +181,7 @@ namespace nsMetaComponents
                         // culture and lie within Minimum to Maximum. Otherwise it throws before
                         // any metadata is written.
                         this._numericUpDown.Value = decimal.Parse(value);
-                        MetaDataCreator.SetMetaProperty(this._idElement, "DataDefault", value, optional: true);
+                        MetaDataCreator.SetMetaProperty(this._idElement, "DataDefault", value, isMetaProperty: true);
                         this._dataDefault = value;
                         break;
                 }
@@ -299,7 +299,7 @@ namespace nsMetaComponents
                 // Only designer state persists the value; null is stored as an empty string.
                 if (this.State == MetaComponentState.Designer)
                 {
-                    MetaDataCreator.SetMetaProperty(this._idElement, "ZIndex", value.HasValue ? value.Value.ToString() : "", optional: true);
+                    MetaDataCreator.SetMetaProperty(this._idElement, "ZIndex", value.HasValue ? value.Value.ToString() : "", isMetaProperty: true);
                 }
                 _zIndex = value;
             }
@@ -346,7 +346,7 @@ namespace nsMetaComponents
                 this.ParentWnd = wndParent;
                 this.ElementId = idElement;
                 // ElementType
-                MetaDataCreator.SetMetaProperty(idElement, "ElementType", ElementType, optional: true);
+                MetaDataCreator.SetMetaProperty(idElement, "ElementType", ElementType, isMetaProperty: true);
 
                 MetaDataCreator.AddMeleElements(idElement, ((IMetaComponent)wndParent).ElementId);
 
@@ -362,7 +362,7 @@ namespace nsMetaComponents
                 // Caption setter below then overwrites it when there is no Alias.
                 this.ElementData = this.Name.Replace(" ", "").ToLower();
                 this.Caption = this.Name;
-                MetaDataCreator.SetMetaProperty(idElement, "Caption", this.Caption, optional: false);
+                MetaDataCreator.SetMetaProperty(idElement, "Caption", this.Caption, isMetaProperty: false);
 
                 this.State = originalState;
             }

@@ -227,7 +227,7 @@ namespace nsMetaObjects {
     /// value overwritten in place, and its system columns are refilled, so validfrom moves to now
     /// as well.
     /// </summary>
-    public static void SetMetaProperty(int elementFk, string propertyName, string propertyValue, bool optional = true) {
+    public static void SetMetaProperty(int elementFk, string propertyName, string propertyValue, bool isMetaProperty = true) {
       if (elementFk == -1)
         throw new Exception("Chyba pri ukladani meta vlastnosti! elementFk=-1!" + "\n\n");
       try {
@@ -238,7 +238,7 @@ namespace nsMetaObjects {
           rowProp["propertyid"] = DB.GetSeqNextValue("propertyid", _tblMetaProperty.TableName);
           rowProp["propertyname"] = propertyName;
           // The flag is stored as the text "True" or "False", not as a boolean.
-          rowProp["ismetaproperty"] = optional ? true.ToString() : false.ToString();
+          rowProp["ismetaproperty"] = isMetaProperty ? true.ToString() : false.ToString();
           rowProp["propertyvalue"] = propertyValue;
           rowProp = FillSystemColumns(rowProp);
           _tblMetaProperty.Rows.Add(rowProp);

@@ -112,29 +112,32 @@ namespace nsEnums
       Nested = Vertical
    }
 
+   /// <summary>
+   /// The operation types AppLog has a log level for; the other names the callers use stand for one of them.
+   /// </summary>
    public enum AppLogOperationType
    {
-      Saving,
-      LOAD_DATA,
-      APP_DATA_LOAD,
       Change,
-      CommonMDI_RefreshFormDependencies,
-      DataRefresh,
       Delete,
-      FormInitialize,
-      FormShowData,
       Insert,
       InsertOrChange,
-      LoadEssentialData,
-      Loading,
-      MetaData,
       Other,
       Refresh,
-      SESSION,
       Save,
-      ShowData,
       ViewClose,
-      ViewOpen
+      ViewOpen,
+      Saving = Save,
+      FormInitialize = ViewOpen,
+      LOAD_DATA = Refresh,
+      CommonMDI_RefreshFormDependencies = Refresh,
+      DataRefresh = Refresh,
+      FormShowData = Refresh,
+      LoadEssentialData = Refresh,
+      Loading = Refresh,
+      ShowData = Refresh,
+      APP_DATA_LOAD = Other,
+      MetaData = Other,
+      SESSION = Other
    }
 
    public enum EGKType
