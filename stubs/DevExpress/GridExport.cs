@@ -220,7 +220,6 @@ namespace DevExpress.XtraGrid
                 (string.IsNullOrEmpty(name) ? "Grid" : name) + "-" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + ".txt");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllLines(file, Lines(t), new UTF8Encoding(false));
-            DevExpress.XtraReports.UI.XtraReport.LastOutputFile = file;
             Console.WriteLine("Grid print preview (DevExpress stand-in): " + file);
         }
     }
