@@ -38,7 +38,9 @@ SELECT 'CREATE DATABASE metaapp OWNER central' WHERE NOT EXISTS (SELECT 1 FROM p
 SQL
 
 as_role central -1 -f "$DIR/central.sql" -f "$DIR/app_schema.sql"
-as_role central -v script="$(cat "$DIR/demo_app.sql")" <<'SQL'
+# the install script: demo_app.sql, then the demo's further windows (demo_app_*.sql), each ending in compile_metadata()
+shopt -s nullglob
+as_role central -v script="$(cat "$DIR/demo_app.sql" "$DIR"/demo_app_*.sql)" <<'SQL'
 BEGIN;
 INSERT INTO databases.app_install_script (scriptid, appname, script) VALUES (1, 'Demo', :'script')
     ON CONFLICT (scriptid) DO UPDATE SET appname = EXCLUDED.appname, script = EXCLUDED.script, validto = NULL;
