@@ -82,27 +82,35 @@ namespace nsEnums
       False
    }
 
+   /// <summary>
+   /// What a referencing element shows, named by the data services in their own words: SelectedData
+   /// (DALEK) the records linked to the parent in the link table; AllData (NOTHING, None) all records,
+   /// with no link table; IndependentAllData (DALEKNP, Raid) all records whatever the parent, each
+   /// with its link to the parent kept in the link table.
+   /// </summary>
    public enum DisplayDataMode
    {
-      DALEKNP,
-      Raid,
-      DALEK,
+      SelectedData,
+      DALEK = SelectedData,
       AllData,
+      NOTHING = AllData,
+      None = AllData,
       IndependentAllData,
-      NOTHING,
-      None,
-      SelectedData
+      DALEKNP = IndependentAllData,
+      Raid = IndependentAllData
    }
 
+   /// <summary>
+   /// A window's list (Normal) and data read outside a window (NO_CONTEXT) take the list's filters; the
+   /// selection window (AddExistingRecord) takes the popup's.
+   /// </summary>
    public enum FilterContext
    {
       SPLITVIEW_LIST,
-      // a meta window's own lists
-      Normal = SPLITVIEW_LIST,
       SPLITVIEW_POPUP,
-      // the selection window of Vybrať
+      NO_CONTEXT = SPLITVIEW_LIST,
       AddExistingRecord = SPLITVIEW_POPUP,
-      NO_CONTEXT
+      Normal = SPLITVIEW_LIST
    }
 
    /// <summary>
@@ -121,63 +129,79 @@ namespace nsEnums
       Nested = Vertical
    }
 
+   /// <summary>
+   /// The operation types AppLog has a log level for; the other names the callers use stand for one of them.
+   /// </summary>
    public enum AppLogOperationType
    {
-      Saving,
-      LOAD_DATA,
-      APP_DATA_LOAD,
       Change,
-      CommonMDI_RefreshFormDependencies,
-      DataRefresh,
       Delete,
-      FormInitialize,
-      FormShowData,
       Insert,
       InsertOrChange,
-      LoadEssentialData,
-      Loading,
-      MetaData,
       Other,
       Refresh,
-      SESSION,
       Save,
-      ShowData,
       ViewClose,
-      ViewOpen
+      ViewOpen,
+      Saving = Save,
+      FormInitialize = ViewOpen,
+      LOAD_DATA = Refresh,
+      CommonMDI_RefreshFormDependencies = Refresh,
+      DataRefresh = Refresh,
+      FormShowData = Refresh,
+      LoadEssentialData = Refresh,
+      Loading = Refresh,
+      ShowData = Refresh,
+      APP_DATA_LOAD = Other,
+      MetaData = Other,
+      SESSION = Other
    }
 
+   /// <summary>
+   /// A key combination is standard or parametric (PL). Today and Link name the standard one: parent
+   /// elements are looked up only by it, and a link the creator adds between data tables is one. A grid's
+   /// groups are its standard combinations too: the group choice (Group) hands them to the link rows,
+   /// which take only standard ones; a row's X_GROUP columns, read for CheckBox, are made for the
+   /// standard ones; group editing compares Simple ones.
+   /// </summary>
    public enum EGKType
    {
       Standard,
-      // a key combination offered in the group choice (FormSelectGroupKeys) and compared when groups are edited
+      STANDARD = Standard,
+      Today = Standard,
+      Link = Standard,
       Group = Standard,
       Simple = Standard,
-      PL,
+      CheckBox = Standard,
       Param,
-      STANDARD = Standard,
-      Today,
-      CheckBox,
-      Link
+      PL = Param
    }
 
+   /// <summary>
+   /// Normal: the buttons follow their own settings (which the access rights set); Existing: the
+   /// selection window's grid, where the InExisting settings apply.
+   /// </summary>
    public enum AdvancedGridButtonAccessMode
    {
       Normal,
-      ControlledByAccessRights = Normal,
-      // the selection window of Vybrať: its own (InExisting) button settings count
       Existing,
+      ControlledByAccessRights = Normal,
       ReadAndWriteRestricted = Existing
    }
 
+   /// <summary>
+   /// The selection window tells a grid's edit by its reason: the toolbar button (AdvancedControlEvent)
+   /// opens the record, Enter in the grid (AdvancedControlRestrictedEvent) confirms the selection.
+   /// </summary>
    public enum AdvancedControlEventReason
    {
-      AdvancedControlEvent,
-      AdvancedControlRestrictedEvent,
       ToolStripButtonExecution,
+      AdvancedControlEvent = ToolStripButtonExecution,
+      KeyboardEventHandling,
+      AdvancedControlRestrictedEvent = KeyboardEventHandling,
       UserFocusUpdating,
       None,
-      KeyDown,
-      KeyboardEventHandling
+      KeyDown
    }
 
    public enum DefaultAction
@@ -231,8 +255,9 @@ namespace nsEnums
 
    public enum AppLogOperationInfo
    {
-      None,
       NONE,
+      None = NONE,
+      No = NONE,
       Cache,
       Closing,
       FormSaveDataUpdate,
@@ -241,7 +266,6 @@ namespace nsEnums
       GuiCreation,
       InitializeFileAndDb,
       MetaDataLoad,
-      No,
       REFERENCED_DATA,
       UNIQUE_ID_DATA
    }
@@ -253,32 +277,42 @@ namespace nsEnums
       DEST,
       PersistentKey,
       COMBINATION,
-      OUTER
+      // the parent's destination key: the referenced record's id as the parent sees it
+      OUTER = DEST
    }
 
+   /// <summary>
+   /// The grids' default (PLRecordsOpenModal, Synchronously) opens the parametric windows of a record
+   /// added alone; an element other than a grid (None) opens none.
+   /// </summary>
    public enum OpenPLRecordMode
    {
       NOT_OPEN,
+      None = NOT_OPEN,
       OPEN_ONLY_WHILE_ONE_OBJECT,
+      PLRecordsOpenModal = OPEN_ONLY_WHILE_ONE_OBJECT,
+      Synchronously = OPEN_ONLY_WHILE_ONE_OBJECT,
       OPEN_ONLY_WITHIN_ONE_OBJECT,
-      OPEN_ANY_TIME,
-      PLRecordsOpenModal,
-      Synchronously,
-      None
+      OPEN_ANY_TIME
    }
 
+   /// <summary>
+   /// Default, Auto and None are the defaults that the grid and combo box wrappers declare for the
+   /// value of the control they wrap: the grid's ComponentDependentOnGridVScrollVisibilityOnReload and
+   /// the combo box's ALWAYS.
+   /// </summary>
    public enum AdvancedControlComponentVisibility
    {
       ComponentDependentOnGridVScrollVisibilityOnReload,
+      Default = ComponentDependentOnGridVScrollVisibilityOnReload,
       ComponentVisible,
+      Visible = ComponentVisible,
       ComponentInvisible,
+      Hide = ComponentInvisible,
       ALWAYS,
-      Auto,
-      Default,
-      Hide,
-      None,
-      ONE_COLUMN,
-      Visible
+      Auto = ALWAYS,
+      None = ALWAYS,
+      ONE_COLUMN
    }
 
    [Flags]
@@ -286,7 +320,8 @@ namespace nsEnums
    {
       NORMAL = 0,
       PL = 1,
-      Exclusive = 2
+      // the meta window's name for the keys of a parametric window it opens or copies
+      Exclusive = PL
    }
 
    public enum DataColumnState
@@ -309,28 +344,29 @@ namespace nsEnums
       Ascending,
       Descending,
       Standard,
-      FirstPosition
+      // empty values first in an ascending sort, where the standard comparison puts them
+      FirstPosition = Standard
    }
 
    public enum DeleteMethod
    {
       SetRecordOfDeleted,
       SetRecordOfInvisible,
-      BasicDelete
+      BasicDelete = SetRecordOfDeleted
    }
 
    public enum ExportObjectType
    {
       ReportFunction,
       FillableDocument,
-      Report
+      Report = ReportFunction
    }
 
    public enum DateTimePickerDisplayMode
    {
       Date,
       DateAndTime,
-      DateWithTimePicker,
+      DateWithTimePicker = DateAndTime,
       TextAndDataEditColumn
    }
 
@@ -354,8 +390,9 @@ namespace nsEnums
       None,
       Alphabetical,
       Indexed,
-      Ascending,
-      NoSorting
+      Ascending = Alphabetical,
+      // in the order of the groups' index
+      NoSorting = Indexed
    }
 
    public enum GroupKeysListSelectionMode
@@ -363,8 +400,8 @@ namespace nsEnums
       None,
       Multiple,
       Unique,
-      MultipleSelectionAllowed,
-      SimpleSingleSelection
+      MultipleSelectionAllowed = Multiple,
+      SimpleSingleSelection = Unique
    }
 
    public enum AdvancedGridStyle
@@ -380,7 +417,7 @@ namespace nsEnums
       ReloadOnEveryReloadOperationExceptChangedFilterValues,
       ReloadOnEveryReloadOperation,
       ReloadOnEveryReloadOperationAndEveryFilterValuesChange,
-      RefreshOnAtMomentRequests
+      RefreshOnAtMomentRequests = ReloadOnEveryReloadOperation
    }
 
    public enum AppDatabasesCreationResult
@@ -393,12 +430,16 @@ namespace nsEnums
       Error
    }
 
+   /// <summary>
+   /// DirectlyFromTable deletes the record itself (SetRecordOfDeleted); AutomaticByRecordManager lets
+   /// the meta window choose by the element (TabNotPLClosedInvisibleOthersDeleted).
+   /// </summary>
    public enum DeleteRecordMethod
    {
       DirectlyFromTable,
+      SetRecordOfDeleted = DirectlyFromTable,
       TabNotPLClosedInvisibleOthersDeleted,
-      AutomaticByRecordManager,
-      SetRecordOfDeleted,
+      AutomaticByRecordManager = TabNotPLClosedInvisibleOthersDeleted,
       SetRecordOfInvisible_Others
    }
 
@@ -410,13 +451,16 @@ namespace nsEnums
       RangeDataTable = DALE_ENTITY
    }
 
+   /// <summary>
+   /// The meta window links the records chosen in the selection window once it closes
+   /// (CopyKeysFromOtherTable); linking a new record before it opens has no code there (None).
+   /// </summary>
    public enum SelectionFormAddNewRecordMethod
    {
       None,
-      // the records chosen in the selection window get their link rows when it closes
-      InsertDaleRecordAfterSelectionFormClosed,
-      CopyKeysFromOtherTable = InsertDaleRecordAfterSelectionFormClosed,
-      InsertDaleRecordBeforeNewRecord
+      InsertDaleRecordBeforeNewRecord = None,
+      CopyKeysFromOtherTable,
+      InsertDaleRecordAfterSelectionFormClosed = CopyKeysFromOtherTable
    }
 
    public enum EmailApi
@@ -474,9 +518,10 @@ namespace nsEnums
       Empty
    }
 
+   // Element ids of a customer's document window (not in this repository): distinct placeholder values.
    public enum MetaComponent
    {
-      DocumentValidityDate_DatePicker,
+      DocumentValidityDate_DatePicker = 66001,
       DocumentSideEnumerator_Enumerator,
       DocumentNumber_TextBox
    }
@@ -500,9 +545,10 @@ namespace nsEnums
       AppTimedEmails
    }
 
+   // Element ids of customers' invoice and order windows (not in this repository): distinct placeholder values.
    public enum ControlEnum
    {
-      FormInputVystupneFaktury_CisloObjednavky,
+      FormInputVystupneFaktury_CisloObjednavky = 67001,
       FormInputVystupneFaktury_UhradenaZaloha,
       FormMetaEltaTro_Logo,
       FormMetaVstupnaFaktura_DatumPodatia,
