@@ -32,6 +32,7 @@ namespace nsMetaApp {
 
         public FormAddExistingRecord() {
            InitializeComponent();
+           IsModal = true;
         }
 
         // inicializuje univerzálne GUI elementy
