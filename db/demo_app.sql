@@ -307,6 +307,7 @@ WITH v AS (
     SELECT x.*, nextval('meta_property_propertyid_seq')::integer AS id
       FROM (VALUES
         (1, 'OpenOnConnection', 'True', 'False'),
+        (2, 'SaveUserFilter', 'True', 'False'),
         (3, 'ButtonSaveAndAddNewRecordVisible', 'True', 'False'),
         (3, 'FillableDocuments', '2000,Item sheet', 'False'),
         (3, 'LsonScript', '{"Element": 7, "Event": "CheckedChanged", "Action": {"Element": 5, "Property": "Enabled", "Value": {"Element": 7, "Property": "Checked"}}}', 'False'),

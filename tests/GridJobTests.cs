@@ -97,5 +97,132 @@ namespace MetaApp.Tests
          WaitFor(() => Sql("select count(*) from dale where fk1 = @id and fk2 = 3 and validto is null", id).ToString() == "1");
          WaitFor(() => Sql("select count(*) from app_notification where refrecordid = @id and notificationsubject = 'Item in Books'", id).ToString() == "1");
       });
+
+      [Fact]
+      public void GroupEditingLinksTheRowInTheTickedGroupsOnly() => AppProcess.Run(nameof(EditGroups));
+
+      private static void EditGroups() => WithItem(id =>
+      {
+         DB.ExecuteSql("insert into dale (fk1, fk2) values (@id, 3)", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
+         FormMeta category = OpenWindow(9, 3);
+         Click(category, "GridToolStripButtonEditGroupsClick", Grid(category, 2000), id);
+         ChooseGroups("Also listed in");
+         WaitFor(() => Sql("select count(*) from dale where fk1 = @id and fk10 = 3 and validto is null", id).ToString() == "1");
+         WaitFor(() => Sql("select count(*) from dale where fk1 = @id and fk2 = 3 and validto is null", id).ToString() == "0");
+      });
+
+      [Fact]
+      public void CopyIsAStoredRecordOpenedInItsWindow() => AppProcess.Run(nameof(Copy));
+
+      private static void Copy() => WithItem(id =>
+      {
+         FormMeta items = OpenWindow(1, -1);
+         Click(items, "GridToolStripButtonAddCopyClick", Grid(items, 2), id);
+         FormMeta item = Opened<FormMeta>(f => f.Name.EndsWith("_3"));
+         try
+         {
+            Assert.Equal("Pear " + id, Sql("select name from demo_item where id = @id", item.RecordId));
+            Assert.NotEqual(id, item.RecordId);
+         }
+         finally
+         {
+            DB.ExecuteSql("delete from dale where fk1 = @id; delete from demo_item where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", item.RecordId)));
+         }
+      });
+
+      [Fact]
+      public void ComboEditButtonOpensTheChosenCategory() => AppProcess.Run(nameof(ComboEdit));
+
+      private static void ComboEdit() => WithItem(id =>
+      {
+         DB.ExecuteSql("insert into dale (fk1, fk2) values (@id, 2)", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
+         FormMeta item = OpenWindow(3, id);
+         ComboBoxWithButtons combo = OnGui(() => item.AllControlsOfType<MetaComboBoxWithLabel>().Single().ComboBox);
+         Press(item, typeof(FormBasicMeta).GetMethod("ComboBoxWithButtons_ButtonEditClick", BindingFlags.NonPublic | BindingFlags.Instance), combo, null);
+         Assert.Equal(2, Opened<FormMeta>(f => f.Name.EndsWith("_9")).RecordId);
+      });
+
+      [Fact]
+      public void DeleteIsRefusedWithTheConditionsTextAndOtherwiseEndsTheLink() => AppProcess.Run(nameof(DeleteWithCondition));
+
+      private static void DeleteWithCondition() => WithItem(id =>
+      {
+         DB.ExecuteSql("insert into dale (fk1, fk2) values (@id, 1)", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
+         FormMeta category = OpenWindow(9, 1);
+         MetaAdvancedGridWithLabel grid = Grid(category, 2000);
+         Click(category, "GridToolStripButtonDeleteClick", grid, 1);
+         Answer(DialogResult.Yes);
+         Assert.Equal("An item with more than 5 pieces stays.", Answer(DialogResult.OK));
+         Assert.Equal("1", Sql("select count(*) from dale where fk1 = 1 and fk2 = 1 and validto is null", 1).ToString());
+
+         Click(category, "GridToolStripButtonDeleteClick", grid, id);
+         Answer(DialogResult.Yes);
+         WaitFor(() => Sql("select count(*) from dale d, demo_item i where i.id = d.fk1 and d.fk1 = @id and d.validto is null and i.validto is null", id).ToString() == "0");
+      });
+
+      [Fact]
+      public void PredefinedFiltersAreOfferedAndTheUserFilterIsKeptForTheNextLogin() => AppProcess.Run(nameof(Filters));
+
+      private static void Filters()
+      {
+         FormMeta items = OpenWindow(1, -1);
+         MetaAdvancedGridWithLabel grid = Grid(items, 2);
+         try
+         {
+            Assert.Equal(new[] { "Apples", "More than 3 pieces" }, OnGui(() => grid.Controls.Cast<Control>().SelectMany(AdvancedGridTests.Descendants).OfType<ToolStrip>()
+               .SelectMany(s => s.Items.OfType<ToolStripSplitButton>()).Single(b => b.DropDownItems.Count == 2).DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).OrderBy(t => t)));
+            OnGui(() => grid.ActiveFilterExpression = "[c11] = 'Hammer'");
+            OnGui(() => items.Close());
+            nsAppObjects.AppData.Save();
+            nsAppObjects.AppData.Load();
+            Assert.Equal("[c11] = 'Hammer'", MetaElement.Create(2, true).Filters.UserFilter.Value);
+         }
+         finally
+         {
+            DB.ExecuteSql("delete from dale_app_area where filterfk in (select filterid from app_filter where filtername = 'USER_FILTER'); delete from app_filter where filtername = 'USER_FILTER'");
+         }
+      }
+
+      [Fact]
+      public void AttachmentOfARecordWithoutOneIsStoredAndOpenedWithTheDesktopsOpener() => AppProcess.Run(nameof(FileBoxStoreAndOpen));
+
+      private static void FileBoxStoreAndOpen() => WithItem(id =>
+      {
+         string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "note_" + id + ".txt"), log = file + ".log";
+         System.IO.File.WriteAllText(file, "note");
+         Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
+         FormMeta item = OpenWindow(3, id);
+         FileBox box = OnGui(() => item.AllControlsOfType<MetaFileBox>().Single().Control);
+         Assert.Equal(-1, OnGui(() => box.FileId));
+         Press(box, typeof(FileBox).GetMethod("ButtonNastavit_Click", new[] { typeof(string) }), file);
+         WaitFor(() => OnGui(() => box.FileId) != -1);
+         InTime(() => Assert.True(item.SaveData()));
+         int fileId = Convert.ToInt32(Sql("select attachmentfk from demo_item where id = @id", id));
+         try
+         {
+            Assert.Equal("note_" + id + ".txt", Sql("select filename from meta_file where fileid = @id", fileId));
+            Press(box, typeof(FileBox).GetMethod("ButtonOtvorit_Click"), null, null);
+            WaitFor(() => System.IO.File.Exists(log) && System.IO.File.ReadAllText(log).Contains("note_" + id));
+         }
+         finally
+         {
+            DB.ExecuteSql("update demo_item set attachmentfk = null where id = @id; delete from meta_file where fileid = @file",
+                          DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id), new NpgsqlParameter("file", fileId)));
+         }
+      });
+
+      [Fact]
+      public void LsonScriptOfTheItemWindowEnablesTheQuantityWithActive() => AppProcess.Run(nameof(LsonOfWindow));
+
+      private static void LsonOfWindow() => WithItem(id =>
+      {
+         FormMeta item = OpenWindow(3, id);
+         MetaCheckBox active = OnGui(() => item.AllControlsOfType<MetaCheckBox>().Single());
+         MetaNumberBoxWithLabel quantity = OnGui(() => item.AllControlsOfType<MetaNumberBoxWithLabel>().Single());
+         OnGui(() => active.Checked = false);
+         Assert.False(OnGui(() => quantity.Enabled));
+         OnGui(() => active.Checked = true);
+         Assert.True(OnGui(() => quantity.Enabled));
+      });
    }
 }

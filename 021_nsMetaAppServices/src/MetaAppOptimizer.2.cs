@@ -10,8 +10,8 @@ namespace nsMetaAppServices
         /// <summary>
         /// Sets a property of a GUI element by reflection. A string value (as stored in the
         /// database, in invariant form, e.g. "10, 10" or "Fill") is converted to the type of the
-        /// property; DBNull (no value) is set as the property's declared default where it is a value type
-        /// (FileId: -1, no file), else as null.
+        /// property; null or DBNull (no value) is set as the property's declared default where it is a
+        /// value type (FileId: -1, no file), else as null.
         /// </summary>
         public static void SetPropertyValue(this Object guiElement, string propertyName, Object propertyValue, bool methodCalledInGuiThread)
         {
@@ -20,7 +20,7 @@ namespace nsMetaAppServices
                 if (!methodCalledInGuiThread) throw new Exception("Metóda SetPropertyValue musí byť volaná v GUI vlákne");
                 PropertyDescriptor property = TypeDescriptor.GetProperties(guiElement)[propertyName];
                 if (property == null) throw new Exception("Vlastnosť " + propertyName + " triedy " + guiElement.GetType().FullName + " nebola nájdená");
-                if (propertyValue is DBNull)
+                if (propertyValue == null || propertyValue is DBNull)
                 {
                     DefaultValueAttribute noValue = (DefaultValueAttribute)property.Attributes[typeof(DefaultValueAttribute)];
                     propertyValue = noValue != null && property.PropertyType.IsValueType ? noValue.Value : null;
