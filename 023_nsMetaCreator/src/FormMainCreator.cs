@@ -683,7 +683,8 @@ namespace nsMetaCreator
                 newComponentId = MetaDataCreator.AddNewMetaElementId(newComponent.GetType().ToString());
                 MDI.MainGuiThreadSafeExecution(delegate
                 {
-                    DynamicObject.SetPropertyValueFromString(control, "Name", control.Name);
+                    // An unnamed control's Name is its designer site's name on Windows, not under Mono
+                    DynamicObject.SetPropertyValueFromString(control, "Name", control.Name == "" && control.Site != null ? control.Site.Name : control.Name);
                 });
                 
                 

@@ -71,6 +71,10 @@ public class FormMetaCreator : FormMeta, IMetaCreatorForm, IForm, IMetaComponent
   public void FormInit(int elementId, IDesignerHost surface = null)
   {
     try {
+      // The designer host of Windows adds the inherited tool strip container, onto whose content panel the
+      // components are dropped; Mono's adds no inherited components.
+      if(surface != null && _customToolStripContainer.Site == null)
+        surface.Container.Add(_customToolStripContainer);
       ElementId = elementId;
       if(elementId != -1) 
       {
