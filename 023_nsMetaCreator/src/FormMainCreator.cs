@@ -637,7 +637,7 @@ namespace nsMetaCreator
 
                 #region updaing in the tables: MetaProperty, MetaData; by female GuiElementID and his property name
                 
-                MetaDataCreator.SetMetaProperty(elementGuiChanged.ElementId, nameEventProperty, newPropertyValue);
+                MetaDataCreator.SetMetaProperty(elementGuiChanged.ElementId, nameEventProperty, newPropertyValue, false);
 
                 // Keeps the caption "*<form text> - <creator name>" in step with the edited form's
                 // Text, for example "*Orders - MetaCreator".
@@ -956,10 +956,10 @@ namespace nsMetaCreator
 
                 MetaAdvancedGridWithLabel gridWithLabel = new MetaAdvancedGridWithLabel();
                 gridWithLabel.ElementId = SaveNewControl(gridWithLabel);
-                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "Dock", "Fill");
-                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "Caption", nameWnd);
-                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "LabelCellSize", 30.ToString());
-                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "Font", "Tahoma, 15.75pt, style=Bold");
+                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "Dock", "Fill", false);
+                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "Caption", nameWnd, false);
+                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "LabelCellSize", 30.ToString(), false);
+                MetaDataCreator.SetMetaProperty(gridWithLabel.ElementId, "Font", "Tahoma, 15.75pt, style=Bold", false);
                 // The grid is bound to the entry window it lists through that window's element id.
                 gridWithLabel.RefWindowId = idWndEdit;
             }
