@@ -87,7 +87,7 @@ namespace MetaApp.Tests
          }
       }
 
-      /// <summary>The saved window opens as the menu opens it (MDI.ShowForm) and saves a new record into its data table.</summary>
+      /// <summary>The saved window opens as the menu opens it (MDI.ShowForm), saves a new record into its data table and, a root window, has no parents.</summary>
       [Fact]
       public void SavedCreatorWindowOpensAndSavesARecord() => AppProcess.Run(nameof(OpenSavedWindow));
 
@@ -103,6 +103,8 @@ namespace MetaApp.Tests
             OnGui(() => name.Text = "Plum");
             FormMetaTests.InTime(() => Assert.True(form.SaveData()));
             Assert.Equal("Plum", DB.GetFirstValueFromSql("select " + window.Column + " from " + window.Table + " where id = @id", new NpgsqlParameter("id", recordId)));
+            // Vymazať okno deletes only a window without parents: a root window has none
+            Assert.Empty(MetaElement.Create(window.WindowId, true).ParentElements);
          }
          finally
          {

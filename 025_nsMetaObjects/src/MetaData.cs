@@ -757,9 +757,12 @@ namespace nsMetaObjects
 						(DataRow element) => { return MetaData.GetElement(Convert.ToInt32(element["parentelementfk"])); });
                 }
 
-                // A child with no MELE link is not a key here, so the indexer throws and the call
-                // fails with the wrapped message. It does not return an empty list.
-                return ParentElementsList[childElementFk];
+                // A child with no MELE link (a root window) has no parents, as GetChildElements
+                // gives an element without children an empty list.
+                if (ParentElementsList.ContainsKey(childElementFk))
+                    return ParentElementsList[childElementFk];
+
+                return new List<DataRow>();
             }
             catch (Exception ex)
             {
