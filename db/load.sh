@@ -38,7 +38,9 @@ SELECT 'CREATE DATABASE metaapp OWNER central' WHERE NOT EXISTS (SELECT 1 FROM p
 SQL
 
 as_role central -1 -f "$DIR/central.sql" -f "$DIR/app_schema.sql"
-as_role central -v script="$(cat "$DIR/demo_app.sql")" <<'SQL'
+# the install script: demo_app.sql, then the demo's further windows (demo_app_*.sql), each ending in compile_metadata()
+shopt -s nullglob
+as_role central -v script="$(cat "$DIR/demo_app.sql" "$DIR"/demo_app_*.sql)" <<'SQL'
 BEGIN;
 INSERT INTO databases.app_install_script (scriptid, appname, script) VALUES (1, 'Demo', :'script')
     ON CONFLICT (scriptid) DO UPDATE SET appname = EXCLUDED.appname, script = EXCLUDED.script, validto = NULL;
@@ -60,5 +62,10 @@ INSERT INTO app_user (userid, login, password, firstname, lastname, email, creat
 VALUES (nextval('app_user_userid_seq'), 'demo_user', 'MP4QPFyd3R5VGhcOhVNAM6WcXG9Qm4wQHtSJ1wzerdJDbKgyP7TNnjaZzfopIxE0', 'Demo', 'User', 'demo@example.com', -1, -1);
 SELECT databases.create_application('Demo');
 COMMIT;
+SQL
+# the Item window's fillable sheet (FillableDocuments '2000,Item sheet'), kept in db/
+as_role demo -v docx="$(base64 -w0 "$DIR/demo_item_sheet.docx")" <<'SQL'
+INSERT INTO meta_file (fileid, filename, content) VALUES (2000, 'demo_item_sheet.docx', decode(:'docx', 'base64'));
+SELECT setval('meta_file_fileid_seq', (SELECT max(fileid) FROM meta_file));
 SQL
 echo "load.sh: metaapp ready on 127.0.0.1:$PORT"
