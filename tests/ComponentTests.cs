@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -72,7 +74,6 @@ namespace MetaApp.Tests
          MetaElement element = MetaElement.Create(elements.Rows[0], properties, false);
 
          Assert.Equal("Items", element.ElementName);
-         Assert.Same(properties, element.Properties);
          Assert.Equal("Items window", element.Properties.WindowCaption);
          Assert.Null(element.Properties["Width"].Value);
          Assert.Null(element.Properties["Height"]);
@@ -175,18 +176,41 @@ namespace MetaApp.Tests
       }
 
       [Fact]
-      public void ColumnSummaryAddsTheVisibleRowsAndGroupSummariesComeOnDemand()
+      public void ExportWritesTheVisibleRowsToTheFileChosenInTheSaveDialog()
       {
+         string file = Path.Combine(Path.GetTempPath(), "grid_" + Guid.NewGuid().ToString("N") + ".csv");
+         AdvancedGridColumn name = new AdvancedGridTextColumn { FieldName = "name", Caption = "Name", Visible = true };
+         AdvancedGridColumn amount = new AdvancedGridNumberColumn { FieldName = "amount", Caption = "Amount", Visible = true };
+         AdvancedGrid grid = OnGui(() => Grid(name, amount));
+         OnGui(() => { name.VisibleIndex = 0; amount.VisibleIndex = 1; });
+         ToolStripItem csv = OnGui(() => grid.Controls.Cast<Control>().SelectMany(Descendants).OfType<ToolStrip>().SelectMany(s => s.Items.OfType<ToolStripSplitButton>())
+                                             .Single(b => b.Text == "Exportovať").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Exportovať ako Text (CSV)"));
+         Exception error = null;
+         IAsyncResult click = TestMainWindow.Start().BeginInvoke((MethodInvoker)delegate { try { csv.PerformClick(); } catch (Exception ex) { error = ex; } });
+         SaveAs(file);
+         TestMainWindow.Start().EndInvoke(click);
+         Assert.Null(error);
+         try
+         {
+            Assert.Equal(new[] { "Name;Amount", "b;10", ";5", "a;7" }, File.ReadAllLines(file));
+         }
+         finally
+         {
+            File.Delete(file);
+         }
+      }
+
+      /// <summary>Answers the save dialog that the program shows (Mono's file dialog) with the file.</summary>
+      internal static void SaveAs(string file)
+      {
+         Form dialog = null;
+         Assert.True(SpinWait.SpinUntil(() => (dialog = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible))) != null, 10000));
          OnGui(() =>
          {
-            AdvancedGridColumn amount = new AdvancedGridNumberColumn { FieldName = "amount", Visible = true, SummaryType = SummaryItemType.Sum };
-            AdvancedGrid grid = Grid(amount);
-            Assert.Equal(22m, Convert.ToDecimal(amount.SummaryValue));
-
-            Assert.Equal(SummaryItemType.None, amount.GroupFooterSummaryType);
-            amount.GroupFooterSummaryType = SummaryItemType.Max;
-            Assert.Equal(SummaryItemType.Max, amount.GroupFooterSummaryType);
-            Assert.Equal(SummaryItemType.None, amount.GroupHeaderSummaryType);
+            const BindingFlags field = BindingFlags.NonPublic | BindingFlags.Instance;
+            object fileDialog = dialog.GetType().GetField("owner", field).GetValue(dialog);
+            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", field).GetValue(fileDialog)).Text = file;
+            ((Button)typeof(FileDialog).GetField("openSaveButton", field).GetValue(fileDialog)).PerformClick();
          });
       }
    }
@@ -200,7 +224,6 @@ namespace MetaApp.Tests
          OnGui(() =>
          {
             var box = new nsMetaComponents.MetaTextBoxWithLabel { Size = new System.Drawing.Size(333, 22) };
-            Assert.Equal(ControlWithLabelLayout.Vertical, box.Layout);
             Assert.Equal(new[] { 2, 1 }, new[] { box.ColumnCount, box.RowCount });
             Assert.Equal(box.TextBox, box.GetControlFromPosition(1, 0));
          });

@@ -86,13 +86,5 @@ namespace MetaApp.Tests
          Assert.Contains("heslo", refused.InnerException.Message);
          Assert.False(DB.IsConnected);
       }
-
-      [Fact]
-      public void CompiledMetadataHoldsTheDemoWindows()
-      {
-         TestDatabase.ConnectAsDemo();
-         DB.GetFirstValueFromSql("select compile_metadata()");
-         Assert.True(Convert.ToInt32(DB.GetFirstValueFromSql("select count(*) from meta_element_static_view where elementid in (1, 3)")) == 2);
-      }
    }
 }

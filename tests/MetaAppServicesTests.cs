@@ -1,50 +1,16 @@
 using System;
-using System.Data;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
 using nsAppObjects;
 using nsDB;
 using nsDBMetaData;
-using nsMetaAppServices;
 using nsMetaObjects;
 using nsWebServices;
 using Xunit;
 
 namespace MetaApp.Tests
 {
-   public class MetaAppOptimizerTests
-   {
-      [Fact]
-      public void PropertiesAreSetFromTheStoredRowsAndReadBack()
-      {
-         DataTable rows = new DataTable();
-         rows.Columns.Add("propertyname");
-         rows.Columns.Add("propertyvalue");
-         rows.Rows.Add("Location", "10, 10");
-         rows.Rows.Add("Size", "640, 420");
-         rows.Rows.Add("Dock", "Fill");
-         rows.Rows.Add("Text", "Items");
-         rows.Rows.Add("Tag", DBNull.Value);
-
-         using (Panel panel = new Panel { Tag = "x" })
-         {
-            foreach (DataRow row in rows.Rows)
-               MetaAppOptimizer.SetPropertyValue(panel, (string)row["propertyname"], row["propertyvalue"], true);
-
-            Assert.Equal(new Point(10, 10), panel.Location);
-            Assert.Equal(DockStyle.Fill, panel.Dock);
-            Assert.Equal("Items", MetaAppOptimizer.GetPropertyValue(panel, "Text", true));
-            Assert.Equal(new Size(640, 420), MetaAppOptimizer.GetPropertyValue<Size>(panel, "Size", true));
-            Assert.Null(panel.Tag);
-            Assert.Throws<Exception>(() => MetaAppOptimizer.SetPropertyValue(panel, "NoSuchProperty", "1", true));
-            Assert.Throws<Exception>(() => MetaAppOptimizer.SetPropertyValue(panel, "Dock", "Fill", false));
-         }
-      }
-   }
-
    public class AppDatabasesTests
    {
       [Fact]

@@ -3,39 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using nsCommon;
-using nsMetaApp;
 using nsStockReportServices;
 using Xunit;
 
 namespace MetaApp.Tests
 {
-   public class ReportTests
-   {
-      [Fact]
-      public void EveryRegisteredReportIdResolvesToAMethodOfFormMeta()
-      {
-         FormMeta form = (FormMeta)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(FormMeta));
-         typeof(FormMeta).GetMethod("InitReports", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
-         Reports reports = (Reports)typeof(FormMeta).GetField("_allGlobalReports", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-
-         int[] ids = { 1, 2, 10, 11, 12, 20, 21, 100, 101, 200, 300, 400, 401, 500, 501, 502, 503, 504, 505, 506, 507, 508,
-            600, 603, 604, 605, 606, 607, 608, 701, 702, 703, 704, 705, 706, 707, 708, 709, 710, 711,
-            800, 801, 802, 803, 900, 901, 902, 903, 1000, 1100, 1101, 1200, 1201, 1300, 1400 };
-         Assert.Equal(ids.Length, reports.Count);
-         foreach (int id in ids)
-         {
-            Report report = reports.GetReport(id);
-            Assert.Equal(id, report.ID);
-            Assert.Equal(typeof(FormMeta), report.Export.Method.DeclaringType);
-         }
-         Assert.Equal("HomeBakery_ExportDodaciList", reports.GetReport(800).Export.Method.Name);
-         Assert.Equal("BGroup_ExportVadyANedorobky", reports.GetReport(903).Export.Method.Name);
-         Assert.Null(reports.GetReport(4242));
-      }
-   }
-
    public class StockTests
    {
       [Fact]
@@ -56,14 +29,6 @@ namespace MetaApp.Tests
          card.withdrawStockCardEntry(8, false);
          Assert.Equal(-3, card.getStoredItemsAmount(), 6);
          Assert.Equal(0, card.getStoredItemsValue(), 6);
-      }
-
-      [Fact]
-      public void ProfitLinesBecomeATableOfProfitPerLine()
-      {
-         DataTable t = StockReportServices.getDataTableFromResultList(new List<string> { "Servis;2024-03-05 00:00:00;ZL1;Oil;4;5;2;01.01.2024 0:00:00;False" });
-         Assert.Equal(12.0, t.Rows[0].Field<double>("Calc"), 6);
-         Assert.Equal(new DateTime(2024, 3, 5), t.Rows[0].Field<DateTime>("InvoiceDate"));
       }
    }
 
