@@ -52,9 +52,16 @@ namespace MetaApp.Tests
    /// the compiled metadata are changed here, so these tests run alone.
    /// </summary>
    [Collection("main window")]
-   public class MainWindowTests
+   public class MainWindowTests : IDisposable
    {
-      private static readonly FormMain Main = OnGui(() => new FormMain());
+      private readonly FormMain Main = OnGui(() => new FormMain());
+
+      /// <summary>Disposing the main window ends its watch of the windows that MDI opens; the later tests' windows have no main window to dispose with.</summary>
+      public void Dispose()
+      {
+         OnGui(() => Main.Dispose());
+         ThisApplication.IsMainFormDisposed = false;
+      }
 
       private static void Connect()
       {
@@ -65,7 +72,7 @@ namespace MetaApp.Tests
       }
 
       /// <summary>Loads the application after a login as the program does, off the main window's thread; its message boxes are answered meanwhile.</summary>
-      private static Task<bool> LoadAndInitAllData()
+      private Task<bool> LoadAndInitAllData()
       {
          return Task.Run(() => Main.LoadAndInitAllData());
       }
