@@ -2,43 +2,50 @@ using System;
 
 namespace nsEnums
 {
+   /// <summary>
+   /// A meta component is in one of three states, and each part names them in its own words:
+   /// Exploiter while its properties are loaded from the metadata (they are stored as they are; the
+   /// element id comes from the Tag, or -1), Design while the creator edits it on its surface (a set
+   /// property is written to the metadata; the creator gives the element id), Runtime in a running
+   /// window (the element id comes from the Tag, which must be there).
+   /// </summary>
    public enum MetaComponentState
    {
-      // The first member is the state of a component under construction (the default of its field).
-      AssemblyMetaComponent,
-      RuntimeMetaComponent,
-      DesignMetaComponent,
-      ParseTreeDesigner,
-      Design,
-      Runtime,
-      Designing,
-      Normal,
-      DesignerObject,
-      Designer,
-      Redesign,
-      DESIGN,
-      RUNTIME,
-      DESIGNRESIZED,
-      Creating,
-      Idle,
-      Run,
-      RuntimeWithActiveNotificationMessage,
-      RunTime,
-      AnalysisRunTime,
-      esDesign,
-      esConstruction,
-      esRun,
-      Create,
-      MetaDesign,
-      AnalysableDESIGN,
-      Debug,
-      Creator,
-      Ready,
       Exploiter,
-      Final,
-      Initialized,
-      DesignMode,
-      Edit
+      AnalysableDESIGN = Exploiter,
+      DesignMetaComponent = Exploiter,
+      DESIGNRESIZED = Exploiter,
+      Edit = Exploiter,
+      esConstruction = Exploiter,
+      Idle = Exploiter,
+      MetaDesign = Exploiter,
+      Normal = Exploiter,
+      Redesign = Exploiter,
+      RunTime = Exploiter,
+      Design,
+      Create = Design,
+      Creating = Design,
+      Creator = Design,
+      Debug = Design,
+      DESIGN = Design,
+      Designer = Design,
+      DesignerObject = Design,
+      Designing = Design,
+      esDesign = Design,
+      // a panel records the elements dropped into it while it is designed
+      Final = Design,
+      ParseTreeDesigner = Design,
+      Ready = Design,
+      RuntimeMetaComponent = Design,
+      Runtime,
+      AnalysisRunTime = Runtime,
+      AssemblyMetaComponent = Runtime,
+      DesignMode = Runtime,
+      esRun = Runtime,
+      Initialized = Runtime,
+      Run = Runtime,
+      RUNTIME = Runtime,
+      RuntimeWithActiveNotificationMessage = Runtime
    }
 
    public enum ElementAccessType
@@ -75,25 +82,35 @@ namespace nsEnums
       False
    }
 
+   /// <summary>
+   /// What a referencing element shows, named by the data services in their own words: SelectedData
+   /// (DALEK) the records linked to the parent in the link table; AllData (NOTHING, None) all records,
+   /// with no link table; IndependentAllData (DALEKNP, Raid) all records whatever the parent, each
+   /// with its link to the parent kept in the link table.
+   /// </summary>
    public enum DisplayDataMode
    {
-      DALEKNP,
-      Raid,
-      DALEK,
+      SelectedData,
+      DALEK = SelectedData,
       AllData,
+      NOTHING = AllData,
+      None = AllData,
       IndependentAllData,
-      NOTHING,
-      None,
-      SelectedData
+      DALEKNP = IndependentAllData,
+      Raid = IndependentAllData
    }
 
+   /// <summary>
+   /// A window's list (Normal) and data read outside a window (NO_CONTEXT) take the list's filters; the
+   /// selection window (AddExistingRecord) takes the popup's.
+   /// </summary>
    public enum FilterContext
    {
       SPLITVIEW_LIST,
       SPLITVIEW_POPUP,
-      NO_CONTEXT,
-      AddExistingRecord,
-      Normal
+      NO_CONTEXT = SPLITVIEW_LIST,
+      AddExistingRecord = SPLITVIEW_POPUP,
+      Normal = SPLITVIEW_LIST
    }
 
    /// <summary>
@@ -140,36 +157,49 @@ namespace nsEnums
       SESSION = Other
    }
 
+   /// <summary>
+   /// A key combination is standard, a group the user checks in a grid row (Simple, CheckBox) or
+   /// parametric (PL). Today and Link name the standard one: parent elements are looked up only by
+   /// it, and a link the creator adds between data tables is one.
+   /// </summary>
    public enum EGKType
    {
       Standard,
-      Group,
-      Simple,
-      PL,
-      Param,
       STANDARD = Standard,
-      Today,
-      CheckBox,
-      Link
+      Today = Standard,
+      Link = Standard,
+      Group,
+      Simple = Group,
+      CheckBox = Group,
+      Param,
+      PL = Param
    }
 
+   /// <summary>
+   /// Normal: the buttons follow their own settings (which the access rights set); Existing: the
+   /// selection window's grid, where the InExisting settings apply.
+   /// </summary>
    public enum AdvancedGridButtonAccessMode
    {
       Normal,
       Existing,
-      ControlledByAccessRights,
-      ReadAndWriteRestricted
+      ControlledByAccessRights = Normal,
+      ReadAndWriteRestricted = Existing
    }
 
+   /// <summary>
+   /// The selection window tells a grid's edit by its reason: the toolbar button (AdvancedControlEvent)
+   /// opens the record, Enter in the grid (AdvancedControlRestrictedEvent) confirms the selection.
+   /// </summary>
    public enum AdvancedControlEventReason
    {
-      AdvancedControlEvent,
-      AdvancedControlRestrictedEvent,
       ToolStripButtonExecution,
+      AdvancedControlEvent = ToolStripButtonExecution,
+      KeyboardEventHandling,
+      AdvancedControlRestrictedEvent = KeyboardEventHandling,
       UserFocusUpdating,
       None,
-      KeyDown,
-      KeyboardEventHandling
+      KeyDown
    }
 
    public enum DefaultAction
@@ -189,34 +219,43 @@ namespace nsEnums
       ActivatedToolStripButtonEditClick = ViewRecord
    }
 
+   /// <summary>
+   /// How a new record's valid-from is set: the meta window and the data services name the same four
+   /// ways in their own words; a grid's default (EmptyRecord, AutoNewRowHandler) is the first.
+   /// </summary>
    public enum RecordCreation
    {
       UseValidFromAsDefault,
+      SYSTEM_DEFAULTS = UseValidFromAsDefault,
+      EmptyRecord = UseValidFromAsDefault,
+      AutoNewRowHandler = UseValidFromAsDefault,
       UseTransparentDateAsValidFrom,
+      DEFAULTS_IN_RECORD = UseTransparentDateAsValidFrom,
       UseSystemDateTime,
+      DEFAULTS_IN_TASKSTAMP = UseSystemDateTime,
       SaveParentRecordValuesAsDefault,
-      SYSTEM_DEFAULTS,
-      DEFAULTS_IN_RECORD,
-      DEFAULTS_IN_TASKSTAMP,
-      TASKFLOW_DEFAULTS,
-      EmptyRecord,
-      AutoNewRowHandler
+      TASKFLOW_DEFAULTS = SaveParentRecordValuesAsDefault
    }
 
+   /// <summary>
+   /// AppFilter names its type by the filter's name (USER_FILTER, FIXED_SQL_FILTER, any other: a filter
+   /// offered to the user); the filter collections ask for USER, FIXED and OFFER.
+   /// </summary>
    public enum FilterType
    {
       FIXED,
+      FixedSql = FIXED,
       OFFER,
+      RowProperty = OFFER,
       USER,
-      Custom,
-      FixedSql,
-      RowProperty
+      Custom = USER
    }
 
    public enum AppLogOperationInfo
    {
-      None,
       NONE,
+      None = NONE,
+      No = NONE,
       Cache,
       Closing,
       FormSaveDataUpdate,
@@ -225,7 +264,6 @@ namespace nsEnums
       GuiCreation,
       InitializeFileAndDb,
       MetaDataLoad,
-      No,
       REFERENCED_DATA,
       UNIQUE_ID_DATA
    }
@@ -237,32 +275,42 @@ namespace nsEnums
       DEST,
       PersistentKey,
       COMBINATION,
-      OUTER
+      // the parent's destination key: the referenced record's id as the parent sees it
+      OUTER = DEST
    }
 
+   /// <summary>
+   /// The grids' default (PLRecordsOpenModal, Synchronously) opens the parametric windows of a record
+   /// added alone; an element other than a grid (None) opens none.
+   /// </summary>
    public enum OpenPLRecordMode
    {
       NOT_OPEN,
+      None = NOT_OPEN,
       OPEN_ONLY_WHILE_ONE_OBJECT,
+      PLRecordsOpenModal = OPEN_ONLY_WHILE_ONE_OBJECT,
+      Synchronously = OPEN_ONLY_WHILE_ONE_OBJECT,
       OPEN_ONLY_WITHIN_ONE_OBJECT,
-      OPEN_ANY_TIME,
-      PLRecordsOpenModal,
-      Synchronously,
-      None
+      OPEN_ANY_TIME
    }
 
+   /// <summary>
+   /// Default, Auto and None are the defaults that the grid and combo box wrappers declare for the
+   /// value of the control they wrap: the grid's ComponentDependentOnGridVScrollVisibilityOnReload and
+   /// the combo box's ALWAYS.
+   /// </summary>
    public enum AdvancedControlComponentVisibility
    {
       ComponentDependentOnGridVScrollVisibilityOnReload,
+      Default = ComponentDependentOnGridVScrollVisibilityOnReload,
       ComponentVisible,
+      Visible = ComponentVisible,
       ComponentInvisible,
+      Hide = ComponentInvisible,
       ALWAYS,
-      Auto,
-      Default,
-      Hide,
-      None,
-      ONE_COLUMN,
-      Visible
+      Auto = ALWAYS,
+      None = ALWAYS,
+      ONE_COLUMN
    }
 
    [Flags]
@@ -270,7 +318,8 @@ namespace nsEnums
    {
       NORMAL = 0,
       PL = 1,
-      Exclusive = 2
+      // the meta window's name for the keys of a parametric window it opens or copies
+      Exclusive = PL
    }
 
    public enum DataColumnState
@@ -293,28 +342,29 @@ namespace nsEnums
       Ascending,
       Descending,
       Standard,
-      FirstPosition
+      // empty values first in an ascending sort, where the standard comparison puts them
+      FirstPosition = Standard
    }
 
    public enum DeleteMethod
    {
       SetRecordOfDeleted,
       SetRecordOfInvisible,
-      BasicDelete
+      BasicDelete = SetRecordOfDeleted
    }
 
    public enum ExportObjectType
    {
       ReportFunction,
       FillableDocument,
-      Report
+      Report = ReportFunction
    }
 
    public enum DateTimePickerDisplayMode
    {
       Date,
       DateAndTime,
-      DateWithTimePicker,
+      DateWithTimePicker = DateAndTime,
       TextAndDataEditColumn
    }
 
@@ -322,7 +372,8 @@ namespace nsEnums
    {
       NOTHING,
       ANYTHING,
-      NotRequired
+      // the tables a column reads need no selection of their own: their time stamps are kept
+      NotRequired = ANYTHING
    }
 
    public enum FormClosedExecution
@@ -337,8 +388,9 @@ namespace nsEnums
       None,
       Alphabetical,
       Indexed,
-      Ascending,
-      NoSorting
+      Ascending = Alphabetical,
+      // in the order of the groups' index
+      NoSorting = Indexed
    }
 
    public enum GroupKeysListSelectionMode
@@ -346,8 +398,8 @@ namespace nsEnums
       None,
       Multiple,
       Unique,
-      MultipleSelectionAllowed,
-      SimpleSingleSelection
+      MultipleSelectionAllowed = Multiple,
+      SimpleSingleSelection = Unique
    }
 
    public enum AdvancedGridStyle
@@ -363,7 +415,7 @@ namespace nsEnums
       ReloadOnEveryReloadOperationExceptChangedFilterValues,
       ReloadOnEveryReloadOperation,
       ReloadOnEveryReloadOperationAndEveryFilterValuesChange,
-      RefreshOnAtMomentRequests
+      RefreshOnAtMomentRequests = ReloadOnEveryReloadOperation
    }
 
    public enum AppDatabasesCreationResult
@@ -376,12 +428,16 @@ namespace nsEnums
       Error
    }
 
+   /// <summary>
+   /// DirectlyFromTable deletes the record itself (SetRecordOfDeleted); AutomaticByRecordManager lets
+   /// the meta window choose by the element (TabNotPLClosedInvisibleOthersDeleted).
+   /// </summary>
    public enum DeleteRecordMethod
    {
       DirectlyFromTable,
+      SetRecordOfDeleted = DirectlyFromTable,
       TabNotPLClosedInvisibleOthersDeleted,
-      AutomaticByRecordManager,
-      SetRecordOfDeleted,
+      AutomaticByRecordManager = TabNotPLClosedInvisibleOthersDeleted,
       SetRecordOfInvisible_Others
    }
 
@@ -393,12 +449,16 @@ namespace nsEnums
       RangeDataTable = DALE_ENTITY
    }
 
+   /// <summary>
+   /// The meta window links the records chosen in the selection window once it closes
+   /// (CopyKeysFromOtherTable); linking a new record before it opens has no code there (None).
+   /// </summary>
    public enum SelectionFormAddNewRecordMethod
    {
       None,
+      InsertDaleRecordBeforeNewRecord = None,
       CopyKeysFromOtherTable,
-      InsertDaleRecordAfterSelectionFormClosed,
-      InsertDaleRecordBeforeNewRecord
+      InsertDaleRecordAfterSelectionFormClosed = CopyKeysFromOtherTable
    }
 
    public enum EmailApi
@@ -456,9 +516,10 @@ namespace nsEnums
       Empty
    }
 
+   // Element ids of a customer's document window (not in this repository): distinct placeholder values.
    public enum MetaComponent
    {
-      DocumentValidityDate_DatePicker,
+      DocumentValidityDate_DatePicker = 66001,
       DocumentSideEnumerator_Enumerator,
       DocumentNumber_TextBox
    }
@@ -482,9 +543,10 @@ namespace nsEnums
       AppTimedEmails
    }
 
+   // Element ids of customers' invoice and order windows (not in this repository): distinct placeholder values.
    public enum ControlEnum
    {
-      FormInputVystupneFaktury_CisloObjednavky,
+      FormInputVystupneFaktury_CisloObjednavky = 67001,
       FormInputVystupneFaktury_UhradenaZaloha,
       FormMetaEltaTro_Logo,
       FormMetaVstupnaFaktura_DatumPodatia,

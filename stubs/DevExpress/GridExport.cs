@@ -1,11 +1,9 @@
 // Stand-in for the DevExpress XtraGrid export and print (GridControl.ExportToXlsx/Pdf/Text/Html/Rtf,
 // ShowPrintPreview): writes the grid's visible columns and rows as a simple file of the asked
-// kind (a one-sheet workbook, a text-only PDF, ';'-separated text, an HTML table, an RTF table) or
-// previews them as a printed table. Written for this stand-in; not DevExpress code.
+// kind (a one-sheet workbook, a text-only PDF, ';'-separated text, an HTML table, an RTF table) or,
+// for the print preview, as aligned text in the reports' preview folder. Written for this stand-in; not DevExpress code.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -85,6 +83,7 @@ namespace DevExpress.XtraGrid
         {
             string X(string s) => WebUtility.HtmlEncode(new string((s ?? "").Where(c => c == '\t' || c == '\n' || c == '\r' || c >= ' ').ToArray()));
             string Col(int i) { string s = ""; for (i++; i > 0; i = (i - 1) / 26) s = (char)('A' + (i - 1) % 26) + s; return s; }
+            var strings = new List<string>();
             string Cell(int r, int c, object value, string text)
             {
                 string rf = Col(c) + (r + 1);
@@ -95,7 +94,9 @@ namespace DevExpress.XtraGrid
                     case DateTime d:
                         return "<c r=\"" + rf + "\" s=\"1\"><v>" + d.ToOADate().ToString(CultureInfo.InvariantCulture) + "</v></c>";
                     default:
-                        return "<c r=\"" + rf + "\" t=\"inlineStr\"><is><t xml:space=\"preserve\">" + X(text) + "</t></is></c>";
+                        // texts go to the shared strings part, as the program's reader (ExcelFiles) reads them
+                        strings.Add(text);
+                        return "<c r=\"" + rf + "\" t=\"s\"><v>" + (strings.Count - 1) + "</v></c>";
                 }
             }
             var sheet = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>");
@@ -112,12 +113,13 @@ namespace DevExpress.XtraGrid
 
             var parts = new Dictionary<string, string>
             {
-                ["[Content_Types].xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/><Override PartName=\"/xl/styles.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml\"/></Types>",
+                ["[Content_Types].xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/><Override PartName=\"/xl/styles.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml\"/><Override PartName=\"/xl/sharedStrings.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml\"/></Types>",
                 ["_rels/.rels"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>",
                 ["xl/workbook.xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Sheet1\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>",
-                ["xl/_rels/workbook.xml.rels"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/><Relationship Id=\"rId2\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles\" Target=\"styles.xml\"/></Relationships>",
+                ["xl/_rels/workbook.xml.rels"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/><Relationship Id=\"rId2\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles\" Target=\"styles.xml\"/><Relationship Id=\"rId3\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings\" Target=\"sharedStrings.xml\"/></Relationships>",
                 ["xl/styles.xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<styleSheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><fonts count=\"1\"><font><sz val=\"11\"/><name val=\"Calibri\"/></font></fonts><fills count=\"2\"><fill><patternFill patternType=\"none\"/></fill><fill><patternFill patternType=\"gray125\"/></fill></fills><borders count=\"1\"><border/></borders><cellStyleXfs count=\"1\"><xf/></cellStyleXfs><cellXfs count=\"2\"><xf/><xf numFmtId=\"22\" applyNumberFormat=\"1\"/></cellXfs></styleSheet>",
                 ["xl/worksheets/sheet1.xml"] = sheet.ToString(),
+                ["xl/sharedStrings.xml"] = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\">" + string.Concat(strings.Select(s => "<si><t xml:space=\"preserve\">" + X(s) + "</t></si>")) + "</sst>",
             };
             if (File.Exists(path)) File.Delete(path);
             using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
@@ -129,16 +131,13 @@ namespace DevExpress.XtraGrid
         /// <summary>A text-only PDF (Helvetica, landscape A4), one line per row.</summary>
         public static void ToPdf(TableData t, string path)
         {
-            var lines = new List<string>();
-            int n = t.Headers.Count;
-            var widths = Enumerable.Range(0, n).Select(c => Math.Min(40, Math.Max(t.Headers[c].Length, t.Rows.Select(r => r[c].Length).DefaultIfEmpty(0).Max()))).ToList();
-            string Line(IList<string> cells) => string.Join(" | ", cells.Select((s, i) => Fit(s.Replace('\n', ' ').Replace('\r', ' '), widths[i])));
-            lines.Add(Line(t.Headers));
-            lines.Add(new string('-', Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1))));
-            lines.AddRange(t.Rows.Select(Line));
-            if (t.Footer != null) lines.Add(Line(t.Footer));
+            ToPdf(Lines(t), path);
+        }
 
-            int total = Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1));
+        /// <summary>A text-only PDF (Courier, landscape A4) of the lines, the font as small as the longest line needs.</summary>
+        public static void ToPdf(IList<string> lines, string path)
+        {
+            int total = Math.Max(1, lines.Select(l => l.Length).DefaultIfEmpty(0).Max());
             double fontSize = Math.Max(4, Math.Min(9, 800.0 / (total * 0.5)));
             int perPage = (int)(540 / (fontSize * 1.2));
             var pages = new List<List<string>>();
@@ -197,40 +196,31 @@ namespace DevExpress.XtraGrid
             return sb.ToString();
         }
 
-        /// <summary>Shows the rows as a printed table in a print preview.</summary>
-        public static void ShowPrintPreview(TableData t, IWin32Window owner)
+        /// <summary>The rows as aligned text lines: headers, a rule, the rows, the footer.</summary>
+        static List<string> Lines(TableData t)
         {
-            int row = 0;
-            var doc = new PrintDocument();
-            doc.DefaultPageSettings.Landscape = t.Headers.Count > 5;
-            doc.BeginPrint += (s, e) => row = 0;
-            doc.PrintPage += (s, e) =>
-            {
-                var g = e.Graphics;
-                var area = e.MarginBounds;
-                using (var font = new Font("Arial", 8))
-                using (var bold = new Font("Arial", 8, FontStyle.Bold))
-                {
-                    int n = Math.Max(1, t.Headers.Count);
-                    float w = area.Width / (float)n, h = font.GetHeight(g) + 4, y = area.Top;
-                    void Draw(IList<string> cells, Font f)
-                    {
-                        for (int c = 0; c < cells.Count; c++)
-                        {
-                            var r = new RectangleF(area.Left + c * w, y, w, h);
-                            g.DrawRectangle(Pens.Gray, r.X, r.Y, r.Width, r.Height);
-                            g.DrawString(cells[c].Replace('\n', ' '), f, Brushes.Black, new RectangleF(r.X + 2, r.Y + 2, r.Width - 4, r.Height - 2), new StringFormat(StringFormatFlags.NoWrap) { Trimming = StringTrimming.EllipsisCharacter });
-                        }
-                        y += h;
-                    }
-                    Draw(t.Headers, bold);
-                    while (row < t.Rows.Count && y + h <= area.Bottom) Draw(t.Rows[row++], font);
-                    if (row >= t.Rows.Count && t.Footer != null && y + h <= area.Bottom) Draw(t.Footer, bold);
-                    e.HasMorePages = row < t.Rows.Count;
-                }
-            };
-            using (var dialog = new PrintPreviewDialog { Document = doc, Width = 900, Height = 700 })
-                dialog.ShowDialog(owner);
+            var lines = new List<string>();
+            int n = t.Headers.Count;
+            var widths = Enumerable.Range(0, n).Select(c => Math.Min(40, Math.Max(t.Headers[c].Length, t.Rows.Select(r => r[c].Length).DefaultIfEmpty(0).Max()))).ToList();
+            string Line(IList<string> cells) => string.Join(" | ", cells.Select((s, i) => Fit(s.Replace('\n', ' ').Replace('\r', ' '), widths[i])));
+            lines.Add(Line(t.Headers));
+            lines.Add(new string('-', Math.Max(1, widths.Sum() + 3 * Math.Max(0, n - 1))));
+            lines.AddRange(t.Rows.Select(Line));
+            if (t.Footer != null) lines.Add(Line(t.Footer));
+            return lines;
+        }
+
+        /// <summary>
+        /// The print preview: no printer is here, so the rows are written as a text file in the reports'
+        /// preview folder (XtraReport.PreviewDirectory), as a report's preview is.
+        /// </summary>
+        public static void ShowPrintPreview(TableData t, string name)
+        {
+            var file = Path.Combine(DevExpress.XtraReports.UI.XtraReport.PreviewDirectory,
+                (string.IsNullOrEmpty(name) ? "Grid" : name) + "-" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + ".txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllLines(file, Lines(t), new UTF8Encoding(false));
+            Console.WriteLine("Grid print preview (DevExpress stand-in): " + file);
         }
     }
 }
