@@ -349,7 +349,7 @@ SELECT 2000, k.source, 1, k.info, egktypeid FROM meta_egk_type, (VALUES (2, 10),
  WHERE egktypename = 'STANDARD';
 -- filters offered on the Items grid (Ctrl+1, Ctrl+2), for every user
 INSERT INTO app_filter (filterid, filtername, filtervalue, filterpriority) VALUES
-    (2000, 'More than 3 pieces', '[c12] > 3', 1), (2001, 'Apples', '[c11] = ''Apple''', 2);
+    (2000, 'More than 3 pieces', '[c12] > 3', 1), (2001, 'Apples', '[c11] = ''Apple''', 1);
 SELECT setval('app_filter_filterid_seq', (SELECT max(filterid) FROM app_filter));
 INSERT INTO dale_app_area (elementfk, filterfk) VALUES (2, 2000), (2, 2001);
 -- a notification queued when an item is added, and when one is added to a category
