@@ -69,29 +69,43 @@ namespace nsMetaApp
             report.Bands.Remove(report.Bands["DetailReportGraph"]);
 
             var table = StockReportServices.getDataTableFromResultList(resultList);
-            report.DataSource = table.Rows.Count == 0 ? table : table.AsEnumerable()
+            ((DetailReportBand)report.Bands["DetailReportMaterial"]).DataSource = table.Rows.Count == 0 ? table : table.AsEnumerable()
                 .OrderBy(r => r.Field<DateTime>("InvoiceDate")).ThenBy(r => r.Field<string>("InvoiceNumber")).CopyToDataTable();
         }
 
         /// <summary>
-        /// Material and labour of a work order, with the order's discount.
+        /// The material lines of a work order, each with the order's own data (vehicle, customer,
+        /// dates, discount, VAT rate) and its totals: CenaCelkomPraca the labour with VAT,
+        /// CenaCelkomMaterial the material without VAT.
         /// </summary>
         private DataTable CalrenixAuto_GetMaterialAPracaByZL_Id(int idZakazkovyList)
         {
             return DB.GetDataTableFromSql($@"
-                SELECT map.nazov AS ""Nazov"", map.merna_jednotka AS ""JednotkaKod"", map.praca AS ""Praca"",
-                 pd.mnozstvo AS ""Mnozstvo"",
-                 COALESCE(pd.zaklad_bez_dph, 0) + COALESCE(pd.priplatok_bez_dph, 0) AS ""Cena"",
-                 COALESCE(pd.zaklad_s_dph, 0) + COALESCE(pd.priplatok_s_dph, 0) AS ""CenaS_DPH"",
-                 (COALESCE(pd.zaklad_bez_dph, 0) + COALESCE(pd.priplatok_bez_dph, 0)) * COALESCE(pd.mnozstvo, 0) AS ""CenaCelkom"",
-                 (COALESCE(pd.zaklad_s_dph, 0) + COALESCE(pd.priplatok_s_dph, 0)) * COALESCE(pd.mnozstvo, 0) AS ""CenaCelkomS_DPH"",
-                 COALESCE(zl.zlava_na_material_v_, 0) AS ""Zlava"", zl.cislo AS ""Cislo"", zl.datum_prijatia AS ""DatumPrijatia""
+                WITH p AS (
+                 SELECT map.nazov, map.merna_jednotka, map.katalogove_cislo, map.praca, pd.id, pd.mnozstvo,
+                  COALESCE(pd.zaklad_bez_dph, 0) + COALESCE(pd.priplatok_bez_dph, 0) AS cena,
+                  COALESCE(pd.zaklad_s_dph, 0) + COALESCE(pd.priplatok_s_dph, 0) AS cena_s_dph
+                 FROM {DB.LoginWithQuotes}.dale d
+                 JOIN {DB.LoginWithQuotes}.polozka_dokladu pd ON d.fk15 = pd.id AND pd.validto IS NULL
+                 JOIN {DB.LoginWithQuotes}.material_a_praca map ON d.fk8 = map.id AND map.validto IS NULL
+                 WHERE d.fk13 = @id AND d.validto IS NULL)
+                SELECT p.nazov AS ""Nazov"", p.merna_jednotka AS ""JednotkaKod"", p.katalogove_cislo AS ""CisloKatalog"",
+                 p.mnozstvo AS ""Mnozstvo"", p.cena AS ""Cena"", p.cena_s_dph AS ""CenaS_DPH"",
+                 p.cena * COALESCE(p.mnozstvo, 0) AS ""CenaCelkom"", p.cena_s_dph * COALESCE(p.mnozstvo, 0) AS ""CenaCelkomS_DPH"",
+                 (SELECT COALESCE(sum(cena_s_dph * mnozstvo), 0) FROM p WHERE praca = 'True') AS ""CenaCelkomPraca"",
+                 (SELECT COALESCE(sum(cena * mnozstvo), 0) FROM p WHERE praca <> 'True') AS ""CenaCelkomMaterial"",
+                 COALESCE(zl.zlava_na_material_v_, 0) AS ""Zlava"", zl.dph AS ""Dph"", zl.cislo AS ""CisloFaktury"",
+                 zl.cislo_k_vypisu AS ""CisloKVypise"", zl.predmet AS ""Predmet"", zl.vodic AS ""NN_Vodic"",
+                 zl.telefon AS ""NN_Telefon"", zl.email AS ""Email"", zl.vyrobca AS ""Vyrobca"", zl.znacka AS ""KS_AbbrGlobal"",
+                 zl.model AS ""KS_AbbrLocalCar"", zl.ecv AS ""ECV_Imp"", zl.vin AS ""VIN_Imp"", zl.motor AS ""MotorKod"",
+                 zl.palivo AS ""PRZ_Kod"", zl.pohon AS ""POH_Kod"", zl.datum_vyroby AS ""DatumVyroby"", zl.km AS ""Km"",
+                 zl.zmluvny_technik AS ""ZmluvnyTech"", zl.oprava_ukon AS ""OpravaUkon"", zl.popis_opravy AS ""PopisOpravy"",
+                 zl.datum_prijatia AS ""DatumPrijatia"", zl.datum_hotovo AS ""DatumHotovo"", zl.datum_preberania AS ""DatumPreberania"",
+                 zl.datum_prevzatia AS ""DatumPrevzatia"", zl.datum_storna AS ""DatumStorna"", zl.lastchange AS ""DatumModif""
                 FROM {DB.LoginWithQuotes}.zakazkovy_list zl
-                JOIN {DB.LoginWithQuotes}.dale d ON d.fk13 = zl.id AND d.validto IS NULL
-                JOIN {DB.LoginWithQuotes}.polozka_dokladu pd ON d.fk15 = pd.id AND pd.validto IS NULL
-                JOIN {DB.LoginWithQuotes}.material_a_praca map ON d.fk8 = map.id AND map.validto IS NULL
+                JOIN p ON p.praca <> 'True'
                 WHERE zl.id = @id AND zl.validto IS NULL
-                ORDER BY pd.id", new NpgsqlParameter("id", idZakazkovyList));
+                ORDER BY p.id", new NpgsqlParameter("id", idZakazkovyList));
         }
 
         /// <summary>
@@ -101,12 +115,13 @@ namespace nsMetaApp
         private DataTable CalrenixAuto_GetMaterialAPracaKompletByZL_Id(int idZakazkovyList)
         {
             return DB.GetDataTableFromSql($@"
-                SELECT DISTINCT k.id AS ""KompletId"", k.nazov AS ""ModelAuta"", zl.id AS ""zlOrder""
+                SELECT k.nazov AS ""ModelAuta"", zl.id AS ""zlOrder""
                 FROM {DB.LoginWithQuotes}.zakazkovy_list zl
                 JOIN {DB.LoginWithQuotes}.dale d1 ON d1.fk13 = zl.id AND d1.validto IS NULL
                 JOIN {DB.LoginWithQuotes}.dale d2 ON d2.fk15 = d1.fk15 AND d2.fk9 IS NOT NULL AND d2.validto IS NULL
                 JOIN {DB.LoginWithQuotes}.komplet k ON d2.fk9 = k.id AND k.validto IS NULL
                 WHERE zl.id = @id AND zl.validto IS NULL
+                GROUP BY k.id, k.nazov, zl.id
                 ORDER BY k.id", new NpgsqlParameter("id", idZakazkovyList));
         }
     }

@@ -46,11 +46,28 @@ namespace nsMetaApp
     }
 
     /// <summary>
-    /// The material-and-labour sub-report of the work order sheets: the values it prints and the
-    /// labels the sheets hide or clear.
+    /// The material-and-labour sub-report of the work order sheets: its item lines, the values it
+    /// prints and the labels the sheets hide or clear.
     /// </summary>
     public class ReportObj_wl : XtraReport
     {
+        /// <summary>One line per item of its data: name, amount, unit, price and total with VAT.</summary>
+        public ReportObj_wl()
+        {
+            var row = new XRTableRow();
+            foreach (var column in new[] { "Nazov", "Mnozstvo", "JednotkaKod", "CenaS_DPH", "CenaCelkomS_DPH" })
+            {
+                var cell = new XRTableCell();
+                cell.DataBindings.Add(new XRBinding("Text", null, column, ""));
+                row.Cells.Add(cell);
+            }
+            var table = new XRTable();
+            table.Rows.Add(row);
+            var detail = new DetailBand();
+            detail.Controls.Add(table);
+            Bands.Add(detail);
+        }
+
         public string Autozoznam { get; set; }
         public decimal DPHPraca { get; set; }
         public decimal DPH { get; set; }

@@ -220,7 +220,7 @@ namespace nsMetaApp
                         switch (((MetaElement)control.Tag).ElementId)
                         {
                             case 1084: // id nakladky
-                                idAuto = (int)((MetaEnumeratorWithLabel)control).SelectedValue;
+                                idAuto = Convert.ToInt32(((MetaEnumeratorWithLabel)control).SelectedValue);
                                 break;
                         }
                     }
@@ -236,7 +236,7 @@ namespace nsMetaApp
 
                 if (tblMAP != null && tblMAP.Rows.Count > 0)
                 {
-                    foreach (XRControl c in ((XRTable) report.FindControl("tableMaterialAPraca", true)).Controls)
+                    foreach (XRControl c in ((XRTable) report.FindControl("tableMaterialAPraca", true)).Rows.FirstRow.Cells)
                     {
                         if (c is XRTableCell)
                         {
@@ -657,7 +657,7 @@ namespace nsMetaApp
                                            switch (((MetaElement) control.Tag).ElementId)
                                            {
                                                case 1084: // id nakladky
-                                                   idAuto = (int) ((MetaEnumeratorWithLabel) control).SelectedValue;
+                                                   idAuto = Convert.ToInt32(((MetaEnumeratorWithLabel) control).SelectedValue);
                                                    break;
                                            }
                                        }
@@ -672,7 +672,7 @@ namespace nsMetaApp
 
                 if (tblMAP != null && tblMAP.Rows.Count > 0)
                 {
-                    foreach (XRControl c in ((XRTable) report.FindControl("tableMaterialAPraca", true)).Controls)
+                    foreach (XRControl c in ((XRTable) report.FindControl("tableMaterialAPraca", true)).Rows.FirstRow.Cells)
                     {
                         if (c is XRTableCell)
                         {
@@ -977,7 +977,7 @@ namespace nsMetaApp
                         switch (((MetaElement) control.Tag).ElementId)
                         {
                             case 1084: // id nakladky
-                                idAuto = (int) ((MetaEnumeratorWithLabel) control).SelectedValue;
+                                idAuto = Convert.ToInt32(((MetaEnumeratorWithLabel) control).SelectedValue);
                                 break;
                         }
                     }
@@ -991,7 +991,7 @@ namespace nsMetaApp
 
                 if (tblMAP != null && tblMAP.Rows.Count > 0)
                 {
-                    foreach (XRControl c in ((XRTable) report.FindControl("tableMaterialAPraca", true)).Controls)
+                    foreach (XRControl c in ((XRTable) report.FindControl("tableMaterialAPraca", true)).Rows.FirstRow.Cells)
                     {
                         if (c is XRTableCell)
                         {

@@ -130,9 +130,6 @@ namespace nsStockReportServices
             table.Columns.Add("InvoiceDate", typeof(DateTime));
             table.Columns.Add("InvoiceNumber", typeof(string));
             table.Columns.Add("Nazov", typeof(string));
-            table.Columns.Add("Amount", typeof(double));
-            table.Columns.Add("SellPrice", typeof(double));
-            table.Columns.Add("BuyPrice", typeof(double));
             table.Columns.Add("ItemExpenDate", typeof(DateTime));
             table.Columns.Add("Praca", typeof(bool));
             table.Columns.Add("Calc", typeof(double));
@@ -147,7 +144,7 @@ namespace nsStockReportServices
                 DateTime expenDate;
                 // An issue with nothing in stock carries a text instead of the purchase date.
                 if (!DateTime.TryParse(p[7], out expenDate)) expenDate = invoiceDate;
-                table.Rows.Add(p[0], invoiceDate, p[2], p[3], amount, sell, buy, expenDate, bool.Parse(p[8]), amount * (sell - buy));
+                table.Rows.Add(p[0], invoiceDate, p[2], p[3], expenDate, bool.Parse(p[8]), amount * (sell - buy));
             }
 
             return table;
