@@ -158,9 +158,11 @@ namespace nsEnums
    }
 
    /// <summary>
-   /// A key combination is standard, a group the user checks in a grid row (Simple, CheckBox) or
-   /// parametric (PL). Today and Link name the standard one: parent elements are looked up only by
-   /// it, and a link the creator adds between data tables is one.
+   /// A key combination is standard or parametric (PL). Today and Link name the standard one: parent
+   /// elements are looked up only by it, and a link the creator adds between data tables is one. A grid's
+   /// groups are its standard combinations too: the group choice (Group) hands them to the link rows,
+   /// which take only standard ones; a row's X_GROUP columns, read for CheckBox, are made for the
+   /// standard ones; group editing compares Simple ones.
    /// </summary>
    public enum EGKType
    {
@@ -168,9 +170,9 @@ namespace nsEnums
       STANDARD = Standard,
       Today = Standard,
       Link = Standard,
-      Group,
-      Simple = Group,
-      CheckBox = Group,
+      Group = Standard,
+      Simple = Standard,
+      CheckBox = Standard,
       Param,
       PL = Param
    }
