@@ -48,20 +48,16 @@ namespace MetaApp.Tests
 
    /// <summary>
    /// The main window's jobs after a login (FormMain.LoadAndInitAllData, run by the program in a progress-bar job)
-   /// on a FormMain that is not shown: its message boxes open over the test main window. Element -2's settings and
-   /// the compiled metadata are changed here, so these tests run alone.
+   /// on a FormMain that is not shown: its message boxes open over the test main window, and the windows it opens at
+   /// login need a program of their own (AppProcess). Element -2's settings and the compiled metadata are changed
+   /// here, so these tests run alone.
    /// </summary>
    [Collection("main window")]
-   public class MainWindowTests : IDisposable
+   public class MainWindowTests
    {
-      private readonly FormMain Main = OnGui(() => new FormMain());
+      private static FormMain _main;
 
-      /// <summary>Disposing the main window ends its watch of the windows that MDI opens; the later tests' windows have no main window to dispose with.</summary>
-      public void Dispose()
-      {
-         OnGui(() => Main.Dispose());
-         ThisApplication.IsMainFormDisposed = false;
-      }
+      private static FormMain Main => _main ?? (_main = OnGui(() => new FormMain()));
 
       private static void Connect()
       {
@@ -72,7 +68,7 @@ namespace MetaApp.Tests
       }
 
       /// <summary>Loads the application after a login as the program does, off the main window's thread; its message boxes are answered meanwhile.</summary>
-      private Task<bool> LoadAndInitAllData()
+      private static Task<bool> LoadAndInitAllData()
       {
          return Task.Run(() => Main.LoadAndInitAllData());
       }
@@ -102,7 +98,9 @@ namespace MetaApp.Tests
       }
 
       [Fact]
-      public void VersionGateOffersTheUpdateToAnOlderVersionDisconnectsANewerOneAndLetsTheDemosRangeIn()
+      public void VersionGateOffersTheUpdateToAnOlderVersionDisconnectsANewerOneAndLetsTheDemosRangeIn() => AppProcess.Run(nameof(VersionGateAfterLogin));
+
+      private static void VersionGateAfterLogin()
       {
          try
          {
@@ -133,7 +131,9 @@ namespace MetaApp.Tests
       }
 
       [Fact]
-      public void CompileMetadataRebuildsTheCompiledElementsAndTheMenu()
+      public void CompileMetadataRebuildsTheCompiledElementsAndTheMenu() => AppProcess.Run(nameof(CompileMetadataByF6));
+
+      private static void CompileMetadataByF6()
       {
          Connect();
          Assert.True(Result(LoadAndInitAllData()));
@@ -160,6 +160,7 @@ namespace MetaApp.Tests
       [Fact]
       public void ProgressWindowShowsTheMessageItsJobGives()
       {
+         TestMainWindow.Start();
          string shown = null;
          MDI.ShowProgressBar(delegate
          {
