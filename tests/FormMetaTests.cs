@@ -93,7 +93,7 @@ namespace MetaApp.Tests
          return (FormMeta)main.Invoke(new Func<FormMeta>(() => main.MdiChildren.OfType<FormMeta>().Single(f => f.Name == window.Type.ClassName + "_" + window.Signature)));
       }
 
-      private static void WithItem(Action<int> test)
+      internal static void WithItem(Action<int> test)
       {
          TestDatabase.ConnectAsDemo();
          NpgsqlParameter id = new NpgsqlParameter("id", Convert.ToInt32(DB.GetFirstValueFromSql("select nextval('demo_item_id_seq')")));
