@@ -122,6 +122,7 @@ INSERT INTO data_doklad (id, validfrom, lastchange, cislo_dokladu, firma, datum,
     (2505, now(), now(), 'ROZ-001', 'Odberateľ s.r.o.', '2024-04-01', 'customer@example.com', 'P', 'RO', 'I', 'N'),
     (2506, now(), now(), 'FAP-001', 'Regály a.s.', '2024-04-20', 'supplier@example.com', 'N', 'F', 'I', 'N'),
     (2507, now(), now(), 'PON-003', 'Regály a.s.', '2024-04-08', 'supplier@example.com', 'N', 'P', 'E', 'N');
+UPDATE data_doklad SET isrecordclosed = 'True' WHERE id IN (2501, 2503, 2504, 2506);
 INSERT INTO data_polozka_dokladu (id, validfrom, lastchange, kod, nazov_polozky, mnozstvo, merna_jednotka, jednotkova_cena_bez_dph, celkova_cena_bez_dph, dph, polozka_zdroja) VALUES
     (2501, now(), now(), 'R100', 'Regál kovový', 4, 'ks', NULL, NULL, 20, NULL),
     (2502, now(), now(), 'P200', 'Paleta EUR', 10, 'ks', NULL, NULL, 20, NULL),

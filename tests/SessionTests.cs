@@ -23,7 +23,7 @@ namespace MetaApp.Tests
    public class SessionTests
    {
       /// <summary>Waits for the program's message box and gives its text; the box is then closed.</summary>
-      private static string MessageShown()
+      internal static string MessageShown()
       {
          Form box = null;
          FieldInfo text = null;

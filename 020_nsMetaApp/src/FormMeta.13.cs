@@ -363,7 +363,7 @@ namespace nsMetaApp
             // to InsertAndLinkNewPolozkaDokladu.
             int idDummyPolozka = InsertEmptyPolozka();
 
-            return InsertAndLinkNewPolozkaDokladu_Cenkros(dataRow, columns, idKarta, idDoklad, idNewPolozka, idDummyPolozka, categoryData, isKomplet);
+            return InsertAndLinkNewPolozkaDokladu_Cenkros(dataRow, columns, idKarta, idDoklad, idDummyPolozka, idNewPolozka, categoryData, isKomplet);
         }
 
         private void LinkKompletWithCastKompletu(int rootKompletId, int castKompletuId, DataRow castKompletuData, Dictionary<string, int> columns)
