@@ -60,11 +60,17 @@ namespace MetaApp.Tests
          return dialog;
       }
 
-      private static void Accept(Form dialog, string address) => Start().BeginInvoke((MethodInvoker)(() =>
+      /// <summary>Types the address and presses Ok once the dialog takes clicks again (it is off while a message box shows).</summary>
+      private static void Accept(Form dialog, string address)
       {
-         dialog.Controls.Find("emailMetaTextBoxWithLabel", true)[0].Text = address;
-         ((Button)dialog.Controls.Find("buttonAccept", true)[0]).PerformClick();
-      }));
+         Button ok = OnGui(() => (Button)dialog.Controls.Find("buttonAccept", true)[0]);
+         Assert.True(SpinWait.SpinUntil(() => OnGui(() => ok.CanSelect), 30000));
+         Start().BeginInvoke((MethodInvoker)(() =>
+         {
+            dialog.Controls.Find("emailMetaTextBoxWithLabel", true)[0].Text = address;
+            ok.PerformClick();
+         }));
+      }
 
       [Fact]
       public void Enquiry703MailsTheItemsAsXlsxAfterRefusingAnInvalidAddressAndWritesHistory() => AppProcess.Run(nameof(Enquiry703));
@@ -107,9 +113,12 @@ namespace MetaApp.Tests
          Assert.EndsWith("  - Schválený\n  - Vybavený\n  - Stornovaný\n", message.Replace(Environment.NewLine, "\n"));
       }
 
-      /// <summary>Picks the file in the open-file dialog (Mono's own dialog form) as the user does.</summary>
-      private static void ChooseFile(string name)
+      /// <summary>Runs the import report and picks the file in its open-file dialog (Mono's own dialog form) as the user does.</summary>
+      private static void Import(int recordId, int reportId, string name)
       {
+         TestDatabase.ConnectAsDemo();
+         FormMeta form = FormMetaTests.OpenWindow(2500, recordId);
+         Start().BeginInvoke((MethodInvoker)(() => form.ExportReport(reportId)));
          Form dialog = null;
          Assert.True(SpinWait.SpinUntil(() => (dialog = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().FullName.Contains("DialogForm")))) != null, 30000));
          OnGui(() =>
@@ -133,10 +142,7 @@ namespace MetaApp.Tests
 
       private static void Import704()
       {
-         TestDatabase.ConnectAsDemo();
-         FormMeta form = FormMetaTests.OpenWindow(2500, 2507);
-         Start().BeginInvoke((MethodInvoker)(() => form.ExportReport(704)));
-         ChooseFile("erp_ponuka.xlsx");
+         Import(2507, 704, "erp_ponuka.xlsx");
          Assert.Equal("Doklad bol úspešne importovaný", SessionTests.MessageShown());
 
          // an enquiry's item is taken over with its new name and price (fk18: the enquiry's item), a row without one is added
@@ -150,10 +156,7 @@ namespace MetaApp.Tests
 
       private static void ImportCenkros707()
       {
-         TestDatabase.ConnectAsDemo();
-         FormMeta form = FormMetaTests.OpenWindow(2500, 2502);
-         Start().BeginInvoke((MethodInvoker)(() => form.ExportReport(707)));
-         ChooseFile("erp_cenkros.xlsx");
+         Import(2502, 707, "erp_cenkros.xlsx");
          Assert.True(SpinWait.SpinUntil(() => Items(2502).Rows.Count >= 6, 60000));
          Assert.Equal("erp_cenkros.xlsx", Attachment(2502));
          Assert.Equal(new[] { "Búracie práce | HSV |  |  | ", "Búranie priečok | HSV-1 |  |  | ", "Búranie priečok z tehál | 962031132 | 20 | 25 | ", "Odvoz sutiny | 979081111 | 4 | 50 | " },
