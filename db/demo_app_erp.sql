@@ -17,8 +17,10 @@ ALTER TABLE dale ADD COLUMN IF NOT EXISTS fk1 integer, ADD COLUMN IF NOT EXISTS 
                  ADD COLUMN IF NOT EXISTS fk29 integer, ADD COLUMN IF NOT EXISTS fk34 integer,
                  ADD COLUMN IF NOT EXISTS fk41 integer, ADD COLUMN IF NOT EXISTS fk47 integer,
                  ADD COLUMN IF NOT EXISTS fk58 integer, ADD COLUMN IF NOT EXISTS fk59 integer;
-ALTER TABLE data_priloha ADD COLUMN IF NOT EXISTS createdbyfk integer, ADD COLUMN IF NOT EXISTS changedbyfk integer,
-                         ADD COLUMN IF NOT EXISTS poznamka text;
+-- the attachments of the imports (704, 707), listed by the document's grid 335 as a window's table
+ALTER TABLE data_priloha ADD COLUMN IF NOT EXISTS validto timestamp, ADD COLUMN IF NOT EXISTS createdbyfk integer,
+                         ADD COLUMN IF NOT EXISTS changedbyfk integer, ADD COLUMN IF NOT EXISTS isrecordclosed varchar(5),
+                         ADD COLUMN IF NOT EXISTS issystemrecord varchar(5), ADD COLUMN IF NOT EXISTS poznamka text;
 
 CREATE TABLE IF NOT EXISTS data_subjekt (id integer PRIMARY KEY, validfrom timestamp NOT NULL, lastchange timestamp NOT NULL, validto timestamp, createdbyfk integer NOT NULL DEFAULT -1 REFERENCES app_user (userid), changedbyfk integer NOT NULL DEFAULT -1 REFERENCES app_user (userid), isrecordclosed varchar(5), issystemrecord varchar(5));
 CREATE TABLE IF NOT EXISTS data_sklad (id integer PRIMARY KEY, validfrom timestamp NOT NULL, lastchange timestamp NOT NULL, validto timestamp, createdbyfk integer NOT NULL DEFAULT -1 REFERENCES app_user (userid), changedbyfk integer NOT NULL DEFAULT -1 REFERENCES app_user (userid), isrecordclosed varchar(5), issystemrecord varchar(5));
