@@ -140,14 +140,17 @@ INSERT INTO dale (fk7, fk238) VALUES (2200, 1), (2201, 1);
 INSERT INTO dale (fk1, fk2) VALUES (2200, 2200), (2201, 2201);
 INSERT INTO dale (fk239, fk2) VALUES (2200, 2200), (2201, 2201);
 INSERT INTO dale (fk239, fk235) VALUES (2200, 2200), (2201, 2201);
-DO $$
-DECLARE t text;
-BEGIN
-    FOREACH t IN ARRAY ARRAY['zakaznik', 'data_moja_firma', 'typ_zakazkoveho_listu', 'zakazkovy_list', 'auto',
-            'reklamacia', 'vyrobca', 'typ_reklamacie', 'model_vyrobku', 'sposob_vybavenia', 'reklamacie_moja_firma'] LOOP
-        EXECUTE format('SELECT setval(%L, (SELECT max(id) FROM %I))', t || '_id_seq', t);
-    END LOOP;
-END $$;
+SELECT setval('zakaznik_id_seq', (SELECT max(id) FROM zakaznik)),
+       setval('data_moja_firma_id_seq', (SELECT max(id) FROM data_moja_firma)),
+       setval('typ_zakazkoveho_listu_id_seq', (SELECT max(id) FROM typ_zakazkoveho_listu)),
+       setval('zakazkovy_list_id_seq', (SELECT max(id) FROM zakazkovy_list)),
+       setval('auto_id_seq', (SELECT max(id) FROM auto)),
+       setval('reklamacia_id_seq', (SELECT max(id) FROM reklamacia)),
+       setval('vyrobca_id_seq', (SELECT max(id) FROM vyrobca)),
+       setval('typ_reklamacie_id_seq', (SELECT max(id) FROM typ_reklamacie)),
+       setval('model_vyrobku_id_seq', (SELECT max(id) FROM model_vyrobku)),
+       setval('sposob_vybavenia_id_seq', (SELECT max(id) FROM sposob_vybavenia)),
+       setval('reklamacie_moja_firma_id_seq', (SELECT max(id) FROM reklamacie_moja_firma));
 
 -- windows (id, name, table, key id, key, text, size, reports)
 CREATE TEMP TABLE w17 (id, name, tab, keyid, keyvalue, text, size, reports) AS VALUES
@@ -158,9 +161,9 @@ CREATE TEMP TABLE w17 (id, name, tab, keyid, keyvalue, text, size, reports) AS V
     (2204, 'ProductModel', 'model_vyrobku', 34, 'FK234', 'Model', '440, 140', NULL),
     (2205, 'ComplaintSmall', 'reklamacia', 30, 'FK7', 'Complaint (small)', '820, 620', '100;101;1100;1101'),
     (2206, 'Settlement', 'sposob_vybavenia', 36, 'FK236', 'Settlement', '440, 140', NULL),
-    (2207, 'ComplaintBuilding', 'reklamacia', 30, 'FK7', 'Complaint (building)', '820, 520', '900;901;902;903'),
+    (2207, 'ComplaintBuilding', 'reklamacia', 30, 'FK7', 'Complaint (building)', '820, 600', '900;901;902;903'),
     (2208, 'Firm', 'data_moja_firma', 38, 'FK238', 'Firm', '820, 280', NULL),
-    (2209, 'WorkOrder', 'zakazkovy_list', 39, 'FK239', 'Work order', '820, 300', '1300'),
+    (2209, 'WorkOrder', 'zakazkovy_list', 39, 'FK239', 'Work order', '820, 380', '1300'),
     (2210, 'Car', 'auto', 2, 'FK2', 'Car', '820, 260', NULL),
     (2211, 'WorkOrderType', 'typ_zakazkoveho_listu', 35, 'FK235', 'Work order type', '440, 200', NULL);
 -- fields (id, window, column, type, caption, place)
@@ -211,7 +214,7 @@ CREATE TEMP TABLE c17 (id, win, target, adv, caption, pos) AS VALUES
     (64001, 2205, 2203, false, 'Complaint type', 17), (64002, 2205, 2206, false, 'Settlement', 18),
     (2236, 2207, 2201, false, 'Customer', 12), (63001, 2207, 2203, false, 'Complaint type', 13),
     (63002, 2207, 2208, true, 'Firm', 14), (63003, 2207, 2206, false, 'Settlement', 15),
-    (64004, 2209, 2210, true, 'Car', 5), (64005, 2209, 2211, false, 'Work order type', 6);
+    (64004, 2209, 2210, true, 'Car', 10), (64005, 2209, 2211, false, 'Work order type', 11);
 -- columns of the advanced combos and of the list window's grids (id, parent, field, caption)
 CREATE TEMP TABLE g17 (id, parent, field, caption) AS VALUES
     (2234, 676, 2223, 'Model'), (709, 63002, 2279, 'Name'), (710, 63002, 2280, 'Street'), (711, 63002, 2281, 'Town'),
@@ -274,7 +277,7 @@ WITH v AS (
     UNION ALL
     SELECT 2212, p.*, nextval('meta_property_propertyid_seq')::integer
       FROM (VALUES ('ElementType', '$app\MetaApp.dll@nsMetaApp.FormMeta', 'True'), ('Text', 'Service', 'False'),
-                   ('Size', '620, 440', 'False')) p (propertyname, propertyvalue, ismetaproperty)),
+                   ('Size', '640, 480', 'False')) p (propertyname, propertyvalue, ismetaproperty)),
 ins AS (
     INSERT INTO meta_property (propertyid, propertyname, propertyvalue, ismetaproperty)
     SELECT id, propertyname, propertyvalue, ismetaproperty FROM v)
