@@ -5,14 +5,15 @@
 -- Menu "Pekáreň": window 2300 lists orders (2310: 501, 800), production plans (2320: 500, 502-506, 508) and
 -- receipts / issues (2330: 507); menu "Sumáre objednávok": window 2340 (801-803); menu "Objednávky tovaru":
 -- window 2350 lists the orders printed by 1400 (2352) and 1000 (2353); menu "Ponuky": window 2370 (400, 401).
+CREATE TEMP TABLE orders_tables AS SELECT unnest(ARRAY['zakaznik', 'prevadzka', 'sposob_platby', 'tovar', 'data_kategoria_tovaru',
+    'objednavka', 'tovar_v_objednavke', 'plan_vyroby', 'plan_vyroby_pre_tovar', 'data_surovina',
+    'data_skladovy_pohyb', 'data_prijemka_vydajka', 'sumar_objednavok', 'data_objednavka',
+    'data_tovar_v_objednavke', 'data_moja_firma', 'ponuka', 'polozka_ponuky', 'export_pohybov',
+    'pneumatika', 'vyrobca', 'typ_pneumatiky', 'typ_duse', 'pohyb']) AS t;
 DO $$
 DECLARE t text;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['zakaznik', 'prevadzka', 'sposob_platby', 'tovar', 'data_kategoria_tovaru',
-        'objednavka', 'tovar_v_objednavke', 'plan_vyroby', 'plan_vyroby_pre_tovar', 'data_surovina',
-        'data_skladovy_pohyb', 'data_prijemka_vydajka', 'sumar_objednavok', 'data_objednavka',
-        'data_tovar_v_objednavke', 'data_moja_firma', 'ponuka', 'polozka_ponuky', 'export_pohybov',
-        'pneumatika', 'vyrobca', 'typ_pneumatiky', 'typ_duse', 'pohyb'] LOOP
+    FOR t IN SELECT o.t FROM orders_tables o LOOP
         EXECUTE format('CREATE TABLE IF NOT EXISTS %I (id integer PRIMARY KEY, validfrom timestamp NOT NULL, '
             'lastchange timestamp NOT NULL, validto timestamp, createdbyfk integer NOT NULL DEFAULT -1 REFERENCES '
             'app_user (userid), changedbyfk integer NOT NULL DEFAULT -1 REFERENCES app_user (userid), '
@@ -214,14 +215,11 @@ INSERT INTO dale (fk4, fk3) VALUES (2301, 2301), (2301, 2302), (2301, 2303), (23
 DO $$
 DECLARE t text;
 BEGIN
-    FOREACH t IN ARRAY ARRAY['zakaznik', 'prevadzka', 'sposob_platby', 'tovar', 'data_kategoria_tovaru',
-        'objednavka', 'tovar_v_objednavke', 'plan_vyroby', 'plan_vyroby_pre_tovar', 'data_surovina',
-        'data_skladovy_pohyb', 'data_prijemka_vydajka', 'sumar_objednavok', 'data_objednavka',
-        'data_tovar_v_objednavke', 'data_moja_firma', 'ponuka', 'polozka_ponuky', 'export_pohybov',
-        'pneumatika', 'vyrobca', 'typ_pneumatiky', 'typ_duse', 'pohyb'] LOOP
+    FOR t IN SELECT o.t FROM orders_tables o LOOP
         EXECUTE format('SELECT setval(%L, coalesce((SELECT max(id) FROM %I), 1))', t || '_id_seq', t);
     END LOOP;
 END $$;
+DROP TABLE orders_tables;
 SELECT setval('meta_file_fileid_seq', (SELECT max(fileid) FROM meta_file));
 
 -- the windows
