@@ -74,7 +74,7 @@ SELECT * FROM "demo".compile_metadata();
 SELECT databases.add_constraints_after_app_deployment('demo');
 DO $$ BEGIN
   ASSERT (SELECT count(*) FROM demo.meta_element_static_view) = (SELECT count(*) FROM demo.meta_element), 'static view not compiled';
-  ASSERT (SELECT count(*) FROM demo.meta_element_static_view WHERE isrootwindow = 'Y' AND iswindow = 'Y') = 4, 'no root window';
+  ASSERT (SELECT count(*) FROM demo.meta_element_static_view WHERE isrootwindow = 'Y' AND iswindow = 'Y') = 11, 'no root window';
   ASSERT (SELECT count(*) FROM demo.app_log) = 1, 'app_log COPY';
 END $$;
 -- window 3 (Item): DataSelect, grid 2 and combo 8 (ReferencedDataSelect), combo value and its save

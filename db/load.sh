@@ -39,8 +39,13 @@ SQL
 
 as_role central -1 -f "$DIR/central.sql" -f "$DIR/app_schema.sql"
 # the install script: demo_app.sql, then the demo's further windows (demo_app_*.sql), each ending in compile_metadata()
+# (read by psql from a file: as one argument it would be longer than a command line may be)
 shopt -s nullglob
-as_role central -v script="$(cat "$DIR/demo_app.sql" "$DIR"/demo_app_*.sql)" <<'SQL'
+script_file=$(mktemp)
+trap 'rm -f "$script_file"' EXIT
+cat "$DIR/demo_app.sql" "$DIR"/demo_app_*.sql > "$script_file"
+as_role central -v script_file="$script_file" <<'SQL'
+\set script `cat :script_file`
 BEGIN;
 INSERT INTO databases.app_install_script (scriptid, appname, script) VALUES (1, 'Demo', :'script')
     ON CONFLICT (scriptid) DO UPDATE SET appname = EXCLUDED.appname, script = EXCLUDED.script, validto = NULL;
