@@ -90,12 +90,11 @@ RETURNS void LANGUAGE sql SET search_path FROM CURRENT AS $$
     VALUES (nextval('data_historia_id_seq'), now(), now(), p_user, p_user, p_record, p_popis, p_systemovy);
 $$;
 -- decode_enum(enum, code): the display text of a stored code ('strana_dokladu': P sale, N purchase), else the code
-CREATE OR REPLACE FUNCTION decode_enum(p_enum text, p_code text)
-RETURNS text LANGUAGE sql IMMUTABLE AS $$
-    SELECT CASE WHEN p_enum = 'strana_dokladu' AND p_code = 'P' THEN 'Predaj'
-                WHEN p_enum = 'strana_dokladu' AND p_code = 'N' THEN 'Nákup'
-                ELSE p_code END;
-$$;
+CREATE TABLE IF NOT EXISTS enum_hodnota (enum varchar(255), kluc varchar(255), hodnota varchar(255), PRIMARY KEY (enum, kluc));
+INSERT INTO enum_hodnota (enum, kluc, hodnota) VALUES ('strana_dokladu', 'P', 'Predaj'), ('strana_dokladu', 'N', 'Nákup')
+    ON CONFLICT DO NOTHING;
+CREATE OR REPLACE FUNCTION decode_enum(p_enum varchar, p_kluc varchar) RETURNS varchar LANGUAGE sql STABLE AS
+$$ SELECT COALESCE((SELECT hodnota FROM enum_hodnota WHERE enum = p_enum AND kluc = p_kluc), p_kluc) $$;
 
 -- subject 1 is the billing firm of every printed document (FormMeta.9.cs)
 INSERT INTO data_subjekt (id, validfrom, lastchange, firma, ulica, psc, obec, ico, dic, icdph, telefon, email, web) VALUES

@@ -58,10 +58,10 @@ ALTER TABLE dale ADD COLUMN IF NOT EXISTS fk8 integer, ADD COLUMN IF NOT EXISTS 
 -- the code's queries read the order type in dale.fk20, which the demo's timesheets also use
 ALTER TABLE dale DROP CONSTRAINT IF EXISTS dale_fk20_fkey;
 
--- enumerated values: decode_enum('nazov_skladu', material_a_praca.sklad) is the warehouse's name
+-- enumerated values: decode_enum('nazov_skladu', material_a_praca.sklad) is the warehouse's name (else the code)
 CREATE TABLE IF NOT EXISTS enum_hodnota (enum varchar(255), kluc varchar(255), hodnota varchar(255), PRIMARY KEY (enum, kluc));
 CREATE OR REPLACE FUNCTION decode_enum(p_enum varchar, p_kluc varchar) RETURNS varchar LANGUAGE sql STABLE AS
-$$ SELECT hodnota FROM enum_hodnota WHERE enum = p_enum AND kluc = p_kluc $$;
+$$ SELECT COALESCE((SELECT hodnota FROM enum_hodnota WHERE enum = p_enum AND kluc = p_kluc), p_kluc) $$;
 
 -- sales of the issued items of the orders received in a period: net or with VAT, the material less
 -- the order's discount; one row per order type and period, the period starting with its first day
