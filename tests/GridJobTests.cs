@@ -81,6 +81,9 @@ namespace MetaApp.Tests
          Press(choice, typeof(FormSelectGroupKeys).GetMethod("_toolStripButtonSave_Click", BindingFlags.NonPublic | BindingFlags.Instance), null, null);
       }
 
+      /// <summary>No progress window is shown: the job a click started has ended (a program is closed only then).</summary>
+      private static bool Idle() => OnGui(() => !Application.OpenForms.OfType<nsComponents.MDI.FormInfiniteProgressBarPicture>().Any(f => f.Visible));
+
       private static object Sql(string sql, int id) => DB.GetFirstValueFromSql(sql, new NpgsqlParameter("id", id));
 
       [Fact]
@@ -111,15 +114,20 @@ namespace MetaApp.Tests
          WaitFor(() => Sql("select count(*) from dale where fk1 = @id and fk2 = 3 and validto is null", id).ToString() == "0");
       });
 
-      // The window that opens after the reload is now and then the original's, not the copy's (issue 13 is open).
-      [Fact(Skip = "the copy is not always the row selected and opened after the reload")]
+      [Fact]
       public void CopyIsAStoredRecordOpenedInItsWindow() => AppProcess.Run(nameof(Copy));
 
       private static void Copy() => WithItem(id =>
       {
+         // The copy is stamped by the program's clock, DB.SystemDateTime (the server's time read in whole seconds), up to a
+         // second behind the now() that stamped this row: were this row the newest change, the list's time stamps would not
+         // change and the reload would keep the rows without the copy. The row is one stored earlier, as a user's record is.
+         DB.ExecuteSql("update demo_item set validfrom = validfrom - interval '1 minute', lastchange = lastchange - interval '1 minute' where id = @id",
+                       DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
          FormMeta items = OpenWindow(1, -1);
          Click(items, "GridToolStripButtonAddCopyClick", Grid(items, 2), id);
          FormMeta item = Opened<FormMeta>(f => f.Name.EndsWith("_3"));
+         WaitFor(Idle);
          try
          {
             Assert.Equal("Pear " + id, Sql("select name from demo_item where id = @id", item.RecordId));
@@ -141,6 +149,7 @@ namespace MetaApp.Tests
          ComboBoxWithButtons combo = OnGui(() => item.AllControlsOfType<MetaComboBoxWithLabel>().Single().ComboBox);
          Press(item, typeof(FormBasicMeta).GetMethod("ComboBoxWithButtons_ButtonEditClick", BindingFlags.NonPublic | BindingFlags.Instance), combo, null);
          Assert.Equal(2, Opened<FormMeta>(f => f.Name.EndsWith("_9")).RecordId);
+         WaitFor(Idle);
       });
 
       [Fact]
@@ -203,10 +212,14 @@ namespace MetaApp.Tests
          try
          {
             Assert.Equal("note_" + id + ".txt", Sql("select filename from meta_file where fileid = @id", fileId));
-            // Otvoriť downloads a copy and hands it to the shell (Mono 6.8 here refuses a file that is no program)
-            string copy = nsCommon.ThisApplication.TempDataPath + "note_" + id + ".txt";
+            // Otvoriť downloads a copy and hands it to the desktop's opener: the stand-in of stubs/hosts, which logs what it opens
+            string log = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "xdg-open_" + id + ".log");
+            Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
+            Environment.SetEnvironmentVariable("PATH", System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "hosts")) + ":" + Environment.GetEnvironmentVariable("PATH"));
             Press(box, typeof(FileBox).GetMethod("ButtonOtvorit_Click"), null, null);
-            for (int i = 0; i < 300 && !System.IO.File.Exists(copy); i++) Thread.Sleep(100);
+            WaitFor(() => System.IO.File.Exists(log) && Idle());
+            string copy = System.IO.File.ReadAllText(log).Trim();
+            Assert.Equal(nsCommon.ThisApplication.TempDataPath + "note_" + id + ".txt", copy);
             Assert.Equal("note", System.IO.File.ReadAllText(copy));
          }
          finally

@@ -469,6 +469,14 @@ namespace nsCommon
             var process = new System.Diagnostics.Process();
             process.StartInfo.FileName = filename;
             process.StartInfo.ErrorDialog = true;
+            // Mono (6.8) looks up xdg-open for a document that is no program but does not start it ("Access
+            // denied"): off Windows the file is handed to the desktop's opener itself.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                process.StartInfo.FileName = "xdg-open";
+                process.StartInfo.Arguments = "\"" + filename + "\"";
+                process.StartInfo.UseShellExecute = false;
+            }
 
             if (processExitedEventHandler != null)
             {
