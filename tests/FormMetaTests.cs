@@ -42,6 +42,7 @@ namespace MetaApp.Tests
          {
             Console.WriteLine(ex.InnerException);
          }
+         TestMainWindow.Close();
          Environment.Exit(0);
       }
 

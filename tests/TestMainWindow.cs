@@ -41,6 +41,12 @@ namespace MetaApp.Tests
          }
       }
 
+      /// <summary>Closes the main window, if one was started, and with it its windows (a meta window then asks nothing).</summary>
+      public static void Close()
+      {
+         if (_form != null) OnGui(_form.Close);
+      }
+
       /// <summary>Runs the action on the main window's thread, where the program creates its controls; what it throws is thrown here.</summary>
       public static void OnGui(Action action)
       {

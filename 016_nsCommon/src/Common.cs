@@ -470,11 +470,12 @@ namespace nsCommon
             process.StartInfo.FileName = filename;
             process.StartInfo.ErrorDialog = true;
             // Mono (6.8) looks up xdg-open for a document that is no program but does not start it ("Access
-            // denied"): off Windows the file is handed to the desktop's opener itself.
+            // denied"): off Windows the file is handed to the desktop's opener itself, with the path's
+            // backslashes as the slashes MONO_IOMAP reads them as.
             if (Environment.OSVersion.Platform == PlatformID.Unix)
             {
                 process.StartInfo.FileName = "xdg-open";
-                process.StartInfo.Arguments = "\"" + filename + "\"";
+                process.StartInfo.Arguments = "\"" + filename.Replace('\\', '/') + "\"";
                 process.StartInfo.UseShellExecute = false;
             }
 
