@@ -42,6 +42,9 @@ namespace MetaApp.Tests
          {
             Console.WriteLine(ex.InnerException);
          }
+         // The main window's loop ends first: the finalizers that Mono runs at exit then find its handle gone
+         // at once, instead of waiting on a loop that no longer runs (40 s a case).
+         TestMainWindow.OnGui(() => Application.ExitThread());
          Environment.Exit(0);
       }
 
@@ -142,6 +145,7 @@ namespace MetaApp.Tests
       {
          FormMeta form = OpenWindow(1, 1);
          InTime(() => OnGui(form.Close));
+         Thread.Sleep(1000); // the list's time stamps are kept to the second
          DB.ExecuteSql("update demo_item set name = 'Ripe pear', lastchange = now() where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
          MetaAdvancedGridWithLabel grid = Grid(ShowWindow(1, 1));
          Assert.Single(OnGui(() => grid.DataSourceTable.Select("c11 = 'Ripe pear'")));
@@ -155,6 +159,7 @@ namespace MetaApp.Tests
       {
          MetaAdvancedGridWithLabel grid = Grid(OpenWindow(1, 1));
          FormMeta item = ShowWindow(3, id);
+         Thread.Sleep(1000); // the list's time stamps are kept to the second
          OnGui(() => item.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4).Text = "Saved pear");
          InTime(() => Assert.True(item.SaveData()));
          InTime(() => OnGui(item.Close));
