@@ -214,6 +214,7 @@ namespace MetaApp.Tests
             Assert.Equal("note_" + id + ".txt", Sql("select filename from meta_file where fileid = @id", fileId));
             // Otvoriť downloads a copy and hands it to the desktop's opener: the stand-in of stubs/hosts, which logs what it opens
             string log = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "xdg-open_" + id + ".log");
+            System.IO.File.Delete(log);
             Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
             Environment.SetEnvironmentVariable("PATH", System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "hosts")) + ":" + Environment.GetEnvironmentVariable("PATH"));
             Press(box, typeof(FileBox).GetMethod("ButtonOtvorit_Click"), null, null);
