@@ -79,6 +79,7 @@ namespace MetaApp.Tests
          CommandLineLogin.Connect(CommandLineLogin.ParseFromArguments(RunDemo));
          Assert.Equal("demo", DB.Login);
          Assert.Equal("Demo", Access.CurrentAppConnectionName);
+         Assert.Equal("demo@example.com", Access.CurrentUserName);
 
          DB.CloseConnection();
          string[] wrong = RunDemo.Take(5).Concat(new[] { "wrong" }).ToArray();

@@ -135,7 +135,12 @@ namespace nsMainGUI
 
           DB.CreateConnection(dbConnectionSettings.Server, dbConnectionSettings.Port, dbConnectionSettings.Database, dbConnectionSettings.UserName, Access.DecryptPassword(dbConnectionSettings.Password, dbConnectionSettings.Key), true);
           
-          Access.CurrentAppConnectionName = dbConnectionSettings.LoginName;
+          // the application user, as the connect dialog signs him in (his id, login name and connection name)
+          string appUserResult = Access.GetAppUserAndCheckPassword(dbConnectionSettings.LoginName, username, password);
+          if (!string.IsNullOrEmpty(appUserResult))
+          {
+            throw new Exception(appUserResult);
+          }
         }
         else
         {
