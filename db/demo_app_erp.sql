@@ -89,6 +89,20 @@ RETURNS void LANGUAGE sql SET search_path FROM CURRENT AS $$
     INSERT INTO data_historia (id, validfrom, lastchange, createdbyfk, changedbyfk, zaznam, popis, systemovy)
     VALUES (nextval('data_historia_id_seq'), now(), now(), p_user, p_user, p_record, p_popis, p_systemovy);
 $$;
+-- a link of a new item (dale fk20) to its source item (fk18) fills the new item's empty code, name, quantity, unit and
+-- VAT from the source: the import 704 inserts empty items for the enquiry's ones and then prices them by quantity and VAT
+CREATE OR REPLACE FUNCTION dale_polozka_zo_zdroja() RETURNS trigger LANGUAGE plpgsql SET search_path FROM CURRENT AS $$
+BEGIN
+    UPDATE data_polozka_dokladu n
+       SET kod = coalesce(n.kod, s.kod), nazov_polozky = coalesce(n.nazov_polozky, s.nazov_polozky),
+           mnozstvo = coalesce(n.mnozstvo, s.mnozstvo), merna_jednotka = coalesce(n.merna_jednotka, s.merna_jednotka),
+           dph = coalesce(n.dph, s.dph)
+      FROM data_polozka_dokladu s
+     WHERE n.id = NEW.fk20 AND s.id = NEW.fk18;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER dale_polozka_zo_zdroja AFTER INSERT ON dale FOR EACH ROW
+    WHEN (NEW.fk18 IS NOT NULL AND NEW.fk20 IS NOT NULL) EXECUTE FUNCTION dale_polozka_zo_zdroja();
 -- decode_enum(enum, code): the display text of a stored code ('strana_dokladu': P sale, N purchase), else the code
 CREATE TABLE IF NOT EXISTS enum_hodnota (enum varchar(255), kluc varchar(255), hodnota varchar(255), PRIMARY KEY (enum, kluc));
 INSERT INTO enum_hodnota (enum, kluc, hodnota) VALUES ('strana_dokladu', 'P', 'Predaj'), ('strana_dokladu', 'N', 'Nákup')

@@ -146,7 +146,7 @@ namespace MetaApp.Tests
          Assert.Equal("Doklad bol úspešne importovaný", SessionTests.MessageShown());
 
          // an enquiry's item is taken over with its new name and price (fk18: the enquiry's item), a row without one is added
-         Assert.Equal(new[] { "Regál kovový 2 m |  |  | 105 | R100", "Paleta EUR |  |  | 8 | P200", "Doprava | D1 | 1 | 50 | " },
+         Assert.Equal(new[] { "Regál kovový 2 m | R100 | 4 | 105 | R100", "Paleta EUR | P200 | 10 | 8 | P200", "Doprava | D1 | 1 | 50 | " },
             Items(2507).Rows.Cast<DataRow>().Select(r => string.Join(" | ", r.ItemArray)).Reverse().Take(3).Reverse());
          Assert.Equal("erp_ponuka.xlsx", Attachment(2507));
       }
@@ -162,6 +162,26 @@ namespace MetaApp.Tests
          Assert.Equal(new[] { "Búracie práce | HSV |  |  | ", "Búranie priečok | HSV-1 |  |  | ", "Búranie priečok z tehál | 962031132 | 20 | 25 | ", "Odvoz sutiny | 979081111 | 4 | 50 | " },
             Items(2502).Rows.Cast<DataRow>().Select(r => string.Join(" | ", r.ItemArray)).Skip(2).Take(4));
          Assert.Equal(4L, DB.GetFirstValueFromSql("select count(*) from data_tovar_alebo_sluzba"));
+      }
+
+      [Fact]
+      public void TenderEvaluation708ComparesTheOffersAndLeavesAnItemWithoutPriceEmpty() => AppProcess.Run(nameof(TenderEvaluation708));
+
+      private static void TenderEvaluation708()
+      {
+         TestDatabase.ConnectAsDemo();
+         DB.ExecuteSql("update data_polozka_dokladu set jednotkova_cena_bez_dph = null where id = 2506");
+         try
+         {
+            string[] lines = Preview(2500, 2501, 708);
+            Func<string, string[]> cells = start => lines.First(l => l.StartsWith(start)).Split(new[] { " | " }, StringSplitOptions.None);
+            int offer = Array.IndexOf(cells("Tovar"), "Ponuka PON-001 Regály a.s.");
+            Assert.Equal(new[] { "", "115 €", "115 €" }, new[] { cells("Paleta EUR [P200]")[offer], cells("Regál kovový [R100]")[offer], cells("Spolu")[offer] });
+         }
+         finally
+         {
+            DB.ExecuteSql("update data_polozka_dokladu set jednotkova_cena_bez_dph = 9 where id = 2506");
+         }
       }
 
       [Fact]

@@ -231,8 +231,10 @@ namespace nsMetaApp
                 foreach (KeyValuePair<String, DataRow> pair in prodRow.Value)
                 {
                     // Prices are written as invariant-culture strings, so the decimal separator
-                    // does not depend on the user's locale.
-                    newRow[pair.Key] = ConvertValue.ToInvariantString(pair.Value["cena"]);
+                    // does not depend on the user's locale. An item the offer gives no price for
+                    // stays empty, as one the offer lacks, and counts 0 in the total.
+                    if (pair.Value["cena"] != DBNull.Value)
+                        newRow[pair.Key] = ConvertValue.ToInvariantString(pair.Value["cena"]);
                 }
                 res.Rows.Add(newRow);
             }
