@@ -123,9 +123,19 @@ namespace nsCommon.WinMsg {
                 // A message reaches the control only if interruption is off, its type is not
                 // listed, or a condition handler exists and returns false. With no condition
                 // handler, every listed message is blocked while interruption is on.
-                if(!_interruptMessages || !_interruptedMessages.Contains((WindowsMessages)message.Msg) || EvaluateMessageInterruptCondition != null && !EvaluateMessageInterruptCondition(this, _spiedControl, ref message)) base.WndProc(ref message);
+                if(!_interruptMessages || !_interruptedMessages.Contains((WindowsMessages)message.Msg) || EvaluateMessageInterruptCondition != null && !EvaluateMessageInterruptCondition(this, _spiedControl, ref message)) PassOn(ref message);
             }
-            else base.WndProc(ref message);
+            else PassOn(ref message);
+        }
+
+        /// <summary>
+        /// On Windows the message goes on down the chain of subclassing windows to the control. Mono hands
+        /// each message to every window of the handle, the control's own first (FromHandle answers with it):
+        /// passing it on there would run the default handling twice (a form's WM_NCCALCSIZE shrinks its
+        /// client area again, and the buttons of an MDI child's title bar then miss their clicks).
+        /// </summary>
+        private void PassOn(ref Message message) {
+            if(NativeWindow.FromHandle(Handle) is MessageInterceptor) base.WndProc(ref message);
         }
 
         /// <summary>
