@@ -221,6 +221,16 @@ namespace DevExpress.XtraGrid
             if (!_dgv.Focused && !_findBox.Focused) _dgv.Focus();
         }
 
+        /// <summary>
+        /// The rows' grid raises this control's GotFocus, and a handler that selects this control then would
+        /// take the focus from the rows (keys then reach neither the rows nor Ctrl+F): selecting the grid
+        /// keeps the focus where it is inside it.
+        /// </summary>
+        protected override void Select(bool directed, bool forward)
+        {
+            if (!ContainsFocus) base.Select(directed, forward);
+        }
+
         /// <summary>Brings the display in step with the view now.</summary>
         internal void RefreshNow()
         {
@@ -468,6 +478,7 @@ namespace DevExpress.XtraGrid
                 int handle = HandleOfRow(_dgv.CurrentCell.RowIndex);
                 if (handle >= 0 && RowActivated != null) { RowActivated(this, handle); e.Handled = true; }
             }
+            else if (!e.Handled && e.KeyData == (Keys.Control | Keys.F)) { (MainView as ColumnView)?.ShowFindPanel(); e.Handled = true; }
         }
 
         void FindBox_KeyDown(object sender, KeyEventArgs e)
