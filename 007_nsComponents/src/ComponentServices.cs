@@ -81,13 +81,18 @@ namespace nsComponents
         {
             try
             {
-                // Messages are forwarded only when the control sits inside an IMetaCreatorForm;
-                // otherwise they are dropped silently.
+                // Messages go to the IMetaCreatorForm the control sits in, else to its meta window
+                // (Ctrl+Enter and Esc with the caret in a field).
                 IMetaCreatorForm parentForm = currentControl.ItselfOrParent<IMetaCreatorForm>();
 
                 if (parentForm != null)
                     if (parentForm is IMetaCreatorForm)
                         parentForm.GuiElementMessageInterceptor_MessageReceived(sender, currentControl, ref message);
+
+                IMetaForm metaForm = (parentForm == null) ? currentControl.ItselfOrParent<IMetaForm>() : null;
+
+                if (metaForm != null)
+                    metaForm.GuiElementMessageInterceptor_MessageReceived(sender, currentControl, ref message);
             }
             catch (Exception exc)
             {

@@ -3990,6 +3990,16 @@ namespace nsMetaApp
 
 
         /// <summary>
+        /// The messages of a component's inner controls (ComponentServices), taken as the component's own,
+        /// as the MetaCreator's window takes them.
+        /// </summary>
+        public void GuiElementMessageInterceptor_MessageReceived(MessageInterceptor sender, System.Windows.Forms.Control spiedControl, ref System.Windows.Forms.Message message)
+        {
+            this.GuiElement_MessageReceived(sender, spiedControl, ref message);
+        }
+
+
+        /// <summary>
         /// Metóda spracováva správy GUI elementov a pri kliknutí so stlačenou klávesou Ctrl spúšťa MetaAnalyzátor pre daný element
         /// </summary>
         /// <param name="sender">Zachytávač správ</param>

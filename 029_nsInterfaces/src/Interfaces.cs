@@ -149,6 +149,7 @@ namespace nsInterfaces
        void ApplyAccessRights(object guiElement, ElementAccessType maxAccessType);
        void CloseFormWithSimulation(DialogResult result = DialogResult.Cancel);
        void ExportReport(int reportId);
+       void GuiElementMessageInterceptor_MessageReceived(MessageInterceptor sender, Control spiedControl, ref System.Windows.Forms.Message message);
        bool IsNewRecord { get; }
        string LsonScript { get; set; }
        IParentData ParentData { get; }
