@@ -3990,12 +3990,16 @@ namespace nsMetaApp
 
 
         /// <summary>
-        /// The messages of a component's inner controls (ComponentServices), taken as the component's own,
-        /// as the MetaCreator's window takes them.
+        /// The messages of a component's inner controls (ComponentServices), taken as those of the nearest
+        /// control that carries a MetaElement (the component, else the window), as the MetaCreator's window takes them.
         /// </summary>
         public void GuiElementMessageInterceptor_MessageReceived(MessageInterceptor sender, System.Windows.Forms.Control spiedControl, ref System.Windows.Forms.Message message)
         {
-            this.GuiElement_MessageReceived(sender, spiedControl, ref message);
+            while (spiedControl != null && !(spiedControl.Tag is MetaElement))
+                spiedControl = spiedControl.Parent;
+
+            if (spiedControl != null)
+                this.GuiElement_MessageReceived(sender, spiedControl, ref message);
         }
 
 
