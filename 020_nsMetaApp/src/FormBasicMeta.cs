@@ -3990,6 +3990,20 @@ namespace nsMetaApp
 
 
         /// <summary>
+        /// The messages of a component's inner controls (ComponentServices), taken as those of the nearest
+        /// control that carries a MetaElement (the component, else the window), as the MetaCreator's window takes them.
+        /// </summary>
+        public void GuiElementMessageInterceptor_MessageReceived(MessageInterceptor sender, System.Windows.Forms.Control spiedControl, ref System.Windows.Forms.Message message)
+        {
+            while (spiedControl != null && !(spiedControl.Tag is MetaElement))
+                spiedControl = spiedControl.Parent;
+
+            if (spiedControl != null)
+                this.GuiElement_MessageReceived(sender, spiedControl, ref message);
+        }
+
+
+        /// <summary>
         /// Metóda spracováva správy GUI elementov a pri kliknutí so stlačenou klávesou Ctrl spúšťa MetaAnalyzátor pre daný element
         /// </summary>
         /// <param name="sender">Zachytávač správ</param>
