@@ -72,7 +72,7 @@ WITH v AS (
         (3, 'ElementData', 'demo_item', 'True'),
         (3, 'MasterKeyFk', '1', 'True'),
         (3, 'Text', 'Item', 'False'),
-        (3, 'Size', '440, 300', 'False'),
+        (3, 'Size', '440, 350', 'False'),
         (4, 'ElementType', '$app\MetaComponents.dll@nsMetaComponents.MetaTextBoxWithLabel', 'True'),
         (4, 'ElementData', 'name', 'True'),
         (4, 'DataProperty', 'Text', 'True'),
@@ -331,8 +331,8 @@ WITH v AS (
         (2003, 'ElementData', 'attachmentfk', 'True'),
         (2003, 'DataProperty', 'FileId', 'True'),
         (2003, 'Caption', 'Attachment', 'False'),
-        (2003, 'Location', '230, 60', 'False'),
-        (2003, 'Width', '190', 'False')
+        (2003, 'Location', '10, 210', 'False'),
+        (2003, 'Width', '400', 'False')
       ) x (elementfk, propertyname, propertyvalue, ismetaproperty)),
 ins AS (
     INSERT INTO meta_property (propertyid, propertyname, propertyvalue, ismetaproperty)
@@ -347,11 +347,11 @@ SELECT setval('meta_egk_info_egkinfoid_seq', (SELECT max(egkinfoid) FROM meta_eg
 INSERT INTO mele_elem_group_keys (elementfk, sourcekeyfk, destkeyfk, egkinfofk, egktypefk)
 SELECT 2000, k.source, 1, k.info, egktypeid FROM meta_egk_type, (VALUES (2, 10), (10, 11)) k (source, info)
  WHERE egktypename = 'STANDARD';
--- filters offered on the Items grid (Ctrl+1, Ctrl+2), for every user
+-- filters offered on the Items grid (Ctrl+1 to Ctrl+3; "Out of stock" matches no demo item), for every user
 INSERT INTO app_filter (filterid, filtername, filtervalue, filterpriority) VALUES
-    (2000, 'More than 3 pieces', '[c12] > 3', 1), (2001, 'Apples', '[c11] = ''Apple''', 1);
+    (2000, 'More than 3 pieces', '[c12] > 3', 1), (2001, 'Apples', '[c11] = ''Apple''', 1), (2100, 'Out of stock', '[c12] = 0', 1);
 SELECT setval('app_filter_filterid_seq', (SELECT max(filterid) FROM app_filter));
-INSERT INTO dale_app_area (elementfk, filterfk) VALUES (2, 2000), (2, 2001);
+INSERT INTO dale_app_area (elementfk, filterfk) VALUES (2, 2000), (2, 2001), (2, 2100);
 -- a notification queued when an item is added, and when one is added to a category
 INSERT INTO meta_notification (notificationid, notificationname, sqlselect) VALUES
     (2000, 'New item', 'SELECT ''stock@example.com'', ''New item '' || name, ''Item '' || name || '' was added.'' FROM demo_item WHERE id = @recordid'),

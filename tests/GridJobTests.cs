@@ -21,7 +21,7 @@ namespace MetaApp.Tests
    /// button or key starts it: Category (9) with its items over dale (grid 2000, two group keys), Items (1), Item (3).
    /// </summary>
    [Collection("database")]
-   public class GridJobTests
+   public partial class GridJobTests
    {
       private static MetaAdvancedGridWithLabel Grid(FormMeta form, int elementId) =>
          OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single(g => ((MetaElement)g.Tag).ElementId == elementId));
@@ -171,9 +171,10 @@ namespace MetaApp.Tests
          MetaAdvancedGridWithLabel grid = Grid(items, 2);
          try
          {
-            string[] offered = OnGui(() => grid.Controls.Cast<Control>().SelectMany(AdvancedGridTests.Descendants).OfType<ToolStrip>()
-               .SelectMany(s => s.Items.OfType<ToolStripSplitButton>()).SelectMany(b => b.DropDownItems.Cast<ToolStripItem>()).Select(i => i.Text).ToArray());
-            Assert.Equal(new[] { "[Ctrl + 1] More than 3 pieces", "[Ctrl + 2] Apples" }, offered.Where(t => t.StartsWith("[Ctrl")).OrderBy(t => t));
+            ToolStripSplitButton filters = OnGui(() => grid.Controls.Cast<Control>().SelectMany(AdvancedGridTests.Descendants).OfType<ToolStrip>()
+               .SelectMany(s => s.Items.OfType<ToolStripSplitButton>()).Single(b => b.Name == "filterSplitButton"));
+            Assert.Equal(new[] { "[Ctrl + 1] More than 3 pieces", "[Ctrl + 2] Apples", "[Ctrl + 3] Out of stock" }, OnGui(() => filters.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray()));
+            Assert.True(OnGui(() => filters.Enabled)); // the window was loaded behind the progress window, which Mono shows modally
             OnGui(() => grid.ActiveFilterExpression = "[c11] = 'Hammer'");
             OnGui(() => items.Close());
             nsAppObjects.AppData.Save();

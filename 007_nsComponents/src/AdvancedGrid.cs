@@ -1641,7 +1641,7 @@ namespace nsComponents
                                         {
                                           if (_toolStripExport.Items[_filterSplitButtonName] != null)
                                           {
-                                            ((ToolStripSplitButton)_toolStripExport.Items[_filterSplitButtonName]).Enabled = _toolStripButtonFilter.Enabled;
+                                            ((ToolStripSplitButton)_toolStripExport.Items[_filterSplitButtonName]).Enabled = filterEnabled;
                                           }  
                                         });
       }

@@ -771,12 +771,14 @@ namespace nsMetaApp
 
             if (SaveData() == true)
             {
+                // Read while the window still has its element: Mono disposes a closed MDI child at once.
+                bool isAbleToAddNewRecord = IsAbleToAddNewRecord;
                 CloseForm();
 
                 // The parent form is asked to add the next record only after a successful save and
                 // after this form was told to close. The parent grid is assumed to be an
                 // AdvancedGridWithLabel inside a FormMeta.
-                if (IsAbleToAddNewRecord)
+                if (isAbleToAddNewRecord)
                 {
                     AdvancedGridWithLabel parentGrid = (AdvancedGridWithLabel)ParentData.ElementGrid.GuiElement;
                     FormMeta parentForm = (FormMeta)ParentData.ElementGrid.GuiElement.FindForm();
