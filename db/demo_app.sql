@@ -297,7 +297,7 @@ SELECT setval('meta_menu_menuid_seq', (SELECT max(menuid) FROM meta_menu));
 INSERT INTO mele_element_menu (menufk, elementfk) VALUES (20, 2100);
 
 -- grid and field jobs (ids 2000-2099, keys and menus 10-19)
-ALTER TABLE demo_item ADD COLUMN attachmentfk integer;
+ALTER TABLE demo_item ADD COLUMN attachmentfk integer DEFAULT -1; -- the file box's no file: a NULL reads as changed
 ALTER TABLE dale ADD COLUMN fk10 integer REFERENCES demo_category (id);
 INSERT INTO dale (fk1, fk10) VALUES (1, 2);
 INSERT INTO meta_element (elementid, elementname) VALUES

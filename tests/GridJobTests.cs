@@ -194,6 +194,7 @@ namespace MetaApp.Tests
       {
          string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "note_" + id + ".txt");
          System.IO.File.WriteAllText(file, "note");
+         DB.ExecuteSql("update demo_item set attachmentfk = null where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
          FormMeta item = OpenWindow(3, id);
          FileBox box = OnGui(() => item.AllControlsOfType<MetaFileBox>().Single().Control);
          Assert.Equal(-1, OnGui(() => box.FileId));
