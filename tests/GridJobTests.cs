@@ -114,6 +114,30 @@ namespace MetaApp.Tests
          WaitFor(() => Sql("select count(*) from dale where fk1 = @id and fk2 = 3 and validto is null", id).ToString() == "0");
       });
 
+      /// <summary>Zatvoriť bez uloženia on the window that Pridať opened, answered with No, soft-deletes the new record (FormMeta_FormClosed).</summary>
+      [Fact]
+      public void CancelledNewRecordIsSoftDeleted() => AppProcess.Run(nameof(CancelNew));
+
+      private static void CancelNew()
+      {
+         TestDatabase.ConnectAsDemo();
+         FormMeta items = OpenWindow(1, -1);
+         Click(items, "GridToolStripButtonAddNewClick", Grid(items, 2));
+         FormMeta item = Opened<FormMeta>(f => f.Name.EndsWith("_3"));
+         WaitFor(Idle);
+         int id = item.RecordId;
+         try
+         {
+            Press(item, typeof(FormMeta).GetMethod("_toolStripButtonCancel_Click", BindingFlags.NonPublic | BindingFlags.Instance), null, EventArgs.Empty);
+            Assert.Equal("Prajete si uložiť nový záznam?", Answer(DialogResult.No));
+            WaitFor(() => Sql("select validto from demo_item where id = @id", id) is DateTime);
+         }
+         finally
+         {
+            DB.ExecuteSql("delete from dale where fk1 = @id; delete from demo_item where id = @id", DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("id", id)));
+         }
+      }
+
       [Fact]
       public void CopyIsAStoredRecordOpenedInItsWindow() => AppProcess.Run(nameof(Copy));
 
