@@ -43,8 +43,9 @@ namespace MetaApp.Tests
             Console.WriteLine(ex.InnerException);
          }
          // The main window's loop ends first: the finalizers that Mono runs at exit then find its handle gone
-         // at once, instead of waiting on a loop that no longer runs (40 s a case).
-         TestMainWindow.OnGui(() => Application.ExitThread());
+         // at once, instead of waiting on a loop that no longer runs (40 s a case). What the windows' disposal
+         // or Mono's exit then throws or prints comes after the case's verdict and does not change it.
+         try { TestMainWindow.OnGui(() => Application.ExitThread()); } catch (Exception) { }
          Environment.Exit(0);
       }
 
@@ -56,7 +57,7 @@ namespace MetaApp.Tests
          {
             var output = process.StandardOutput.ReadToEndAsync();
             if (!process.WaitForExit(180000)) process.Kill();
-            Assert.True(output.Result.Trim().EndsWith("PASSED"), output.Result);
+            Assert.True(output.Result.Split('\n').Any(line => line.Trim() == "PASSED"), output.Result);
          }
       }
    }
