@@ -73,7 +73,7 @@ namespace MetaApp.Tests
          Thread thread = new Thread(() => { try { action(); } catch (Exception ex) { error = ex; } }) { IsBackground = true };
          thread.Start();
          if (!thread.Join(TimeSpan.FromSeconds(60)))
-            Assert.Fail(string.Join("\n", Application.OpenForms.Cast<Form>().Select(f => f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f)).OfType<string>()));
+            Assert.Fail(string.Join("\n", Application.OpenForms.Cast<Form>().Select(BoxText).Where(text => text != null)));
          if (error != null) throw error;
       }
 

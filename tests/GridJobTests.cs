@@ -21,7 +21,7 @@ namespace MetaApp.Tests
    /// button or key starts it: Category (9) with its items over dale (grid 2000, two group keys), Items (1), Item (3).
    /// </summary>
    [Collection("database")]
-   public partial class GridJobTests
+   public class GridJobTests
    {
       private static MetaAdvancedGridWithLabel Grid(FormMeta form, int elementId) =>
          OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single(g => ((MetaElement)g.Tag).ElementId == elementId));
@@ -37,8 +37,6 @@ namespace MetaApp.Tests
       /// <summary>Runs the method on the main window's thread without waiting for it, as a click runs.</summary>
       private static void Press(object target, MethodInfo method, params object[] args) =>
          Start().BeginInvoke((MethodInvoker)(() => method.Invoke(target, args)));
-
-      private static string BoxText(Form f) => f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) as string;
 
       /// <summary>Waits for the window of the type the job opens and gives it; an error box the job shows instead fails the test.</summary>
       private static T Opened<T>(Func<T, bool> which = null) where T : Form
@@ -268,6 +266,19 @@ namespace MetaApp.Tests
          Assert.False(OnGui(() => quantity.Enabled));
          OnGui(() => active.Checked = true);
          Assert.True(OnGui(() => quantity.Enabled));
+      });
+
+      [Fact]
+      public void SaveAndNewStoresTheChangeAndClosesTheWindow() => AppProcess.Run(nameof(SaveAndNew));
+
+      private static void SaveAndNew() => WithItem(id =>
+      {
+         FormMeta item = OpenWindow(3, id);
+         OnGui(() => item.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4).Text = "Green pear " + id);
+         MethodInfo saveAndNew = typeof(FormMeta).GetMethod("_toolStripButtonSaveAndNew_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+         InTime(() => Assert.True((bool)saveAndNew.Invoke(item, new object[] { null, null })));
+         Assert.Equal("Green pear " + id, Sql("select name from demo_item where id = @id", id));
+         Assert.True(OnGui(() => item.IsDisposed));
       });
    }
 }

@@ -87,7 +87,7 @@ namespace MetaApp.Tests
          return OnGui(() =>
          {
             box.DialogResult = answer;
-            return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            return BoxText(box);
          });
       }
 

@@ -128,10 +128,7 @@ namespace MetaApp.Tests
             dialog.Where(c => c.GetType() == typeof(ComboBox)).Single(c => c.Text != "PDF Documents").Text = path;
             dialog.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
          });
-         Form box = null;
-         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(
-            f => f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance) != null))) != null, 30000));
-         OnGui(() => box.Close());
+         SessionTests.MessageShown();
          Start().EndInvoke(run);
          string pdf = File.ReadAllText(path, Encoding.GetEncoding(28591));
          File.Delete(path);

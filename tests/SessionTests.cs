@@ -26,10 +26,8 @@ namespace MetaApp.Tests
       internal static string MessageShown()
       {
          Form box = null;
-         FieldInfo text = null;
-         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(
-            f => (text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)) != null))) != null, 30000));
-         string message = OnGui(() => (string)text.GetValue(box));
+         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => BoxText(f) != null))) != null, 30000));
+         string message = OnGui(() => BoxText(box));
          OnGui(() => box.Close());
          return message;
       }

@@ -49,6 +49,10 @@ namespace MetaApp.Tests
          if (error != null) throw error;
       }
 
+      /// <summary>The text of a program's message box (Mono's MessageBoxForm); null for any other window.</summary>
+      public static string BoxText(Form form) =>
+         form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form) as string;
+
       /// <summary>Gives the function's value, computed on the main window's thread.</summary>
       public static T OnGui<T>(Func<T> func)
       {
