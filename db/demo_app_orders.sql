@@ -176,7 +176,7 @@ INSERT INTO dale (fk42, fk4) VALUES (2301, 2301);
 INSERT INTO dale (fk42, fk5) VALUES (2301, 2313);
 INSERT INTO dale (fk42, fk20) VALUES (2301, 2322);
 
--- the printed orders (1000, 1400) and the company of 1400 with its logo (a blank placeholder)
+-- the printed orders (1000, 1400) with their logo (a blank placeholder)
 INSERT INTO data_objednavka (id, validfrom, lastchange, cislo, datum, odberatel, meno, priezvisko, ulica, mesto, psc, ico, dic, ic_dph, uhradena_zaloha, logo) VALUES
     (2301, now(), now(), 15, '2024-03-04', 'Hotel Tatra a.s.', 'Eva', 'Nová', 'Horská 5', 'Poprad', '05801', '11111111', '2020111111', 'SK2020111111', 1500, 2300),
     (2302, now(), now(), 16, '2024-03-05', 'Kaviareň Mlyn s.r.o.', 'Oto', 'Veľký', 'Mlynská 2', 'Košice', '', '22222222', '2020222222', 'SK2020222222', 0, 2300);
@@ -186,8 +186,8 @@ INSERT INTO data_tovar_v_objednavke (id, validfrom, lastchange, tovar, mnozstvo,
 INSERT INTO dale (fk6, fk5) VALUES (2301, 2301), (2301, 2302), (2302, 2303), (2302, 2304);
 INSERT INTO meta_file (fileid, filename, content) VALUES
     (2300, 'logo.png', decode('iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAD0lEQVR4nGP4jwMwDC0JALoev0Ewkwr8AAAAAElFTkSuQmCC', 'base64'));
-INSERT INTO data_moja_firma (id, validfrom, lastchange, nazov, ulica, obec, psc, ico, dic, icdph, logo) VALUES
-    (2301, now(), now(), 'Pekáreň Demo s.r.o.', 'Pekárska 1', 'Žilina', '01001', '33333333', '2020333333', 'SK2020333333', 2300);
+-- 1400 prints the first company row, the firm id 1 of demo_app_complaints.sql: its town and IČ DPH as 1400 reads them
+UPDATE data_moja_firma SET obec = mesto, icdph = 'SK' || dic WHERE id = 1;
 
 -- offers (401) and tyres moved in March 2024 (400)
 INSERT INTO ponuka (id, validfrom, lastchange, popis) VALUES (2301, now(), now(), 'Hotel Tatra'), (2302, now(), now(), 'Mlyn');
