@@ -78,7 +78,7 @@ namespace MetaApp.Tests
 
       private static void ProfitPerOrder606()
       {
-         Assert.Equal(new[] { "ZL-2401 | Servis | 20.01.2026 | 32.00 | 60.00 | 92.00", "ZL-2402 | LPG montáž | 15.02.2026 | 164.00 | 150.00 | 314.00" },
+         Assert.Equal(new[] { "ZL-2401 | Servis | 20.01.2026 | 32.00 | 60.00 | 92.00", "ZL-2402 | LPG montáž | 15.02.2026 | 125.40 | 150.00 | 275.40" },
                       Run(606, "ZL-"));
       }
 
@@ -88,9 +88,9 @@ namespace MetaApp.Tests
       private static void ProfitPerPeriod607()
       {
          string[] lines = Run(607, "Spolu");
-         Assert.StartsWith("Spolu | 32,00 € | 60,00 € | 92,00 € | 164,00 € | 150,00 € | 314,00 € | 196,00 € | 210,00 € | 406,00 €", lines[0].Replace('\u00a0', ' ').Replace('\u202f', ' '));
-         Assert.Contains("15.02.2026 | ZL-2402 | Olejový filter | 02.02.2026 | 6.00", lines);
-         Assert.Contains("15.02.2026 | ZL-2402 | Olejový filter | 05.01.2026 | 8.00", lines);
+         Assert.StartsWith("Spolu | 32,00 € | 60,00 € | 92,00 € | 125,40 € | 150,00 € | 275,40 € | 157,40 € | 210,00 € | 367,40 €", lines[0].Replace('\u00a0', ' ').Replace('\u202f', ' '));
+         Assert.Contains("15.02.2026 | ZL-2402 | Olejový filter | 02.02.2026 | 4.20", lines);
+         Assert.Contains("15.02.2026 | ZL-2402 | Olejový filter | 05.01.2026 | 6.20", lines);
       }
 
       [Fact]

@@ -32,8 +32,8 @@ namespace nsMetaApp
         }
 
         /// <summary>
-        /// Profit of each order up to today: selling price less the first-in-first-out purchase
-        /// price of the issued items, split into material and labour.
+        /// Profit of each order up to today: selling price (material after the order's discount) less
+        /// the first-in-first-out purchase price of the issued items, split into material and labour.
         /// </summary>
         private void ExportCaldeRexSumarZiskovNaZakazkuFillReport(XtraReport report)
         {

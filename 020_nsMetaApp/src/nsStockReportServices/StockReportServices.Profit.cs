@@ -20,7 +20,8 @@ namespace nsStockReportServices
 
         private const string Profit_SQL = @"
                 SELECT poloz.typ_sklad_pohybu, poloz.nazov_polozky, poloz.mnozstvo, poloz.nakupna_cena_bez_dph,
-                 COALESCE(poloz.zaklad_bez_dph, 0) + COALESCE(poloz.priplatok_bez_dph, 0) AS predajna_cena,
+                 (COALESCE(poloz.zaklad_bez_dph, 0) + COALESCE(poloz.priplatok_bez_dph, 0))
+                 * CASE WHEN mat.praca = 'True' THEN 1 ELSE 1 - COALESCE(zakaz.zlava_na_material_v_, 0) / 100.0 END AS predajna_cena,
                  zakaz.cislo, zakaz.datum_prijatia, mat.id AS mat_id, mat.nazov AS mat_nazov, mat.praca AS mat_praca,
                  (SELECT tzl.nazov FROM dale d3 JOIN typ_zakazkoveho_listu tzl ON d3.fk20 = tzl.id
                   WHERE d3.fk13 = zakaz.id AND d3.validto IS NULL LIMIT 1) AS typ_zakazky,
