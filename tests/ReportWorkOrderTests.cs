@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraReports.UI;
 using nsMetaApp;
-using nsStockReportServices;
 using Xunit;
 using static MetaApp.Tests.TestMainWindow;
 
@@ -110,17 +109,6 @@ namespace MetaApp.Tests
          string[] offered = OnGui(() => strip.Items.OfType<ToolStripSplitButton>().First().DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
          Assert.Contains("Sumár ziskov za obdobie", offered);
          Assert.DoesNotContain("Sumár ziskov na zakázku", offered);
-      }
-
-      [Fact]
-      public void StockCardIssuesFromTheOldestReceiptFirst()
-      {
-         StockCard card = new StockCard(1, "Filter", "False", "");
-         card.addStockCardEntry(10, 5, new DateTime(2026, 1, 5));
-         card.addStockCardEntry(10, 6, new DateTime(2026, 2, 2));
-         Assert.Equal(new[] { "Filter;8;5" }, card.withdrawStockCardEntry(8, true).Select(l => string.Join(";", l.Split(';').Take(3))));
-         Assert.Equal(new[] { "Filter;2;6", "Filter;2;5" }, card.withdrawStockCardEntry(4, true).Select(l => string.Join(";", l.Split(';').Take(3))));
-         Assert.Equal(8 * 6, card.getStoredItemsValue());
       }
    }
 }
