@@ -111,7 +111,8 @@ LANGUAGE sql STABLE AS $$
 -- made-up rows: a filter received twice at different prices (FIFO), a tank, labour; order 2401 (service,
 -- January, a customer) and 2402 (LPG fitting with a kit, February, a dealer, 10 % off material)
 INSERT INTO enum_hodnota (enum, kluc, hodnota) VALUES ('nazov_skladu', '1', 'Hlavný sklad'), ('nazov_skladu', '2', 'Sklad LPG');
-INSERT INTO typ_zakazkoveho_listu (id, validfrom, lastchange, nazov) VALUES (3, now(), now(), 'LPG montáž'), (2400, now(), now(), 'Servis');
+-- the service type 'Servis' is 2200 of demo_app_complaints.sql
+INSERT INTO typ_zakazkoveho_listu (id, validfrom, lastchange, nazov) VALUES (3, now(), now(), 'LPG montáž');
 INSERT INTO kategoria_materialu (id, validfrom, lastchange, nazov) VALUES (2400, now(), now(), 'Filtre');
 INSERT INTO komplet (id, validfrom, lastchange, nazov, s_pevne_urcenou_cenou_kompletu) VALUES (2400, now(), now(), 'LPG sada Octavia', 'False');
 INSERT INTO material_a_praca (id, validfrom, lastchange, nazov, praca, merna_jednotka, katalogove_cislo, sklad) VALUES
@@ -139,7 +140,7 @@ INSERT INTO polozka_dokladu (id, validfrom, lastchange, typ_sklad_pohybu, nazov_
     (2407, now(), now(), 'Výdaj', 'Práca mechanika', 5, NULL, 30, 36);
 INSERT INTO dale (fk15, fk8) VALUES (2400, 2400), (2401, 2401), (2402, 2400);
 INSERT INTO dale (fk13, fk15, fk8) VALUES (2401, 2403, 2400), (2401, 2404, 2402), (2402, 2405, 2400), (2402, 2406, 2401), (2402, 2407, 2402);
-INSERT INTO dale (fk13, fk20) VALUES (2401, 2400), (2402, 3);
+INSERT INTO dale (fk13, fk20) VALUES (2401, 2200), (2402, 3);
 INSERT INTO dale (fk15, fk9) VALUES (2406, 2400);
 INSERT INTO dale (fk8, fk17) VALUES (2400, 2400);
 SELECT setval('typ_zakazkoveho_listu_id_seq', (SELECT max(id) FROM typ_zakazkoveho_listu)),
@@ -255,7 +256,7 @@ WITH v AS (
                    (942, 'odberatelia_od', 'MetaDateTimePickerWithLabel', 'Value', 'From (605)', 10, 310),
                    (943, 'odberatelia_do', 'MetaDateTimePickerWithLabel', 'Value', 'To (605)', 10, 360),
                    (945, 'odberatelia', 'MetaEnumeratorWithLabel', 'SelectedValue', 'Of (605)', 10, 410),
-                   (1108, 'zisk_od', 'MetaDateTimePickerWithLabel', 'Value', 'From (606)', 590, 10),
+                   (1108, 'zisk_od', 'MetaDateTimePickerWithLabel', 'Value', 'From (607)', 590, 10),
                    (1109, 'zisk_do', 'MetaDateTimePickerWithLabel', 'Value', 'To (607)', 590, 60),
                    (1110, 'zisk_granularita', 'MetaEnumeratorWithLabel', 'SelectedValue', 'By (607)', 590, 110),
                    (1111, 'zisk_detail', 'MetaCheckBox', 'Checked', NULL, 0, 0)) f (id, data, type, prop, caption, x, y),
