@@ -121,13 +121,13 @@ INSERT INTO material_a_praca (id, validfrom, lastchange, nazov, praca, merna_jed
     (2402, now(), now(), 'Práca mechanika', 'True', 'hod', '', NULL);
 INSERT INTO zakazkovy_list (id, validfrom, lastchange, cislo, datum_prijatia, zlava_na_material_v_, dph, odberatel, typ_odberatela,
         predmet, vodic, telefon, email, vyrobca, znacka, model, ecv, vin, motor, palivo, pohon, datum_vyroby, km,
-        zmluvny_technik, oprava_ukon, popis_opravy, cislo_k_vypisu, datum_hotovo) VALUES
+        zmluvny_technik, oprava_ukon, popis_opravy, cislo_k_vypisu, datum_hotovo, oprava, tlac) VALUES
     (2401, now(), now(), 'ZL-2401', '2026-01-20 09:00', 0, 20, 'Ján Novák', 'zakaznici', 'Výmena oleja', 'Ján Novák', '0901 111 222',
         'jan.novak@example.com', 'Škoda', 'Škoda', 'Fabia', 'BA-123AB', 'TMBAAA111', '1.2 TSI', 'BA', '4x2', '2019-05-01', 85000,
-        'Peter Kováč', 'Servis', 'Výmena oleja a filtra', '', '2026-01-21'),
+        'Peter Kováč', 'Servis', 'Výmena oleja a filtra', '', '2026-01-21', 'Peter Kováč', 'False'),
     (2402, now(), now(), 'ZL-2402', '2026-02-15 10:00', 10, 20, 'Auto Díler s.r.o.', 'dileri', 'Montáž LPG', 'Eva Malá', '0902 333 444',
         'diler@example.com', 'Škoda', 'Škoda', 'Octavia', 'BA-456CD', 'TMBBBB222', '1.6 MPI', 'LPG', '4x2', '2020-03-01', 42000,
-        'Peter Kováč', 'LPG', 'Montáž LPG sady', '', '2026-02-17');
+        'Peter Kováč', 'LPG', 'Montáž LPG sady', '', '2026-02-17', 'Peter Kováč', 'False');
 INSERT INTO polozka_dokladu (id, validfrom, lastchange, typ_sklad_pohybu, nazov_polozky, mnozstvo, nakupna_cena_bez_dph,
         zaklad_bez_dph, zaklad_s_dph) VALUES
     (2400, '2026-01-05', now(), 'Príjem', 'Olejový filter', 10, 5, NULL, NULL),
@@ -143,12 +143,19 @@ INSERT INTO dale (fk13, fk15, fk8) VALUES (2401, 2403, 2400), (2401, 2404, 2402)
 INSERT INTO dale (fk13, fk20) VALUES (2401, 2200), (2402, 3);
 INSERT INTO dale (fk15, fk9) VALUES (2406, 2400);
 INSERT INTO dale (fk8, fk17) VALUES (2400, 2400);
+-- the orders' cars, their owners and types as the Work order window of the complaints demo (report 1300) reads them
+INSERT INTO auto (id, validfrom, lastchange, ecv, znacka, model) VALUES
+    (2401, now(), now(), 'BA-123AB', 'Škoda', 'Fabia'), (2402, now(), now(), 'BA-456CD', 'Škoda', 'Octavia');
+INSERT INTO dale (fk1, fk2) VALUES (2200, 2401), (2201, 2402);
+INSERT INTO dale (fk239, fk2) VALUES (2401, 2401), (2402, 2402);
+INSERT INTO dale (fk239, fk235) VALUES (2401, 2200), (2402, 3);
 SELECT setval('typ_zakazkoveho_listu_id_seq', (SELECT max(id) FROM typ_zakazkoveho_listu)),
        setval('zakazkovy_list_id_seq', (SELECT max(id) FROM zakazkovy_list)),
        setval('material_a_praca_id_seq', (SELECT max(id) FROM material_a_praca)),
        setval('polozka_dokladu_id_seq', (SELECT max(id) FROM polozka_dokladu)),
        setval('komplet_id_seq', (SELECT max(id) FROM komplet)),
-       setval('kategoria_materialu_id_seq', (SELECT max(id) FROM kategoria_materialu));
+       setval('kategoria_materialu_id_seq', (SELECT max(id) FROM kategoria_materialu)),
+       setval('auto_id_seq', (SELECT max(id) FROM auto));
 
 -- a root user of its own (10) to whom report 606 is offered; password demo
 INSERT INTO app_user (userid, login, password, firstname, lastname, email, createdbyfk, changedbyfk)
