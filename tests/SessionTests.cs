@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -22,11 +23,25 @@ namespace MetaApp.Tests
    [Collection("database")]
    public class SessionTests
    {
+      /// <summary>Waits for the program's message box that holds the text asked for.</summary>
+      private static Form Box(string containing)
+      {
+         Form box = null;
+         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => BoxText(f)?.Contains(containing) == true))) != null, 30000));
+         return box;
+      }
+
+      /// <summary>Presses the button of the program's message box that holds the text asked for.</summary>
+      private static void Answer(string containing, string button)
+      {
+         Form box = Box(containing);
+         OnGui(() => box.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick());
+      }
+
       /// <summary>Waits for the program's message box and gives its text; the box is then closed.</summary>
       internal static string MessageShown()
       {
-         Form box = null;
-         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => BoxText(f) != null))) != null, 30000));
+         Form box = Box("");
          string message = OnGui(() => BoxText(box));
          OnGui(() => box.Close());
          return message;
@@ -73,6 +88,27 @@ namespace MetaApp.Tests
          }
       }
 
+      /// <summary>The server refuses the login and ends the program's session: the next query finds the connection broken and the program's window opens.</summary>
+      private static Task<object> BreakConnection(NpgsqlConnection central, out FormBrokenConnection window)
+      {
+         NpgsqlParameter backend = new NpgsqlParameter("pid", DB.GetFirstValueFromSql("select pg_backend_pid()"));
+         new NpgsqlCommand("alter role demo nologin", central).ExecuteNonQuery();
+         new NpgsqlCommand("select pg_terminate_backend(@pid)", central) { Parameters = { backend } }.ExecuteNonQuery();
+         Task<object> query = Task.Run(() => DB.GetFirstValueFromSql("select 42"));
+         FormBrokenConnection shown = null;
+         Assert.True(SpinWait.SpinUntil(() => (shown = OnGui(() => Application.OpenForms.OfType<FormBrokenConnection>().SingleOrDefault())) != null
+                                              && shown.LastConnectionErrorMessage.Contains("demo"), 30000));
+         window = shown;
+         return query;
+      }
+
+      private static NpgsqlConnection Central()
+      {
+         NpgsqlConnection central = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=metaapp;Username=central;Password=central");
+         central.Open();
+         return central;
+      }
+
       [Fact]
       public void BrokenConnectionWindowRetriesUntilTheServerTakesTheLoginAgain() => AppProcess.Run(nameof(Reconnect));
 
@@ -80,20 +116,12 @@ namespace MetaApp.Tests
       {
          Start();
          TestDatabase.ConnectAsDemo();
-         NpgsqlParameter backend = new NpgsqlParameter("pid", DB.GetFirstValueFromSql("select pg_backend_pid()"));
-         using (NpgsqlConnection central = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=metaapp;Username=central;Password=central"))
+         using (NpgsqlConnection central = Central())
          {
-            central.Open();
             Task<object> query;
             try
             {
-               // The server refuses the login and ends the program's session: the next query finds the connection broken.
-               new NpgsqlCommand("alter role demo nologin", central).ExecuteNonQuery();
-               new NpgsqlCommand("select pg_terminate_backend(@pid)", central) { Parameters = { backend } }.ExecuteNonQuery();
-               query = Task.Run(() => DB.GetFirstValueFromSql("select 42"));
-               FormBrokenConnection window = null;
-               Assert.True(SpinWait.SpinUntil(() => (window = OnGui(() => Application.OpenForms.OfType<FormBrokenConnection>().SingleOrDefault())) != null
-                                                    && window.LastConnectionErrorMessage.Contains("demo"), 30000));
+               query = BreakConnection(central, out _);
             }
             finally
             {
@@ -103,6 +131,44 @@ namespace MetaApp.Tests
             Assert.True(DB.IsConnected);
             Assert.False(OnGui(() => Application.OpenForms.OfType<FormBrokenConnection>().Any()));
          }
+      }
+
+      /// <summary>Closing the window while the server is down, answered Yes, ends the program (Environment.Exit(-1) on the GUI thread) once its message is closed.</summary>
+      [Fact]
+      public void ClosingTheBrokenConnectionWindowEndsTheProgram()
+      {
+         ProcessStartInfo start = new ProcessStartInfo("mono", "--debug MetaApp.Tests.exe " + nameof(EndProgram))
+         { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardOutput = true };
+         using (ManualResetEventSlim answered = new ManualResetEventSlim())
+         using (Process process = Process.Start(start))
+         {
+            process.OutputDataReceived += (sender, e) => { if (e.Data == "Yes") answered.Set(); };
+            process.BeginOutputReadLine();
+            try
+            {
+               Assert.True(answered.Wait(120000));
+               Assert.True(process.WaitForExit(20000)); // not the 40 s Mono's exit gives a window's finalizer waiting on the GUI thread
+               Assert.Equal(255, process.ExitCode);
+            }
+            finally
+            {
+               if (!process.HasExited) process.Kill();
+               using (NpgsqlConnection central = Central()) new NpgsqlCommand("alter role demo login", central).ExecuteNonQuery();
+            }
+         }
+      }
+
+      private static void EndProgram()
+      {
+         Start();
+         TestDatabase.ConnectAsDemo();
+         FormBrokenConnection window;
+         using (NpgsqlConnection central = Central()) BreakConnection(central, out window);
+         Start().BeginInvoke((MethodInvoker)(() => window.Close()));
+         Answer("Chcete ukončiť aplikáciu?", "Yes");
+         Console.WriteLine("Yes");
+         Answer("Aplikácia sa ukončí.", "OK");
+         Thread.Sleep(Timeout.Infinite);
       }
    }
 }

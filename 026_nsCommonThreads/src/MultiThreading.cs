@@ -190,7 +190,9 @@ namespace nsCommon.Threads
                         throw new Exception("GUI element [\"" + control.Name + "\" - " + control.GetType().ToString() + "] nemá vytvorený handle, alebo už bol zrušený");
                     }
 
-                    if (!CurrentThreadIsControlThread(control))
+                    // While the runtime shuts down (Environment.Exit on the control thread), Mono runs the
+                    // controls' finalizers on its own thread; the control thread runs no more messages.
+                    if (!CurrentThreadIsControlThread(control) && !Environment.HasShutdownStarted)
                     {
                         // Invoke is synchronous: the caller blocks until the control thread has
                         // run the method, and exceptions from it come back here. Mono wraps them in
