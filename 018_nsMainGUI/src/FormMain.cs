@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Diagnostics;
@@ -410,11 +411,12 @@ namespace nsMainGUI
                 {
                     var subMenuItemsCount = -1; // -1 means not used
 
-                    ToolStripMenuItem[] itemsToRemove = new ToolStripMenuItem[menuItems.Count];
+                    ToolStripItem[] itemsToRemove = new ToolStripItem[menuItems.Count];
 
                     menuItems.CopyTo(itemsToRemove, 0);
 
-                    foreach (ToolStripMenuItem item in itemsToRemove)
+                    // under Mono a maximized MDI child's system menu item holds separators too
+                    foreach (ToolStripMenuItem item in itemsToRemove.OfType<ToolStripMenuItem>())
                     {
                         subMenuItemsCount = item.DropDownItems.Count;
 
