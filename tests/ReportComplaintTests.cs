@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraReports.UI;
@@ -41,7 +42,7 @@ namespace MetaApp.Tests
          Assert.Contains("Z-002", lines);
          Assert.Contains("Malá", lines);
          Assert.Contains("Globex", lines);
-         Assert.Contains("Pozárucná", lines);
+         Assert.Contains("Pozáručná", lines);
          Assert.Contains("2201", lines);
          Assert.Contains("F-2024-29", lines);
          Assert.Contains("05.11.2023", lines);
@@ -61,10 +62,10 @@ namespace MetaApp.Tests
       {
          string[] lines = Pdf(2205, 2200, 100);
          Assert.Contains("R-100", lines);
-         Assert.Contains("Zárucná", lines);
+         Assert.Contains("Záručná", lines);
          Assert.Contains("Oprava", lines);
-         Assert.Contains("Nabíjacka, krabica", lines);
-         Assert.Contains("040 01 Kosice", lines);
+         Assert.Contains("Nabíjačka, krabica", lines);
+         Assert.Contains("040 01 Košice", lines);
       }
 
       private static void BGroup900()
@@ -132,6 +133,10 @@ namespace MetaApp.Tests
          Start().EndInvoke(run);
          string pdf = File.ReadAllText(path, Encoding.GetEncoding(28591));
          File.Delete(path);
+         // letters outside Latin-1 stand under the codes 128... that the font's /Differences names (č: /ccaron)
+         string[] names = Regex.Match(pdf, @"/Differences \[128 ([^\]]*)\]").Groups[1].Value.Split(new[] { '/', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+         for (int i = 0; i < names.Length; i++)
+            pdf = pdf.Replace(((char)(128 + i)).ToString(), (names[i][0] + (names[i].EndsWith("caron") ? "\u030C" : "\u0301")).Normalize(NormalizationForm.FormC));
          return pdf.Split('\n').Where(l => l.EndsWith(") Tj T*")).Select(l => l.Substring(1, l.Length - 8).Replace("\\(", "(").Replace("\\)", ")").Trim()).ToArray();
       }
 

@@ -147,12 +147,15 @@ namespace DevExpress.XtraGrid
             var objects = new List<string>();
             objects.Add("<< /Type /Catalog /Pages 2 0 R >>");
             objects.Add(null); // pages, filled below
-            objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Courier /Encoding /WinAnsiEncoding >>");
+            // letters outside Latin-1 (č, ľ, €) get the codes 128-159 under their glyph names
+            var extra = lines.SelectMany(l => l).Where(c => c > 255 && GlyphName(c) != null).Distinct().Take(32).ToList();
+            objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Courier /Encoding << /BaseEncoding /WinAnsiEncoding /Differences [128 "
+                        + string.Join(" ", extra.Select(c => "/" + GlyphName(c))) + "] >> >>");
             var kids = new List<int>();
             foreach (var page in pages)
             {
                 var content = new StringBuilder("BT /F1 " + fontSize.ToString("0.##", CultureInfo.InvariantCulture) + " Tf " + (fontSize * 1.2).ToString("0.##", CultureInfo.InvariantCulture) + " TL 30 565 Td\n");
-                foreach (var l in page) content.Append('(').Append(PdfText(l)).Append(") Tj T*\n");
+                foreach (var l in page) content.Append('(').Append(PdfText(l, extra)).Append(") Tj T*\n");
                 content.Append("ET");
                 objects.Add("<< /Length " + Latin1.GetByteCount(content.ToString()) + " >>\nstream\n" + content + "\nendstream");
                 int contentId = objects.Count;
@@ -178,14 +181,15 @@ namespace DevExpress.XtraGrid
 
         static string Fit(string s, int width) => s.Length > width ? s.Substring(0, Math.Max(0, width - 1)) + "~" : s.PadRight(width);
 
-        // Letters outside Latin-1 lose their accents (the PDF uses a standard font).
-        static string PdfText(string s)
+        // A letter outside Latin-1 is written with its code among the extra ones; beyond those it loses its accent.
+        static string PdfText(string s, List<char> extra)
         {
             var sb = new StringBuilder();
             foreach (char ch in s)
             {
                 char c = ch;
-                if (c > 255)
+                if (extra.Contains(c)) c = (char)(128 + extra.IndexOf(c));
+                else if (c > 255)
                 {
                     string d = c.ToString().Normalize(NormalizationForm.FormD);
                     c = d.Length > 0 && d[0] < 256 ? d[0] : '?';
@@ -194,6 +198,20 @@ namespace DevExpress.XtraGrid
                 sb.Append(c);
             }
             return sb.ToString();
+        }
+
+        static readonly Dictionary<char, string> Accents = new Dictionary<char, string>
+        {
+            { '\u0301', "acute" }, { '\u030C', "caron" }, { '\u030A', "ring" }, { '\u030B', "hungarumlaut" }, { '\u0302', "circumflex" },
+            { '\u0308', "dieresis" }, { '\u0328', "ogonek" }, { '\u0307', "dotaccent" }, { '\u0306', "breve" }, { '\u0304', "macron" },
+        };
+
+        // The Adobe glyph name of a letter with an accent (č: ccaron), of the euro sign, the dash and the Slovak quotes; null for others.
+        static string GlyphName(char c)
+        {
+            switch (c) { case '\u20AC': return "Euro"; case '\u2013': return "endash"; case '\u201E': return "quotedblbase"; case '\u201C': return "quotedblleft"; }
+            string d = c.ToString().Normalize(NormalizationForm.FormD);
+            return d.Length == 2 && d[0] < 128 && char.IsLetter(d[0]) && Accents.ContainsKey(d[1]) ? d[0] + Accents[d[1]] : null;
         }
 
         /// <summary>The rows as aligned text lines: headers, a rule, the rows, the footer.</summary>
