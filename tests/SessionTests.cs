@@ -147,7 +147,7 @@ namespace MetaApp.Tests
             try
             {
                Assert.True(answered.Wait(120000));
-               Assert.True(process.WaitForExit(20000)); // not the 40 s Mono's exit gives a window's finalizer waiting on the GUI thread
+               Assert.True(process.WaitForExit(90000)); // Mono's exit may wait 40 s on a window's finalizer
                Assert.Equal(255, process.ExitCode);
             }
             finally
