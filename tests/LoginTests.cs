@@ -51,6 +51,21 @@ namespace MetaApp.Tests
          Assert.Equal(-1, Access.CurrentUserId);
       }
 
+      [Fact]
+      public void WebAppSignsInAndLoadsTheMetadataAndRefusesAWrongPassword()
+      {
+         SystemLogin systemLogin = ConnectSystemLogin();
+         DB.CloseConnection(); // WebApp connects itself
+         Exception refused = Assert.Throws<Exception>(() => nsWebServices.WebApp.ConnectAndGetMetaData(systemLogin, "demo@example.com", "wrong"));
+         Assert.EndsWith("Nesprávne používateľské meno (email) alebo heslo.", refused.Message);
+         Assert.False(DB.IsConnected);
+
+         nsWebServices.WebApp.ConnectAndGetMetaData(systemLogin, "demo@example.com", "demo");
+         Assert.Equal("demo", DB.Login);
+         Assert.Equal(1, Access.CurrentUserId);
+         Assert.Equal("Items", nsMetaObjects.MetaData.GetElement(1)["elementname"]);
+      }
+
       private static readonly string[] RunDemo = { "-run", "MetaApp local", "metaapp", "demo", "demo@example.com", "demo" };
 
       [Fact]
