@@ -58,15 +58,6 @@ namespace MetaApp.Tests
          Assert.Fail("timed out");
       }
 
-      /// <summary>Answers the message box the job shows with the button of the result, and gives its text.</summary>
-      private static string Answer(DialogResult result)
-      {
-         Form box = null;
-         for (int i = 0; i < 300 && box == null; i++, Thread.Sleep(100)) box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => BoxText(f) != null));
-         Press(box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == result.ToString()), typeof(Button).GetMethod("PerformClick"));
-         return BoxText(box);
-      }
-
       /// <summary>Ticks the named groups in the group choice and confirms it.</summary>
       private static void ChooseGroups(params string[] names)
       {

@@ -23,25 +23,10 @@ namespace MetaApp.Tests
    [Collection("database")]
    public class SessionTests
    {
-      /// <summary>Waits for the program's message box that holds the text asked for.</summary>
-      private static Form Box(string containing)
-      {
-         Form box = null;
-         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => BoxText(f)?.Contains(containing) == true))) != null, 30000));
-         return box;
-      }
-
-      /// <summary>Presses the button of the program's message box that holds the text asked for.</summary>
-      private static void Answer(string containing, string button)
-      {
-         Form box = Box(containing);
-         OnGui(() => box.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick());
-      }
-
       /// <summary>Waits for the program's message box and gives its text; the box is then closed.</summary>
       internal static string MessageShown()
       {
-         Form box = Box("");
+         Form box = Box();
          string message = OnGui(() => BoxText(box));
          OnGui(() => box.Close());
          return message;
@@ -165,9 +150,9 @@ namespace MetaApp.Tests
          FormBrokenConnection window;
          using (NpgsqlConnection central = Central()) BreakConnection(central, out window);
          Start().BeginInvoke((MethodInvoker)(() => window.Close()));
-         Answer("Chcete ukončiť aplikáciu?", "Yes");
+         Answer(DialogResult.Yes, "Chcete ukončiť aplikáciu?");
          Console.WriteLine("Yes");
-         Answer("Aplikácia sa ukončí.", "OK");
+         Answer(DialogResult.OK, "Aplikácia sa ukončí.");
          Thread.Sleep(Timeout.Infinite);
       }
    }

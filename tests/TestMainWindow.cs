@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using nsCommon.MDI.Threads;
@@ -52,6 +53,23 @@ namespace MetaApp.Tests
       /// <summary>The text of a program's message box (Mono's MessageBoxForm); null for any other window.</summary>
       public static string BoxText(Form form) =>
          form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form) as string;
+
+      /// <summary>Waits for the program's message box that holds the text asked for.</summary>
+      public static Form Box(string containing = "")
+      {
+         Form box = null;
+         Assert.True(SpinWait.SpinUntil(() => (box = OnGui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => BoxText(f)?.Contains(containing) == true))) != null, 30000), "no message box");
+         return box;
+      }
+
+      /// <summary>Presses a button of the program's message box that holds the text asked for, without waiting for what it starts, and gives the box's text.</summary>
+      public static string Answer(DialogResult button, string containing = "")
+      {
+         Form box = Box(containing);
+         string text = OnGui(() => BoxText(box));
+         Start().BeginInvoke((MethodInvoker)(() => box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == button.ToString()).PerformClick()));
+         return text;
+      }
 
       /// <summary>Gives the function's value, computed on the main window's thread.</summary>
       public static T OnGui<T>(Func<T> func)
