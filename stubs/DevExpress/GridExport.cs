@@ -188,7 +188,8 @@ namespace DevExpress.XtraGrid
             foreach (char ch in s)
             {
                 char c = ch;
-                if (extra.Contains(c)) c = (char)(128 + extra.IndexOf(c));
+                int code = extra.IndexOf(c);
+                if (code >= 0) c = (char)(128 + code);
                 else if (c > 255)
                 {
                     string d = c.ToString().Normalize(NormalizationForm.FormD);
