@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using nsComponents.Forms;
 
@@ -7,10 +8,12 @@ namespace nsCommon.MDI
   public static partial class MDI
   {
     /// <summary>
-    /// Shows the window formName (formName_postfix). An open one is brought forward; otherwise it is
-    /// created from its class name, initialised, given its data and shown as an MDI child. With a parent
-    /// form it is a modal window of that parent: the parent is locked (unless it is the main window) and
-    /// onModalFormClosedHandler gets the result when the window closes.
+    /// Shows the window formName (formName_postfix). An open one is brought forward and given the asked
+    /// record (recordId -3, the open-windows list's, only brings it forward); otherwise it is created from
+    /// its class name, initialised, given its data and shown as an MDI child. With a parent form it is a
+    /// modal window of that parent: the parent is locked (unless it is the main window) and
+    /// onModalFormClosedHandler gets the result when the window closes. A window whose opening fails is
+    /// let go with what was registered for it, so that the next call creates it anew.
     /// </summary>
     private static void ShowFormInternal(string dllName, string formName, string formNamePostfix, object[] initParameters, int recordId, object showDataInfo,
                                          Form parentForm, OnModalFormClosedHandler onModalFormClosedHandler)
@@ -21,6 +24,8 @@ namespace nsCommon.MDI
         if (form != null)
         {
           MainGuiThreadSafeExecution(new MethodInvoker(() => { form.Activate(); }));
+          if (recordId != -3 && form is FormBase)
+            ((FormBase)form).ShowData(recordId, showDataInfo);
           return;
         }
 
@@ -31,24 +36,38 @@ namespace nsCommon.MDI
         form = FindForm(formName, formNamePostfix);
         if (form == null)
           return; // the window is just being created by another call
-        AddFormClosedHandler(formName, formNamePostfix, false); // windows that depend on it reload when it closes
-
-        if (parentForm != null)
+        try
         {
-          _modalFormsInfo[form.Name] = new ModalFormInfo(form, parentForm, onModalFormClosedHandler);
-          if (parentForm != MdiParent && !IsParentFormLocked(parentForm))
-            LockParentFormForModal(parentForm);
-          MainGuiThreadSafeExecution(new MethodInvoker(() => { form.FormClosed += new FormClosedEventHandler(ModalForm_FormClosed); }));
+          AddFormClosedHandler(formName, formNamePostfix, false); // windows that depend on it reload when it closes
+
+          if (parentForm != null)
+          {
+            _modalFormsInfo[form.Name] = new ModalFormInfo(form, parentForm, onModalFormClosedHandler);
+            if (parentForm != MdiParent && !IsParentFormLocked(parentForm))
+              LockParentFormForModal(parentForm);
+            MainGuiThreadSafeExecution(new MethodInvoker(() => { form.FormClosed += new FormClosedEventHandler(ModalForm_FormClosed); }));
+          }
+
+          if (form is FormBase)
+            ((FormBase)form).ShowData(recordId, showDataInfo);
+
+          MainGuiThreadSafeExecution(new MethodInvoker(() =>
+          {
+            form.Show();
+            form.Activate();
+          }));
         }
-
-        if (form is FormBase)
-          ((FormBase)form).ShowData(recordId, showDataInfo);
-
-        MainGuiThreadSafeExecution(new MethodInvoker(() =>
+        catch (Exception)
         {
-          form.Show();
-          form.Activate();
-        }));
+          if (_modalFormsInfo.ContainsKey(form.Name))
+          {
+            if (parentForm != MdiParent && IsParentFormLocked(parentForm) && !HasModalSibling(form))
+              UnlockParentFormForModal(parentForm);
+            _modalFormsInfo.Remove(form.Name);
+          }
+          MainGuiThreadSafeExecution(new MethodInvoker(() => { form.Dispose(); }));
+          throw;
+        }
 
         if (FormCreated != null)
           FormCreated(form, EventArgs.Empty);
@@ -57,6 +76,27 @@ namespace nsCommon.MDI
       {
         throw new Exception("Chyba pri zobrazovaní okna " + formName + (!string.IsNullOrEmpty(formNamePostfix) ? "_" + formNamePostfix : string.Empty) + "\n\n" + ex.Message);
       }
+    }
+
+    /// <summary>
+    /// Under Mono a shown modal window (the progress window, a message box) disables every other open window, and a
+    /// control inherits that; on Windows the controls keep the states the program set. Reads on the GUI thread with
+    /// the control and its parents enabled, as on Windows.
+    /// </summary>
+    public static T ReadAsEnabled<T>(Control control, Func<T> read)
+    {
+      T value = default(T);
+      MainGuiThreadSafeExecution(new MethodInvoker(() =>
+      {
+        List<Control> parents = new List<Control>(), disabledParents = new List<Control>();
+        for (Control c = control; c != null; c = c.Parent)
+          parents.Insert(0, c);
+        foreach (Control c in parents) // from the main window down
+          if (!c.Enabled) { disabledParents.Add(c); c.Enabled = true; }
+        value = read();
+        disabledParents.ForEach(c => c.Enabled = false);
+      }));
+      return value;
     }
 
     /// <summary>
@@ -91,8 +131,17 @@ namespace nsCommon.MDI
         if (hidden)
           _hiddenForms[name] = form;
 
-        if (form is FormBase)
-          ((FormBase)form).Init(initParameters);
+        try
+        {
+          if (form is FormBase)
+            ((FormBase)form).Init(initParameters);
+        }
+        catch (Exception)
+        {
+          _hiddenForms.Remove(name); // a window whose Init failed is let go, so that the next call creates it anew
+          MainGuiThreadSafeExecution(new MethodInvoker(() => { form.Dispose(); }));
+          throw;
+        }
       }
       finally
       {

@@ -349,18 +349,7 @@ namespace nsCommon.MDI
     {
       try
       {
-        // Under Mono the shown progress window disables every other open window, and a control inherits that:
-        // the states are kept as read with the window and its parents enabled, as on Windows.
-        MainGuiThreadSafeExecution(new MethodInvoker(() =>
-        {
-          List<Control> parents = new List<Control>(), disabledParents = new List<Control>();
-          for (Control c = parentFormForModal; c != null; c = c.Parent)
-            parents.Insert(0, c);
-          foreach (Control c in parents) // from the main window down
-            if (!c.Enabled) { disabledParents.Add(c); c.Enabled = true; }
-          _parentFormsInfo[parentFormForModal.Name] = new EnabledStatusKeeper(parentFormForModal); // uchovanie pôvodného stavu prvku
-          disabledParents.ForEach(c => c.Enabled = false);
-        }));
+        _parentFormsInfo[parentFormForModal.Name] = ReadAsEnabled(parentFormForModal, () => new EnabledStatusKeeper(parentFormForModal)); // uchovanie pôvodného stavu prvku
         // The control box is hidden only when the MDI children are not maximized.
         // UnlockParentFormForModal checks the same condition, so if the maximize state changes in
         // between, the two may not match.

@@ -321,7 +321,7 @@ namespace nsMetaApp
                         DialogResult shouldSaveResult;
                         // No question is asked when the user cannot save, or when a new record was
                         // never touched. Such a record is dropped as if the user had answered No.
-                        if (_toolStripButtonSave.Enabled == false || (IsNewRecord == true && DataChanged == false && GridDataChanged == false))
+                        if (MDI.ReadAsEnabled(_toolStripButtonSave.Owner, () => _toolStripButtonSave.Enabled) == false || (IsNewRecord == true && DataChanged == false && GridDataChanged == false))
                         {
                             shouldSaveResult = DialogResult.No;
                         }
