@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
@@ -89,7 +90,7 @@ namespace MetaApp.Tests
       }
 
       /// <summary>Opens one more window in the session, as FormMain.OpenWindow does.</summary>
-      private static FormMeta ShowWindow(int windowId, int recordId)
+      internal static FormMeta ShowWindow(int windowId, int recordId)
       {
          Form main = TestMainWindow.Start();
          MetaElement window = MetaElement.Create(windowId, true);
@@ -136,7 +137,7 @@ namespace MetaApp.Tests
          Assert.Single(OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single().DataSourceTable.Select("c11 = 'Pear " + id + "'")));
       });
 
-      private static MetaAdvancedGridWithLabel Grid(FormMeta form) => OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single());
+      internal static MetaAdvancedGridWithLabel Grid(FormMeta form) => OnGui(() => form.AllControlsOfType<MetaAdvancedGridWithLabel>().Single());
 
       /// <summary>The second load of a list reuses the time stamps the first one stored, and sees a changed row.</summary>
       [Fact]
@@ -166,6 +167,22 @@ namespace MetaApp.Tests
          InTime(() => OnGui(item.Close));
          for (int i = 0; i < 20 && OnGui(() => grid.DataSourceTable.Select("c11 = 'Saved pear'")).Length == 0; i++) Thread.Sleep(500);
          Assert.Single(OnGui(() => grid.DataSourceTable.Select("c11 = 'Saved pear'")));
+      });
+
+      /// <summary>The open Item window, asked for another record, asks about its edited one (No drops it) and shows the other.</summary>
+      [Fact]
+      public void OpenItemWindowShowsTheNextRecordAskedFor() => AppProcess.Run(nameof(NextRecord));
+
+      private static void NextRecord() => WithItem(id =>
+      {
+         FormMeta item = OpenWindow(3, id);
+         MetaTextBoxWithLabel name = OnGui(() => item.AllControlsOfType<MetaTextBoxWithLabel>().Single(c => ((MetaElement)c.Tag).ElementId == 4));
+         OnGui(() => name.Text = "Edited pear");
+         Task<FormMeta> next = Task.Run(() => ShowWindow(3, 1));
+         Answer(DialogResult.No, "Chystáte sa otvoriť ďalší záznam");
+         Assert.Same(item, next.Result);
+         Assert.Equal(DB.GetFirstValueFromSql("select name from demo_item where id = 1"), OnGui(() => name.Text));
+         Assert.Equal("Pear " + id, DB.GetFirstValueFromSql("select name from demo_item where id = @id", new NpgsqlParameter("id", id)));
       });
 
       /// <summary>Pridať adds the grid's new record the way the grid's default record creation says.</summary>
@@ -208,5 +225,35 @@ namespace MetaApp.Tests
             if (File.Exists(ThisApplication.TempDataPath + name)) File.Delete(ThisApplication.TempDataPath + name);
          }
       });
+   }
+
+   /// <summary>Renames a demo table away for a while, so it runs alone.</summary>
+   [Collection("main window")]
+   public class FailedWindowTests
+   {
+      [Fact]
+      public void WindowWhoseOpeningFailedOpensOnceTheCauseIsGone() => AppProcess.Run(nameof(OpenAfterFailure));
+
+      private static void OpenAfterFailure()
+      {
+         TestDatabase.ConnectAsDemo();
+         FormMetaTests.OpenWindow(3, 1);
+         MetaElement items = MetaElement.Create(1, true);
+         DB.ExecuteSql("alter table demo_item rename to demo_item_away");
+         try
+         {
+            Task failed = Task.Run(() => MDI.ShowForm(items.Type.DllName, items.Type.ClassName, items.Signature, new object[] { items }, 1));
+            Assert.Contains("demo_item", Answer(DialogResult.OK, "Chyba pri zobrazovaní okna"));
+            Assert.True(failed.Wait(60000));
+         }
+         finally
+         {
+            DB.ExecuteSql("alter table demo_item_away rename to demo_item");
+         }
+         FormMeta list = FormMetaTests.ShowWindow(1, 1);
+         MetaAdvancedGridWithLabel grid = FormMetaTests.Grid(list);
+         Assert.True(OnGui(() => list.Visible));
+         Assert.Single(OnGui(() => grid.DataSourceTable.Select("c11 = 'Hammer'")));
+      }
    }
 }
