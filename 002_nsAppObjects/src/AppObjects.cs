@@ -254,7 +254,7 @@ namespace nsAppObjects
                         // back as 0 through coalesce.
                         newRow["filterpriority"] = Convert.IsDBNull(row["filterpriority"]) ? row["filterpriority"] : Convert.ToInt32(row["filterpriority"]);
                         newRow["isselectionfilter"] = row["isselectionfilter"].ToString();
-                        newRow["isinnerfilter"] = row["isinnerfilter"].ToString();
+                        if (filters.Columns.Contains("isinnerfilter")) newRow["isinnerfilter"] = _filters.Columns.Contains("isinnerfilter") ? row["isinnerfilter"].ToString() : false.ToString();
                         newRow["validfrom"] = systemDateTime;
                         newRow["lastchange"] = systemDateTime;
                         newRow["createdbyfk"] = Access.CurrentUserId;
@@ -448,7 +448,7 @@ namespace nsAppObjects
                     // TopPriority refuses them.
                     newRow["filterpriority"] = DBNull.Value;
                     newRow["isselectionfilter"] = false.ToString();
-                    newRow["isinnerfilter"] = false.ToString();
+                    if (_filters.Columns.Contains("isinnerfilter")) newRow["isinnerfilter"] = false.ToString();
                     _filters.Rows.Add(newRow);
                 }
                 else
@@ -778,7 +778,7 @@ namespace nsAppObjects
 
                     foreach (AppFilter filter in OfferFiltersInternal)
                     {
-                        if (filter.Priority == topPriority)
+                        if (filter.Priority == (filter.IsSelectionFilter ? topPriority : TopPriority(FilterType.OFFER, FilterContext.SPLITVIEW_LIST)))
                         {
                             _offerFilters[_context].Add(filter);
                         }
