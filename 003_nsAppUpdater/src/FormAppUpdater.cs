@@ -100,7 +100,7 @@ namespace nsAppUpdater
 
         /// <summary>
         /// Builds the pg_dump command line. Server, user, database and schema are quoted; savePath
-        /// is quoted as given; encoding and table names are appended as given. format.ToString()
+        /// is quoted as given; encoding is appended as given and each table name is quoted. format.ToString()
         /// supplies the enum member name as the -F letter. onlyStructure wins over onlyData when
         /// both are true. Each entry in tables adds its own -t switch.
         /// </summary>
@@ -108,7 +108,7 @@ namespace nsAppUpdater
             bool inserts, bool create, DumpFormat format, string encoding = null, string[] tables = null)
         {
             string applicationPath = Application.StartupPath + "\\ExternalDll";
-            string httpParam = applicationPath + @"\pg_dump.exe -h " + QuoteCmdArg(server) + " -U " + QuoteCmdArg(user) + " -d " + QuoteCmdArg(database) + " -n " + QuoteCmdArg(schema) + " -f \"" + savePath + "\" -F " + format.ToString();
+            string httpParam = applicationPath + @"\pg_dump.exe -h " + QuoteCmdArg(server) + " -p " + QuoteCmdArg(port) + " -U " + QuoteCmdArg(user) + " -d " + QuoteCmdArg(database) + " -n " + QuoteCmdArg(schema) + " -f \"" + savePath + "\" -F " + format.ToString();
 
             // A null encoding falls back to UTF-8.
             if (encoding == null)
@@ -127,11 +127,11 @@ namespace nsAppUpdater
             if (inserts)
                 httpParam += " --column-inserts ";
 
-            // Each table name must already carry any quoting it needs, for example "schema".view,
-            // because it is appended unquoted.
+            // Each table name is wrapped by QuoteCmdArg, so any double quotes it carries are
+            // removed.
             if (tables != null)
                 foreach (string s in tables)
-                    httpParam += " -t " + s;
+                    httpParam += " -t " + QuoteCmdArg(s);
 
             httpParam += " -d " + QuoteCmdArg(database);
             return httpParam;
@@ -191,12 +191,12 @@ namespace nsAppUpdater
             // and sequences.
             nsDB.DB.CreateConnection(txtSourceDBServerName.Text, Convert.ToInt32(nudSourceDBPort.Value), txtSourceDBDatabaseName.Text, txtSourceDBUsername.Text, txtSourceDBPassword.Text, false, false, 1000);
 
-            // The PK query emits one statement per key_column_usage row. A composite primary key
-            // therefore yields several ADD CONSTRAINT lines with the same constraint name, one per
-            // column. The UK query below groups its columns with STRING_AGG instead.
+            // The PK query groups each key's columns with STRING_AGG in key column order, so a
+            // composite primary key yields one ADD CONSTRAINT line. The UK query below also
+            // groups its columns with STRING_AGG.
             sql = string.Format(@"
                 SELECT
-                    'ALTER TABLE ""{0}"".' || tc.table_name || ' ADD CONSTRAINT ' || tc.constraint_name || ' PRIMARY KEY (' || kcu.column_name || ');'
+                    'ALTER TABLE ""{0}"".' || tc.table_name || ' ADD CONSTRAINT ' || tc.constraint_name || ' PRIMARY KEY (' || STRING_AGG(kcu.column_name, ',' ORDER BY kcu.ordinal_position) || ');'
                 FROM
                     information_schema.table_constraints AS tc
                 JOIN
@@ -204,6 +204,7 @@ namespace nsAppUpdater
                 WHERE
                     constraint_type = 'PRIMARY KEY'
                     AND tc.table_schema = '{1}'
+                GROUP BY tc.table_name, tc.constraint_name
                 ORDER BY 1", sqlDestSchemaName, sqlSourceSchemaName);
             SaveResultsFromQuery(_lCreateScr, sql, "CREATE PKs");
 
@@ -270,7 +271,7 @@ namespace nsAppUpdater
             // ------------------------ QUERIES FOR CREATE FUNCTIONS
             sql = string.Format(@"
                 select 
-                    regexp_replace(pg_get_functiondef(pp.oid),'{0}.','{1}.')||';'
+                    regexp_replace(pg_get_functiondef(pp.oid),'{0}.','{1}.','g')||';'
                 from 
 	                pg_namespace pn
 	                cross join pg_proc pp
@@ -343,7 +344,10 @@ namespace nsAppUpdater
                 _fileSqlCreateViews, true, false, false, false, DumpFormat.p, "UTF-8", tables.ToArray());
             // The source password is passed explicitly, because DB.Password belongs to whichever
             // connection is current.
-            PgDump(httpParam_pgdump, Application.StartupPath, true, true, txtSourceDBPassword.Text);
+            if (tables.Count > 0)
+                PgDump(httpParam_pgdump, Application.StartupPath, true, true, txtSourceDBPassword.Text);
+            else
+                File.WriteAllText(_fileSqlCreateViews, string.Empty);
 
             //replace source schema to dest schema in script
             File.WriteAllText(_fileSqlCreateViews, File.ReadAllText(_fileSqlCreateViews).Replace(strSourceSchemaName, strDestSchemaName));
@@ -386,14 +390,14 @@ namespace nsAppUpdater
             DataRowCollection rowSeq = DB.GetDataSetFromSql(sql).Tables[0].Rows;
             foreach (DataRow row in rowSeq)
             {
-                // These three statements take the schema name from the query row, which is the
-                // source schema name, not strDestSchemaName. Example row (orders_id_seq, s,
-                // orders, id) gives "ALTER SEQUENCE s.orders_id_seq OWNED BY s.orders.id;".
-                _lCreateScr.Add(string.Format("ALTER TABLE {1}.{0} OWNER TO {1};", (string)row.ItemArray[0], (string)row.ItemArray[1]));
+                // These three statements use strDestSchemaName in place of the schema name from
+                // the query row. Example row (orders_id_seq, s, orders, id) with destination d
+                // gives "ALTER SEQUENCE d.orders_id_seq OWNED BY d.orders.id;".
+                _lCreateScr.Add(string.Format("ALTER TABLE {1}.{0} OWNER TO {1};", (string)row.ItemArray[0], strDestSchemaName));
                 _lCreateScr.Add(string.Format("ALTER SEQUENCE {1}.{0} OWNED BY {1}.{2}.{3};",
-                    (string)row.ItemArray[0], (string)row.ItemArray[1], (string)row.ItemArray[2], (string)row.ItemArray[3]));
+                    (string)row.ItemArray[0], strDestSchemaName, (string)row.ItemArray[2], (string)row.ItemArray[3]));
                 _lCreateScr.Add(string.Format("ALTER TABLE ONLY {3}.{0} ALTER COLUMN {1} SET DEFAULT nextval('{3}.{2}'::regclass);",
-                    (string)row.ItemArray[2], (string)row.ItemArray[3], (string)row.ItemArray[0], (string)row.ItemArray[1]));
+                    (string)row.ItemArray[2], (string)row.ItemArray[3], (string)row.ItemArray[0], strDestSchemaName));
             }
 
 
@@ -452,13 +456,14 @@ namespace nsAppUpdater
                     i.indexrelid = c.oid
                     and c.relnamespace = ns.oid
                     and ns.nspname = '{0}'
+                    and not exists (select 1 from pg_constraint con where con.conindid = i.indexrelid and con.contype in ('p', 'u'))
                 ORDER BY 1", sqlDestSchemaName);
             SaveResultsFromQuery(_lDropScr, sql, "DROP Indexes");
 
             // ------------------------ QUERIES FOR DROP TRIGGERS
             sql = string.Format(@"
                 select distinct 
-                    'DROP TRIGGER {0}.' || trigger_name || ' ON {0}.' || event_object_table || ';' 
+                    'DROP TRIGGER ' || trigger_name || ' ON {0}.' || event_object_table || ';' 
                 from 
                     information_schema.triggers 
                 where 
