@@ -282,28 +282,33 @@ namespace nsCommon.MDI
             MainGuiThreadSafeExecution(new MethodInvoker(() => {_modalFormsInfo[modalForm.Name].ParentForm.BringToFront();})); // rodičovskému oknu vráti focus
           }
 
-        if (_modalFormsInfo[modalForm.Name].OnModalFormClosedHandler != null && !_modalFormsInfo[modalForm.Name].IsOnModalFormClosedHandlerBeingProcessed)
+        try
         {
-          if (modalForm is IModalForm)
+          if (_modalFormsInfo[modalForm.Name].OnModalFormClosedHandler != null && !_modalFormsInfo[modalForm.Name].IsOnModalFormClosedHandlerBeingProcessed)
           {
-            // The flag is set only around the handler call. If the handler throws, the flag stays
-            // true, and any later close of a window with the same name is skipped by the check
-            // above.
-            _modalFormsInfo[modalForm.Name].IsOnModalFormClosedHandlerBeingProcessed = true;
-            _modalFormsInfo[modalForm.Name].OnModalFormClosedHandler(modalForm.DialogResult, ((IModalForm)modalForm).ReturnValue);
-            _modalFormsInfo[modalForm.Name].IsOnModalFormClosedHandlerBeingProcessed = false;
+            if (modalForm is IModalForm)
+            {
+              // The flag is set only around the handler call. If the handler throws, the cleanup
+              // below still runs, resets the flag and removes the entry.
+              _modalFormsInfo[modalForm.Name].IsOnModalFormClosedHandlerBeingProcessed = true;
+              _modalFormsInfo[modalForm.Name].OnModalFormClosedHandler(modalForm.DialogResult, ((IModalForm)modalForm).ReturnValue);
+            }
+            else
+              throw new Exception("Pre spracovanie návratovej hodnoty modálneho okna musí dané okno implementovať rozhranie IModalForm");
           }
-          else
-            throw new Exception("Pre spracovanie návratovej hodnoty modálneho okna musí dané okno implementovať rozhranie IModalForm");
         }
-        
-        // A modal window whose parent is the MDI main window never locked its parent, so no unlock
-        // is done for it.
-        if (!childOfMdiParent && !HasModalSibling(modalForm))
-          UnlockParentFormForModal(_modalFormsInfo[modalForm.Name].ParentForm); // v rodičovskom okne sa opäť povolia GUI elementy
-        
-        MainGuiThreadSafeExecution(new MethodInvoker(() => {modalForm.FormClosed -= new FormClosedEventHandler(ModalForm_FormClosed);}));
-        _modalFormsInfo.Remove(modalForm.Name); // modálne okno sa zatvorilo úplne
+        finally
+        {
+          _modalFormsInfo[modalForm.Name].IsOnModalFormClosedHandlerBeingProcessed = false;
+
+          // A modal window whose parent is the MDI main window never locked its parent, so no unlock
+          // is done for it.
+          if (!childOfMdiParent && !HasModalSibling(modalForm))
+            UnlockParentFormForModal(_modalFormsInfo[modalForm.Name].ParentForm); // v rodičovskom okne sa opäť povolia GUI elementy
+          
+          MainGuiThreadSafeExecution(new MethodInvoker(() => {modalForm.FormClosed -= new FormClosedEventHandler(ModalForm_FormClosed);}));
+          _modalFormsInfo.Remove(modalForm.Name); // modálne okno sa zatvorilo úplne
+        }
       }
       catch (Exception ex)
       {
