@@ -50,7 +50,13 @@ namespace nsCommon.WinMsg {
         }
 
         private void SpiedControl_HandleDestroyed(object sender, EventArgs e) {
-            FreeSpiedControl();
+            if(_spiedControl != null && _spiedControl.RecreatingHandle) {
+                _spiedControl.HandleDestroyed -= SpiedControl_HandleDestroyed;
+                ReleaseHandle();
+                _isSpying = false;
+                _spiedControl.HandleCreated += SpiedControl_HandleCreated;
+            }
+            else FreeSpiedControl();
         }
 
         private void ActivateSpying() {
