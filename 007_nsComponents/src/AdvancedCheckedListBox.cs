@@ -163,8 +163,8 @@ namespace nsComponents
         {
             get
             {
-                // True when the list has any items at all, whether or not any of them is checked.
-                return _checkedListBox.Items != null && _checkedListBox.Items.Count > 0;
+                // True when at least one item of the list is checked.
+                return _checkedListBox.CheckedItems != null && _checkedListBox.CheckedItems.Count > 0;
             }
         }
 
