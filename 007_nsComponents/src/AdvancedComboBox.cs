@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Design;
+using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.Data.Helpers;
 using DevExpress.XtraEditors;
@@ -515,9 +516,9 @@ namespace nsComponents
             {
                 if (DataSourceTable != null && EditValue != null)
                 {
-                    // The key is inserted into the filter as raw text, with no quoting. This
-                    // matches numeric keys. If several rows match, the first is returned.
-                    DataRow[] row = DataSourceTable.Select(ValueMember + " = " + EditValue.ToString());
+                    // The key is inserted into the filter as a literal formatted for its type.
+                    // If several rows match, the first is returned.
+                    DataRow[] row = DataSourceTable.Select(ValueMember + " = " + FormatFilterValue(EditValue));
                     
                     return row.Length > 0 ? row[0] : null;
                 }
@@ -527,6 +528,15 @@ namespace nsComponents
         }
 
 #endregion
+
+        private static string FormatFilterValue(object value)
+        {
+            if (value is string || value is char)
+                return "'" + value.ToString().Replace("'", "''") + "'";
+            if (value is DateTime)
+                return "#" + ((DateTime)value).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture) + "#";
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
 
         public void SelectTheOnlyOneRow()
         {
