@@ -53,7 +53,7 @@ namespace nsComponents
             if (ShowAlertForDateInPast)
             {
                 //zvoleny datum sa lisi od aktualne nastaveneho
-                if ((((DateTime)e.Value).Date) != DateTime.Date)
+                if (e.Value is System.DateTime && (((DateTime)e.Value).Date) != DateTime.Date)
                 {
                     //vybrany datum je pred aktualnym
                     if (((DateTime)e.Value).Date < DateTime.Now.Date)
