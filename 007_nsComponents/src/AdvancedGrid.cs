@@ -241,9 +241,9 @@ namespace nsComponents
               {
                 foreach (object keyValueItem in ((Array) value))
                 {
-                  // Unlike the single-value branch below, this loop does not check for a null row.
-                  // A group row handle in range would therefore throw here.
-                  if (_gridViewMain.GetDataRow(i)[_key].ToString() == keyValueItem.ToString())
+                  // Like the single-value branch below, a handle that maps to no data row is
+                  // skipped.
+                  if (_gridViewMain.GetDataRow(i) != null && _gridViewMain.GetDataRow(i)[_key].ToString() == keyValueItem.ToString())
                   {
                     int rowNr = i;
                     MDIx.MainGuiThreadSafeExecution(delegate()
