@@ -390,11 +390,14 @@ namespace nsComponents
             get { return GroupingDisabled ? _noGrouping : base.GroupIndex; }
             set
             {
-                // Group index assignments to a hidden column are dropped entirely, not remembered
-                // for when it becomes visible.
-                if (!Visible)
-                    return;
+                // A hidden column only remembers the group index; grouping is applied when it
+                // becomes visible.
                 _groupIndex = value;
+                if (!Visible)
+                {
+                    GroupingDisabled = true;
+                    return;
+                }
                 if (!GroupingDisabled)
                     base.GroupIndex = _groupIndex;
             }
