@@ -27,7 +27,7 @@ namespace nsComponents
         {
             get
             {
-                return (ColumnEdit as RepositoryItemRichTextEdit).Encoding.ToString();
+                return (ColumnEdit as RepositoryItemRichTextEdit).Encoding.WebName;
             }
             // Encoding.GetEncoding takes an encoding name such as "utf-8"; an unknown name throws.
             set
