@@ -30,8 +30,6 @@ namespace nsComponents
                 
                 foreach (StyleFormatCondition sfc in sfcCollection)
                 {
-                    // The separator is added only once the text is not empty.
-                    rowStyleCondition = rowStyleCondition + (String.IsNullOrEmpty(rowStyleCondition) ? String.Empty : "|"); // rowStyle conditions separator
                     condition = String.IsNullOrEmpty(sfc.Expression) ? String.Empty : "Expression~" + sfc.Expression;
 
                     foreach (String appearanceProperty in possibleAppearanceProperties)
@@ -79,7 +77,9 @@ namespace nsComponents
                         }
                     }
 
-                    rowStyleCondition = rowStyleCondition + condition;
+                    // The separator is added only once the text is not empty.
+                    if (!String.IsNullOrEmpty(condition))
+                        rowStyleCondition = rowStyleCondition + (String.IsNullOrEmpty(rowStyleCondition) ? String.Empty : "|") + condition; // rowStyle conditions separator
                 }
 
                 return rowStyleCondition;
