@@ -45,6 +45,7 @@ namespace nsComponents
         {
             OptionsBehavior.AutoExpandAllGroups = true;
             GroupFooterShowMode = GroupFooterShowMode.VisibleIfExpanded;
+            CustomDrawCell += AdvancedGridView_CustomDrawCell;
         }
 
         /// <summary>
@@ -85,8 +86,8 @@ namespace nsComponents
         protected override CriteriaOperator ConvertGridFilterToDataFilter(CriteriaOperator criteria)
         {
             CriteriaOperator result = base.ConvertGridFilterToDataFilter(criteria);
-            // A null base result means there is no filter, so find text is not applied.
-            if (object.Equals(result, null)) return null;
+            // A null base result with no find text means there is no filter at all.
+            if (object.Equals(result, null) && String.IsNullOrEmpty(FindFilterText)) return null;
 
             string findPanelText = String.Empty;
             string word = String.Empty;

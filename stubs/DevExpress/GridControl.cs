@@ -113,6 +113,7 @@ namespace DevExpress.XtraGrid
             _dgv.CellValueNeeded += Dgv_CellValueNeeded;
             _dgv.CellValuePushed += Dgv_CellValuePushed;
             _dgv.CellFormatting += Dgv_CellFormatting;
+            _dgv.CellPainting += Dgv_CellPainting;
             _dgv.CellBeginEdit += Dgv_CellBeginEdit;
             _dgv.CurrentCellChanged += Dgv_CurrentCellChanged;
             _dgv.CurrentCellDirtyStateChanged += (s, e) => { if (_dgv.IsCurrentCellDirty && _dgv.CurrentCell is DataGridViewCheckBoxCell) _dgv.CommitEdit(DataGridViewDataErrorContexts.Commit); };
@@ -522,6 +523,21 @@ namespace DevExpress.XtraGrid
         MouseEventArgs ToGrid(MouseEventArgs e) => new MouseEventArgs(e.Button, e.Clicks, e.X + _dgv.Left, e.Y + _dgv.Top, e.Delta);
 
         #endregion
+
+        /// <summary>A data cell's CustomDrawCell: what a handler draws over the cell's background replaces the grid's own drawing.</summary>
+        void Dgv_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            var view = View;
+            var column = e.RowIndex >= 0 ? ColumnAt(e.ColumnIndex) : null;
+            if (view == null || column == null) return;
+            using (var cache = new GraphicsCache(e.Graphics))
+            {
+                e.PaintBackground(e.ClipBounds, (e.State & DataGridViewElementStates.Selected) != 0);
+                var look = new AppearanceObject { Font = e.CellStyle.Font, ForeColor = e.CellStyle.ForeColor };
+                var cell = new GridCellInfo { CellValueRect = e.CellBounds, Editor = column.ColumnEdit, ViewInfo = new BaseEditViewInfo { DisplayText = Convert.ToString(e.FormattedValue) } };
+                e.Handled = view.RaiseCustomDrawCell(new RowCellCustomDrawEventArgs(cache, e.CellBounds, look, column, cell));
+            }
+        }
 
         #region footer
 

@@ -91,6 +91,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public object Cell { get; }
     }
 
+    public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
+
     public class FocusedRowChangedEventArgs : EventArgs
     {
         public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle) { PrevFocusedRowHandle = prevFocusedRowHandle; FocusedRowHandle = focusedRowHandle; }
@@ -766,6 +768,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         public event FooterCellCustomDrawEventHandler CustomDrawFooterCell;
+        public event RowCellCustomDrawEventHandler CustomDrawCell;
         public event RowStyleEventHandler RowStyle;
 
         public GridViewAppearances Appearance { get; } = new GridViewAppearances();
@@ -785,6 +788,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         internal void RaiseRowStyle(RowStyleEventArgs e) => RowStyle?.Invoke(this, e);
         internal bool RaiseCustomDrawFooterCell(FooterCellCustomDrawEventArgs e) { CustomDrawFooterCell?.Invoke(this, e); return e.Handled; }
+        internal bool RaiseCustomDrawCell(RowCellCustomDrawEventArgs e) { CustomDrawCell?.Invoke(this, e); return e.Handled; }
     }
 }
 
