@@ -16,9 +16,10 @@ namespace nsComponents
     {
         /// <summary>
         /// IsSplitterFixed as it was before the last MouseDown, so MouseUp can put it back after
-        /// the container pins it during a press.
+        /// the container pins it during a press. It starts true, so MouseMove leaves the splitter
+        /// alone until the first press.
         /// </summary>
-        private bool _originalIsSplitterFixedValue;
+        private bool _originalIsSplitterFixedValue = true;
 
         /// <summary>
         /// Sentinel meaning no default position was assigned; while DefaultSplitterDistance holds
@@ -90,13 +91,14 @@ namespace nsComponents
         #region +++ Private event-handling +++
 
         /// <summary>
-        /// Pinning the splitter on every press lets MouseMove tell a drag (fixed and left button
-        /// held) apart from plain movement; MouseUp restores the saved value.
+        /// Pinning the splitter on each press while RefreshPanelsOnSplitterMove is on lets MouseMove
+        /// tell a drag (fixed and left button held) apart from plain movement; MouseUp restores the saved value.
         /// </summary>
         private void AdvancedSplitContainer_MouseDown(object sender, MouseEventArgs e)
         {
             _originalIsSplitterFixedValue = ((SplitContainer)sender).IsSplitterFixed;
-            ((SplitContainer)sender).IsSplitterFixed = true;
+            if (RefreshPanelsOnSplitterMove)
+                ((SplitContainer)sender).IsSplitterFixed = true;
         }
 
         private void AdvancedSplitContainer_MouseUp(object sender, MouseEventArgs e)
@@ -110,7 +112,7 @@ namespace nsComponents
         /// </summary>
         private void AdvancedSplitContainer_MouseMove(object sender, MouseEventArgs e)
         {
-            if (RefreshPanelsOnSplitterMove && ((SplitContainer)sender).IsSplitterFixed)
+            if (RefreshPanelsOnSplitterMove && !_originalIsSplitterFixedValue && ((SplitContainer)sender).IsSplitterFixed)
             {
                 if (e.Button == MouseButtons.Left)
                 {
