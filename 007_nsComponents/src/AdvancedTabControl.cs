@@ -216,6 +216,10 @@ namespace nsComponents
                         }
                         SetTabCaptions(_tabControlCaptions);                        
                     }
+                    else if (_tabControlCaptions.Count == TabPages.Count)
+                    {
+                        SetTabCaptions(_tabControlCaptions);
+                    }
                     else
                     {
                         throw new Exception("Nie je možné vykonať zmenu názvov aj počtov tabov v jednej operácií.");
@@ -323,9 +327,8 @@ namespace nsComponents
         {
             get
             {
-                // This reads the page's TabIndex, not its position in TabPages, so it matches the
-                // setter only while the two coincide.
-                return SelectedTabPage.TabIndex;
+                // The selected page's position in TabPages, as the setter takes it.
+                return TabPages.IndexOf(SelectedTabPage);
             }
             set
             {
@@ -487,9 +490,8 @@ namespace nsComponents
             {
                 if (!tabControlCaptions.Select(x => x.CaptionText).Contains(TabPages[i].Text))
                 {
-                    // TabIndex is collected and used as a TabPages position, on the assumption
-                    // that each page's TabIndex equals its position.
-                    removedTabsIds.Add(TabPages[i].TabIndex);
+                    // The page's position in TabPages is collected.
+                    removedTabsIds.Add(i);
                 }
             }
 
@@ -505,15 +507,22 @@ namespace nsComponents
                     throw new Exception("Control " + element.Tag.ToString() + " nie je meta element.");
                 }
 
-                // The first element ever added goes into group 0 whatever tabPageIndex says, with
+                // The first element ever added goes into the group of tabPageIndex, with
                 // "; " padding for the remaining pages. ElementsChanged(true) reports that
                 // Elements was created rather than edited.
                 if (_multiplePanelElements == null)
                 {
-                    String elements = (element.Tag as IMetaElement).ElementId.ToString();
-                    for (Int32 i = 0; i < TabPages.Count - 1; i++)
+                    String elements = String.Empty;
+                    for (Int32 i = 0; i < TabPages.Count; i++)
                     {
-                        elements += "; ";
+                        if (i == tabPageIndex)
+                        {
+                            elements += (element.Tag as IMetaElement).ElementId.ToString();
+                        }
+                        if (i < TabPages.Count - 1)
+                        {
+                            elements += "; ";
+                        }
                     }
                     Elements = elements;
 
