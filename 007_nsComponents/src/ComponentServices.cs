@@ -152,7 +152,7 @@ namespace nsComponents
             (
                 lastSelectedValue != null &&
                 (
-                    ((recordKeyValueToSelect is int) && (selectedValue is int) ? (System.Convert.ToInt32(recordKeyValueToSelect) != System.Convert.ToInt32(selectedValue)) : recordKeyValueToSelect != selectedValue) ||
+                    ((recordKeyValueToSelect is int) && (selectedValue is int) ? (System.Convert.ToInt32(recordKeyValueToSelect) != System.Convert.ToInt32(selectedValue)) : !object.Equals(recordKeyValueToSelect, selectedValue)) ||
                     (!IsValuePresent(recordKeyValueToSelect, sourceTable, key))
                 )
             );
