@@ -323,6 +323,7 @@ namespace nsComponents
                 set
                 {
                     _buttonEditBlocked = value;
+                    UpdateButtonsEnabledAndVisibleStatus();
                 }
             }
 #endregion
