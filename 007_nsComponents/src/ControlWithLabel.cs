@@ -629,6 +629,8 @@ namespace nsComponents
                 default:
                     throw new Exception("Neznámy typ rozloženia");
             }
+
+            _labelCellSizeChanged = false;
         }
 
         public new bool Enabled
