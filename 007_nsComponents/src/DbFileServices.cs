@@ -209,6 +209,8 @@ namespace nsComponents {
             }
           }
           catch (UnauthorizedAccessException) {
+            i++;
+            destFile = destFileWithoutExt + " (" + i + ")" + destExt;
             continue;
           }
 
