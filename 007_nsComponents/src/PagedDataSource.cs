@@ -241,7 +241,7 @@ namespace nsComponents
     }
 
     /// <summary>
-    /// Searches only the rows already cached, comparing keys as Int32. It throws when nothing is
+    /// Searches only the rows already cached, comparing keys as Int32. It returns -1 when nothing is
     /// cached yet or when the key is not among the loaded rows.
     /// </summary>
     int IListServer.GetRowIndexByKey(object key)
@@ -249,7 +249,7 @@ namespace nsComponents
       var keyInt = Convert.ToInt32(key);
 
       if (_storage == null)
-        throw new Exception("DEBUG: GetRowIndexByKey called when data is not cached");
+        return -1;
 
       foreach (var kvpRow in _storage)
       {
@@ -257,7 +257,7 @@ namespace nsComponents
           return kvpRow.Key;
       }
 
-      throw new Exception("DEBUG: Row index not found for key " + keyInt);
+      return -1;
     }
 
     object IListServer.GetRowKey(int index)
@@ -345,10 +345,10 @@ namespace nsComponents
           // 100 to 199.
           if (index + 10 > _storage.Count)
           {
-            // Another batch is requested only when the cache holds at least one full batch or is
-            // empty. A smaller cache means the last query returned fewer rows than asked for, so
-            // no further fetch is made.
-            if (_storage.Count >= PagingBatchSize || _storage.Count == 0)
+            // Another batch is requested only when the cache holds at least one full batch or at
+            // most one row (as after the single-row first load). Otherwise the last query returned
+            // fewer rows than asked for, so no further fetch is made.
+            if (_storage.Count >= PagingBatchSize || _storage.Count <= 1)
               GetData(_storage.Count, PagingBatchSize);
           }
 
