@@ -158,8 +158,8 @@ namespace nsComponents
             try
             {
                 // Click is also raised without mouse arguments, for example from the keyboard. The
-                // cast then yields null, and the resulting exception is rethrown with a prefix.
-                if ((e as MouseEventArgs).Button == MouseButtons.Left)
+                // cast then yields null, and such clicks are ignored.
+                if (e is MouseEventArgs && ((MouseEventArgs)e).Button == MouseButtons.Left)
                 {
                     // Process.Start opens the target with its associated program, so a web
                     // address, a folder or a file path are all accepted.
