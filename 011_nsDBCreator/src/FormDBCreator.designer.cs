@@ -314,7 +314,7 @@ namespace nsDBCreator
 			this._buttonCustomScript.Text = "Browse";
 			this._buttonCustomScript.Name = "_buttonCustomScript";
 			this._buttonCustomScript.Padding = new System.Windows.Forms.Padding(1);
-			this._buttonCustomScript.Location = new System.Drawing.Point(1236, 256);
+			this._buttonCustomScript.Location = new System.Drawing.Point(640, 233);
 			this._buttonCustomScript.Size = new System.Drawing.Size(100, 22);
 			this._buttonCustomScript.Click += new System.EventHandler(this.ButtonCustomScript_Click);
 
