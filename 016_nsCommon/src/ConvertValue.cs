@@ -60,12 +60,10 @@ namespace nsCommon
         {
             try
             {
-                // GDI+ needs the source stream for the image's lifetime; the image is returned
-                // after this stream is disposed.
-                using (var memoryStream = new MemoryStream(byteArray))
-                {
-                    return Image.FromStream(memoryStream);
-                }
+                // GDI+ needs the source stream for the image's lifetime, so this stream is left
+                // open for the returned image.
+                var memoryStream = new MemoryStream(byteArray);
+                return Image.FromStream(memoryStream);
             }
             catch (ArgumentException ex)
             {
