@@ -99,11 +99,17 @@ namespace nsCommon
 			// A DataTable can belong to only one DataSet, so this throws if dt is already in
 			// another one.
 			var ds = new DataSet { Tables = { dt } };
-			bool retValue = CreateExcelDocument(ds, xlsxFilePath);
-			// Detaching lets the caller put dt into another DataSet later. This runs only when the
-			// export returns; an exception leaves dt attached to ds.
-			ds.Tables.Remove(dt);
-			return retValue;
+			try
+			{
+				bool retValue = CreateExcelDocument(ds, xlsxFilePath);
+				return retValue;
+			}
+			finally
+			{
+				// Detaching lets the caller put dt into another DataSet later. This runs both when
+				// the export returns and when it throws.
+				ds.Tables.Remove(dt);
+			}
 		}
 
 		/// <summary>
@@ -382,6 +388,7 @@ namespace nsCommon
 				foreach (SheetData sheetData in worksheetPart.Worksheet.Descendants<SheetData>())
 				{
 					var dataTable = new DataTable();
+					int sheetRowsToSkip = 0;
 					if (!startingColumnInFirstExcelColumn.IsNullOrEmpty())
 					{
 						// Counts the rows before the first row whose first stored cell equals the
@@ -390,17 +397,19 @@ namespace nsCommon
 						{
 							// get cell A in every row
 							if (workbookPart.GetCellValue(row.First() as Cell, cellFormats, formatStyles).ToString() == startingColumnInFirstExcelColumn) break;
-							// If the marker is never found, every row is skipped. The empty list
-							// then makes First() throw when the header is read.
-							rowsToSkip++;
+							// If the marker is never found, every row is skipped. On the first
+							// sheet the empty list then makes First() throw when the header is read.
+							sheetRowsToSkip++;
 						}
 					}
 
 					// skip rows between beginning of sheet and first parsable row. Excel rows may contain additional rows for other purposes
 					// followed by empty rows that were cut off so they weren't stored in excel document and empty lines were deleted
 					// (look at sample excel document for demo).
-					ExcelRowsToDataRows(ConvertValue.ToList<Row>(sheetData.Skip(rowsToSkip)), cellFormats, dataTable, workbookPart, formatStyles);
+					List<Row> sheetRows = ConvertValue.ToList<Row>(sheetData.Skip(sheetRowsToSkip));
+					if (sheetRows.Count > 0 || dataSet.Tables.Count == 0) ExcelRowsToDataRows(sheetRows, cellFormats, dataTable, workbookPart, formatStyles);
 					dataSet.Tables.Add(dataTable);
+					if (dataSet.Tables.Count == 1) rowsToSkip = sheetRowsToSkip;
 				}
 			}
 
@@ -500,7 +509,7 @@ namespace nsCommon
 				}
 			} else {
 				double s;
-				if (double.TryParse(cell.InnerText, NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, Common.DefaultCultureInfo.NumberFormat, out s)) {
+				if (double.TryParse(cell.InnerText, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, Common.DefaultCultureInfo.NumberFormat, out s)) {
 					if (cell.StyleIndex != null && cell.StyleIndex.HasValue) {
 						// get the cell style from cellformats list
 						int id = cellformats[cell.StyleIndex.Value.ToInt()].NumberFormatId.Value.ToInt();
@@ -513,7 +522,7 @@ namespace nsCommon
 						}
 
 						// custom formats with date passed
-						if (id > 164) {
+						if (id >= 164) {
 							// Custom ids not found in numFmts are returned as plain numbers.
 							if (!formatStyles.ContainsKey(id)) return s;
 
@@ -592,11 +601,11 @@ namespace nsCommon
 														formatId: 0, bApplyNumberFormat: null));
 
 			//CellFormats
-			NumberingFormat format1 = NewExcelNumberingFormat(2000, "####,##;- ####,##;####,##");
+			NumberingFormat format1 = NewExcelNumberingFormat(2000, "####.##;- ####.##;####.##");
 			// Custom number format ids must be above the built-in range, so 2000 and 3000 are
 			// used.
 			numberingFormats.Append(format1);
-			NumberingFormat format2 = NewExcelNumberingFormat(3000, "# ##0,00 €;- # ##0,00 €;# ##0,00 €");
+			NumberingFormat format2 = NewExcelNumberingFormat(3000, "# ##0.00 €;- # ##0.00 €;# ##0.00 €");
 			numberingFormats.Append(format2);
 			// The order of these appends fixes the StyleIndex values: 0 is format 2000 and 1 is
 			// format 3000.
@@ -774,7 +783,7 @@ namespace nsCommon
 
 			// The capture group keeps the letters in the split result, and the empty pieces around
 			// them are removed next.
-			string[] values = Regex.Split(columnName, "([A-Z]+)");
+			string[] values = Regex.Split(columnName, "([A-Z])");
 			values = values.Where(s => !string.IsNullOrEmpty(s)).ToArray();
 
 			//deciphering a max of two letters (unlikely still)
@@ -784,7 +793,7 @@ namespace nsCommon
 					List<char> currentLetters = values.ElementAt(index).ToCharArray().ToList();
 
 					//for ia example excel column 'AA' refers to 27th existing column in excel spreadsheet so it is one-relative in scope
-					int? currentIndex = _letters.IndexOf(currentLetters.ElementAt(index));
+					int? currentIndex = _letters.IndexOf(currentLetters.ElementAt(0));
 
 					if (currentIndex != -1) {
 						// two letters - more than 26 columns
