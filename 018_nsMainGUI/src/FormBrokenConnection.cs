@@ -90,8 +90,6 @@ namespace nsMainGUI
       }
       set
       {
-        _textBoxLastError.Text = value;
-
         Action setLastConnectionError = delegate ()
         {
           SetLastConnectionErrorMessage(value);
