@@ -197,7 +197,7 @@ namespace nsMetaApp
 								// Each id is inserted into the filter unquoted, so it must be
 								// numeric.
 								DataRow[] kompletRow = tblVyhodnotenieProjektuPolozkyPrepojeniaVsetky.Select("child_id = " + strKompletPosition);
-								if (kompletRow.Count() != 0)
+								if (kompletRow.Count() != 0 && dictionaryPositions.ContainsKey(kompletRow[0]["komplet_id"].ToString() == String.Empty ? ConvertValue.ToInt(kompletRow[0]["polozka_id"]) : ConvertValue.ToInt(kompletRow[0]["komplet_id"])))
 								{
 									hsNezaradeneImported.Add(ConvertValue.ToInt(row["polozka_id"]));
 									// Resolves to the main position when the matched connection
@@ -207,6 +207,7 @@ namespace nsMetaApp
 										dictionaryPositions[ConvertValue.ToInt(kompletRow[0]["polozka_id"])].Add(row);
 									else
 										dictionaryPositions[ConvertValue.ToInt(kompletRow[0]["komplet_id"])].Add(row);
+									break;
 								}
 							}
 						}
@@ -245,9 +246,9 @@ namespace nsMetaApp
 
 				DataRow[] nezaradeneRows;
 				// With no groups the filter would become "not in ()", which is not a valid filter
-				// expression, so an empty result is used instead.
+				// expression, so every item is taken instead.
 				if (dictionaryPositions.Keys.Count == 0)
-					nezaradeneRows = new DataRow[0];
+					nezaradeneRows = tblVyhodnotenieProjektuPolozky.Select();
                 else
 					nezaradeneRows = tblVyhodnotenieProjektuPolozky.Select("polozka_id not in (" + string.Join(",", dictionaryPositions.Keys.ToList()) + ")");
 				
