@@ -71,6 +71,7 @@ namespace nsMetaApp
                 XtraReport report = new XtraReport();
                 string typReklamacie = "";
                 string sposobVybavenia = "";
+                bool chybaFirmy = false;
                 report.LoadLayout(fileReportLayout);
                 MDI.ShowProgressBar
                     (
@@ -153,9 +154,9 @@ namespace nsMetaApp
                                     (
                                         "Kontaktné údaje pre Vašu firmu sa nenachádzajú v databáze. Export nie je možný.", "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error
                                     );
-                                // This return only leaves the progress delegate. The save dialog
-                                // below still opens, and the PDF is exported without the company
-                                // contact block.
+                                // This return only leaves the progress delegate. The flag stops
+                                // the export after the delegate ends.
+                                chybaFirmy = true;
                                 return;
                             }
                             DataRow firmRow = dataTable.Rows[0];
@@ -170,6 +171,9 @@ namespace nsMetaApp
                             SetReportControlText(report, "_labelMojEmail", firmRow["email"]); // moja firma, email
                         }
                     );
+
+                if (chybaFirmy)
+                    return;
 
                 SaveFileDialog dlg = new SaveFileDialog();
                 dlg.Filter = "PDF Documents|*.pdf";
@@ -304,10 +308,9 @@ namespace nsMetaApp
                     // DB.LoginWithQuotes. Rows[0] throws when that row is missing.
                     DataRow firmaInfo = DB.GetDataTableFromSql(string.Format("SELECT * FROM {0}.data_moja_firma WHERE id = 1", DB.LoginWithQuotes)).Rows[0];
                     XRPictureBox logoBox = (XRPictureBox)report.FindControl("pictureBoxLogo", true);
-                    // The cast to int fails on a NULL logo, so this sheet requires a logo to be
-                    // set. This differs from Objednavky_GetCompanyLogo, which returns null in that
-                    // case.
-                    logoBox.Image = ConvertValue.ToImage(DbFileServices.DownloadFileFromDatabase((int)firmaInfo["logo"]));
+                    // A NULL logo leaves the picture box empty, like Objednavky_GetCompanyLogo,
+                    // which returns null in that case.
+                    logoBox.Image = Convert.IsDBNull(firmaInfo["logo"]) ? null : ConvertValue.ToImage(DbFileServices.DownloadFileFromDatabase((int)firmaInfo["logo"]));
 
                     XRRichText footerInfo = (XRRichText)report.FindControl("footerInfo", true);
                     // The placeholders are replaced in the RTF source. A placeholder is only found
