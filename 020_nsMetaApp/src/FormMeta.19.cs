@@ -176,9 +176,8 @@ namespace nsMetaApp
                 odberatelAdresaLbl.LocationF = new PointF(odberatelMenoPriezviskoLbl.LocationF.X,
                     odberatelMenoPriezviskoLbl.LocationF.Y + odberatelMenoPriezviskoLbl.HeightF);
                 odberatelAdresaLbl.WidthF = 60;
-                // With a height of 0, the next rows are placed at the same Y, so the following
-                // labels are laid out from this label's top.
-                odberatelAdresaLbl.HeightF = 0;
+                // Each row is 10 high, so the following labels are laid out below this label.
+                odberatelAdresaLbl.HeightF = 10;
                 pageHeaderBand.Controls.Add(odberatelAdresaLbl);  
                 
                 var odberatelAdresaValueLbl = new XRLabel();
@@ -186,7 +185,7 @@ namespace nsMetaApp
                 odberatelAdresaValueLbl.LocationF = new PointF(odberatelAdresaLbl.LocationF.X + odberatelAdresaLbl.WidthF,
                     odberatelMenoPriezviskoLbl.LocationF.Y + odberatelMenoPriezviskoLbl.HeightF);
                 odberatelAdresaValueLbl.WidthF = 250;
-                odberatelAdresaValueLbl.HeightF = 0;        
+                odberatelAdresaValueLbl.HeightF = 10;        
                 pageHeaderBand.Controls.Add(odberatelAdresaValueLbl);     
                 
                 // Always empty here, so the phone block is skipped and the IČO row takes its Y
@@ -201,7 +200,7 @@ namespace nsMetaApp
                     odberatelMobilTelefonLbl.LocationF = new PointF(odberatelAdresaLbl.LocationF.X,
                         odberatelAdresaValueLbl.LocationF.Y + odberatelAdresaValueLbl.HeightF);
                     odberatelMobilTelefonLbl.WidthF = 60;
-                    odberatelMobilTelefonLbl.HeightF = 0;
+                    odberatelMobilTelefonLbl.HeightF = 10;
                     pageHeaderBand.Controls.Add(odberatelMobilTelefonLbl);  
                     
                     odberatelMobilTelefonValueLbl = new XRLabel();
@@ -210,14 +209,14 @@ namespace nsMetaApp
                                                                          odberatelMobilTelefonLbl.WidthF,
                         odberatelMobilTelefonLbl.LocationF.Y);
                     odberatelMobilTelefonValueLbl.WidthF = 250;
-                    odberatelMobilTelefonValueLbl.HeightF = 0;        
+                    odberatelMobilTelefonValueLbl.HeightF = 10;        
                     pageHeaderBand.Controls.Add(odberatelMobilTelefonValueLbl);                 
                 }
                 
                 var odberatelICOLbl = new XRLabel();
                 odberatelICOLbl.Text = "IČO:";
                 odberatelICOLbl.WidthF = 60;
-                odberatelICOLbl.HeightF = 0;
+                odberatelICOLbl.HeightF = 10;
                 // The IČO row sits below the phone row when that row exists and below the address
                 // otherwise.
                 if (!string.IsNullOrEmpty(odberatelMobilTelefonValue))
@@ -245,7 +244,7 @@ namespace nsMetaApp
                 var odberatelDICLbl = new XRLabel();
                 odberatelDICLbl.Text = "DIČ:";
                 odberatelDICLbl.WidthF = 60;
-                odberatelDICLbl.HeightF = 0;  
+                odberatelDICLbl.HeightF = 10;  
                 odberatelDICLbl.LocationF = new PointF(odberatelMenoPriezviskoLbl.LocationF.X,
                     odberatelICOLbl.LocationF.Y + odberatelICOLbl.HeightF);
                 pageHeaderBand.Controls.Add(odberatelDICLbl);
@@ -262,8 +261,8 @@ namespace nsMetaApp
                 var odberatelICDPHLbl = new XRLabel();
                 odberatelICDPHLbl.Text = "IČ DPH:";
                 odberatelICDPHLbl.WidthF = 60;
-                // This is the first caption in the block with a non-zero height, so the deposit
-                // line below is pushed down by 10 plus the 20 gap.
+                // Like the other rows in the block it is 10 high, so the deposit line below is
+                // pushed down by 10 plus the 20 gap.
                 odberatelICDPHLbl.HeightF = 10;
                 odberatelICDPHLbl.LocationF = new PointF(odberatelMenoPriezviskoLbl.LocationF.X,
                     odberatelDICLbl.LocationF.Y + odberatelDICLbl.HeightF);
@@ -282,7 +281,7 @@ namespace nsMetaApp
                 var sumaZalohyLbl = new XRLabel();
 
                 var sumaZalohy = GetGuiElementByElementId<MetaCurrencyBoxWithLabel>(
-                    (int)ControlEnum.FormInputVystupneFaktury_UhradenaZaloha).Value.Value;
+                    (int)ControlEnum.FormInputVystupneFaktury_UhradenaZaloha).Value.GetValueOrDefault();
 
                 // The custom format groups thousands with spaces; 1234.5 gives "1 234.5 €". A zero
                 // value prints "0 €" because the integer part ends in 0.
