@@ -46,6 +46,7 @@ namespace nsMetaApp
                     DateTime date = DateTime.MinValue;
                     string title = "";
                     MetaTextBoxWithLabel mtbCislo = null;
+                    string cislo = "";
 
                     DevExpress.XtraReports.UI.DetailBand detailBand1 = new DevExpress.XtraReports.UI.DetailBand();
                     // The detail band starts at height 0. The detail table added to it sets its
@@ -74,6 +75,7 @@ namespace nsMetaApp
                         MetaEnumeratorWithLabel metaComboBox = GetGuiElementByElementId<MetaEnumeratorWithLabel>(419);
                         MetaDateTimePickerWithLabel mdtp = GetGuiElementByElementId<MetaDateTimePickerWithLabel>(415);
                         mtbCislo = GetGuiElementByElementId<MetaTextBoxWithLabel>(509);
+                        cislo = mtbCislo.Text;
 
                         // If no date is picked, the title shows 01.01.0001 instead of failing on a
                         // missing value.
@@ -99,7 +101,7 @@ namespace nsMetaApp
                     //Pridáme Nadpis
                     XRLabel mainHeadLabel = new XRLabel();
                     mainHeadLabel.LocationF = new PointF(0, 0);
-                    mainHeadLabel.Text = title + " surovín, č. " + mtbCislo.Text + ", deň: " + date.ToString("dd.MM.yyyy");
+                    mainHeadLabel.Text = title + " surovín, č. " + cislo + ", deň: " + date.ToString("dd.MM.yyyy");
                     mainHeadLabel.WidthF = 800;
                     mainHeadLabel.Font = new Font("Arial", 20, FontStyle.Bold);
 
@@ -234,11 +236,16 @@ namespace nsMetaApp
             string externeCislo = "";
 
             MetaTextBoxWithLabel textBoxExterneCislo = GetGuiElementByElementId<MetaTextBoxWithLabel>(344);
+            string currentExterneCislo = "";
+            MDI.MainGuiThreadSafeExecution(new MethodInvoker(delegate
+            {
+                currentExterneCislo = textBoxExterneCislo.Text;
+            }));
 
             // An external number is generated only when the field is blank. SaveData then stores
             // it right away, so a reprint finds the field filled and shows the same number instead
             // of taking a new one.
-            if (string.IsNullOrWhiteSpace(textBoxExterneCislo.Text))
+            if (string.IsNullOrWhiteSpace(currentExterneCislo))
             {
                 externeCislo = (string)DB.GetFirstValueFromSql("select f_objednavka_get_externe_cislo()");
 
@@ -254,7 +261,7 @@ namespace nsMetaApp
             }
             else
             {
-                externeCislo = textBoxExterneCislo.Text;
+                externeCislo = currentExterneCislo;
             }
 
 
