@@ -219,10 +219,14 @@ namespace nsMetaApp
                         {
                             // Each read of this property subscribes FormMeta_ParentDataChanged
                             // again when the condition holds, and FormMeta_ParentDataChanged reads
-                            // it too. Handlers can therefore pile up on the parent's events.
+                            // it too. The previous subscription is removed first, so it stays single.
                             if (this._parentForm.CloseWindowCommand != null)
+                            {
+                                this._parentForm.CloseWindowCommand.EndOfCommand -= FormMeta_ParentDataChanged;
                                 this._parentForm.CloseWindowCommand.EndOfCommand += FormMeta_ParentDataChanged;
+                            }
 
+                            _parentForm.ParentDataChanged -= FormMeta_ParentDataChanged;
                             _parentForm.ParentDataChanged += FormMeta_ParentDataChanged;
                             // Save-and-new is offered only for an existing record opened from a
                             // parent window whose form type lists this form type as openable. The
