@@ -265,7 +265,7 @@ namespace nsMetaApp
           dataRow2["odberatel"] = (object)dataRow1["prevadzka"].ToString();
           foreach (DataRow row1 in (InternalDataCollectionBase)tableTovarZostatok.Rows)
           {
-            foreach (DataRow row2 in tableZakaznikTovarMnozstvo.Select(string.Format("id={0} and tovar_id={1}", (object)dataRow1["id"].ToString(),(object)row1["id"].ToString())))
+            foreach (DataRow row2 in tableZakaznikTovarMnozstvo.Select(string.Format("id={0} and tovar_id={1}", (object)dataRow1["id"].ToString(),(object)row1["id"].ToString())).Where(r => object.Equals(r["sposob_platby"], dataRow1["sposob_platby"])))
             {
               // Empty or null quantities are skipped, so they add nothing to the column totals or
               // the outlet price.
