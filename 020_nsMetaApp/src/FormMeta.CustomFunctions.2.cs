@@ -46,7 +46,7 @@ namespace nsMetaApp
 
                 report.Margins = new System.Drawing.Printing.Margins(30, 30, 30, 30);
                 // .Value.Value throws InvalidOperationException when the order-number box is
-                // empty. The same applies to the date and deposit boxes below.
+                // empty. The same applies to the date box below.
                 cisloObjednavky = GetGuiElementByElementId<nsMetaComponents.MetaNumberBoxWithLabel>((ushort) MyConstants.Element.DataObjednavky_CisloObjednavky).Value.Value;
                 PageHeaderBand headerBand = AddHeaderToReport(report);
                 AddPageInfoToPageHeader(report, headerBand);
@@ -138,14 +138,14 @@ namespace nsMetaApp
                 xlblRightTableCompany2.Text = "Adresa:";
                 xlblRightTableCompany2.LocationF = new PointF(xlblRightTableName.LocationF.X, xlblRightTableName.LocationF.Y + xlblRightTableName.HeightF);
                 xlblRightTableCompany2.WidthF = 60;
-                xlblRightTableCompany2.HeightF = 0;
+                xlblRightTableCompany2.HeightF = 10;
                 headerBand.Controls.Add(xlblRightTableCompany2);
 
                 XRLabel xlblRightTableCompany3 = new XRLabel();
                 xlblRightTableCompany3.Text = odberatel;
                 xlblRightTableCompany3.LocationF = new PointF(xlblRightTableCompany2.LocationF.X + xlblRightTableCompany2.WidthF, xlblRightTableCompany2.LocationF.Y);
                 xlblRightTableCompany3.WidthF = 250;
-                xlblRightTableCompany3.HeightF = 0;
+                xlblRightTableCompany3.HeightF = 10;
                 headerBand.Controls.Add(xlblRightTableCompany3);
 
 
@@ -157,21 +157,21 @@ namespace nsMetaApp
                     xlblRightTableCouncil6.Text = "Telefón:";
                     xlblRightTableCouncil6.LocationF = new PointF(xlblRightTableCompany2.LocationF.X, xlblRightTableCompany3.LocationF.Y + xlblRightTableCompany3.HeightF);
                     xlblRightTableCouncil6.WidthF = 60;
-                    xlblRightTableCouncil6.HeightF = 0;
+                    xlblRightTableCouncil6.HeightF = 10;
                     headerBand.Controls.Add(xlblRightTableCouncil6);
 
                     xlblRightTableCouncil3 = new XRLabel();
                     xlblRightTableCouncil3.Text = telefon;
                     xlblRightTableCouncil3.LocationF = new PointF(xlblRightTableCouncil6.LocationF.X + xlblRightTableCouncil6.WidthF, xlblRightTableCouncil6.LocationF.Y);
                     xlblRightTableCouncil3.WidthF = 250;
-                    xlblRightTableCouncil3.HeightF = 0;
+                    xlblRightTableCouncil3.HeightF = 10;
                     headerBand.Controls.Add(xlblRightTableCouncil3);
                 }
 
                 XRLabel xlblRightTableCouncil7 = new XRLabel();
                 xlblRightTableCouncil7.Text = "IČO:";
                 xlblRightTableCouncil7.WidthF = 60;
-                xlblRightTableCouncil7.HeightF = 0;
+                xlblRightTableCouncil7.HeightF = 10;
                 // The IČO row goes below the phone row when that row exists, and otherwise
                 // directly below the address row.
                 if (!string.IsNullOrEmpty(telefon)) {
@@ -190,7 +190,7 @@ namespace nsMetaApp
                 XRLabel xlblRightTableCouncil9 = new XRLabel();
                 xlblRightTableCouncil9.Text = "DIČ:";
                 xlblRightTableCouncil9.WidthF = 60;
-                xlblRightTableCouncil9.HeightF = 0;
+                xlblRightTableCouncil9.HeightF = 10;
                 xlblRightTableCouncil9.LocationF = new PointF(xrlblRightTable.LocationF.X, xlblRightTableCouncil7.LocationF.Y + xlblRightTableCouncil7.HeightF);
                 headerBand.Controls.Add(xlblRightTableCouncil9);
                 XRLabel xlblRightTableCouncil10 = new XRLabel();
@@ -213,7 +213,7 @@ namespace nsMetaApp
                 xlblRightTableCouncil12.LocationF = new PointF(xlblRightTableCouncil11.LocationF.X + xlblRightTableCouncil11.WidthF, xlblRightTableCouncil11.LocationF.Y);
                 headerBand.Controls.Add(xlblRightTableCouncil12);
 
-                var uhradenaZaloha = GetGuiElementByElementId<MetaCurrencyBoxWithLabel>((ushort)MyConstants.Element.DataObjednavky_UhradenaZaloha).Value.Value;
+                var uhradenaZaloha = GetGuiElementByElementId<MetaCurrencyBoxWithLabel>((ushort)MyConstants.Element.DataObjednavky_UhradenaZaloha).Value.GetValueOrDefault();
                 XRLabel xlblResult = new XRLabel();
                 // Spaces in this custom format are literal group gaps. Unused leading # positions
                 // leave spaces behind, which Trim removes. For example, 1500 gives "1 500 €".
