@@ -181,13 +181,14 @@ namespace nsMetaApp
                   // kompletId is put into the filter without quotes, so each part of the list must
                   // be numeric.
                   DataRow[] rows = prepojeniaVsetky.Select("child_id = " + kompletId);
-                  if (rows.Count() != 0)
+                  if (rows.Count() != 0 && parovaniePolozky.ContainsKey(rows[0]["komplet_id"].ToString() == string.Empty ? ConvertValue.ToInt(rows[0]["polozka_id"]) : ConvertValue.ToInt(rows[0]["komplet_id"])))
                   {
                      tempPolozky.Add(ConvertValue.ToInt(row["polozka_id"]));
                      if (rows[0]["komplet_id"].ToString() == string.Empty)
                         parovaniePolozky[ConvertValue.ToInt(rows[0]["polozka_id"])].Add(row);
                      else
                         parovaniePolozky[ConvertValue.ToInt(rows[0]["komplet_id"])].Add(row);
+                     break;
                   }
                }
             }
@@ -236,9 +237,9 @@ namespace nsMetaApp
          DataRow[] nezaradenePolozkyRows;
 
          // An empty "not in ()" list is not a valid DataTable filter, so this branch is guarded.
-         // With no groups at all, no main items are printed in this table.
+         // With no groups at all, every main item is printed in this table.
          if (parovaniePolozky.Keys.Count == 0)
-            nezaradenePolozkyRows = new DataRow[0];
+            nezaradenePolozkyRows = polozkyData.Select();
          else
             nezaradenePolozkyRows = polozkyData.Select("polozka_id not in (" + string.Join(",", parovaniePolozky.Keys.ToList()) + ")");
 
