@@ -456,6 +456,7 @@ namespace nsMetaApp
                                 Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator)) == 0)
                             rw.Delete();
                     }
+                    tblMAP.AcceptChanges();
 
                     XRSubreport xrMaterial = (XRSubreport)report.FindControl("xrSubreport1", true);
                     XRSubreport xrSubreportFirma;
@@ -552,11 +553,11 @@ namespace nsMetaApp
 
                     // poznamka na koniec...
                     var xrLabel = (XRLabel) report.FindControl("xrLabel_note", true);
-                    // The note prints (material + labor) multiplied by dph/100 and rounded to 2
-                    // decimals. For example, 200 at 20 gives 40.00.
+                    // The note prints (material + labor) rounded to 2 decimals. For example, 200
+                    // gives 200.00.
                     xrLabel.Text =
                         "Táto zákazka nie je faktúru. Orientačná cena zákazky bez DPH je : " +
-                        (Math.Round((sumaMaterial + sumaPraca)*(dph/100), 2)).ToString("0.00") + " €.";
+                        (Math.Round(sumaMaterial + sumaPraca, 2)).ToString("0.00") + " €.";
                     xrLabel.CanGrow = true;
                     xrLabel.Multiline = true;
 
@@ -592,7 +593,7 @@ namespace nsMetaApp
                     ((ReportObj_wl)xrMaterial.ReportSource).SumaPraca = sumaPraca;
                     ((ReportObj_wl)xrMaterial.ReportSource).SumaMaterial = sumaMaterial;
                     ((ReportObj_wl)xrMaterial.ReportSource).Km = km.ToString();
-                    ((ReportObj_wl) xrMaterial.ReportSource).Spz = tblMAP.Rows[0]["ECV_Imp"].ToString();
+                    ((ReportObj_wl) xrMaterial.ReportSource).Spz = tblMAP.Rows.Count > 0 ? tblMAP.Rows[0]["ECV_Imp"].ToString() : "";
                     if (datumPrijatia != DateTime.MinValue)
                         ((ReportObj_wl)xrMaterial.ReportSource).Datum = datumPrijatia.ToString("dd.MM.yyyy");
                     ((ReportObj_wl)xrMaterial.ReportSource).DataSourceForReport_wl = tblMAP;
@@ -839,7 +840,7 @@ namespace nsMetaApp
                                 int i = 0;
                                 int size = ((XRPanel) panel).Controls.Count;
 
-                                foreach (XRControl control in ((XRPanel) panel).Controls)
+                                foreach (XRControl control in ((XRPanel) panel).Controls.Cast<XRControl>().ToList())
                                 {
                                     if (control is XRSubreport)
                                     {
@@ -858,10 +859,9 @@ namespace nsMetaApp
                                         }
                                         else
                                         {
-                                            // This removes the panel's last control rather than
-                                            // the current one while the panel's Controls are still
-                                            // being enumerated.
-                                            panel.Controls.RemoveAt(size - 1);
+                                            // This removes the current subreport. The loop runs
+                                            // over a copy of the panel's Controls.
+                                            panel.Controls.Remove(control);
                                         }
                                     }
 
@@ -1171,6 +1171,8 @@ namespace nsMetaApp
                     {
                         if (rw["Nazov"].ToString() == "" || (Decimal.Parse(rw["CenaS_DPH"].ToString().Replace(ProjectConstants.AlwaysDecimalSeparator, Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator)) == 0 && Decimal.Parse(rw["CenaCelkomS_DPH"].ToString().Replace(ProjectConstants.AlwaysDecimalSeparator, Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator)) == 0))
                             rw.Delete();
+                        else
+                            sumaCelkomSDph += Decimal.Parse(rw["CenaCelkomS_DPH"].ToString().Replace(ProjectConstants.AlwaysDecimalSeparator, Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator));
                     }
 
                     XRSubreport xrMaterial = (XRSubreport) report.FindControl("xrSubreport8", true);
@@ -1200,7 +1202,7 @@ namespace nsMetaApp
                     var xrLabel = (XRLabel) report.FindControl("xrLabel_note", true);
                     xrLabel.Text =
                         "Táto zákazka nie je faktúru. Orientačná cena zákazky bez DPH je : " +
-                        (new object[] {sumaCelkomSDph, Math.Round(sumaCelkomSDph*(dph/(100 + dph)), 2)}).ToString();
+                        (sumaCelkomSDph - Math.Round(sumaCelkomSDph*(dph/(100 + dph)), 2)).ToString("0.00") + " €.";
                     xrLabel.CanGrow = true;
                     xrLabel.Multiline = true;
 
