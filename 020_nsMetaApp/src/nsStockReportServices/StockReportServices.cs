@@ -461,6 +461,7 @@ namespace nsStockReportServices
 
             allStockInputs = new Dictionary<int, StockCard>();
             allStockOutputs = new Dictionary<int, StockCard>();
+            graphValuesHolder = new TimeSeriesGraphValuesHolder();
 
             int itemID;
             double itemPrice, itemAmount;
