@@ -2416,10 +2416,10 @@ namespace nsMetaAppServices
 
                     switch (openPLElements)
                     {
-                        // As written, NOT_OPEN and OPEN_ONLY_WHILE_ONE_OBJECT both open PL windows
-                        // when at most one record is linked. OPEN_ANY_TIME leaves showPLElement
-                        // false.
+                        // NOT_OPEN never opens PL windows, OPEN_ONLY_WHILE_ONE_OBJECT opens them
+                        // when at most one record is linked, and OPEN_ANY_TIME always opens them.
                         case OpenPLRecordMode.NOT_OPEN:
+                            break;
                         case OpenPLRecordMode.OPEN_ONLY_WHILE_ONE_OBJECT:
                             showPLElement = refRecordsId.Length <= 1;
                             break;
@@ -2432,6 +2432,7 @@ namespace nsMetaAppServices
                             showPLElement = refRecordsId.Length <= 1;
                             break;
                         case OpenPLRecordMode.OPEN_ANY_TIME:
+                            showPLElement = true;
                             break;
                         default:
                             throw new Exception("Neznámy typ predvoleného spôsobu otvárania PL okien");
