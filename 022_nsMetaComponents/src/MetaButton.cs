@@ -92,20 +92,22 @@ namespace nsMetaComponents
             try
             {
                 // The question is shown only when it is non-empty and SkipQuestionOnClick is
-                // false. Any answer other than Yes ends the click, so No and Cancel raise no
-                // events here.
+                // false. Each answer raises its own answer event; any answer other than Yes then
+                // ends the click.
+                DialogResult answer = DialogResult.None;
                 if (!Common.IsNullOrEmpty(QuestionOnClick))
                     if (!SkipQuestionOnClick)
-                        if (MDIx.ShowMessageBox(QuestionOnClick, Text, MessageBoxButtons.YesNoCancel,
-                                                MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
-                            return;
+                        answer = MDIx.ShowMessageBox(QuestionOnClick, Text, MessageBoxButtons.YesNoCancel,
+                                                MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+
+                if (answer == DialogResult.No && AnswerClickNo != null) AnswerClickNo(this, e);
+                if (answer == DialogResult.Cancel && AnswerClickCancel != null) AnswerClickCancel(this, e);
+                if (answer != DialogResult.None && answer != DialogResult.Yes)
+                    return;
 
                 if (ButtonClick != null) ButtonClick(this, e);
-                // All three answer events fire on every click that gets this far, whether or not a
-                // question was shown.
-                if (AnswerClickYes != null) AnswerClickYes(this, e);
-                if (AnswerClickNo != null) AnswerClickNo(this, e);
-                if (AnswerClickCancel != null) AnswerClickCancel(this, e);
+                // The Yes answer event fires only when the question was shown and answered Yes.
+                if (answer == DialogResult.Yes && AnswerClickYes != null) AnswerClickYes(this, e);
 
                 // Setting ReportId to -1 means no report. Otherwise the report is exported through
                 // the nearest IMetaForm ancestor.
