@@ -206,7 +206,7 @@ namespace nsMetaComponents
         public static string GetElementDataForDataComponent(IMetaComponent component, string value, string sqlType)
         {
             // An empty proposed name keeps the current name, and nothing is renamed or created.
-            if (string.IsNullOrEmpty(value)) return component.ElementData.ToUpper();
+            if (string.IsNullOrEmpty(value)) return (component.ElementData ?? string.Empty).ToUpper();
             //retazove premenne pre priblizenie kodu
             string newValue = MetaDataCreator.RemoveSpecialCharacters(value).ToLower(),
                    oldElementData = string.IsNullOrEmpty(component.ElementData) ? string.Empty : component.ElementData.ToLower();
