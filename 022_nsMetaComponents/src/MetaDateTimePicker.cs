@@ -261,7 +261,10 @@ namespace nsMetaComponents
                     // the data table. Clearing an existing alias re-runs the ElementData setter
                     // with _alias already empty, so the TIMESTAMP column is built again.
                     if (String.IsNullOrEmpty(_alias))
-                        MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
+                    {
+                        if (!String.IsNullOrEmpty(value))
+                            MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
+                    }
                     else if (String.IsNullOrEmpty(value))
                     {
                         _alias = value;
