@@ -492,7 +492,7 @@ namespace nsMetaComponents {
           // The old Alias is checked before it is overwritten. Going from empty to set removes the
           // column. Going from set to empty assigns Alias first, so the ElementData setter below
           // sees an empty Alias and derives the column again.
-          if (String.IsNullOrEmpty(base.Alias)) {
+          if (String.IsNullOrEmpty(base.Alias) && !String.IsNullOrEmpty(value)) {
             // Caption was not empty, so column will have to be removed, because we will not need it anymore
             MetaDataCreator.RemoveColumnFromDataTable(ElementData);
           }
