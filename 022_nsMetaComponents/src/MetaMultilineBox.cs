@@ -528,7 +528,8 @@ namespace nsMetaComponents
                 {                                        
                     if(string.IsNullOrEmpty(base.Alias))
                     {
-                        MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
+                        if (!string.IsNullOrEmpty(value))
+                            MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
                     }
                     else if (string.IsNullOrEmpty(value))
                     {
