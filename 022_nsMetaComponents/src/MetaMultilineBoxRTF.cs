@@ -450,7 +450,9 @@ namespace nsMetaComponents {
           // to empty assigns Alias first so the ElementData setter re-derives the column.
           if (String.IsNullOrEmpty(base.Alias)) {
             // Caption was not empty, so column will have to be removed, because we will not need it anymore
-            MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+            if (!String.IsNullOrEmpty(value)) {
+              MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+            }
           }
           else if (String.IsNullOrEmpty(value)) {
             // We have cleared Caption, so we have to enable access to database
