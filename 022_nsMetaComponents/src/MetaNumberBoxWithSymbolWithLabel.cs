@@ -142,7 +142,7 @@ namespace nsMetaComponents
                     else
                     {
                         double result;
-                        if (double.TryParse(this.Text.Replace(this.Symbol, string.Empty).Replace(" ", string.Empty), out result))
+                        if (double.TryParse((string.IsNullOrEmpty(this.Symbol) ? this.Text : this.Text.Replace(this.Symbol, string.Empty)).Replace(" ", string.Empty), out result))
                             this._value = result;
                         else
                         {
