@@ -510,7 +510,7 @@ namespace nsMetaComponents
                 if (this.State == MetaComponentState.Designer)
                 {              
 
-                    if (string.IsNullOrEmpty(base.Alias))
+                    if (string.IsNullOrEmpty(base.Alias) && !string.IsNullOrEmpty(value))
                     {
                         MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
                     }
