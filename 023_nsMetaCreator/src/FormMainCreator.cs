@@ -220,14 +220,14 @@ namespace nsMetaCreator
             {
                 ComponentChangedEventArgs eventArg = (ComponentChangedEventArgs)e;
                 
-                MetaElement metaComponentElement = (MetaElement)((Control)eventArg.Component).Tag;
+                MetaElement metaComponentElement = eventArg.Component is Control ? (MetaElement)((Control)eventArg.Component).Tag : null;
 
                 if (eventArg.Component is IMetaForm)
                 {
                     // Height and Width changes also persist ClientSize, taken from the control as
                     // it is now. Without this, the stored client size would lag behind the new
                     // outer size.
-                    if (eventArg.Member.Name == "Height" || eventArg.Member.Name == "Width")
+                    if (eventArg.Member != null && (eventArg.Member.Name == "Height" || eventArg.Member.Name == "Width"))
                     {                        
                         ComponentChangedEventArgs eventArgClientSize = new ComponentChangedEventArgs(eventArg.Component,
                                                                                                      TypeDescriptor.GetProperties(eventArg.Component).
@@ -1190,9 +1190,10 @@ namespace nsMetaCreator
         private void UpdateAllComponentsComboBox(ComponentChangedEventArgs e, MetaAdvancedComboBoxWithLabel comboBox)
         {
             // Only these three members feed the display text. The row is found by the Control
-            // itself, because the "component" column is the table's primary key. A component with
-            // no row makes Find return null and the assignment throws.
-            if (e.Member.Name == "Caption" || e.Member.Name == "Text" || e.Member.Name == "Name")
+            // itself, because the "component" column is the table's primary key, so a grid column,
+            // which is no Control, is passed over. A component with no row makes Find return null
+            // and the assignment throws.
+            if (e.Component is Control && (e.Member.Name == "Caption" || e.Member.Name == "Text" || e.Member.Name == "Name"))
             {
                 comboBox.DataSourceTable.Rows.Find(e.Component)["componentname"] = e.NewValue;
                 comboBox.DataSourceTable.Rows.Find(e.Component)["componentdescription"] = GetComponentDisplayDescription(e.Component as Control);
@@ -1239,6 +1240,9 @@ namespace nsMetaCreator
                 //toolStrip dispose fix
                 if (disposing)
                     _toolStrip1.MakeDisposeCorrection();
+
+                if (disposing)
+                    MetaCollectionEditor.CollectionClosed -= new MetaCollectionEditor.CollectionClosedEventHandler(propertyGrid_CollectionFormClosed);
 
                 if (disposing && (components != null))
                 {
