@@ -352,7 +352,8 @@ namespace nsMetaCreator
 				case System.Windows.Forms.Keys.Up:
 					if(listControls.SelectedIndex > 0)
 					{
-						listControls.Invalidate(listControls.GetItemRectangle(_selectedIndex));
+						if (_selectedIndex != -1)
+							listControls.Invalidate(listControls.GetItemRectangle(_selectedIndex));
 						_selectedIndex--;
 					}
 					break;
@@ -360,7 +361,8 @@ namespace nsMetaCreator
 				case System.Windows.Forms.Keys.Down:
 					if (listControls.Items.Count > listControls.SelectedIndex + 1)
 					{
-						listControls.Invalidate(listControls.GetItemRectangle(_selectedIndex));
+						if (_selectedIndex != -1)
+							listControls.Invalidate(listControls.GetItemRectangle(_selectedIndex));
 						_selectedIndex++;
 					}
 					break;
