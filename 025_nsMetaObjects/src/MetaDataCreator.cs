@@ -262,14 +262,20 @@ namespace nsMetaObjects {
       try {
         DataRow row = _tblMeleElements.Rows.Find(new object[] { elementFk, parentElementFk });
         // A link that was invalidated (validto set) may be added again. Because the primary key is
-        // (elementfk, parentelementfk), adding a row with the same pair while the old one is still
-        // in the table throws a constraint error; in practice only a missing row can be re-added.
+        // (elementfk, parentelementfk), the invalidated row is made valid again instead of adding
+        // a second row with the same pair.
         if (row == null || row["validto"] != System.DBNull.Value) {  //relationship doesn't exist yet, or it was invalidated, so Add is possible
-          row = _tblMeleElements.NewRow();
-          row["elementfk"] = elementFk;
-          row["parentelementfk"] = parentElementFk;
-          row = FillSystemColumns(row);
-          _tblMeleElements.Rows.Add(row);
+          if (row == null) {
+            row = _tblMeleElements.NewRow();
+            row["elementfk"] = elementFk;
+            row["parentelementfk"] = parentElementFk;
+            row = FillSystemColumns(row);
+            _tblMeleElements.Rows.Add(row);
+          }
+          else {
+            row["validto"] = System.DBNull.Value;
+            row = FillSystemColumns(row);
+          }
         }
         else
           throw new Exception("Prepojenie medzi danym elementom a rodicom uz existuje." + "\n\n");
@@ -884,7 +890,7 @@ namespace nsMetaObjects {
           case DataColumnState.Deleted:
             // A column leaves the unique constraint before it is dropped from the table.
             if (!string.IsNullOrEmpty(colCasted.NameConstraint)) DB.RemoveColumnFromUniqueConstraint(colCasted.NameTable, colCasted.NameConstraint, colCasted.ColumnName);
-            DB.RemoveColumnFromTable(colCasted.NameTable, colCasted.ColumnName);
+            DB.RemoveColumnFromTable(colCasted.NameTable, colCasted.ColumnNameInDb);
             break;
           default:
             break;
@@ -1007,6 +1013,7 @@ namespace nsMetaObjects {
               break;
             case DataColumnState.Renamed:
               colCasted.State = DataColumnState.Deleted;
+              colCasted.NameTable = table.TableName;
               break;
             default:
               break;
@@ -1109,7 +1116,7 @@ namespace nsMetaObjects {
     public static List<int> GetElementChildren(int idElement) {
       try {
         List<int> list = new List<int>();
-        foreach (DataRow row in _tblMeleElements.Select("parentelementfk = " + idElement)) {
+        foreach (DataRow row in _tblMeleElements.Select("parentelementfk = " + idElement + " and validto is null")) {
           list.Add(Int32.Parse(row["elementfk"].ToString()));
         }
         return list;
@@ -1121,7 +1128,7 @@ namespace nsMetaObjects {
     public static List<int> GetElementParents(int idElement) {
       try {
         List<int> list = new List<int>();
-        foreach (DataRow row in _tblMeleElements.Select("elementfk = " + idElement)) {
+        foreach (DataRow row in _tblMeleElements.Select("elementfk = " + idElement + " and validto is null")) {
           list.Add(Int32.Parse(row["parentelementfk"].ToString()));
         }
         return list;
@@ -1258,15 +1265,16 @@ namespace nsMetaObjects {
     public static string GetTableNameFromWndName(string nameWnd) {
       try {
         string newTableName = RemoveSpecialCharacters(nameWnd).ToUpper();
+        // The "DATA_" prefix is added only when the window name does not already contain "DATA_";
+        // the uniqueness check below runs on the prefixed name, against the lower-case names the
+        // database lists, e.g. "Faktury" gives "DATA_FAKTURY" when that name is free, and
+        // "DATA_FAKTURY1" when "data_faktury" already exists.
+        if (!nameWnd.Contains("DATA_")) newTableName = "DATA_" + newTableName;
         //toto zistuje ci meno dat table s takym menom nie je uz pouzite v DB
         string iterator = "";
         int i = 1;
-        while (_listTblNames.Contains(newTableName + iterator)) iterator = (i++).ToString();
-        // The "DATA_" prefix is added only when the window name does not already contain "DATA_";
-        // the uniqueness check at the previous line runs on the name without the prefix, so a
-        // clash is tested against the bare name, e.g. "Faktury" gives "DATA_FAKTURY" when
-        // "FAKTURY" is free, and "DATA_FAKTURY1" when "FAKTURY" already exists.
-        return nameWnd.Contains("DATA_") ? newTableName + iterator : "DATA_" + newTableName + iterator;
+        while (_listTblNames.Contains((newTableName + iterator).ToLower())) iterator = (i++).ToString();
+        return newTableName + iterator;
       }
       catch (Exception e) {
         throw new Exception("Chyba pri generovaní jedinečného názvu tabuľky." + "\n\n" + e.Message);
