@@ -2274,8 +2274,12 @@ namespace nsMetaObjects
                                 if (this.IsWindow)
                                 {
                                     foreach (MetaElement parentElement in this.ParentElementsWithGroupKey(groupKey))
-                                        foreach (KeyList keyList in parentElement.ParentElement.AllPossibleKeys)
+                                        foreach (KeyList parentKeyList in parentElement.ParentElement.AllPossibleKeys)
                                         {
+                                            KeyList keyList = new KeyList();
+                                            foreach (string key in parentKeyList)
+                                                keyList.Add(key);
+
                                             if (this.GroupKeys.HasUniqueParam)
                                                 keyList.Add(this.GroupKeys.UniqueParam.DestKey);
 
@@ -2284,8 +2288,12 @@ namespace nsMetaObjects
                                         }
                                 }
                                 else
-                                    foreach (KeyList keyList in this.ParentElement.AllPossibleKeys)
+                                    foreach (KeyList parentKeyList in this.ParentElement.AllPossibleKeys)
                                     {
+                                        KeyList keyList = new KeyList();
+                                        foreach (string key in parentKeyList)
+                                            keyList.Add(key);
+
                                         // For an element that is not a window, the direct parent's
                                         // lists get only DestKey appended. The unique parameter is
                                         // not added on this path.
