@@ -86,10 +86,13 @@ namespace nsMetaObjects
                                    if (groupKey == ent)
                                    {
                                        // A key matching PL group keys of two elements is an error,
-                                       // not a first-match pick; the null left in the cache by the
-                                       // failed scan is then returned on later lookups.
+                                       // not a first-match pick; the key is dropped from the cache
+                                       // so later lookups report it again.
                                        if (this.FoundElementsPL[groupKey] != null)
+                                       {
+                                           this.FoundElementsPL.Remove(groupKey);
                                            throw new Exception("Nájdených príliš veľa PL elementov");
+                                       }
                                        this.FoundElementsPL[groupKey] = element;
                                    }
                                }
