@@ -54,7 +54,7 @@ namespace nsMetaObjects
                 }
                 return _value;
             }
-            set { Data["propertyvalue"] = value; }
+            set { Data["propertyvalue"] = value; _isValueCached = false; }
         }
 
         private bool? _isMetaProperty = null;
