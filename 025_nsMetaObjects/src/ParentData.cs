@@ -189,6 +189,10 @@ namespace nsMetaObjects
                 }
                 catch (Exception ex)
                 {
+                    // nedokončený riadok necachujeme a odstránime tagy
+                    _filterRow = null;
+                    foreach (MetaElement elementColumn in ElementGrid.ChildElements)
+                        elementColumn.TempTag = null;
                     throw (new Exception("Chyba pri získavaní transformovaných hodnôt filtračného riadku rodičovských dát\n\n" + ex.Message));
                 }
             }
