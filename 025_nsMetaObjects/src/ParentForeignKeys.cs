@@ -135,19 +135,18 @@ namespace nsMetaObjects
 
         public bool Equals(ParentForeignKeys parentForeignKeys)
         {
-            if (parentForeignKeys == null)
+            if (parentForeignKeys == null || parentForeignKeys.Count != Count)
                 return false;
 
-            // Passes when every key here appears in the other list, by name and value. Order,
-            // duplicates and extra keys in the other list are ignored, and an empty list equals
-            // any non-null list.
+            // Passes when both lists have the same count and every key of each list appears in
+            // the other, by name and value. Order is ignored.
             foreach (ParentForeignKey parentForeignKeyCurrent in this)
             {
                 if (!parentForeignKeys.Contains(parentForeignKeyCurrent))
                     return false;
             }
 
-            return true;
+            return parentForeignKeys.All(k => Contains(k));
         }
 
         bool IParentForeignKeys.Equals(IParentForeignKeys parentForeignKeys)
