@@ -393,7 +393,7 @@ namespace nsWebServices
 						{
 							// oldSchemaName is used as a regular expression and matches inside any
 							// text, not only identifiers.
-							streamWriter.WriteLine(Regex.Replace(oneLine, oldSchemaName, newSchemaName, RegexOptions.IgnoreCase));
+							streamWriter.WriteLine(nsCommon.Common.IsNullOrEmpty(oldSchemaName) ? oneLine : Regex.Replace(oneLine, oldSchemaName, newSchemaName, RegexOptions.IgnoreCase));
 						}
 					}
 
