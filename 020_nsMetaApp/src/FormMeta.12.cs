@@ -68,7 +68,8 @@ namespace nsMetaApp
                                        and d4.fk34 = pd_komplet.id 
                                        and d4.validto is null
                                        and pd_komplet.validto is null 
-                                     GROUP BY fk20, fk34) komplet_id
+                                     GROUP BY fk20, fk34
+                                     LIMIT 1) komplet_id
                               FROM
                                     {DB.LoginWithQuotes}.dale d1
                                   , {DB.LoginWithQuotes}.dale d2
