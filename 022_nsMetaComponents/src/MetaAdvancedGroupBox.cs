@@ -231,9 +231,9 @@ namespace nsMetaComponents
                 // holding the new value.
                 if (State == MetaComponentState.ParseTreeDesigner)
                 {
-                    // With an empty old alias, the column named by ElementData is removed. Since
+                    // Setting an alias while none is set, the column named by ElementData is removed. Since
                     // ElementData is always null, null is what gets passed.
-                    if (string.IsNullOrEmpty(_alias))  //odstranenie starej ElementData
+                    if (string.IsNullOrEmpty(_alias) && !string.IsNullOrEmpty(value))  //odstranenie starej ElementData
                         MetaDataCreator.RemoveColumnFromDataTable(ElementData);
                     else 
                         if (string.IsNullOrEmpty(value)) //presunieme obsah ElementData z controlu do _alias (ako backup)

@@ -314,7 +314,7 @@ namespace nsMetaComponents
             {
                 return _alias;
             }
-            // Only design mode touches the data table. With no alias yet, the current column is
+            // Only design mode touches the data table. Setting an alias while none is set, the current column is
             // removed. When an existing alias is cleared, it is cleared first so that the
             // ElementData re-assignment takes the no-alias path and rebuilds the column
             // definition.
@@ -324,7 +324,7 @@ namespace nsMetaComponents
                 {
                     if (String.IsNullOrEmpty(_alias))
                     {
-                        MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+                        if (!String.IsNullOrEmpty(value)) MetaDataCreator.RemoveColumnFromDataTable(ElementData);
                     }
                     else if (String.IsNullOrEmpty(value))
                     {

@@ -293,7 +293,7 @@ namespace nsMetaComponents
                 {
                     if (string.IsNullOrEmpty(this._alias))//vymazem stlpec z DT
                     {
-                        MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
+                        if (!string.IsNullOrEmpty(value)) MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
                     }
                     else if (string.IsNullOrEmpty(value))//nastavim standardnu data property a ElementData. pri nastaveni DP, nevzniknu duplicitne stlpce
                     {

@@ -250,7 +250,7 @@ namespace nsMetaComponents
             {
                 return _alias;
             }
-            // Only design mode acts. With no alias yet, RemoveColumnFromDataTable is called with
+            // Only design mode acts. Setting an alias while none is set, RemoveColumnFromDataTable is called with
             // ElementData, which is always null on this type. When an existing alias is cleared,
             // it is cleared before the ElementData self-assignment, which does nothing here.
             set
@@ -259,7 +259,7 @@ namespace nsMetaComponents
                 {
                     if (String.IsNullOrEmpty(_alias))
                     {
-                        MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+                        if (!String.IsNullOrEmpty(value)) MetaDataCreator.RemoveColumnFromDataTable(ElementData);
                     }
                     else if (String.IsNullOrEmpty(value))
                     {

@@ -287,7 +287,7 @@ namespace nsMetaComponents
                 {
                     if (string.IsNullOrEmpty(this._alias))
                     {
-                        MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
+                        if (!string.IsNullOrEmpty(value)) MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
                     }
                     else
                     {

@@ -379,7 +379,7 @@ namespace nsMetaComponents
 					if (string.IsNullOrEmpty(base.Alias))
 					{
 						//v nizsie uvedenej metode sa syncnu aj atributy elementu, ktore niesu nullable
-						nsMetaObjects.MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+						if (!string.IsNullOrEmpty(value)) nsMetaObjects.MetaDataCreator.RemoveColumnFromDataTable(ElementData);
 					}
 					else if (string.IsNullOrEmpty(value)) //odoberani vazby na dm, skopirujem si atributy z neho
 					{

@@ -201,7 +201,7 @@ namespace nsMetaComponents
             {
                 if (State == MetaComponentState.Create)
                 {
-                    if (string.IsNullOrEmpty(this._alias))
+                    if (string.IsNullOrEmpty(this._alias) && !string.IsNullOrEmpty(value))
                         MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
                     else if (string.IsNullOrEmpty(value))
                     {

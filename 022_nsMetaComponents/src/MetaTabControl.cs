@@ -198,7 +198,7 @@ namespace nsMetaComponents
                 // states only the field changes.
                 if (State == MetaComponentState.Create)
                 {
-                    if (string.IsNullOrEmpty(_alias))
+                    if (string.IsNullOrEmpty(_alias) && !string.IsNullOrEmpty(value))
                         MetaDataCreator.RemoveColumnFromDataTable(ElementData);
                     else if (string.IsNullOrEmpty(value))
                     {

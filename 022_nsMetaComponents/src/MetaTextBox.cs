@@ -250,7 +250,7 @@ namespace nsMetaComponents
                 {
                     if (string.IsNullOrEmpty(this._alias))
                     {
-                        nsMetaObjects.MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
+                        if (!string.IsNullOrEmpty(value)) nsMetaObjects.MetaDataCreator.RemoveColumnFromDataTable(this.ElementData);
                     }
                     else
                     {

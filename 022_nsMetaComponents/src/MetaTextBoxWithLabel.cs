@@ -340,7 +340,10 @@ namespace nsMetaComponents
                     // Assigning an Alias while none is set removes this box's own column from the
                     // data table.
                     if (string.IsNullOrEmpty(Alias))
-                        MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+                    {
+                        if (!string.IsNullOrEmpty(value))
+                            MetaDataCreator.RemoveColumnFromDataTable(ElementData);
+                    }
                     else if (string.IsNullOrEmpty(value))
                     {
                         // When an existing Alias is cleared, base.Alias must already be empty
