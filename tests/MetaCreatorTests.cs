@@ -80,6 +80,9 @@ namespace MetaApp.Tests
             Assert.Equal(1L, Convert.ToInt64(DB.GetFirstValueFromSql("select count(*) from information_schema.columns where table_name = @t and column_name = @c",
                DB.newNpgsqlParameterCollectionFromArray(new NpgsqlParameter("t", window.Table.ToLower()), new NpgsqlParameter("c", window.Column)))));
             Assert.True(DB.ExistsSequencer("ID", window.Table));
+            // a second window of the same name gets a table name of its own
+            MetaDataCreator.Load(-1);
+            Assert.Equal(window.Table + "1", MetaDataCreator.GetTableNameFromWndName("Test okno " + window.WindowId));
          }
          finally
          {

@@ -102,6 +102,37 @@ namespace MetaApp.Tests
          }
       }
 
+      /// <summary>AppUpdater's script of the demo schema against itself, run from a program folder (pg_dump in its ExternalDll).</summary>
+      [Fact]
+      public void UpdateScriptAddsACompositePrimaryKeyOnceAndDropsTriggersByName() => AppProcess.Run(nameof(GenerateUpdateScript));
+
+      private static void GenerateUpdateScript()
+      {
+         string external = Path.Combine(Application.StartupPath, "ExternalDll");
+         Directory.CreateDirectory(external);
+         File.Copy(Path.Combine(HostsDir(), "pg_dump.exe"), Path.Combine(external, "pg_dump.exe"), true);
+         TestMainWindow.Start();
+         using (FormAppUpdater form = new FormAppUpdater())
+         {
+            Func<string, Control> field = name => (Control)typeof(FormAppUpdater).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            foreach (string side in new[] { "Source", "Dest" })
+            {
+               field("txt" + side + "DBServerName").Text = TestDatabase.Server;
+               ((NumericUpDown)field("nud" + side + "DBPort")).Value = TestDatabase.Port;
+               field("txt" + side + "DBDatabaseName").Text = TestDatabase.Name;
+               field("txt" + side + "DBUsername").Text = "demo";
+               field("txt" + side + "DBPassword").Text = "demo";
+               field("_txt" + side + "SchName").Text = "demo";
+            }
+            typeof(FormAppUpdater).GetMethod("btnDBdc_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+         }
+         string documents = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+         string[] create = File.ReadAllText(Path.Combine(documents, "create_db_objects.sql")).Split('\n');
+         string[] drop = File.ReadAllText(Path.Combine(documents, "drop_db_objects.sql")).Split('\n');
+         Assert.Equal(new[] { "ALTER TABLE \"demo\".enum_hodnota ADD CONSTRAINT enum_hodnota_pkey PRIMARY KEY (enum,kluc);" }, create.Where(l => l.Contains("enum_hodnota_pkey")));
+         Assert.Contains("DROP TRIGGER dale_polozka_zo_zdroja ON demo.dale;", drop);
+      }
+
       [Fact]
       public void NewSchemaAndUserAreMadeFromTheDemoInstallScript()
       {
