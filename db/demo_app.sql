@@ -171,7 +171,7 @@ INSERT INTO meta_menu (menuid, menutext) VALUES (1, 'Demo');
 SELECT setval('meta_menu_menuid_seq', 1);
 INSERT INTO mele_element_menu (menufk, elementfk) VALUES (1, 1);
 
--- Timesheets (reports 200 and 300, FormMeta.8.cs ExportVykazySumar / ExportCRMVykazySumar): window 2100
+-- Timesheets (reports 200 and 300, FormMeta.FormEvents.cs ExportVykazySumar / ExportCRMVykazySumar): window 2100
 -- on its own table (a window without data hides its toolbar) with grid 60 (columns 62, 177, 65, 139,
 -- 140, 63) and grid 3316 (columns 3366, 3318, 3321, 3320, 3375, 3376, 3319) over window 2101 Task.
 CREATE TABLE demo_timesheet (

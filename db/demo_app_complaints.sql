@@ -1,7 +1,7 @@
 -- Complaint, service and work-order sheets (issue 17): reports 1, 2, 10, 11, 12, 20, 21, 1200, 1201 on window
 -- 2200 Complaint, 100, 101, 1100, 1101 on 2205 Complaint (small), 900-903 on 2207 Complaint (building), all three
 -- over table reklamacia (key FK7), and 1300 on 2209 Work order; list window 2212 Service (menu 30).
--- Fixed element ids the code reads: combos 36, 526, 676 (FormMeta.CustomFunctions.cs, FormMeta.20.cs), the
+-- Fixed element ids the code reads: combos 36, 526, 676 (FormMeta.CustomFunctions.cs, FormMeta.GalmerixComplaint.cs), the
 -- placeholders of nsMojeEnumsAll (64001...) and of FormMeta's ElementId (63001...), the firm combo's columns
 -- 709-715 (c709...). GarmeZo's given SQL links a customer and a car through dale fk1 and fk2, which the demo's
 -- own rows point at demo_item / demo_category: those two dale columns lose their references here.

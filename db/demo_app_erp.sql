@@ -1,4 +1,4 @@
--- ERP documents (reports 701-711, FormMeta.CustomFunctions.cs, FormMeta.9-13.cs, formMeta.14.cs, formmetabase.cs,
+-- ERP documents (reports 701-711, FormMeta.CustomFunctions.cs, FormMeta.ErpDocumentPrint.cs, FormMeta.ErpEvaluations.cs, FormMeta.ErpProjectSummary.cs, FormMeta.ErpItemImport.cs, FormMeta.CenkrosImport.cs, FormMeta.SytaNexStock.cs, FormMeta.ErpEvaluationData.cs,
 -- FormMetaERPVyhodnotenieProjektu.cs): the tables and links (dale FKn) the reports read, two functions, made-up
 -- subjects, warehouses, states, document types, a project and six documents with items.
 -- Windows (menu "ERP"): 2550 Doklady lists 2500 Doklad (reports 701-704, 706-708, 711); 2555 Projekty lists
@@ -110,7 +110,7 @@ INSERT INTO enum_hodnota (enum, kluc, hodnota) VALUES ('strana_dokladu', 'P', 'P
 CREATE OR REPLACE FUNCTION decode_enum(p_enum varchar, p_kluc varchar) RETURNS varchar LANGUAGE sql STABLE AS
 $$ SELECT COALESCE((SELECT hodnota FROM enum_hodnota WHERE enum = p_enum AND kluc = p_kluc), p_kluc) $$;
 
--- subject 1 is the billing firm of every printed document (FormMeta.9.cs)
+-- subject 1 is the billing firm of every printed document (FormMeta.ErpDocumentPrint.cs)
 INSERT INTO data_subjekt (id, validfrom, lastchange, firma, ulica, psc, obec, ico, dic, icdph, telefon, email, web) VALUES
     (1, now(), now(), 'Demo s.r.o.', 'Hlavná 1', '811 01', 'Bratislava', '11111111', '2020111111', 'SK2020111111', '+421 2 1111 1111', 'demo@example.com', 'demo.example.com')
     ON CONFLICT (id) DO NOTHING;

@@ -1,5 +1,5 @@
 -- Orders, bakery production, stock movements and offers (reports 400, 401, 500-508, 800-803, 1000, 1400;
--- FormMeta.6.cs InitReports): the tables, views and functions the reports read, made-up rows (two customers,
+-- FormMeta.ReportCatalog.cs InitReports): the tables, views and functions the reports read, made-up rows (two customers,
 -- three shops, goods, orders of 04.03.2024 and 05.03.2024, stock receipts and issues) and the windows that
 -- reach them (element ids 2300-2399 beside the fixed ids the reports read, menus 40-43, keys 40-49).
 -- Menu "Pekáreň": window 2300 lists orders (2310: 501, 800), production plans (2320: 500, 502-506, 508) and

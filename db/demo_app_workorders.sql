@@ -1,5 +1,5 @@
--- Work orders, sales, profit and stock value (reports 600, 603-608: FormMeta.16.cs, FormMeta.17.cs,
--- FormMeta_Calrenix.cs, FormMeta.designer.cs, FormMeta.CaldeRex.cs, nsStockReportServices): window 2400
+-- Work orders, sales, profit and stock value (reports 600, 603-608: FormMeta.CaldeRexReports.cs, FormMeta.CalrenixAutoSales.cs,
+-- FormMeta_Calrenix.cs, FormMeta.CaldeRexSalesMap.cs, FormMeta.CaldeRex.cs, nsStockReportServices): window 2400
 -- "Workshop reports" (menu "Workshop") on its own one-row table holds the fields the reports read (272,
 -- 661, 1084, 702-705, 910-913, 942, 943, 945, 1108-1111); the work orders, their items and the stock
 -- receipts and issues are linked through dale as the code's queries join them: fk8 material_a_praca,
