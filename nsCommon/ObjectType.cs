@@ -35,7 +35,7 @@ namespace nsCommon{
     }//ClassName
 
     // metóda vytvarí reťazec objektu 
-    public string ToString {
+    public string Encoded {
       get {
         try {
           string dllPathAlias;
@@ -52,7 +52,7 @@ namespace nsCommon{
           throw new Exception("Chyba pri transformovaní typu objektu na reťazec\n\n" + e.Message);
         }
       }
-    }//ToString
+    }//Encoded
 
     // metóda vracia typ objektu reprezentovaný triedou ObjectType z objektu danej triedy
     public static ObjectType GetFrom(Object obj) {

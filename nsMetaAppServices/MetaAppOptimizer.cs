@@ -39,7 +39,7 @@ namespace nsMetaAppServices
                 // Passing false always fails.
                 if (!methodCalledInGuiThread) throw new Exception("Metóda CreateControl musí byť volaná v GUI vlákne");
                 TObject objektPrototypu;
-                switch (classType.ToString)
+                switch (classType.Encoded)
                 {
                     // optimalizované objekty
                     case @"$app\Components.dll@nsComponents.AdvancedGridTextColumn":
@@ -160,7 +160,7 @@ namespace nsMetaAppServices
                         // type to be added to the switch.
                         objektPrototypu = DynamicObject.Create<TObject>(classType);
                         if (CreatorEnabled)
-                            MDI.ShowMessageBox(classType.ToString + " nie je zaradený do spracovania cez MetaAppOptimizer.\n\nTento typ GUI elementu je potrebné pridať do optimalizovaného spracovania.", "Neoptimalizovaný GUI element", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MDI.ShowMessageBox(classType.Encoded + " nie je zaradený do spracovania cez MetaAppOptimizer.\n\nTento typ GUI elementu je potrebné pridať do optimalizovaného spracovania.", "Neoptimalizovaný GUI element", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         break;
                 }
                 // Catches both a failed dynamic creation and a type that does not fit TObject.
@@ -172,7 +172,7 @@ namespace nsMetaAppServices
             catch (Exception ex)
             {
                 // The stack trace is appended only in debug mode.
-                throw new Exception("Chyba pri vytváraní GUI elementu typu " + classType.ToString + "\n\n" + ex.Message + (ThisApplication.DebugMode ? "\n\n" + ex.StackTrace : string.Empty));
+                throw new Exception("Chyba pri vytváraní GUI elementu typu " + classType.Encoded + "\n\n" + ex.Message + (ThisApplication.DebugMode ? "\n\n" + ex.StackTrace : string.Empty));
             }
         }
         #endregion Optimalizace CreateObject

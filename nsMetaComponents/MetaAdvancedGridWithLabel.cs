@@ -229,7 +229,7 @@ namespace nsMetaComponents
         [ReadOnly(true)]
         public string ElementType
         {
-            get { return ObjectType.GetFrom(this).ToString; }
+            get { return ObjectType.GetFrom(this).Encoded; }
         }
 
         //-- ElementId -------
@@ -384,7 +384,7 @@ namespace nsMetaComponents
                 IdElement = idElement;
 
                 //nastavenie vlastnosti na defaultne hodnoty
-                MetaDataCreator.SetMetaProperty(idElement, "ElementType", ObjectType.GetFrom(this).ToString);
+                MetaDataCreator.SetMetaProperty(idElement, "ElementType", ObjectType.GetFrom(this).Encoded);
 
                 //pridanie elementu aj s referenciou na rodica do tabulky arr.parse_tree. stav sa spravi bezprostredne pred obsluhu udalosti shown
                 MetaDataCreator.AddMeleElements(idElement, ((IMetaComponent)wndParent).ElementId);

@@ -55,7 +55,7 @@ namespace nsMetaComponents
         [ReadOnly(true)]
         public override string ElementType
         {
-            get { return ObjectType.GetFrom(this).ToString; }
+            get { return ObjectType.GetFrom(this).Encoded; }
         }
         #endregion
 

@@ -192,7 +192,7 @@ namespace nsMetaComponents
             get
             {
                 ObjectType name = ObjectType.GetFrom(this);
-                return name.ToString;
+                return name.Encoded;
             }
         }
 

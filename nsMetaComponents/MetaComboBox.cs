@@ -258,7 +258,7 @@ namespace nsMetaComponents
         [ReadOnly(true)]
         public string ElementType
         {
-            get { return ObjectType.GetFrom(this).ToString; }
+            get { return ObjectType.GetFrom(this).Encoded; }
         }
 
         

@@ -122,7 +122,7 @@ namespace nsMetaComponents
                 int id = MetaDataCreator.AddNewMetaElementId(column.GetType().ToString());
                 //typ elementu
                 MetaDataCreator.SetMetaProperty(id, "ElementType",
-                                               ObjectType.GetFrom(column).ToString, true);
+                                               ObjectType.GetFrom(column).Encoded, true);
                 //visible index
                 MetaDataCreator.SetMetaProperty(id, "VisibleIndex", indexVisible.ToString(), false);
                 //nastavenie defaultov

@@ -64,7 +64,7 @@ namespace nsMetaComponents
 		{
 			get
 			{
-				return nsCommon.ObjectType.GetFrom(this).ToString;
+				return nsCommon.ObjectType.GetFrom(this).Encoded;
 			}
 		}
 		[MetaProperty(true), Browsable(true), ReadOnly(true)]

@@ -177,7 +177,7 @@ namespace nsMetaComponents
             {
                 // Fixed type name written to the metadata store when the element is first
                 // initialised.
-                return nsCommon.ObjectType.GetFrom(this).ToString;
+                return nsCommon.ObjectType.GetFrom(this).Encoded;
             }
         }
 

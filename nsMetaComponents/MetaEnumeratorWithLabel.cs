@@ -168,7 +168,7 @@ namespace nsMetaComponents
         {
             get
             {
-                return nsCommon.ObjectType.GetFrom(this).ToString;
+                return nsCommon.ObjectType.GetFrom(this).Encoded;
             }
         }
 

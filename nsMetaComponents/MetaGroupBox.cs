@@ -130,7 +130,7 @@ namespace nsMetaComponents
             get
             {
                 ObjectType type = ObjectType.GetFrom(this);
-                return type.ToString;
+                return type.Encoded;
             }
         }
 

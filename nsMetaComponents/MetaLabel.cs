@@ -131,7 +131,7 @@ namespace nsMetaComponents
             get
             {
                 ObjectType elementType = ObjectType.GetFrom(this);
-                return elementType.ToString;
+                return elementType.Encoded;
             }
         }
         

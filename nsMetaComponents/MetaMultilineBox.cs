@@ -198,7 +198,7 @@ namespace nsMetaComponents
         {
             get
             {
-                return ObjectType.GetFrom(this).ToString;
+                return ObjectType.GetFrom(this).Encoded;
             }
         }
 

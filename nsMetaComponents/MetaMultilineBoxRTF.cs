@@ -186,7 +186,7 @@ namespace nsMetaComponents {
 
     [MetaProperty(true), Browsable(true), ReadOnly(true)]
     public string ElementType {
-      get { return ObjectType.GetFrom(this).ToString; }
+      get { return ObjectType.GetFrom(this).Encoded; }
     }
 
 

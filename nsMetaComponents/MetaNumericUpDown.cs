@@ -184,7 +184,7 @@ namespace nsMetaComponents
         [ReadOnly(true)]
         public String ElementType
         {
-            get { return ObjectType.GetFrom(this).ToString; }
+            get { return ObjectType.GetFrom(this).Encoded; }
         }
 
         [MetaProperty(true)]

@@ -105,7 +105,7 @@ namespace nsMetaComponents
         [ReadOnly(true)]
         public virtual string ElementType
         {
-            get { return ObjectType.GetFrom(this).ToString; }
+            get { return ObjectType.GetFrom(this).Encoded; }
         }
 
 

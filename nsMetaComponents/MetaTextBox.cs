@@ -146,7 +146,7 @@ namespace nsMetaComponents
         [ReadOnly(true)]
         public String ElementType
         {
-            get { return nsCommon.ObjectType.GetFrom(this).ToString; }
+            get { return nsCommon.ObjectType.GetFrom(this).Encoded; }
         }
 
         [MetaProperty(true)]

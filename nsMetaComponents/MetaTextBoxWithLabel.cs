@@ -114,7 +114,7 @@ namespace nsMetaComponents
         [MetaProperty(true)]
         [Browsable(true)]
         [ReadOnly(true)]
-        public string ElementType { get { return ObjectType.GetFrom(this).ToString; } }
+        public string ElementType { get { return ObjectType.GetFrom(this).Encoded; } }
 
         [MetaProperty(true)]
         [Browsable(true)]

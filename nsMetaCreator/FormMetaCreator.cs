@@ -223,7 +223,7 @@ public class FormMetaCreator : FormMeta, IMetaCreatorForm, IForm, IMetaComponent
   [Browsable(true)]
   [ReadOnly(true)]
   public string ElementType {
-    get { return ObjectType.GetFrom(this).ToString; }
+    get { return ObjectType.GetFrom(this).Encoded; }
   }
 
   [MetaPropertyAttribute(true)]
