@@ -512,8 +512,8 @@ namespace nsAppUpdater
             nsDB.DB.CreateConnection(txtSourceDBServerName.Text, Convert.ToInt32(nudSourceDBPort.Value), txtSourceDBDatabaseName.Text, txtSourceDBUsername.Text, txtSourceDBPassword.Text, false, false, 1000);
 
             // source DB
-            Dictionary<string, List<string>> par1 = new Dictionary<string, List<string>>();
-            // par1 and par21 map "table!column" to six strings: table, column, data_type, length
+            Dictionary<string, List<string>> sourceColumns = new Dictionary<string, List<string>>();
+            // sourceColumns and destColumns map "table!column" to six strings: table, column, data_type, length
             // or "0", default or "Null", and "NO" or "Null". Example: "orders!id" maps to [orders,
             // id, integer, 0, nextval(...), NO]. createTableSource and createTableDest map each
             // table name to a full CREATE TABLE statement.
@@ -548,27 +548,27 @@ namespace nsAppUpdater
 
                 // source DB - Generating create statement
                 createCommand = string.Format("CREATE TABLE " + strDestSchemaName + "." + (string)row[0] + "(", new object[] { });
-                foreach (DataRow row2 in res)
+                foreach (DataRow sourceColumnRow in res)
                 {
 
-                    List<string> lst2 = new List<string>();
+                    List<string> sourceColumn = new List<string>();
 
-                    myColName = Convert.ToString(row2.ItemArray[0]) + "!" + Convert.ToString(row2.ItemArray[1]);
+                    myColName = Convert.ToString(sourceColumnRow.ItemArray[0]) + "!" + Convert.ToString(sourceColumnRow.ItemArray[1]);
 
-                    for (int i = 0; i < row2.ItemArray.Length; i++)
-                        lst2.Add(Convert.ToString(row2.ItemArray[i]));
+                    for (int i = 0; i < sourceColumnRow.ItemArray.Length; i++)
+                        sourceColumn.Add(Convert.ToString(sourceColumnRow.ItemArray[i]));
 
                     // Dictionary.Add throws on a duplicate key. Keys are unique here only while
                     // table and column names contain no "!" that could make two pairs join to the
                     // same key.
-                    par1.Add(myColName, lst2);
+                    sourceColumns.Add(myColName, sourceColumn);
 
                     createCommand += string.Format("{0} {1} {2} {3} {4}",
-                        Convert.ToString(row2.ItemArray[1]),
-                        Convert.ToString(row2.ItemArray[2]),
-                        Convert.ToString(row2.ItemArray[3]) == "0" ? "" : "(" + Convert.ToString(row2.ItemArray[3]) + ")",
-                        Convert.ToString(row2.ItemArray[4]) == "Null" ? "" : "DEFAULT " + Convert.ToString(row2.ItemArray[4]),
-                        Convert.ToString(row2.ItemArray[5]) == "Null" ? "" : "NOT NULL");
+                        Convert.ToString(sourceColumnRow.ItemArray[1]),
+                        Convert.ToString(sourceColumnRow.ItemArray[2]),
+                        Convert.ToString(sourceColumnRow.ItemArray[3]) == "0" ? "" : "(" + Convert.ToString(sourceColumnRow.ItemArray[3]) + ")",
+                        Convert.ToString(sourceColumnRow.ItemArray[4]) == "Null" ? "" : "DEFAULT " + Convert.ToString(sourceColumnRow.ItemArray[4]),
+                        Convert.ToString(sourceColumnRow.ItemArray[5]) == "Null" ? "" : "NOT NULL");
                     createCommand += ",";
                 }
 
@@ -588,7 +588,7 @@ namespace nsAppUpdater
 
             DataRowCollection result = DB.GetDataSetFromSql(sql).Tables[0].Rows;
 
-            Dictionary<string, List<string>> par21 = new Dictionary<string, List<string>>();
+            Dictionary<string, List<string>> destColumns = new Dictionary<string, List<string>>();
             Dictionary<string, string> createTableDest = new Dictionary<string, string>();
             foreach (DataRow row in result)
             {
@@ -612,23 +612,23 @@ namespace nsAppUpdater
 
                 // destination DB - Generating create statement
                 createCommand = string.Format("CREATE TABLE " + strDestSchemaName + "." + (string)row[0] + "(", new object[] { });
-                foreach (DataRow row21 in res)
+                foreach (DataRow destColumnRow in res)
                 {
-                    List<string> lst21 = new List<string>();
+                    List<string> destColumn = new List<string>();
 
-                    myColName = Convert.ToString(row21[0]) + "!" + Convert.ToString(row21[1]);
+                    myColName = Convert.ToString(destColumnRow[0]) + "!" + Convert.ToString(destColumnRow[1]);
 
-                    for (int i = 0; i < row21.ItemArray.Length; i++)
-                        lst21.Add(Convert.ToString(row21[i]));
+                    for (int i = 0; i < destColumnRow.ItemArray.Length; i++)
+                        destColumn.Add(Convert.ToString(destColumnRow[i]));
 
-                    par21.Add(myColName, lst21);
+                    destColumns.Add(myColName, destColumn);
 
                     createCommand += string.Format("{0} {1} {2} {3} {4}",
-                        Convert.ToString(row21[1]),
-                        Convert.ToString(row21.ItemArray[2]),
-                        Convert.ToString(row21.ItemArray[3]) == "0" ? "" : "(" + Convert.ToString(row21.ItemArray[3]) + ")",
-                        Convert.ToString(row21.ItemArray[4]) == "Null" ? "" : "DEFAULT " + Convert.ToString(row21.ItemArray[4]),
-                        Convert.ToString(row21.ItemArray[5]) == "Null" ? "" : "NOT NULL");
+                        Convert.ToString(destColumnRow[1]),
+                        Convert.ToString(destColumnRow.ItemArray[2]),
+                        Convert.ToString(destColumnRow.ItemArray[3]) == "0" ? "" : "(" + Convert.ToString(destColumnRow.ItemArray[3]) + ")",
+                        Convert.ToString(destColumnRow.ItemArray[4]) == "Null" ? "" : "DEFAULT " + Convert.ToString(destColumnRow.ItemArray[4]),
+                        Convert.ToString(destColumnRow.ItemArray[5]) == "Null" ? "" : "NOT NULL");
                     createCommand += ",";
                 }
                 createCommand = createCommand.Remove(createCommand.Length - 1);
@@ -650,13 +650,13 @@ namespace nsAppUpdater
             }
 
             // data differences .... add / drop column
-            IEnumerable<string> except1 = par1.Keys.Except(par21.Keys);
-            IEnumerable<string> except2 = par21.Keys.Except(par1.Keys);
-            IEnumerable<string> intersect = par1.Keys.Intersect(par21.Keys);
+            IEnumerable<string> columnsToAdd = sourceColumns.Keys.Except(destColumns.Keys);
+            IEnumerable<string> columnsToDrop = destColumns.Keys.Except(sourceColumns.Keys);
+            IEnumerable<string> intersect = sourceColumns.Keys.Intersect(destColumns.Keys);
 
-            foreach (var item in except1)
+            foreach (var item in columnsToAdd)
             {
-                par1.TryGetValue(item.ToString(), out tblSourceDefinition);
+                sourceColumns.TryGetValue(item.ToString(), out tblSourceDefinition);
 
                 // Columns of tables that are entirely new are skipped here because their CREATE
                 // TABLE already contains them. ADD COLUMN carries only type and length, not the
@@ -665,9 +665,9 @@ namespace nsAppUpdater
                     _lCreateScr.Add(string.Format("ALTER TABLE {0}.{1} ADD COLUMN {2} {3} {4};", strDestSchemaName, tblSourceDefinition[0], tblSourceDefinition[1], tblSourceDefinition[2], (tblSourceDefinition[3]) == "0" ? "" : "(" + tblSourceDefinition[3] + ")"));
             }
 
-            foreach (var item in except2)
+            foreach (var item in columnsToDrop)
             {
-                par21.TryGetValue(item.ToString(), out tblDestDefinition);
+                destColumns.TryGetValue(item.ToString(), out tblDestDefinition);
 
                 // Columns missing from the source go to the drop script and are removed from the
                 // destination.
@@ -682,8 +682,8 @@ namespace nsAppUpdater
             // column that differs in both type and length gets that statement twice.
             foreach (var item in intersect)
             {
-                par1.TryGetValue(item.ToString(), out tblSourceDefinition);
-                par21.TryGetValue(item.ToString(), out tblDestDefinition);
+                sourceColumns.TryGetValue(item.ToString(), out tblSourceDefinition);
+                destColumns.TryGetValue(item.ToString(), out tblDestDefinition);
 
                 for (int i = 0; i < tblSourceDefinition.Count; i++)
                 {

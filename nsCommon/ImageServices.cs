@@ -52,16 +52,16 @@ namespace nsCommon
             {
                 // Uses the smaller of the two scale factors so the result fits inside both limits
                 // while keeping the aspect ratio.
-                double ow = (double)image.Width;
-                double oh = (double)image.Height;
-                double awh = ow / oh; //aspect ratio of image
-                double ewh = maxWidth / (double)maxHeight;
+                double originalWidth = (double)image.Width;
+                double originalHeight = (double)image.Height;
+                double imageAspectRatio = originalWidth / originalHeight; //aspect ratio of image
+                double boxAspectRatio = maxWidth / (double)maxHeight;
                 double scaleFactor = 0;
 
-                if (ewh > awh)
-                    scaleFactor = maxHeight / oh;
+                if (boxAspectRatio > imageAspectRatio)
+                    scaleFactor = maxHeight / originalHeight;
                 else
-                    scaleFactor = maxWidth / ow;
+                    scaleFactor = maxWidth / originalWidth;
 
                 return ResizeImage(image, scaleFactor);
             }

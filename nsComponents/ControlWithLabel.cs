@@ -1133,7 +1133,7 @@ namespace nsComponents
             // control's text. With empty text, only the label margin is subtracted. Example: Width
             // 200 and text 60 wide give a label cell of 140.
             float controlTextLength = TextRenderer.MeasureText(Control.Text, Control.Font).Width;
-            float totalWidht = ColumnStyles[_labelCellPosition.Column].Width;
+            float totalWidth = ColumnStyles[_labelCellPosition.Column].Width;
 
             if (_layout == ControlWithLabelLayout.Vertical)
             {

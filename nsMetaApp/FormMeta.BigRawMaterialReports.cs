@@ -135,17 +135,17 @@ namespace nsMetaApp
                             // The absolute value is used, so consumption booked as negative
                             // quantities prints as positive. A zero after this is skipped, and
                             // that day's cell stays DBNull and prints empty.
-                            double valNam = Math.Abs(ConvertValue.ToDouble(row["sum"]));
-                            if (valNam != 0)
+                            double quantity = Math.Abs(ConvertValue.ToDouble(row["sum"]));
+                            if (quantity != 0)
                             {
                                 // Column 0 is "nazov" and columns 1..daysInMonth are the days, so
                                 // the day of the month is the column index. For example, a datum
                                 // on the 5th writes to index 5, which is column "5". The day cell
                                 // is assigned, not added to.
-                                insertRow[((DateTime)row["datum"]).Day] = valNam;
+                                insertRow[((DateTime)row["datum"]).Day] = quantity;
                                 // The running total per material goes into the last column, "sum".
                                 // It adds every non-zero value for that material across the month.
-                                insertRow["sum"] = ConvertValue.ToDouble(insertRow["sum"]) + valNam;
+                                insertRow["sum"] = ConvertValue.ToDouble(insertRow["sum"]) + quantity;
                             }
                         }
                     }

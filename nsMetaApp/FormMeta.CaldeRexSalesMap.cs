@@ -8,9 +8,9 @@ namespace nsMetaApp {
             return nsDB.DB.GetDataTableFromSql("SELECT * FROM " + nsDB.DB.Login + ".sumar_trzieb_v2_include_empty_orders('" + (granularity ?? string.Empty).Replace("'", "''") + "', '" + startDate.Value.ToString("dd.MM.yyyy") + "', '" + endDate.Value.ToString("dd.MM.yyyy") + "', " + bDph.ToString() + "::boolean)");
         }
         private void ExportCaldeRexTrzbyMAPFillReport(DevExpress.XtraReports.UI.XtraReport report) {
-            int _intSimpleNameCaller = 0;
-            float wseColWidth = 160f;
-            System.Drawing.Color wseColHeaderColor = System.Drawing.Color.LightCoral;
+            int colorIndex = 0;
+            float columnWidth = 160f;
+            System.Drawing.Color nameColumnColor = System.Drawing.Color.LightCoral;
             System.Drawing.Color[] alternateColors = new System.Drawing.Color[] {
                     System.Drawing.Color.FromArgb(((int)(((byte)(217)))), ((int)(((byte)(217)))), ((int)(((byte)(217)))))
                     , System.Drawing.Color.FromArgb(((int)(((byte)(189)))), ((int)(((byte)(215)))), ((int)(((byte)(238))))), System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(230)))), ((int)(((byte)(153))))), System.Drawing.Color.FromArgb(((int)(((byte)(198)))), ((int)(((byte)(224)))), ((int)(((byte)(180))))), System.Drawing.Color.White};
@@ -55,8 +55,8 @@ namespace nsMetaApp {
             tblTrzby.Columns.Add(new System.Data.DataColumn("sum_pocet", typeof(System.Double)));
             tblTrzby.Columns.Add(new System.Data.DataColumn("sum_vyskyt", typeof(System.Int32)));
             tblTrzby.Columns.Add(new System.Data.DataColumn("sum_suma", typeof(System.Double)));
-            System.Data.DataRow rCelkovo = tblTrzby.NewRow();
-            rCelkovo["nazov"] = "CELKOVO";
+            System.Data.DataRow totalRow = tblTrzby.NewRow();
+            totalRow["nazov"] = "CELKOVO";
             Dictionary<string, string> merneJednotky = new Dictionary<string, string>();
             foreach (System.Data.DataRow r in tblCaldeRex.Rows) {
                 System.Data.DataRow row = tblTrzby.Rows.Find(new object[] {
@@ -74,23 +74,23 @@ namespace nsMetaApp {
                     row["sum_pocet"] = (nsCommon.ConvertValue.ToDouble(row["sum_pocet"]) + nsCommon.ConvertValue.ToDouble(r["mnozstvo"]));
                     row["sum_suma"] = (nsCommon.ConvertValue.ToDouble(row["sum_suma"]) + nsCommon.ConvertValue.ToDouble(r["suma"]));
                     row["sum_vyskyt"] = (nsCommon.ConvertValue.ToInt(row["sum_vyskyt"]) + nsCommon.ConvertValue.ToInt(r["pocet_vyskytov"]));
-                    rCelkovo[(r[0] + "_pocet")] = (nsCommon.ConvertValue.ToDouble(rCelkovo[(r[0] + "_pocet")]) + nsCommon.ConvertValue.ToDouble(r["mnozstvo"]));
-                    rCelkovo[(r[0] + "_suma")] = (nsCommon.ConvertValue.ToDouble(rCelkovo[(r[0] + "_suma")]) + nsCommon.ConvertValue.ToDouble(r["suma"]));
-                    rCelkovo[(r[0] + "_vyskyt")] = (nsCommon.ConvertValue.ToInt(rCelkovo[(r[0] + "_vyskyt")]) + nsCommon.ConvertValue.ToInt(r["pocet_vyskytov"]));
-                    rCelkovo["sum_pocet"] = (nsCommon.ConvertValue.ToDouble(rCelkovo["sum_pocet"]) + nsCommon.ConvertValue.ToDouble(r["mnozstvo"]));
-                    rCelkovo["sum_suma"] = (nsCommon.ConvertValue.ToDouble(rCelkovo["sum_suma"]) + nsCommon.ConvertValue.ToDouble(r["suma"]));
-                    rCelkovo["sum_vyskyt"] = (nsCommon.ConvertValue.ToInt(rCelkovo["sum_vyskyt"]) + nsCommon.ConvertValue.ToInt(r["pocet_vyskytov"]));
+                    totalRow[(r[0] + "_pocet")] = (nsCommon.ConvertValue.ToDouble(totalRow[(r[0] + "_pocet")]) + nsCommon.ConvertValue.ToDouble(r["mnozstvo"]));
+                    totalRow[(r[0] + "_suma")] = (nsCommon.ConvertValue.ToDouble(totalRow[(r[0] + "_suma")]) + nsCommon.ConvertValue.ToDouble(r["suma"]));
+                    totalRow[(r[0] + "_vyskyt")] = (nsCommon.ConvertValue.ToInt(totalRow[(r[0] + "_vyskyt")]) + nsCommon.ConvertValue.ToInt(r["pocet_vyskytov"]));
+                    totalRow["sum_pocet"] = (nsCommon.ConvertValue.ToDouble(totalRow["sum_pocet"]) + nsCommon.ConvertValue.ToDouble(r["mnozstvo"]));
+                    totalRow["sum_suma"] = (nsCommon.ConvertValue.ToDouble(totalRow["sum_suma"]) + nsCommon.ConvertValue.ToDouble(r["suma"]));
+                    totalRow["sum_vyskyt"] = (nsCommon.ConvertValue.ToInt(totalRow["sum_vyskyt"]) + nsCommon.ConvertValue.ToInt(r["pocet_vyskytov"]));
                 }
                 if (!merneJednotky.ContainsKey(r["nazov"].ToString())) {
                     merneJednotky.Add(r["nazov"].ToString(), r["mj"].ToString());
                 }
             }
-            rCelkovo[0] = "Spolu";
-            DevExpress.XtraReports.UI.XRTable wseTable = (report.FindControl("tableData", true) as DevExpress.XtraReports.UI.XRTable);
-            wseTable.BeginInit();
-            wseTable.Borders = DevExpress.XtraPrinting.BorderSide.All;
-            wseTable.Rows.FirstRow.Cells.Clear();
-            _intSimpleNameCaller = 0;
+            totalRow[0] = "Spolu";
+            DevExpress.XtraReports.UI.XRTable dataTable = (report.FindControl("tableData", true) as DevExpress.XtraReports.UI.XRTable);
+            dataTable.BeginInit();
+            dataTable.Borders = DevExpress.XtraPrinting.BorderSide.All;
+            dataTable.Rows.FirstRow.Cells.Clear();
+            colorIndex = 0;
             foreach (System.Data.DataColumn dataCol in tblTrzby.Columns) {
                 if (!dataCol.ColumnName.Contains("_pevna_cena")) {
                     DevExpress.XtraReports.UI.XRTableCell newCell = new DevExpress.XtraReports.UI.XRTableCell();
@@ -100,11 +100,11 @@ namespace nsMetaApp {
                             });
                     newCell.Name = dataCol.ColumnName;
                     newCell.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
-                    newCell.BackColor = ((newCell.Name == "nazov") ? wseColHeaderColor : alternateColors[((_intSimpleNameCaller / 3) < (alternateColors.Length - 1)) ? _intSimpleNameCaller++ / 3 : (alternateColors.Length - 1)]);
+                    newCell.BackColor = ((newCell.Name == "nazov") ? nameColumnColor : alternateColors[((colorIndex / 3) < (alternateColors.Length - 1)) ? colorIndex++ / 3 : (alternateColors.Length - 1)]);
                     newCell.Font = ((newCell.Name.Contains("sum")) ? new System.Drawing.Font(report.Font, System.Drawing.FontStyle.Bold) : report.Font);
                     newCell.Tag = dataCol.ExtendedProperties["ZakazkovyList"];
                     if ((newCell.Name == "nazov")) {
-                        newCell.WidthF = wseColWidth;
+                        newCell.WidthF = columnWidth;
                         DevExpress.XtraPrinting.PaddingInfo paddingNazov = newCell.Padding;
                         paddingNazov.Right = 2;
                         paddingNazov.Left = 2;
@@ -120,10 +120,10 @@ namespace nsMetaApp {
                     }
                     DevExpress.XtraReports.UI.XRBinding bindingTo = new DevExpress.XtraReports.UI.XRBinding("Text", tblTrzby, newCell.Name, strFormat);
                     newCell.DataBindings.Add(bindingTo);
-                    wseTable.Rows.FirstRow.Cells.Add(newCell);
+                    dataTable.Rows.FirstRow.Cells.Add(newCell);
                 }
             }
-            wseTable.EndInit();
+            dataTable.EndInit();
             report.DataSource = tblTrzby;
             DevExpress.XtraReports.UI.XRTable xrTableAbsoluteHeader = (report.FindControl("tableAbsoluteHeader", true) as DevExpress.XtraReports.UI.XRTable);
             xrTableAbsoluteHeader.BeginInit();
@@ -135,11 +135,11 @@ namespace nsMetaApp {
             subHeaderTable.Font = xrTableAbsoluteHeader.Font = new System.Drawing.Font(report.Font, System.Drawing.FontStyle.Bold);
             subHeaderTable.Rows.FirstRow.Cells.Clear();
             xrTableAbsoluteHeader.Rows.FirstRow.Cells.Clear();
-            AddCellToFirstRow(xrTableAbsoluteHeader, "", width: wseColWidth);
-            AddCellToFirstRow(subHeaderTable, "Názov", backColor: wseColHeaderColor, alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter, width: wseColWidth);
-            _intSimpleNameCaller = 0;
+            AddCellToFirstRow(xrTableAbsoluteHeader, "", width: columnWidth);
+            AddCellToFirstRow(subHeaderTable, "Názov", backColor: nameColumnColor, alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter, width: columnWidth);
+            colorIndex = 0;
             foreach (string listName in zoznamyZakazkovych) {
-                System.Drawing.Color zakColor = alternateColors[((_intSimpleNameCaller < (alternateColors.Length - 1)) ? _intSimpleNameCaller++ : (alternateColors.Length - 1))];
+                System.Drawing.Color zakColor = alternateColors[((colorIndex < (alternateColors.Length - 1)) ? colorIndex++ : (alternateColors.Length - 1))];
                 AddCellToFirstRow(xrTableAbsoluteHeader, "", backColor: zakColor, borderSides: (DevExpress.XtraPrinting.BorderSide.Left | DevExpress.XtraPrinting.BorderSide.Top));
                 AddCellToFirstRow(xrTableAbsoluteHeader, listName, backColor: zakColor, borderSides: DevExpress.XtraPrinting.BorderSide.Top);
                 AddCellToFirstRow(xrTableAbsoluteHeader, "", backColor: zakColor, borderSides: (DevExpress.XtraPrinting.BorderSide.Top | DevExpress.XtraPrinting.BorderSide.Right));
@@ -147,7 +147,7 @@ namespace nsMetaApp {
                 AddCellToFirstRow(subHeaderTable, "#", backColor: zakColor, alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter);
                 AddCellToFirstRow(subHeaderTable, "Cena", backColor: zakColor, alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter);
             }
-            System.Drawing.Color celkovoColor = wseTable.Rows.FirstRow.Cells[(wseTable.Rows.FirstRow.Cells.Count - 1)].BackColor;
+            System.Drawing.Color celkovoColor = dataTable.Rows.FirstRow.Cells[(dataTable.Rows.FirstRow.Cells.Count - 1)].BackColor;
             AddCellToFirstRow(xrTableAbsoluteHeader, "", backColor: celkovoColor, borderSides: (DevExpress.XtraPrinting.BorderSide.Left | DevExpress.XtraPrinting.BorderSide.Top));
             AddCellToFirstRow(xrTableAbsoluteHeader, "CELKOVO", backColor: celkovoColor, borderSides: DevExpress.XtraPrinting.BorderSide.Top);
             AddCellToFirstRow(xrTableAbsoluteHeader, "", backColor: celkovoColor, borderSides: (DevExpress.XtraPrinting.BorderSide.Top | DevExpress.XtraPrinting.BorderSide.Right));
@@ -156,13 +156,13 @@ namespace nsMetaApp {
             AddCellToFirstRow(subHeaderTable, "Cena", backColor: celkovoColor, alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter);
             xrTableAbsoluteHeader.EndInit();
             subHeaderTable.EndInit();
-            DevExpress.XtraReports.UI.XRTable wseSumTable = (report.FindControl("tableSum", true) as DevExpress.XtraReports.UI.XRTable);
-            wseSumTable.BeginInit();
-            wseSumTable.Borders = DevExpress.XtraPrinting.BorderSide.All;
-            wseSumTable.BorderWidth = 2;
-            wseSumTable.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
-            wseSumTable.Font = new System.Drawing.Font(report.Font, System.Drawing.FontStyle.Bold);
-            wseSumTable.Rows.FirstRow.Cells.Clear();
+            DevExpress.XtraReports.UI.XRTable sumTable = (report.FindControl("tableSum", true) as DevExpress.XtraReports.UI.XRTable);
+            sumTable.BeginInit();
+            sumTable.Borders = DevExpress.XtraPrinting.BorderSide.All;
+            sumTable.BorderWidth = 2;
+            sumTable.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
+            sumTable.Font = new System.Drawing.Font(report.Font, System.Drawing.FontStyle.Bold);
+            sumTable.Rows.FirstRow.Cells.Clear();
             Dictionary<string, bool> pevneCeny = new Dictionary<string, bool>();
             foreach (System.Data.DataRow temp in tblTrzby.Rows) {
                 foreach (System.Data.DataColumn col in tblTrzby.Columns) {
@@ -171,14 +171,14 @@ namespace nsMetaApp {
                     }
                 }
             }
-            _intSimpleNameCaller = 0;
+            colorIndex = 0;
             foreach (System.Data.DataColumn col in tblTrzby.Columns) {
                 if (!col.ColumnName.Contains("_pevna_cena")) {
                     DevExpress.XtraReports.UI.XRTableCell cell = null;
                     if (col.DataType.Equals(typeof(System.String))) {
-                        cell = AddCellToFirstRow(wseSumTable, "Spolu", backColor: wseColHeaderColor, width: wseColWidth);
+                        cell = AddCellToFirstRow(sumTable, "Spolu", backColor: nameColumnColor, width: columnWidth);
                     } else {
-                        cell = AddCellToFirstRow(wseSumTable, (col.DataType.Equals(typeof(System.Double)) ? nsCommon.ConvertValue.ToDouble(rCelkovo[col]).ToString("n2") : nsCommon.ConvertValue.ToInt(rCelkovo[col]).ToString("n0")), alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter);
+                        cell = AddCellToFirstRow(sumTable, (col.DataType.Equals(typeof(System.Double)) ? nsCommon.ConvertValue.ToDouble(totalRow[col]).ToString("n2") : nsCommon.ConvertValue.ToInt(totalRow[col]).ToString("n0")), alignment: DevExpress.XtraPrinting.TextAlignment.MiddleCenter);
                         if (col.ColumnName.Contains("_vyskyt")) {
                             cell.Text = (cell.Text + "x");
                         } else if (col.ColumnName.Contains("_suma")) {
@@ -186,55 +186,55 @@ namespace nsMetaApp {
                         }
                         if ((((col.ExtendedProperties.ContainsKey("ZakazkovyList") && pevneCeny.ContainsKey(col.ExtendedProperties["ZakazkovyList"].ToString())) || ((col.ExtendedProperties.Count == 0) && col.ColumnName.Contains("sum") && (pevneCeny.Count > 0))) && col.ColumnName.Contains("_suma"))) {
                             cell.BackColor = System.Drawing.Color.Tomato;
-                            _intSimpleNameCaller++;
+                            colorIndex++;
                             cell.Text = (cell.Text + " *");
                         } else {
-                            cell.BackColor = alternateColors[((_intSimpleNameCaller / 3) < (alternateColors.Length - 1)) ? _intSimpleNameCaller++ / 3 : (alternateColors.Length - 1)];
+                            cell.BackColor = alternateColors[((colorIndex / 3) < (alternateColors.Length - 1)) ? colorIndex++ / 3 : (alternateColors.Length - 1)];
                         }
                     }
                 }
             }
-            wseSumTable.EndInit();
+            sumTable.EndInit();
             if ((pevneCeny.Count == 0)) {
                 (report.FindControl("labelFootNote", true) as DevExpress.XtraReports.UI.XRLabel).Text = string.Empty;
             }
         }
         private void CaldeRex_TrzbyMAP_cell_BeforePrint(object sender, System.Drawing.Printing.PrintEventArgs e, System.Collections.Generic.Dictionary<string, string> merneJednotky) {
             System.Drawing.Color highLightColor = System.Drawing.Color.Tomato;
-            DevExpress.XtraReports.UI.XRTableCell briskaCell = (sender as DevExpress.XtraReports.UI.XRTableCell);
-            string kategoria = (briskaCell.Report.GetCurrentRow() as System.Data.DataRowView).Row.ItemArray[0].ToString();
+            DevExpress.XtraReports.UI.XRTableCell dataCell = (sender as DevExpress.XtraReports.UI.XRTableCell);
+            string kategoria = (dataCell.Report.GetCurrentRow() as System.Data.DataRowView).Row.ItemArray[0].ToString();
             string mj = (merneJednotky.ContainsKey(kategoria) ? merneJednotky[kategoria] : string.Empty);
-            if ((briskaCell.Text != string.Empty)) {
-                if (((briskaCell.Index % 3) == 1)) {
-                    briskaCell.Text = briskaCell.Text + " " + mj;
-                } else if (((briskaCell.Index % 3) == 2)) {
-                    briskaCell.Text = (briskaCell.Text + "x");
-                } else if (((briskaCell.Index != 0) && ((briskaCell.Index % 3) == 0))) {
-                    briskaCell.Text = (briskaCell.Text + " €");
+            if ((dataCell.Text != string.Empty)) {
+                if (((dataCell.Index % 3) == 1)) {
+                    dataCell.Text = dataCell.Text + " " + mj;
+                } else if (((dataCell.Index % 3) == 2)) {
+                    dataCell.Text = (dataCell.Text + "x");
+                } else if (((dataCell.Index != 0) && ((dataCell.Index % 3) == 0))) {
+                    dataCell.Text = (dataCell.Text + " €");
                 }
             }
-            if ((briskaCell.Tag != null)) {
-                if ((nsCommon.ConvertValue.ToBool(briskaCell.Report.GetCurrentColumnValue((briskaCell.Tag + "_pevna_cena"))) && briskaCell.Name.Contains("_suma"))) {
-                    briskaCell.BackColor = highLightColor;
-                    briskaCell.Text = (briskaCell.Text + " *");
+            if ((dataCell.Tag != null)) {
+                if ((nsCommon.ConvertValue.ToBool(dataCell.Report.GetCurrentColumnValue((dataCell.Tag + "_pevna_cena"))) && dataCell.Name.Contains("_suma"))) {
+                    dataCell.BackColor = highLightColor;
+                    dataCell.Text = (dataCell.Text + " *");
                 } else {
-                    DevExpress.XtraReports.UI.XRTable subHeader = briskaCell.Report.FindControl("tableSubHeader", true) as DevExpress.XtraReports.UI.XRTable;
-                    briskaCell.BackColor = subHeader.Rows.FirstRow.Cells[briskaCell.Index].BackColor;
+                    DevExpress.XtraReports.UI.XRTable subHeader = dataCell.Report.FindControl("tableSubHeader", true) as DevExpress.XtraReports.UI.XRTable;
+                    dataCell.BackColor = subHeader.Rows.FirstRow.Cells[dataCell.Index].BackColor;
                 }
             } else {
-                if (briskaCell.Name.StartsWith("sum")) {
-                    System.Data.DataTable tempTable = briskaCell.Report.DataSource as System.Data.DataTable;
+                if (dataCell.Name.StartsWith("sum")) {
+                    System.Data.DataTable tempTable = dataCell.Report.DataSource as System.Data.DataTable;
                     bool bHighlited = false;
                     foreach (System.Data.DataColumn col in tempTable.Columns) {
-                        if ((col.ColumnName.Contains("pevna_cena") && nsCommon.ConvertValue.ToBool(briskaCell.Report.GetCurrentColumnValue(col.ColumnName)) && briskaCell.Name.Contains("sum_suma"))) {
-                            briskaCell.BackColor = highLightColor;
+                        if ((col.ColumnName.Contains("pevna_cena") && nsCommon.ConvertValue.ToBool(dataCell.Report.GetCurrentColumnValue(col.ColumnName)) && dataCell.Name.Contains("sum_suma"))) {
+                            dataCell.BackColor = highLightColor;
                             bHighlited = true;
                             break;
                         }
                     }
                     if ((bHighlited == false)) {
-                        DevExpress.XtraReports.UI.XRTable subhd = briskaCell.Report.FindControl("tableSubHeader", true) as DevExpress.XtraReports.UI.XRTable;
-                        briskaCell.BackColor = subhd.Rows.FirstRow.Cells[briskaCell.Index].BackColor;
+                        DevExpress.XtraReports.UI.XRTable subHeaderTable = dataCell.Report.FindControl("tableSubHeader", true) as DevExpress.XtraReports.UI.XRTable;
+                        dataCell.BackColor = subHeaderTable.Rows.FirstRow.Cells[dataCell.Index].BackColor;
                     }
                 }
             }

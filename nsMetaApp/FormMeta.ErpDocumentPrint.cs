@@ -334,14 +334,14 @@ namespace nsMetaApp
 				
 				// The table starts with one row and no cells; one cell per data column is added
 				// below. It sits in the detail band, so its bound cells print once per record.
-				XRTable tableH = DevExpress.XtraReports.UI.XRTable.CreateTable ( 
+				XRTable columnHeaderTable = DevExpress.XtraReports.UI.XRTable.CreateTable ( 
 					new RectangleF (0, 0, report.PageWidth - 66, 30), 1, 0);
-				tableH.Borders = DevExpress.XtraPrinting.BorderSide.All;
-				tableH.WidthF = report.PageWidth -66;
-				tableH.BorderWidth = 1;
-				tableH.HeightF = 30;
-				detail.Controls.Add(tableH);
-				tableH.BeginInit ();
+				columnHeaderTable.Borders = DevExpress.XtraPrinting.BorderSide.All;
+				columnHeaderTable.WidthF = report.PageWidth -66;
+				columnHeaderTable.BorderWidth = 1;
+				columnHeaderTable.HeightF = 30;
+				detail.Controls.Add(columnHeaderTable);
+				columnHeaderTable.BeginInit ();
 
 				// This table in the page header holds the column titles, so they repeat on every
 				// page.
@@ -356,18 +356,18 @@ namespace nsMetaApp
 				table.BeginInit ();
 				
 				// This footer table holds the column totals and prints once after the last record.
-				XRTable tableS = DevExpress.XtraReports.UI.XRTable.CreateTable (new RectangleF (0, 0, report.PageWidth - 66, 0), 1, 0);
-				tableS.BeginInit ();
-				tableS.WidthF = report.PageWidth - 66;
-				tableS.Borders = DevExpress.XtraPrinting.BorderSide.All;
-				tableS.BorderWidth = 1;
-				tableS.HeightF = rowHeight;
-				tableS.LocationF = new PointF (0, 0);
-				tableS.Rows.FirstRow.BackColor = Color.LightGray;
-				tableS.Rows.FirstRow.Font = 
-						new Font (tableS.Rows.FirstRow
+				XRTable sumTable = DevExpress.XtraReports.UI.XRTable.CreateTable (new RectangleF (0, 0, report.PageWidth - 66, 0), 1, 0);
+				sumTable.BeginInit ();
+				sumTable.WidthF = report.PageWidth - 66;
+				sumTable.Borders = DevExpress.XtraPrinting.BorderSide.All;
+				sumTable.BorderWidth = 1;
+				sumTable.HeightF = rowHeight;
+				sumTable.LocationF = new PointF (0, 0);
+				sumTable.Rows.FirstRow.BackColor = Color.LightGray;
+				sumTable.Rows.FirstRow.Font = 
+						new Font (sumTable.Rows.FirstRow
 						.Font, FontStyle.Bold);
-				footerBand.Controls.Add (tableS);
+				footerBand.Controls.Add (sumTable);
 
 				#endregion
 				#region Footer - Sumarizer
@@ -379,8 +379,8 @@ namespace nsMetaApp
 					// overwritten with "Spolu" in any case.
 					if (col.Ordinal == 0 && col.ColumnName.Contains("Tovar")) continue;
 					double sum = 0;
-					foreach (DataRow ron in dtbl.Rows){
-						sum += ConvertValue.ToDouble(ron[col]);
+					foreach (DataRow dataRow in dtbl.Rows){
+						sum += ConvertValue.ToDouble(dataRow[col]);
 					}
 					row[col] = sum;
 				}
@@ -394,7 +394,7 @@ namespace nsMetaApp
 					{
 						// Detail cells are created only when there is data. With no rows the
 						// report prints only the titles and zero totals.
-						XRTableCell head = AddCellToRow(tableH.Rows.FirstRow, col.ColumnName,rowHeight,
+						XRTableCell head = AddCellToRow(columnHeaderTable.Rows.FirstRow, col.ColumnName,rowHeight,
 						                                null,TextAlignment.MiddleCenter,null, null, 30);
 						head.BeforePrint += new System.Drawing.Printing.PrintEventHandler((sender, e) => cell_BeforePrint(sender, e, null));
 						
@@ -405,7 +405,7 @@ namespace nsMetaApp
 					((XRLabel)AddCellToRow(table.Rows.FirstRow, col.ColumnName,rowHeight,
 					                                null,TextAlignment.MiddleCenter,true, null, null)).Multiline = true;
 					// last row cell
-					((XRLabel) AddCellToFirstRow (tableS, col.Ordinal == 0 ? row[col].ToString() : row[col].ToString() + " €", rowHeight,
+					((XRLabel) AddCellToFirstRow (sumTable, col.Ordinal == 0 ? row[col].ToString() : row[col].ToString() + " €", rowHeight,
 						null, TextAlignment.MiddleCenter, true,null,null)).Multiline = true;
 					
 				}
@@ -419,9 +419,9 @@ namespace nsMetaApp
 				#endregion
 				
 				// Each EndInit closes the BeginInit of the same table opened above.
-				tableH.EndInit();
+				columnHeaderTable.EndInit();
 				table.EndInit();
-				tableS.EndInit();
+				sumTable.EndInit();
 			});
 			
 			// The document is built only after the progress-bar work has finished filling the

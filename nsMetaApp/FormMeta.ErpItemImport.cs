@@ -520,9 +520,9 @@ namespace nsMetaApp
 
 		private bool IsKompletRow_Cenkros(DataRow dataRow, Dictionary<string, int> columns)
 		{
-			int white;
+			int ignoredColumnIndex;
 
-			return IsKompletRow_Cenkros(dataRow, columns, out white);
+			return IsKompletRow_Cenkros(dataRow, columns, out ignoredColumnIndex);
 		}
 
 		private bool IsKompletRow_Cenkros(DataRow dataRow, Dictionary<string, int> columns, out int wrongColumnIndex)
@@ -547,9 +547,9 @@ namespace nsMetaApp
 
 		private bool IsPolozkaKompletuRow_Cenkros(DataRow dataRow, Dictionary<string, int> columns)
 		{
-			int white;
+			int ignoredColumnIndex;
 
-			return IsPolozkaKompletuRow_Cenkros(dataRow, columns, out white);
+			return IsPolozkaKompletuRow_Cenkros(dataRow, columns, out ignoredColumnIndex);
 		}
 
 		private bool IsPolozkaKompletuRow_Cenkros(DataRow dataRow, Dictionary<string, int> columns, out int wrongColumnIndex)
@@ -573,9 +573,9 @@ namespace nsMetaApp
 
 		private bool IsKlasickyZaznam_Cenkros(DataRow dataRow, Dictionary<string, int> columns)
 		{
-			int white;
+			int ignoredColumnIndex;
 
-			return IsKlasickyZaznam_Cenkros(dataRow, columns, out white);
+			return IsKlasickyZaznam_Cenkros(dataRow, columns, out ignoredColumnIndex);
 		}
 
 		private bool IsKlasickyZaznam_Cenkros(DataRow dataRow, Dictionary<string, int> columns, out int wrongColumnIndex)
@@ -646,9 +646,9 @@ namespace nsMetaApp
 		//---------<Excel Position methods---------//
 		private int FindSubKompletRow_Cenkros(DataTable cenkrosData, int startingPosition, Dictionary<string, int> columns)
 		{
-			int white;
+			int ignoredColumnIndex;
 			// Advances while the next row is also a kit row and returns the index of the last one.
-			while (IsKompletRow_Cenkros(cenkrosData.Rows[startingPosition + 1], columns, out white))
+			while (IsKompletRow_Cenkros(cenkrosData.Rows[startingPosition + 1], columns, out ignoredColumnIndex))
 			{
 				startingPosition++;
 			}
@@ -717,10 +717,10 @@ namespace nsMetaApp
 			var whereTxt = new List<string>();
 
 			var r = cenkrosData.Rows[currentPosition];
-			int cko;
-			var polozkaId = CreatePolozka_Cenkros(r, columns, idDoklad, false, categoryData, idProjekt, currentPosition, excelRowsToTableSkipped, out cko);
+			int idKarta;
+			var polozkaId = CreatePolozka_Cenkros(r, columns, idDoklad, false, categoryData, idProjekt, currentPosition, excelRowsToTableSkipped, out idKarta);
 			LinkKompletWithCastKompletu(idRootKomplet, polozkaId, r, columns);
-			LinkKartyForZlozenie(idRootKarta, cko, r[columns["mnozstvo"]].ToString(), r[columns["mj"]].ToString(), columns, currentPosition, excelRowsToTableSkipped);
+			LinkKartyForZlozenie(idRootKarta, idKarta, r[columns["mnozstvo"]].ToString(), r[columns["mj"]].ToString(), columns, currentPosition, excelRowsToTableSkipped);
 
 			// The conditions are joined with AND. A card is therefore left out if its name or its
 			// code matches any listed row.
@@ -732,9 +732,9 @@ namespace nsMetaApp
 				currentPosition++;
 
 				r = cenkrosData.Rows[currentPosition];
-				polozkaId = CreatePolozka_Cenkros(r, columns, idDoklad, false, categoryData, idProjekt, currentPosition, excelRowsToTableSkipped, out cko);
+				polozkaId = CreatePolozka_Cenkros(r, columns, idDoklad, false, categoryData, idProjekt, currentPosition, excelRowsToTableSkipped, out idKarta);
 				LinkKompletWithCastKompletu(idRootKomplet, polozkaId, r, columns);
-				LinkKartyForZlozenie(idRootKarta, cko, r[columns["mnozstvo"]].ToString(), r[columns["mj"]].ToString(), columns, currentPosition, excelRowsToTableSkipped);
+				LinkKartyForZlozenie(idRootKarta, idKarta, r[columns["mnozstvo"]].ToString(), r[columns["mj"]].ToString(), columns, currentPosition, excelRowsToTableSkipped);
 
 				whereTxt.Add($"trim(ts.nazov) <> trim('{cenkrosData.Rows[currentPosition][columns["popis_polozky"]].ToString().Replace("'", "''")}')");
 				whereTxt.Add($"ts.kod <> '{cenkrosData.Rows[currentPosition][columns["kod_polozky"]].ToString().Replace("'", "''")}'");
@@ -781,7 +781,7 @@ namespace nsMetaApp
 
 				// Added parts take the position of the last sheet row in the kit, and their kit
 				// flag and category come from their own card.
-				polozkaId = CreatePolozka_Cenkros(riadok, columns, idDoklad, ConvertValue.ToBool(x["komplet"]), GetCategoryData((int)x["id"]), idProjekt, currentPosition, excelRowsToTableSkipped, out cko);
+				polozkaId = CreatePolozka_Cenkros(riadok, columns, idDoklad, ConvertValue.ToBool(x["komplet"]), GetCategoryData((int)x["id"]), idProjekt, currentPosition, excelRowsToTableSkipped, out idKarta);
 				LinkKompletWithCastKompletu(idRootKomplet, polozkaId, riadok, columns);
 			}
 

@@ -558,8 +558,8 @@ namespace nsMetaApp
                 ").Rows)
             {
                 // Field<int> throws if id is null or is not stored as an integer.
-                int toBeField = row.Field<int>("id");
-                invoiceTypes_int_string_pos.Add(toBeField, row.Field<string>("nazov"));
+                int invoiceTypeId = row.Field<int>("id");
+                invoiceTypes_int_string_pos.Add(invoiceTypeId, row.Field<string>("nazov"));
             }
 
             // A new dictionary is returned, so callers do not share the instance that was filled

@@ -92,11 +92,11 @@ namespace nsStockReportServices
             // expenditure subtracts from the oldest batch and returns what is left of it: a batch
             // of 10 with a withdrawal of 4 returns 6, and one of 10 with 15 returns -5, so a
             // negative result is the shortfall still to take from later batches.
-            double ret2 = StockRecords.First().expenditure(amount);
+            double batchRemainder = StockRecords.First().expenditure(amount);
             // Zero is not greater than zero, so a withdrawal that empties the batch exactly goes
             // to the shortfall branch; the batch is dequeued there and the recursion is called
             // with zero, which returns an empty list straight away.
-            if (ret2 > 0)
+            if (batchRemainder > 0)
             {
                 //amount will be stocked
 
@@ -131,12 +131,12 @@ namespace nsStockReportServices
                     }
                     else
                     {
-                        // amount + ret2 is the part the oldest batch covered: with amount 15 and
-                        // ret2 -5 this line books 10 at the old batch's price, and the recursion
+                        // amount + batchRemainder is the part the oldest batch covered: with amount 15 and
+                        // batchRemainder -5 this line books 10 at the old batch's price, and the recursion
                         // books the remaining 5 at the next batch's price.
-                        str = Nazov + ";" + (amount + ret2).ToString(provider) + ";" + StockRecords.First().Price.ToString(provider) + ";" + StockRecords.First().Date.ToString() + ";" + ID;
+                        str = Nazov + ";" + (amount + batchRemainder).ToString(provider) + ";" + StockRecords.First().Price.ToString(provider) + ";" + StockRecords.First().Date.ToString() + ";" + ID;
                         StockRecords.Dequeue();
-                        ret = new List<string>(withdrawStockCardEntry(-ret2, calculateProfit));
+                        ret = new List<string>(withdrawStockCardEntry(-batchRemainder, calculateProfit));
                     }
 
                     // Profit lines come out with the latest batch first, because each recursive
@@ -146,7 +146,7 @@ namespace nsStockReportServices
                 }
                 else
                 {
-                    //negative ret2 - stock -
+                    //negative batchRemainder - stock -
                     StockRecord sr = StockRecords.Dequeue();
 
                     // When the last batch is used up it stays queued with a negative amount, so
@@ -161,9 +161,9 @@ namespace nsStockReportServices
                     }
                     else
                     {
-                        // The dequeued batch is dropped and the rest of the issue, -ret2, is taken
+                        // The dequeued batch is dropped and the rest of the issue, -batchRemainder, is taken
                         // from the next batch in the same first-in-first-out way.
-                        ret = withdrawStockCardEntry(-ret2, calculateProfit);
+                        ret = withdrawStockCardEntry(-batchRemainder, calculateProfit);
                         return ret;
                     }
                 }
@@ -401,7 +401,7 @@ namespace nsStockReportServices
             List<double> stockLabelValue = new List<double>();
             
             double addedValue = 0;
-            double tempWh = 0;
+            double stockSum = 0;
 
             foreach (KeyValuePair<int, StockCard> entry in store)
             {
@@ -421,9 +421,9 @@ namespace nsStockReportServices
                     stockLabelValue.Add(addedValue);
                 }
 
-                // tempWh is summed but not returned; the total series is computed again in
+                // stockSum is summed but not returned; the total series is computed again in
                 // AddValuesToDateForEachStockLabel.
-                tempWh += addedValue;
+                stockSum += addedValue;
             }
 
             return new Tuple<List<string>, List<double>>(stockLabelName, stockLabelValue);
@@ -584,7 +584,7 @@ namespace nsStockReportServices
             List<string> stockLabels = stockLabelValueTuple.Item1;
             List<double> stockValues = stockLabelValueTuple.Item2;
             int index = 0;
-            double tempWh = 0;
+            double stockSum = 0;
             foreach (string stockLabel in stockLabels)
             {
                 int stockLabelIndex = stockLabelNames.FindIndex(label => label.Equals(stockLabel));
@@ -606,7 +606,7 @@ namespace nsStockReportServices
                 // Add throws on a date already present, so each date may be passed here only once
                 // per label.
                 timeSeriesStockSumValueList[stockLabelIndex].Add(date, stockValues[index]);
-                tempWh += stockValues[index];
+                stockSum += stockValues[index];
                 index++;
             }
             //Increase the "Sklady spolu label"
@@ -617,7 +617,7 @@ namespace nsStockReportServices
             {
                 timeSeriesStockSumValueList[allStockLabelsIndex].Add(date.AddDays(-1).Date, 0.000);
             }
-            timeSeriesStockSumValueList[allStockLabelsIndex].Add(date, tempWh);
+            timeSeriesStockSumValueList[allStockLabelsIndex].Add(date, stockSum);
 
         }
     }
