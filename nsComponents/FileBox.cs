@@ -51,7 +51,7 @@ namespace nsComponents
         {
             InitializeComponent();
             this._textBoxFilePath.ReadOnly = true;
-            this.MaxFileSize = 10485760; /* 10 MB */
+            this.MaxFileSize = MetaConstants.FileBoxMaxFileSize;
 
             // The interceptors are created on the main GUI thread, because they attach to child
             // controls whose handles belong to that thread.
@@ -175,7 +175,7 @@ namespace nsComponents
             }
         }
 
-        [System.ComponentModel.DefaultValue(10485760)]
+        [System.ComponentModel.DefaultValue(MetaConstants.FileBoxMaxFileSize)]
         [System.ComponentModel.Browsable(true)]
         public int MaxFileSize { get; set; }
 

@@ -1061,7 +1061,7 @@ namespace nsDB {
 						if (!_isConnected)
 							throw new Exception("Nepovolená operácia. Nie je vytvorené databázové pripojenie.");
 
-						if ((_lastSynchronizedSystemDateTime == null) || (_systemDateTimeSynchronizationStopWatch.ElapsedMilliseconds > 60000)) {
+						if ((_lastSynchronizedSystemDateTime == null) || (_systemDateTimeSynchronizationStopWatch.ElapsedMilliseconds > DBConstants.SystemDateTimeSynchronizationInterval)) {
 							_lastSynchronizedSystemDateTime = DB.SystemDateTimeReal;
 							_systemDateTimeSynchronizationStopWatch.Restart();
 							return _lastSynchronizedSystemDateTime.Value;

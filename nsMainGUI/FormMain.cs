@@ -122,7 +122,7 @@ namespace nsMainGUI
                 {
                     _dbPingTimer = new Timer()
                     {
-                        Interval = 58000
+                        Interval = DBConstants.DbPingInterval
                     };
 
                     _dbPingTimer.Tick += DbPingTimer_Tick;

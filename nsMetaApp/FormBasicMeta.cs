@@ -4356,11 +4356,11 @@ namespace nsMetaApp
                 {
                     MDI.ShowProgressBar(new MethodInvoker(delegate
                     {
-                        // The element ID -10036 is taken as it stands. The window opens only if
-                        // that element exists in the loaded metadata.
-                        if (MetaData.AllElements.Rows.Find(-10036) != null)
+                        // The metadata editor's element (MetaDataEditorFormElement) opens only if
+                        // it exists in the loaded metadata.
+                        if (MetaData.AllElements.Rows.Find(MetaConstants.MetaDataEditorFormElement) != null)
                         {
-                            var metaElement = MetaElement.Create(-10036, true);
+                            var metaElement = MetaElement.Create(MetaConstants.MetaDataEditorFormElement, true);
                             MDI.ShowForm(metaElement.Type.DllName, metaElement.Type.ClassName, metaElement.Signature, new object[] { metaElement }, analyzedElement.ElementId, (Form)null);
                         }
                     }));

@@ -170,11 +170,11 @@ namespace nsMetaApp
                                 case 272:
                                     if (((ControlWithLabel)c).Control is ComboBoxWithButtons)
                                     {
-                                        var sDp = (ComboBoxWithButtons)((ControlWithLabel)c).Control;
+                                        var comboTypServisu = (ComboBoxWithButtons)((ControlWithLabel)c).Control;
                                         // int.Parse throws if nothing is selected or the value is
                                         // not numeric. The catch below turns that into the report
                                         // error.
-                                        typServisu = int.Parse(sDp.SelectedValue.ToString());
+                                        typServisu = int.Parse(comboTypServisu.SelectedValue.ToString());
                                     }
 
                                     break;
@@ -344,19 +344,19 @@ namespace nsMetaApp
                 {
                     switch (((MetaElement)control.Tag).ElementId)
                     {
-                        case 1108:
+                        case ELEMENTID_PROFIT_BY_PERIOD_START_DATE:
                             startDate = ((MetaDateTimePickerWithLabel)control).Value;
                             // The time is cut off so the period starts at midnight.
                             startDate = startDate.Value.Date;
                             break;
 
-                        case 1109:
+                        case ELEMENTID_PROFIT_BY_PERIOD_END_DATE:
                             endDate = ((MetaDateTimePickerWithLabel)control).Value;
                             // Extended to 23:59:59.999 so that the whole end day is included.
                             endDate = endDate.Value.Date.AddHours(23).AddMinutes(59).AddSeconds(59).AddMilliseconds(999);
                             break;
 
-                        case 1110:
+                        case ELEMENTID_PROFIT_BY_PERIOD_GRANULARITY:
                             granularity = (string)((MetaEnumeratorWithLabel)control).SelectedValue;
                             switch (granularity)
                             {

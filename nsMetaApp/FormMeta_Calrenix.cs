@@ -60,21 +60,21 @@ namespace nsMetaApp
                     {
                         switch (((MetaElement)control.Tag).ElementId)
                         {
-                            case 1108: // dtp
+                            case ELEMENTID_PROFIT_BY_PERIOD_START_DATE: // dtp
                                 startDate = ((MetaDateTimePickerWithLabel)control).Value;
                                 // Only the date part is kept so the range starts at midnight of
                                 // the chosen day.
                                 startDate = startDate.Value.Date;
                                 break;
 
-                            case 1109: // dtp
+                            case ELEMENTID_PROFIT_BY_PERIOD_END_DATE: // dtp
                                 endDate = ((MetaDateTimePickerWithLabel)control).Value;
                                 // The end date is stretched to 23:59:59.999 so that records from
                                 // the whole last day fall inside the range.
                                 endDate = endDate.Value.Date.AddHours(23).AddMinutes(59).AddSeconds(59).AddMilliseconds(999);
                                 break;
 
-                            case 1110: // granularity
+                            case ELEMENTID_PROFIT_BY_PERIOD_GRANULARITY: // granularity
                                 granularity = (string)((MetaEnumeratorWithLabel)control).SelectedValue;
 
                                 switch (granularity)
@@ -1192,9 +1192,9 @@ namespace nsMetaApp
                         {
                             // Two specific signature subreports are hidden by name on the
                             // goods-sale form.
-                            if (((XRSubreport) c).Name.ToString() == "xrSubreport9")
+                            if (((XRSubreport) c).Name == "xrSubreport9")
                                 ((XRSubreport) c).Visible = false;
-                            if (((XRSubreport) c).Name.ToString() == "xrSubreport19")
+                            if (((XRSubreport) c).Name == "xrSubreport19")
                                 ((XRSubreport) c).Visible = false;
                         }
                     }

@@ -44,8 +44,8 @@ public class FormMetaCreator : FormMeta, IMetaCreatorForm, IForm, IMetaComponent
     InitializeComponent() ;
     _elementData = "[NO_DATA]" ;
     _state = MetaComponentState.AnalysableDESIGN;
-    Width  = 364;
-    Height = 273;
+    Width  = nsConstants.MetaConstants.FormMetaCreatorDefaultWidth;
+    Height = nsConstants.MetaConstants.FormMetaCreatorDefaultHeight;
   }
 
 //--- FORM METHODS ----------------------------------------------------------
