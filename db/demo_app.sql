@@ -3,7 +3,7 @@
 -- Windows: 1 Items (list, in the menu) with grid 2 over window 3 Item (text, number, date, check and
 -- combo fields); the combo 8 picks a record of window 9 Category through dale (key FK1 -> FK2);
 -- 16 Categories (list, no menu: the main window's left panel) with grid 17 over window 9.
--- Grid and field jobs: Items opens at login and offers two filters; Item saves & adds new, its combo opens
+-- Grid and field windows: Items opens at login and offers two filters; Item saves & adds new, its combo opens
 -- or adds a category, 2003 attaches a file, an LSON script, a notification and a fillable sheet (meta_file
 -- 2000, loaded by load.sh); Category's grid 2000 lists its items through dale in two groups (FK2 main
 -- category, FK10 also listed in): add existing, copy, groups, delete refused for more than 5 pieces.
@@ -296,7 +296,7 @@ INSERT INTO meta_menu (menuid, menutext) VALUES (20, 'Timesheets');
 SELECT setval('meta_menu_menuid_seq', (SELECT max(menuid) FROM meta_menu));
 INSERT INTO mele_element_menu (menufk, elementfk) VALUES (20, 2100);
 
--- grid and field jobs (ids 2000-2099, keys and menus 10-19)
+-- grid and field windows (ids 2000-2099, keys and menus 10-19)
 ALTER TABLE demo_item ADD COLUMN attachmentfk integer DEFAULT -1; -- the file box's no file: a NULL reads as changed
 ALTER TABLE dale ADD COLUMN fk10 integer REFERENCES demo_category (id);
 INSERT INTO dale (fk1, fk10) VALUES (1, 2);

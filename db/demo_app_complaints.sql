@@ -1,4 +1,4 @@
--- Complaint, service and work-order sheets (issue 17): reports 1, 2, 10, 11, 12, 20, 21, 1200, 1201 on window
+-- Complaint, service and work-order sheets: reports 1, 2, 10, 11, 12, 20, 21, 1200, 1201 on window
 -- 2200 Complaint, 100, 101, 1100, 1101 on 2205 Complaint (small), 900-903 on 2207 Complaint (building), all three
 -- over table reklamacia (key FK7), and 1300 on 2209 Work order; list window 2212 Service (menu 30).
 -- Fixed element ids the code reads: combos 36, 526, 676 (FormMeta.CustomFunctions.cs, FormMeta.GalmerixComplaint.cs), the

@@ -101,8 +101,7 @@ namespace nsCommon
 			var ds = new DataSet { Tables = { dt } };
 			try
 			{
-				bool retValue = CreateExcelDocument(ds, xlsxFilePath);
-				return retValue;
+				return CreateExcelDocument(ds, xlsxFilePath);
 			}
 			finally
 			{
@@ -738,8 +737,7 @@ namespace nsCommon
 			// Converts a character count into Excel width units. A 5 px padding is added, the
 			// result is truncated to 1/256 of a character, and 1 is added at the end.
 			double temp = Math.Truncate(((textLength * maxDigitWidth + 5) / maxDigitWidth) * 256d) / 256d;
-			double calculatedWidth = temp + 1;
-			return calculatedWidth;
+			return temp + 1;
 		}
 
 		/// <summary>

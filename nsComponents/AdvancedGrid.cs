@@ -2732,7 +2732,7 @@ namespace nsComponents
         if (Disposing) return;
         foreach (AdvancedGridColumn column in Columns)
         {
-          if (column.Visible) columnsWidth += (int) column.Width;
+          if (column.Visible) columnsWidth += column.Width;
         }
         if (columnsWidth > 0)
         {

@@ -198,10 +198,10 @@ namespace nsComponents
       _filter = filterCriteria;
       // The sort descriptors are copied into a new list, so later changes to the grid's collection
       // do not alter the order used here. A null sort becomes an empty list.
-      var xx = new List<ServerModeOrderDescriptor>();
+      var sortDescriptors = new List<ServerModeOrderDescriptor>();
       if (sortInfo != null)
-        xx.AddRange(sortInfo);
-      _sortInfo = xx;
+        sortDescriptors.AddRange(sortInfo);
+      _sortInfo = sortDescriptors;
 
       _groupCount = groupCount;
       _groupSummaryInfo = groupSummaryInfo;
@@ -324,7 +324,7 @@ namespace nsComponents
       get
       {
         if (index == _lastUsedIndex)
-          return (object)_lastUsedIndexObject;
+          return _lastUsedIndexObject;
 
         // The very first request for row 0 fetches a single row (OFFSET 0 LIMIT 1), so the grid
         // can show something before the first full batch is read.
@@ -353,14 +353,14 @@ namespace nsComponents
           }
 
           if (index == _lastUsedIndex)
-            return (object)_lastUsedIndexObject;
+            return _lastUsedIndexObject;
         }
 
         // This throws KeyNotFoundException if the index lies beyond the rows loaded so far.
         _lastUsedIndexObject = _storage[index];
         _lastUsedIndex = index;
 
-        return (object)_lastUsedIndexObject;
+        return _lastUsedIndexObject;
       }
       set => throw new Exception("The method or operation is not implemented.");
     }

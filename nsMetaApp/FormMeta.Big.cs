@@ -138,7 +138,7 @@ namespace nsMetaApp
         int elementId = ((MetaElement)control.Tag).ElementId;
         if (elementId == 99)
         {
-          return ((MetaDateTimePickerWithLabel)(object)control).Value.Value;
+          return ((MetaDateTimePickerWithLabel)control).Value.Value;
         }
       }
       // Falls back to the current date and time when no element 99 is found, so the plan then
@@ -262,10 +262,10 @@ namespace nsMetaApp
           dataTable1.Rows.Add(dataRow2);
           // Reset per outlet so the price total covers only the current row.
           num = 0.0;
-          dataRow2["odberatel"] = (object)dataRow1["prevadzka"].ToString();
+          dataRow2["odberatel"] = dataRow1["prevadzka"].ToString();
           foreach (DataRow row1 in (InternalDataCollectionBase)tableTovarZostatok.Rows)
           {
-            foreach (DataRow row2 in tableZakaznikTovarMnozstvo.Select(string.Format("id={0} and tovar_id={1}", (object)dataRow1["id"].ToString(),(object)row1["id"].ToString())).Where(r => object.Equals(r["sposob_platby"], dataRow1["sposob_platby"])))
+            foreach (DataRow row2 in tableZakaznikTovarMnozstvo.Select(string.Format("id={0} and tovar_id={1}", dataRow1["id"].ToString(), row1["id"].ToString())).Where(r => object.Equals(r["sposob_platby"], dataRow1["sposob_platby"])))
             {
               // Empty or null quantities are skipped, so they add nothing to the column totals or
               // the outlet price.
@@ -281,7 +281,7 @@ namespace nsMetaApp
                 if (dataRow2[row1["id"].ToString()] == DBNull.Value)
                   dataRow2[row1["id"].ToString()] = row2["pocet"];
                 else
-                  dataRow2[row1["id"].ToString()] = (object)((double)dataRow2[row1["id"].ToString()] + Convert.ToDouble(row2["pocet"]));
+                  dataRow2[row1["id"].ToString()] = (double)dataRow2[row1["id"].ToString()] + Convert.ToDouble(row2["pocet"]);
               }
             }
 
@@ -291,7 +291,7 @@ namespace nsMetaApp
             // The format groups digits by spaces and always shows two decimals, e.g. 1234.5
             // becomes "1 234.50" followed by the euro sign, with the separator taken from the
             // current culture.
-            dataRow2["Spolu"] = (object)(num.ToString("### ### ### ##0.00") + " €");
+            dataRow2["Spolu"] = num.ToString("### ### ### ##0.00") + " €";
             dataRow2["Komu"] = (object)(dataRow1["sposob_platby"] == DBNull.Value ? "" : (string)dataRow1["sposob_platby"]);
           }
           // Accumulated even when prices are hidden; it is only printed when bShowCeny is set.
@@ -305,7 +305,7 @@ namespace nsMetaApp
         foreach (DataColumn column in dataTable1.Columns)
         {
           var   cell = AddCellToRow(table.Rows.FirstRow, column.ColumnName, height, null, TextAlignment.MiddleCenter, null, null, 30f);
-          var bBind = new XRBinding("Text", (object)dataSet, column.ColumnName);
+          var bBind = new XRBinding("Text", dataSet, column.ColumnName);
           cell.DataBindings.Add(bBind);
           switch (column.ColumnName)
           {
@@ -376,7 +376,7 @@ namespace nsMetaApp
 
         // The report is bound to the plan table by name so each detail cell binding resolves
         // against tblPlan.
-        xtraReport.DataSource = (object)dataSet;
+        xtraReport.DataSource = dataSet;
         xtraReport.DataMember = dataTable1.TableName;
         table.EndInit();
         if (bShowCeny)

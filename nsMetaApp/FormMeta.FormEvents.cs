@@ -49,7 +49,7 @@ namespace nsMetaApp
                 if (spiedControl is Control)
                     element = (MetaElement)((Control)spiedControl).Tag;
                 else if (spiedControl is AdvancedGridColumn)
-                    element = (MetaElement)(object)(((AdvancedGridColumn)spiedControl).Tag);
+                    element = (MetaElement)((AdvancedGridColumn)spiedControl).Tag;
                 else
                     throw new Exception("Neznámy typ GUI elementu");
                 

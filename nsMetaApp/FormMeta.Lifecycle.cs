@@ -469,7 +469,7 @@ namespace nsMetaApp
             // The default file name is the export prefix and the record ID joined by a hyphen,
             // with invalid characters removed. For example, prefix "Order" and ID 15 give
             // "Order-15".
-            dlg.FileName = Common.RemoveInvalidCharsFromFileName(fileExportPrefix + "-" + this.Data["ID"].ToString() + "");
+            dlg.FileName = Common.RemoveInvalidCharsFromFileName(fileExportPrefix + "-" + this.Data["ID"].ToString());
 
             if (MDI.MdiShowDialog(dlg) == DialogResult.OK)
             {

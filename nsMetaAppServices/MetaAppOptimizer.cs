@@ -232,7 +232,7 @@ namespace nsMetaAppServices
                         // On components that are not creator forms this property is silently
                         // skipped.
                         if (guiElement is IMetaCreatorForm)
-                            ((IMetaCreatorForm)(Object)guiElement).MasterKeyFk = propertyValue.ToInt();
+                            ((IMetaCreatorForm)guiElement).MasterKeyFk = propertyValue.ToInt();
                         break;
                     case "Alias":
                         guiElement.Alias = propertyValue;

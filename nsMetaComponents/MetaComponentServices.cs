@@ -439,7 +439,7 @@ namespace nsMetaComponents
                 // The meta element is removed before the parent decides whether the DataTable is
                 // still needed.
                 MetaDataCreator.RemoveMetaElement(component.ElementId);
-                ((IMetaCreatorForm)(object)component.ParentWnd).HandleDataTableRequirements(c, bDataTableNeeded);
+                ((IMetaCreatorForm)component.ParentWnd).HandleDataTableRequirements(c, bDataTableNeeded);
             }
             catch (Exception ex)
             {

@@ -1164,8 +1164,7 @@ namespace nsMetaObjects {
         foreach (DataRow row in edited) cond += (row["propertyfk"] + ",");
 
         cond = cond.TrimEnd(',') + ")";
-        DataRow[] rowsOfProperties = _tblMetaProperty.Select(cond);
-        return rowsOfProperties;
+        return _tblMetaProperty.Select(cond);
       }
       catch (Exception e) {
         throw new Exception("Chyba pri ziskavani vlastnosti elementu z MetaDataCreator vrstvy." + "\n\n" + e.Message);
