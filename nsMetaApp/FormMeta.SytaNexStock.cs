@@ -288,8 +288,9 @@ namespace nsMetaApp
 
       try {
 
-                // Returned items count as issued and are taken out of received. For example, 5
-                // received, 2 of them returned and 3 issued shows as 5 issued and 3 received.
+                // Returns are positive movements: they are taken out of received and set against
+                // issued, which is negative. For example, 8 received, 3 issued and 2 returned shows
+                // as -1 issued and 8 received, which add up to the stock of 7.
                 // COALESCE turns items with no movements into 0 instead of NULL.
                 return DB.GetDataTableFromSql(@"
 					select 

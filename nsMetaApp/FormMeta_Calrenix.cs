@@ -838,8 +838,6 @@ namespace nsMetaApp
                             if (tblKomplet.Rows.Count > 0)
                             {
                                 int i = 0;
-                                int size = ((XRPanel) panel).Controls.Count;
-
                                 foreach (XRControl control in ((XRPanel) panel).Controls.Cast<XRControl>().ToList())
                                 {
                                     if (control is XRSubreport)
