@@ -2444,7 +2444,7 @@ namespace nsDB {
 				case "System.Boolean":
 					return NpgsqlDbType.Boolean;
 
-				case "System.Binary":
+				case "System.Byte[]":
 					return NpgsqlDbType.Bytea;
 
 				case "System.DateTime":
@@ -2462,7 +2462,7 @@ namespace nsDB {
 				case "System.String":
 					return NpgsqlDbType.Varchar;
 
-				case "System.Time":
+				case "System.TimeSpan":
 					return NpgsqlDbType.Time;
 
 				default:

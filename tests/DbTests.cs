@@ -94,10 +94,21 @@ namespace MetaApp.Tests
             Assert.Equal("tab\there", DB.GetFirstValueFromSql("select name from db_copy where id = 1"));
             Assert.Equal(4L, DB.GetFirstValueFromSql("select count(*) from db_copy"));
             Assert.Equal(DBNull.Value, DB.GetFirstValueFromSql("select name from db_copy where id = 3"));
+
+            // the insert script (no COPY) types each parameter by its column's type
+            DB.ExecuteSql("create temporary table db_insert (id integer, data bytea, at time)");
+            DataTable script = new DataTable("db_insert");
+            script.Columns.Add("id", typeof(int));
+            script.Columns.Add("data", typeof(byte[]));
+            script.Columns.Add("at", typeof(TimeSpan));
+            script.Rows.Add(1, new byte[] { 1, 2, 255 }, new TimeSpan(8, 30, 0));
+            Assert.Equal(1, DB.InsertTable(script, 100, false));
+            Assert.Equal(new byte[] { 1, 2, 255 }, DB.GetFirstValueFromSql("select data from db_insert"));
+            Assert.Equal(new TimeSpan(8, 30, 0), DB.GetFirstValueFromSql("select at from db_insert"));
          }
          finally
          {
-            DB.ExecuteSql("drop table db_copy");
+            DB.ExecuteSql("drop table if exists db_copy; drop table if exists db_insert");
          }
       }
    }
