@@ -158,9 +158,8 @@ namespace nsMetaComponents
                         break;
                 }
                 // Matching ignores case, so "True", "TRUE" and "true" all check the box and any
-                // other text unchecks it. _dataDefault must be non-null at this point, because
-                // ToString is called on it.
-                if (_dataDefault.ToString().ToLower() == "true")
+                // other text, or none, unchecks it.
+                if (string.Equals(_dataDefault, "true", StringComparison.OrdinalIgnoreCase))
                 {
                     Checked = true;
                 }

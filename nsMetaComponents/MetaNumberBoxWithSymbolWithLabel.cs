@@ -150,10 +150,11 @@ namespace nsMetaComponents
                             string negativeSign = System.Globalization.CultureInfo.InvariantCulture.NumberFormat.NegativeSign + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NegativeSign;
                             string allowedSymbols = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + negativeSign;
                             // Text made only of separators and minus signs, such as "-" or ",",
-                            // counts as 0 while typing. So does text with no minus sign in
-                            // position 0; for that case IndexOfAny returns -1. Any other
-                            // unparsable text throws, and the catch below rewraps it.
-                            if (this.Text.All(c => allowedSymbols.Contains(c)) || this.Text.IndexOfAny(negativeSign.ToCharArray()) != 0)
+                            // counts as 0 while typing. So does text with no minus sign, such as
+                            // the name the creator's designer gives a new box; for that case
+                            // IndexOfAny returns -1. Any other unparsable text, such as "5-",
+                            // throws, and the catch below rewraps it.
+                            if (this.Text.All(c => allowedSymbols.Contains(c)) || this.Text.IndexOfAny(negativeSign.ToCharArray()) == -1)
                                 this._value = 0;
                             else
                                 throw new Exception("Hodnota nie je číslo");

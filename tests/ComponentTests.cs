@@ -274,6 +274,41 @@ namespace MetaApp.Tests
    }
 
    [Collection("main window")]
+   public class MetaComponentValueTests
+   {
+      [Fact]
+      public void NumberBoxWithSymbolRefusesTextThatIsNoNumber()
+      {
+         OnGui(() =>
+         {
+            var box = new nsMetaComponents.MetaNumberBoxWithSymbolWithLabel("€");
+            box.TextBox.Text = "-";
+            Assert.Equal(0d, box.Value);
+            box.TextBox.Text = "MetaNumberBoxWithSymbolWithLabel1"; // the creator's designer names a new box
+            Assert.Equal(0d, box.Value);
+            box.TextBox.Text = "12";
+            Assert.Equal(12d, box.Value);
+            Assert.Contains("Hodnota nie je číslo", Assert.ThrowsAny<Exception>(() => box.TextBox.Text = "12-").Message);
+            Assert.Equal(12d, box.Value);
+         });
+      }
+
+      [Fact]
+      public void CheckBoxTakesItsDefaultWhileLoadedOnly()
+      {
+         OnGui(() =>
+         {
+            var box = new nsMetaComponents.MetaCheckBox { DataDefault = "True" };
+            Assert.Null(box.DataDefault);
+            Assert.False(box.Checked);
+            box.State = MetaComponentState.Exploiter;
+            box.DataDefault = "TRUE";
+            Assert.True(box.Checked);
+         });
+      }
+   }
+
+   [Collection("main window")]
    public class MdiTests
    {
       private const string ChangePassword = "nsMainGUI.FormChangePassword";
