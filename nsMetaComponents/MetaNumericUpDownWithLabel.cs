@@ -64,8 +64,9 @@ namespace nsMetaComponents
         /// </summary>
         public MetaNumericUpDownWithLabel()
         {
-            // This component starts in AnalysisRunTime, unlike the others, so ElementId setters
-            // are ignored and ElementId reads from Tag until State is changed.
+            // AnalysisRunTime is Runtime, the state the other meta components start in too: the
+            // setters of DataProperty, DataDefault, ElementId and ParentWnd are ignored and
+            // ElementId reads from Tag until the loader or the creator changes State.
             this._state = MetaComponentState.AnalysisRunTime;
             this._idElement = -1;
 
